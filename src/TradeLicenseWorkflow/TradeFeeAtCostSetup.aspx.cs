@@ -1,0 +1,60 @@
+using System;
+
+namespace Welririx.CDR.TradeLicense 
+{
+	public class TradeFeeAtCostSetup : Welririx.UI.Web.Controls.Page 
+	{
+		protected Welririx.UI.Web.Controls.NavigationBar nbFeeSetup;
+		protected Welririx.UI.Web.Controls.EditBox ebFeeDescription;
+		protected Welririx.UI.Web.Controls.EditBox ebConditionFormula;
+		protected Welririx.UI.Web.Controls.EditBox ebFeeGroup;
+		protected Welririx.UI.Web.Controls.EditBox ebProcessState;
+		protected Welririx.UI.Web.Controls.DropDownBox ddbFeeValue;
+		protected Welririx.UI.Web.Controls.UserControlContainer uccValueSwap;
+		protected Welririx.UI.Web.Controls.GroupBox gbValue;
+		protected Welririx.UI.Web.Controls.DropDownBox ddbFeeQty;
+		protected Welririx.UI.Web.Controls.UserControlContainer uccQtySwap;
+		protected Welririx.UI.Web.Controls.GroupBox gbQty;
+		protected Welririx.UI.Web.Controls.EditBox ebDestBudgetNo;
+		protected Welririx.UI.Web.Controls.EditBox ebEffectiveDate;
+		protected Welririx.UI.Web.Controls.EditBox ebExpireDate;
+		protected Welririx.UI.Web.Controls.EditBox ebOrderNo;
+		protected Welririx.UI.Web.Controls.EditBox ebPayOrder;
+		protected Welririx.UI.Web.Controls.EditBox ebInitialDeposit;
+		protected Welririx.UI.Web.Controls.CheckBox cbRefundable;
+		protected Welririx.UI.Web.Controls.CheckBox cbWaivable;
+		protected Welririx.UI.Web.Controls.CheckBox cbAutoPay;
+		protected Welririx.UI.Web.Controls.Label Label1;
+		protected Welririx.UI.Web.Controls.HTMLComments ebComments;
+		protected Welririx.UI.Web.Controls.EditBox ebDPDescription;
+		protected Welririx.UI.Web.Controls.EditBox ebConditionFormulaKey;
+		protected Welririx.UI.Web.Controls.UserControlContainer uccSwapInspectionReview;
+		protected Welririx.UI.Web.Controls.GroupBox GroupBox1;
+		protected Welririx.UI.Web.Controls.EditBox ebUsedFor;
+		protected System.Web.UI.WebControls.AdRotator AdRotator1;
+
+		private void Page_Load(object sender, System.EventArgs e)
+		{
+			// Put user code to initialize the page here
+		}
+		#region Web Form Designer generated code
+		override protected void OnInit(EventArgs e)
+		{
+			//
+			// CODEGEN: This call is required by the ASP.NET Web Form Designer.
+			//
+			InitializeComponent();
+			base.OnInit(e);
+		}
+		
+		/// <summary>
+		/// Required method for Designer support - do not modify
+		/// the contents of this method with the code editor.
+		/// </summary>
+		private void InitializeComponent()
+		{    
+			this.Load += new System.EventHandler(this.Page_Load);
+		}
+		#endregion
+	}
+}

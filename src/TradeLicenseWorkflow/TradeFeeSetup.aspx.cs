@@ -1,0 +1,82 @@
+using System;
+
+namespace Welririx.CDR.TradeLicense 
+{
+	public class TradeFeeSetup : Welririx.UI.Web.Controls.Page 
+	{
+		protected Welririx.UI.Web.Controls.EditBox ebFeeDescription;
+		protected Welririx.UI.Web.Controls.EditBox ebEffectiveDate;
+		protected Welririx.UI.Web.Controls.EditBox ebExpireDate;
+		protected Welririx.UI.Web.Controls.GroupBox gbQty;
+		protected Welririx.UI.Web.Controls.EditBox ebDestBudgetNo;
+		protected Welririx.UI.Web.Controls.EditBox ebOrderNo;
+		protected Welririx.UI.Web.Controls.EditBox ebPayOrder;
+		protected Welririx.UI.Web.Controls.CheckBox cbWaivable;
+		protected Welririx.UI.Web.Controls.CheckBox cbSurcharge;
+		protected Welririx.UI.Web.Controls.CheckBox cbRefundable;
+		protected Welririx.UI.Web.Controls.EditBox ebDPDescription;
+		protected Welririx.UI.Web.Controls.DropDownBox ddbFeeValue;
+		protected Welririx.UI.Web.Controls.UserControlContainer uccValueSwap;
+		protected Welririx.UI.Web.Controls.GroupBox gbValue;
+		protected Welririx.UI.Web.Controls.UserControlContainer uccQtySwap;
+		protected Welririx.UI.Web.Controls.DropDownBox ddbFeeQty;
+		protected Welririx.UI.Web.Controls.EditBox ebConditionFormula;
+		protected Welririx.UI.Web.Controls.EditBox ebConditionFormulaKey;
+		protected Welririx.UI.Web.Controls.NavigationBar nbFeeSetup;
+		protected Welririx.UI.Web.Controls.EditBox ebFeeGroup;
+		protected Welririx.UI.Web.Controls.Label Label1;
+		protected Welririx.UI.Web.Controls.HTMLComments ebComments;
+		protected System.Web.UI.WebControls.AdRotator AdRotator1;
+		protected Welririx.UI.Web.Controls.EditBox ebProcessState;
+		
+		internal Welririx.UI.Web.Controls.EditBox FeeDescription
+		{
+			get {return ebFeeDescription;}
+		}
+		protected Welririx.UI.Web.Controls.CheckBox cbCashMethod;
+		protected Welririx.UI.Web.Controls.CheckBox cbCheckMethod;
+		protected Welririx.UI.Web.Controls.CheckBox cbEscrowMethod;
+		protected Welririx.UI.Web.Controls.CheckBox cbCreditMethod;
+		protected Welririx.UI.Web.Controls.CheckBox cbDebitMethod;
+		protected Welririx.UI.Web.Controls.Label lbPaymentMethodTxt;
+		protected Welririx.UI.Web.Controls.GroupBox GroupBox1;
+
+
+		private void Page_Load(object sender, System.EventArgs e)
+		{
+			// Put user code to initialize the page here
+		}
+
+		#region Web Form Designer generated code
+		override protected void OnInit(EventArgs e)
+		{
+			//
+			// CODEGEN: This call is required by the ASP.NET Web Form Designer.
+			//
+			InitializeComponent();
+			base.OnInit(e);
+		}
+		
+		/// <summary>
+		/// Required method for Designer support - do not modify
+		/// the contents of this method with the code editor.
+		/// </summary>
+		private void InitializeComponent()
+		{    
+			this.ebProcessState.TextChanged += new System.EventHandler(this.ebProcessState1_TextChanged);
+			this.ebPayOrder.TextChanged += new System.EventHandler(this.ebPayOrder_TextChanged);
+			HeaderTitle = "TradeLicense License Fee Type";
+			this.Load += new System.EventHandler(this.Page_Load);
+		}
+		#endregion
+
+		private void ebPayOrder_TextChanged(object sender, System.EventArgs e)
+		{
+
+		}
+
+		private void ebProcessState1_TextChanged(object sender, System.EventArgs e)
+		{
+		}
+	}
+}

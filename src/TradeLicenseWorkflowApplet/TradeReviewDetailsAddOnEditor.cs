@@ -1,0 +1,57 @@
+namespace Welririx.CDR.TradeLicense
+{
+	using System;
+	using System.Web;
+	using System.Web.UI.WebControls;
+    using System.Web.UI.HtmlControls;
+	using Welririx.Core;
+	using Welririx.Core.Business;
+	using Welririx.UI.Web;
+	using Welririx.UI.Web.Controls;
+	using Welririx.UI.Web.Events;
+	using Welririx.Core.Serialisation;
+
+	/// <summary>
+	///		Summary description for TradeReviewDetailsAddOnEditor.
+	/// </summary>
+    public class TradeReviewDetailsAddOnEditor : Welririx.UI.Web.Controls.InfoViewerPage
+    {
+        protected Welririx.UI.Web.Controls.EditBox ebConditionFormula;
+        protected Welririx.UI.Web.Controls.EditBox ebConditionFormulaKey;
+        protected Welririx.UI.Web.Controls.EditBox ebDescription;
+        protected Welririx.UI.Web.Controls.EditBox ebOrderNo;
+        protected Welririx.UI.Web.Controls.NavigationBar nbDetail;
+        protected Welririx.UI.Web.Controls.EditBox ebExpireDate;
+        protected Welririx.UI.Web.Controls.EditBox ebEffectiveDate;
+        protected Welririx.UI.Web.Controls.EditBox ReviewTypeEditBox;
+        protected Welririx.UI.Web.Controls.EditBox ebProcessState;
+        protected Welririx.UI.Web.Controls.EditBox PagePathEditBox;
+        protected Welririx.UI.Web.Controls.Button bSelectPage;
+        protected Welririx.UI.Web.Controls.EditBox ClassName;
+        protected Welririx.UI.Web.Controls.GroupBox Groupbox2;
+
+        private void Page_Load(object sender, System.EventArgs e)
+        {
+        }
+        #region Web Form Designer generated code
+        override protected void OnInit(System.EventArgs e)
+        {
+            //
+            // CODEGEN: This call is required by the ASP.NET Web Form Designer.
+            //
+            InitializeComponent();
+            base.OnInit(e);
+        }
+
+        /// <summary>
+        ///		Required method for Designer support - do not modify
+        ///		the contents of this method with the code editor.
+        /// </summary>
+        private void InitializeComponent()
+        {
+            this.Load += new System.EventHandler(this.Page_Load);
+
+        }
+        #endregion
+    }
+}
