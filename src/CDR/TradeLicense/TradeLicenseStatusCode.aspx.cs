@@ -28,6 +28,8 @@ namespace Welririx.CDR.TradeLicense
 		protected Welririx.UI.Web.Controls.Grid gStatusCode;
 		protected Welririx.UI.Web.Controls.GridColumn gcKey;
 		protected Welririx.UI.Web.Controls.GridColumn gcExpireDate;
+		protected Welririx.UI.Web.Controls.GridColumn gcStatus;
+		protected Welririx.UI.Web.Controls.GridColumn gcDescription;
 
 		private void Page_Load(object sender, System.EventArgs e)
 		{
@@ -50,6 +52,18 @@ namespace Welririx.CDR.TradeLicense
 		/// </summary>
 		private void InitializeComponent()
 		{    
+			this.gStatusCode.Moniker = "TradeStatusCode";
+			this.gStatusCode.KeyColumn = "gcKey";
+			this.gcKey.Bind = "Code";
+			this.gcStatus.Bind = "Code";
+			this.gcDescription.Bind = "Description";
+			this.gcEffectiveDate.Bind = "EffectiveDate";
+			this.gcExpireDate.Bind = "ExpireDate";
+			this.gStatusCode.Columns.Add(this.gcKey);
+			this.gStatusCode.Columns.Add(this.gcStatus);
+			this.gStatusCode.Columns.Add(this.gcDescription);
+			this.gStatusCode.Columns.Add(this.gcEffectiveDate);
+			this.gStatusCode.Columns.Add(this.gcExpireDate);
 			this.Load += new System.EventHandler(this.Page_Load);
 		}
 		#endregion

@@ -133,7 +133,7 @@ namespace Welririx.CDR.TradeLicense
                                 if (result.IsSuccess)
                                 {
                                     oStatus.Code = sStatus;
-                                    oStatus.Update();
+                                    result = oStatus.Update();
                                     if (result.IsSuccess)
                                     {
                                         // Save New Access Node
@@ -555,7 +555,7 @@ namespace Welririx.CDR.TradeLicense
                 {
                     foreach (Welririx.Core.AccessControl.IAccessItem oItem in oColl)
                     {
-                        if (oItem.AccessName == oStatus.Code)
+                        if (oItem.SourceId == oStatus.AccessItem.AccessId)
                         {
                             bAddItem = false;
                             oFoundItem = oItem;
