@@ -23,11 +23,32 @@ namespace Welririx.Core.Business
 	}
 
 	/// <summary>
+	/// What components and collections share: the database's transactions, which nest by name.
+	/// </summary>
+	public abstract class Transactional
+	{
+		public Result BeginTransaction(string name)
+		{
+			return Database.Current.BeginTransaction(name);
+		}
+
+		public Result CommitTransaction(string name)
+		{
+			return Database.Current.CommitTransaction(name);
+		}
+
+		public Result RollBackTransaction(string name)
+		{
+			return Database.Current.RollBackTransaction(name);
+		}
+	}
+
+	/// <summary>
 	/// Base of the business components. The public properties of plain types are the table's columns; a
 	/// property whose type is a component interface is a reference column that holds the key of the row it
 	/// refers to, in the table that the interface names without its leading I.
 	/// </summary>
-	public abstract class BusinessComponent : IComponent
+	public abstract class BusinessComponent : Transactional, IComponent
 	{
 		private Hashtable m_oValues = new Hashtable();
 
@@ -169,21 +190,6 @@ namespace Welririx.Core.Business
 				return Result.NoData();
 			Fill(row);
 			return Result.Success;
-		}
-
-		public Result BeginTransaction(string name)
-		{
-			return Database.Current.BeginTransaction(name);
-		}
-
-		public Result CommitTransaction(string name)
-		{
-			return Database.Current.CommitTransaction(name);
-		}
-
-		public Result RollBackTransaction(string name)
-		{
-			return Database.Current.RollBackTransaction(name);
 		}
 		#endregion
 	}

@@ -25,7 +25,7 @@ namespace Welririx.Core.Business
 	/// <summary>
 	/// Base of the collections; the items' moniker is the collection's, less "Collection".
 	/// </summary>
-	public abstract class BusinessComponentCollection : IComponentCollection
+	public abstract class BusinessComponentCollection : Transactional, IComponentCollection
 	{
 		private ArrayList m_oItems = new ArrayList();
 		private bool m_bLoaded;
@@ -73,21 +73,6 @@ namespace Welririx.Core.Business
 		public IEnumerator GetEnumerator()
 		{
 			return m_oItems.GetEnumerator();
-		}
-
-		public Result BeginTransaction(string name)
-		{
-			return Database.Current.BeginTransaction(name);
-		}
-
-		public Result CommitTransaction(string name)
-		{
-			return Database.Current.CommitTransaction(name);
-		}
-
-		public Result RollBackTransaction(string name)
-		{
-			return Database.Current.RollBackTransaction(name);
 		}
 	}
 }
