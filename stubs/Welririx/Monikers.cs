@@ -53,6 +53,21 @@ namespace Welririx
 			return null;
 		}
 
+		/// <summary>
+		/// A property of the class, or of one of its interfaces (where the class implements it explicitly, as a
+		/// member named as its class must be).
+		/// </summary>
+		internal static PropertyInfo FindProperty(Type type, string name)
+		{
+			PropertyInfo p = type.GetProperty(name);
+			foreach (Type tInterface in type.GetInterfaces())
+			{
+				if (p == null)
+					p = tInterface.GetProperty(name);
+			}
+			return p;
+		}
+
 		private static void LoadFolder()
 		{
 			if (s_bFolderLoaded)

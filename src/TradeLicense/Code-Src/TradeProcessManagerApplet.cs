@@ -7,6 +7,7 @@ using Welririx.Core.Business;
 using Welririx.Core.DAC;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
+using Welririx.UI.Web.Events;
 using Welririx.CDR;
 using Welririx.CDR.TradeLicense;
 #endregion
@@ -16,7 +17,7 @@ namespace Welririx.CDR.TradeLicense
 	/// <summary>
 	///	A UI Applet for administering License Type Workflow Process Managers
 	/// </summary>
-	public partial class TradeProcessManagerApplet:Welririx.CDR.CDRProcessManagerAppletBase
+	public partial class TradeProcessManagerApplet:CDRCommonApplet.CDRProcessManagerAppletBase
     {
         #region Create/Delete Methods
 
@@ -104,7 +105,7 @@ namespace Welririx.CDR.TradeLicense
             feeCode = (string)GetControlValContaining("ebFeeCode");
             feeDesc = (string)GetControlValContaining("ebFeeDescription");
 
-            result = ((CDRProcessManagerAppletBase)this).CallChildApplet("Welririx.CDR.FeeLibraryPopupApplet", 
+            result = ((CDRCommonApplet.CDRProcessManagerAppletBase)this).CallChildApplet("Welririx.CDR.FeeLibraryPopupApplet", 
                 new EventDelegate(OnFeeLibraryPopupClosed),
 				CDRProductFamily.Trade, 
                 feeTypeClass,
@@ -118,7 +119,7 @@ namespace Welririx.CDR.TradeLicense
         public Result OnFeeLibraryPopupClosed(params object[] val)
         {
             Result result = Result.Success;
-            IFeeType feeType = (IFeeType)CompList.GetByID(m_FeeTypeLib);  // Fee Type from Fee Library
+            Welririx.CDR.IFeeType feeType = (Welririx.CDR.IFeeType)CompList.GetByID(m_FeeTypeLib);  // Fee Type from Fee Library
             IFeeType thisFee = (IFeeType)CompList.GetByID(m_FeeType);  // Fee Type being created
 
             if (VContext.Session[this.SessionPopupSource] != null)
@@ -281,7 +282,7 @@ namespace Welririx.CDR.TradeLicense
 
                                 inspTypeCVGroup.InspectionType.LicenseType.LicenseTypeKey = appTypeKey;
 
-                                IInspectionType insType = (IInspectionType)CDR.ServerApplication.NewComponent
+                                IInspectionType insType = (IInspectionType)ServerApplication.NewComponent
                                     ("Welririx.CDR.TradeLicense.InspectionType", null, CurrentUser);
 
                                 if (insType != null)
@@ -417,7 +418,7 @@ namespace Welririx.CDR.TradeLicense
                                     inspTypeCVGroup.InspectionType.Code = (string)GridRow.Cells["gcInspType"].Value;
                                     inspTypeCVGroup.InspectionType.LicenseType.LicenseTypeKey = appTypeKey;
 
-                                    IInspectionType insType = (IInspectionType)CDR.ServerApplication.NewComponent
+                                    IInspectionType insType = (IInspectionType)ServerApplication.NewComponent
                                         ("Welririx.CDR.TradeLicense.InspectionType", null, CurrentUser);
 
                                     if (insType != null)
@@ -657,7 +658,7 @@ namespace Welririx.CDR.TradeLicense
                                 //Setting licesne type key
                                 reviewTypeCVGroup.ReviewType.LicenseType.LicenseTypeKey = appTypeKey;
                                 //Getting Selected Review Type tcc code
-                                IReviewType reviewType = (IReviewType)CDR.ServerApplication.NewComponent
+                                IReviewType reviewType = (IReviewType)ServerApplication.NewComponent
                                     ("Welririx.CDR.TradeLicense.ReviewType", null, CurrentUser);
 
                                 if (reviewType != null)

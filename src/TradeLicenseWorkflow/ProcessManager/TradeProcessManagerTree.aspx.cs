@@ -46,6 +46,23 @@ namespace Welririx.CDR.TradeLicense
 	  private void InitializeComponent()
 	  {
 		base.HeaderTitle = "Process Manager";
+		this.trProcessManagerTree.ExpandRule = "LoadChildNodes";
+		this.trProcessManagerTree.SelectRule = "DisplayNodeGrid";
+		TreeNodeWeb treeNodeLicenseTypes = new TreeNodeWeb("treeNodeLicenseTypes", "License Types");
+		treeNodeLicenseTypes.IconUrl = "folder";
+		MenuCommand mcCreateLicenseType = new MenuCommand("Create License Type", "OnCreateLicenseType");
+		mcCreateLicenseType.ViewAccessId = 8607;
+		treeNodeLicenseTypes.ContextMenu.Add(mcCreateLicenseType);
+		MenuCommand mcCreateCategory = new MenuCommand("Create Category", "OnAddCategory");
+		mcCreateCategory.ViewAccessId = 3034;
+		treeNodeLicenseTypes.ContextMenu.Add(mcCreateCategory);
+		this.trProcessManagerTree.AddRootNode(treeNodeLicenseTypes);
+		TreeNodeWeb treeNodeProcessStates = new TreeNodeWeb("treeNodeProcessStates", "Process States");
+		treeNodeProcessStates.IconUrl = "folder";
+		this.trProcessManagerTree.AddRootNode(treeNodeProcessStates);
+		TreeNodeWeb treeNodeFeeSchedules = new TreeNodeWeb("treeNodeFeeSchedules", "Fee Schedules");
+		treeNodeFeeSchedules.IconUrl = "folder";
+		this.trProcessManagerTree.AddRootNode(treeNodeFeeSchedules);
 		this.Load += new System.EventHandler(this.Page_Load);
 
 	  }

@@ -10,7 +10,6 @@ using System.Web.UI.HtmlControls;
 using Welririx.Core;
 using Welririx.Core.Data;
 using Welririx.Core.Data.Paging;
-using Welririx.Tree;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
 using Welririx.Core.Security;
@@ -24,7 +23,7 @@ using Welririx.CDRCommon;
 using Welririx.CDR.TradeLicense;
 using Welririx.CDR.Business;
 using Welririx.CDR.Messaging.Exceptions;
-using Welririx.CDRCommonApplet;
+using CDRCommonApplet;
 
 namespace Welririx.CDR.TradeLicense
 {

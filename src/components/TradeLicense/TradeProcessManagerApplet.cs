@@ -300,6 +300,15 @@ namespace Welririx.CDR.TradeLicense
 						
 						bTypeLoaded = true;
 					}
+
+					else if (char.IsDigit(nodeId[0]))
+					{
+						// a category: the license types grid lists its license types
+						ILicenseTypeCollection licenseTypes = (ILicenseTypeCollection)NewComponent("Welririx.CDR.TradeLicense.LicenseTypeCollection", CurrentUser);
+						licenseTypes.LicenseTypeCategory = int.Parse(nodeId.Substring(0, nodeId.LastIndexOf("@AT")));
+						licenseTypes.Load();
+						CompList.Add(licenseTypes, m_LicenseTypesCollCompId);
+					}
 				}
 				else // Root Application Type
 					SwapView("uccTypes", PagePath + "/TradeLicenseTypesGrid.ascx", out swapCommand);

@@ -14,7 +14,7 @@ namespace Welririx.CDR.TradeLicense
 	using Welririx.UI.Web.Controls;
 	using Welririx.CDR.Security;
 	using Welririx.CDR;
-	using Welririx.CDR.Applet;
+	using CDRCommonApplet;
 
 
 	public partial class TradeProcessManagerApplet : CDRProcessManagerAppletBase

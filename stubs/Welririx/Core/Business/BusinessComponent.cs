@@ -3,33 +3,62 @@
 using System;
 using System.Collections;
 using System.Data;
+using System.Globalization;
 using System.Reflection;
 using Welririx.Core.Data;
 
 namespace Welririx.Core.Business
 {
 	/// <summary>
-	/// What every business component offers.
+	/// What every business component offers; a collection is a component too.
 	/// </summary>
 	public interface IComponent
 	{
+		bool IsLoaded { get; }
+		bool IsEffective { get; }
 		Result Add();
 		Result Update();
 		Result Delete();
+		Result Load();
 		Result LoadByKey();
+		Result LoadByID();
+		Result Clear();
+		Result SetProperty(string bind, object value);
+		Result BeginTransaction();
 		Result BeginTransaction(string name);
+		Result CommitTransaction();
 		Result CommitTransaction(string name);
+		Result RollBackTransaction();
 		Result RollBackTransaction(string name);
 	}
 
 	/// <summary>
-	/// What components and collections share: the database's transactions, which nest by name.
+	/// A component that can only be read.
 	/// </summary>
-	public abstract class Transactional
+	public interface IReadOnlyComponent
 	{
+		Result Load();
+	}
+
+	/// <summary>
+	/// What components and collections share: the database's transactions, which nest by name, and setting a
+	/// property by its bind name.
+	/// </summary>
+	public abstract class Transactional : IReadOnlyComponent
+	{
+		public Result BeginTransaction()
+		{
+			return BeginTransaction(null);
+		}
+
 		public Result BeginTransaction(string name)
 		{
 			return Database.Current.BeginTransaction(name);
+		}
+
+		public Result CommitTransaction()
+		{
+			return CommitTransaction(null);
 		}
 
 		public Result CommitTransaction(string name)
@@ -37,20 +66,61 @@ namespace Welririx.Core.Business
 			return Database.Current.CommitTransaction(name);
 		}
 
+		public Result RollBackTransaction()
+		{
+			return RollBackTransaction(null);
+		}
+
 		public Result RollBackTransaction(string name)
 		{
 			return Database.Current.RollBackTransaction(name);
+		}
+
+		public abstract Result Load();
+
+		/// <summary>
+		/// Sets the property that a bind path names ("LicenseType.LicenseTypeKey"; a leading part naming this
+		/// component's class is skipped), converting text to the property's type.
+		/// </summary>
+		public Result SetProperty(string bind, object value)
+		{
+			object oTarget = this;
+			string[] aParts = bind.Split('.');
+			for (int i = 0; i < aParts.Length - 1; i++)
+			{
+				if (i > 0 || aParts[i] != GetType().Name)
+					oTarget = Monikers.FindProperty(oTarget.GetType(), aParts[i]).GetValue(oTarget, null);
+			}
+			PropertyInfo p = Monikers.FindProperty(oTarget.GetType(), aParts[aParts.Length - 1]);
+			if (p == null || !p.CanWrite)
+				return new Result(1, ResultSeverity.Error, GetType().Name + " has no property " + bind + " to set.");
+			Type t = p.PropertyType;
+			if (value is string && ((string)value).Length == 0 && t != typeof(string))
+				value = t.IsValueType ? Activator.CreateInstance(t) : null;
+			else if (value is string && t.IsEnum)
+				value = Enum.Parse(t, (string)value, true);
+			else if (value != null && !t.IsInstanceOfType(value))
+				value = Convert.ChangeType(value, t, CultureInfo.InvariantCulture);
+			p.SetValue(oTarget, value, null);
+			return Result.Success;
 		}
 	}
 
 	/// <summary>
 	/// Base of the business components. The public properties of plain types are the table's columns; a
 	/// property whose type is a component interface is a reference column that holds the key of the row it
-	/// refers to, in the table that the interface names without its leading I.
+	/// refers to, in the table that the interface names without its leading I. A key of 1 means none: a new or
+	/// cleared component has it, and a reference to none reads as a component with it.
 	/// </summary>
 	public abstract class BusinessComponent : Transactional, IComponent
 	{
 		private Hashtable m_oValues = new Hashtable();
+		private bool m_bLoaded;
+
+		protected BusinessComponent()
+		{
+			m_oValues[KeyField] = 1;
+		}
 
 		/// <summary>
 		/// The key column; keys are given from 2 on when the row is added.
@@ -68,6 +138,40 @@ namespace Welririx.Core.Business
 			get { return new string[0]; }
 		}
 
+		public bool IsLoaded
+		{
+			get { return m_bLoaded; }
+		}
+
+		/// <summary>
+		/// Whether the component is in force today: it has no expire date, or one still to come.
+		/// </summary>
+		public bool IsEffective
+		{
+			get { return !(m_oValues["ExpireDate"] is DateTime) || (DateTime)m_oValues["ExpireDate"] > DateTime.Today; }
+		}
+
+		/// <summary>
+		/// The component's key; 1 for none.
+		/// </summary>
+		internal int Key
+		{
+			get { return m_oValues[KeyField] is int ? (int)m_oValues[KeyField] : 1; }
+		}
+
+		public object PrimaryKey
+		{
+			set { m_oValues[KeyField] = Convert.ToInt32(value); }
+		}
+
+		/// <summary>
+		/// Whether Add and Update take the component's child collections with it.
+		/// </summary>
+		public bool ProcessCollectionsRecursively
+		{
+			set { m_oValues["ProcessCollectionsRecursively"] = value; }
+		}
+
 		#region Values
 		protected string GetString(string name)
 		{
@@ -77,6 +181,11 @@ namespace Welririx.Core.Business
 		protected int GetInt(string name)
 		{
 			return m_oValues[name] == null ? 0 : (int)m_oValues[name];
+		}
+
+		protected bool GetBool(string name)
+		{
+			return m_oValues[name] != null && (bool)m_oValues[name];
 		}
 
 		protected DateTime GetDate(string name)
@@ -93,14 +202,14 @@ namespace Welririx.Core.Business
 		}
 
 		/// <summary>
-		/// The component a reference column refers to, loaded on first use; a new one when it refers to none.
+		/// The component a reference column refers to, loaded on first use; a new one (key 1) when it refers to none.
 		/// </summary>
 		protected IComponent GetReference(string name)
 		{
 			BusinessComponent oRef = m_oValues[name] as BusinessComponent;
 			if (oRef == null)
 			{
-				Type t = GetType().GetProperty(name).PropertyType;
+				Type t = Monikers.FindProperty(GetType(), name).PropertyType;
 				oRef = (BusinessComponent)Monikers.Create(t.Namespace + "." + t.Name.Substring(1));
 				if (m_oValues[name] != null)
 				{
@@ -111,6 +220,23 @@ namespace Welririx.Core.Business
 			}
 			return oRef;
 		}
+
+		/// <summary>
+		/// The collection of this component's children that the property names, loaded for this component: the
+		/// collection's filter property is set to this component's key.
+		/// </summary>
+		protected IComponentCollection GetChildren(string name, string filter)
+		{
+			IComponentCollection oChildren = m_oValues[name] as IComponentCollection;
+			if (oChildren == null)
+			{
+				Type t = Monikers.FindProperty(GetType(), name).PropertyType;
+				oChildren = (IComponentCollection)Monikers.Create(t.Namespace + "." + t.Name.Substring(1));
+				oChildren.SetProperty(filter, Key);
+				m_oValues[name] = oChildren;
+			}
+			return oChildren;
+		}
 		#endregion
 
 		#region Store
@@ -118,10 +244,17 @@ namespace Welririx.Core.Business
 		{
 			BusinessComponent oProto = (BusinessComponent)Activator.CreateInstance(type);
 			DataTable t = new DataTable(type.Name);
-			foreach (PropertyInfo p in type.GetProperties(BindingFlags.Public | BindingFlags.Instance))
+			ArrayList aProperties = new ArrayList(type.GetProperties(BindingFlags.Public | BindingFlags.Instance));
+			foreach (Type tInterface in type.GetInterfaces())
+				aProperties.AddRange(tInterface.GetProperties());
+			foreach (PropertyInfo p in aProperties)
 			{
-				if (p.PropertyType.IsInterface && typeof(IComponent).IsAssignableFrom(p.PropertyType))
+				if (p.DeclaringType == typeof(BusinessComponent) || t.Columns.Contains(p.Name))
+					continue;
+				if (p.PropertyType.IsInterface && typeof(IComponent).IsAssignableFrom(p.PropertyType) && !typeof(IComponentCollection).IsAssignableFrom(p.PropertyType))
 					t.Columns.Add(p.Name, typeof(int)).ExtendedProperties["Ref"] = p.PropertyType.Name.Substring(1);
+				else if (p.PropertyType.IsEnum)
+					t.Columns.Add(p.Name, typeof(int));
 				else if (p.PropertyType.IsPrimitive || p.PropertyType == typeof(string) || p.PropertyType == typeof(DateTime))
 					t.Columns.Add(p.Name, p.PropertyType);
 			}
@@ -140,6 +273,9 @@ namespace Welririx.Core.Business
 			m_oValues.Clear();
 			foreach (DataColumn c in row.Table.Columns)
 				m_oValues[c.ColumnName] = row.IsNull(c) ? null : row[c];
+			if (m_oValues[KeyField] == null)
+				m_oValues[KeyField] = 1;
+			m_bLoaded = true;
 		}
 
 		private DataTable Table
@@ -155,6 +291,8 @@ namespace Welririx.Core.Business
 				object o = m_oValues[c.ColumnName];
 				if (o is BusinessComponent)
 					o = ((BusinessComponent)o).m_oValues[((BusinessComponent)o).KeyField];
+				if (o is Enum)
+					o = Convert.ToInt32(o);
 				if ((o is DateTime && (DateTime)o == DateTime.MinValue) || (o is int && c.ExtendedProperties["Ref"] != null && (int)o <= 1))
 					o = null;
 				oRow[c.ColumnName] = o;
@@ -169,7 +307,10 @@ namespace Welririx.Core.Business
 			Hashtable oRow = ToRow();
 			Result result = Database.Current.Insert(Table, oRow);
 			if (result.IsSuccess)
+			{
 				m_oValues[KeyField] = oRow[KeyField];
+				m_bLoaded = true;
+			}
 			return result;
 		}
 
@@ -183,12 +324,53 @@ namespace Welririx.Core.Business
 			return Database.Current.Delete(Table, m_oValues[KeyField]);
 		}
 
+		/// <summary>
+		/// Loads by the key when one is set, else by the identifying columns.
+		/// </summary>
+		public override Result Load()
+		{
+			return m_oValues[KeyField] is int && (int)m_oValues[KeyField] > 1 ? LoadByKey() : LoadByID();
+		}
+
 		public Result LoadByKey()
 		{
-			DataRow row = Database.Current.Find(Table, m_oValues[KeyField]);
+			return Load(Database.Current.Find(Table, m_oValues[KeyField]));
+		}
+
+		/// <summary>
+		/// Loads the row whose identifying columns hold this component's values.
+		/// </summary>
+		public Result LoadByID()
+		{
+			Hashtable oRow = ToRow();
+			DataColumn[] aID = (DataColumn[])Table.ExtendedProperties["ID"];
+			foreach (DataRow row in Table.Rows)
+			{
+				bool bSame = aID.Length > 0;
+				foreach (DataColumn c in aID)
+					bSame = bSame && Database.Compare(row[c], oRow[c.ColumnName]) == 0;
+				if (bSame)
+					return Load(row);
+			}
+			return Result.NoDataFound;
+		}
+
+		private Result Load(DataRow row)
+		{
 			if (row == null)
-				return Result.NoData();
+				return Result.NoDataFound;
 			Fill(row);
+			return Result.Success;
+		}
+
+		/// <summary>
+		/// Empties the component: no values, key 1.
+		/// </summary>
+		public Result Clear()
+		{
+			m_oValues.Clear();
+			m_oValues[KeyField] = 1;
+			m_bLoaded = false;
 			return Result.Success;
 		}
 		#endregion

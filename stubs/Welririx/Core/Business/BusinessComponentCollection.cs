@@ -1,5 +1,5 @@
 // Stand-in for the Welririx platform (business-component base): a collection loads the rows of its items'
-// table that its operatives select.
+// table that its filter properties and operatives select.
 using System;
 using System.Collections;
 using System.Data;
@@ -7,27 +7,36 @@ using Welririx.Core.Data;
 
 namespace Welririx.Core.Business
 {
-	/// <summary>
-	/// What every collection of business components offers.
-	/// </summary>
-	public interface IComponentCollection : IEnumerable
+	public enum OrderByDirection
 	{
-		bool IsLoaded { get; }
-		Result Load();
-		Result Load(DBOperativeCollection operatives);
-		Result Add(IComponent component);
-		Result Remove(IComponent component);
-		Result BeginTransaction(string name);
-		Result CommitTransaction(string name);
-		Result RollBackTransaction(string name);
+		Ascend,
+		Descend
 	}
 
 	/// <summary>
-	/// Base of the collections; the items' moniker is the collection's, less "Collection".
+	/// What every collection of business components offers.
+	/// </summary>
+	public interface IComponentCollection : IComponent, IEnumerable
+	{
+		int Count { get; }
+		Result Load(DBOperativeCollection operatives);
+		Result Add(IComponent component);
+		Result Remove(IComponent component);
+		Result RemoveByKey(int key);
+		Result CopyFrom(IComponentCollection source);
+	}
+
+	/// <summary>
+	/// Base of the collections; the items' moniker is the collection's, less "Collection". A filter property of a
+	/// collection (LicenseType, ParentCategory, ...) names a column of the items' table: Load selects the rows that
+	/// hold its value, and 1 or less on a reference column selects the rows that refer to none.
 	/// </summary>
 	public abstract class BusinessComponentCollection : Transactional, IComponentCollection
 	{
 		private ArrayList m_oItems = new ArrayList();
+		private Hashtable m_oFilters = new Hashtable();
+		private string m_sOrderBy;
+		private OrderByDirection m_eDirection;
 		private bool m_bLoaded;
 
 		public bool IsLoaded
@@ -35,29 +44,106 @@ namespace Welririx.Core.Business
 			get { return m_bLoaded; }
 		}
 
-		public Result Load()
+		public bool IsEffective
+		{
+			get { return true; }
+		}
+
+		public int Count
+		{
+			get { return m_oItems.Count; }
+		}
+
+		#region Filters
+		protected int GetFilter(string column)
+		{
+			return m_oFilters[column] == null ? 0 : (int)m_oFilters[column];
+		}
+
+		protected void SetFilter(string column, int value)
+		{
+			m_oFilters[column] = value;
+		}
+
+		public void SetOrderBy(string column, OrderByDirection direction)
+		{
+			m_sOrderBy = column;
+			m_eDirection = direction;
+		}
+
+		private Type ItemType
+		{
+			get
+			{
+				string sMoniker = GetType().FullName;
+				return Monikers.FindType(sMoniker.Substring(0, sMoniker.Length - "Collection".Length), null);
+			}
+		}
+		#endregion
+
+		#region Load
+		public override Result Load()
 		{
 			return Load(null);
 		}
 
 		/// <summary>
-		/// Replaces the items with the rows that the operatives select; no data found when there are none.
+		/// Replaces the items with the rows that the filters and the operatives select; no data found when there are none.
 		/// </summary>
 		public Result Load(DBOperativeCollection operatives)
 		{
-			string sMoniker = GetType().FullName;
-			Type tItem = Monikers.FindType(sMoniker.Substring(0, sMoniker.Length - "Collection".Length), null);
+			Type tItem = ItemType;
+			DataTable oTable = Database.Current.GetTable(tItem);
+			DBOperativeCollection oWhere = new DBOperativeCollection();
+			foreach (DictionaryEntry e in m_oFilters)
+			{
+				bool bNone = oTable.Columns[(string)e.Key].ExtendedProperties["Ref"] != null && (int)e.Value <= 1;
+				oWhere.Add(new IDOperativeByCommonID("", tItem.Name + "." + e.Key, bNone ? ComparisonOperator.IsNull : ComparisonOperator.Equals, e.Value));
+			}
+			if (operatives != null)
+				oWhere.Add(new IDOpNestCollection(operatives, Concatinator.And, Concatinator.And));
 			m_oItems.Clear();
-			foreach (DataRow row in Database.Current.Select(Database.Current.GetTable(tItem), operatives))
+			foreach (DataRow row in Database.Current.Select(oTable, oWhere))
 			{
 				BusinessComponent oItem = (BusinessComponent)Activator.CreateInstance(tItem);
 				oItem.Fill(row);
 				m_oItems.Add(oItem);
 			}
+			if (m_sOrderBy != null)
+				m_oItems.Sort(new ItemOrder(m_sOrderBy, m_eDirection));
 			m_bLoaded = true;
-			return m_oItems.Count == 0 ? Result.NoData() : Result.Success;
+			return m_oItems.Count == 0 ? Result.NoDataFound : Result.Success;
 		}
 
+		public Result LoadByKey()
+		{
+			return Load();
+		}
+
+		public Result LoadByID()
+		{
+			return Load();
+		}
+
+		private class ItemOrder : IComparer
+		{
+			private string m_sColumn;
+			private int m_nSign;
+
+			internal ItemOrder(string column, OrderByDirection direction)
+			{
+				m_sColumn = column;
+				m_nSign = direction == OrderByDirection.Ascend ? 1 : -1;
+			}
+
+			public int Compare(object a, object b)
+			{
+				return m_nSign * Database.Compare(Monikers.FindProperty(a.GetType(), m_sColumn).GetValue(a, null), Monikers.FindProperty(b.GetType(), m_sColumn).GetValue(b, null));
+			}
+		}
+		#endregion
+
+		#region Items
 		public Result Add(IComponent component)
 		{
 			m_oItems.Add(component);
@@ -70,9 +156,71 @@ namespace Welririx.Core.Business
 			return Result.Success;
 		}
 
+		/// <summary>
+		/// Removes the item of that key.
+		/// </summary>
+		public Result RemoveByKey(int key)
+		{
+			foreach (BusinessComponent oItem in m_oItems)
+			{
+				if (oItem.Key == key)
+				{
+					m_oItems.Remove(oItem);
+					return Result.Success;
+				}
+			}
+			return Result.NoDataFound;
+		}
+
+		public Result CopyFrom(IComponentCollection source)
+		{
+			m_oItems.Clear();
+			foreach (IComponent o in source)
+				m_oItems.Add(o);
+			return Result.Success;
+		}
+
+		/// <summary>
+		/// Empties the collection and its filters.
+		/// </summary>
+		public Result Clear()
+		{
+			m_oItems.Clear();
+			m_oFilters.Clear();
+			m_bLoaded = false;
+			return Result.Success;
+		}
+
 		public IEnumerator GetEnumerator()
 		{
 			return m_oItems.GetEnumerator();
 		}
+		#endregion
+
+		#region The items in the store
+		public Result Add()
+		{
+			Result result = Result.Success;
+			foreach (IComponent o in m_oItems)
+				result += o.Add();
+			return result;
+		}
+
+		public Result Update()
+		{
+			Result result = Result.Success;
+			foreach (IComponent o in m_oItems)
+				result += o.Update();
+			return result;
+		}
+
+		public Result Delete()
+		{
+			Result result = Result.Success;
+			foreach (IComponent o in m_oItems)
+				result += o.Delete();
+			return result;
+		}
+		#endregion
 	}
 }

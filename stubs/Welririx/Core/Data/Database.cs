@@ -149,7 +149,7 @@ namespace Welririx.Core.Data
 		{
 			DataRow row = Find(table, values[table.PrimaryKey[0].ColumnName]);
 			if (row == null)
-				return Result.NoData();
+				return Result.NoDataFound;
 			Result result = CheckUnique(table, values, (DataColumn[])table.ExtendedProperties["ID"], row);
 			if (result.IsSuccess)
 				Write(row, values);
@@ -160,7 +160,7 @@ namespace Welririx.Core.Data
 		{
 			DataRow row = Find(table, key);
 			if (row == null)
-				return Result.NoData();
+				return Result.NoDataFound;
 			foreach (DataTable oOther in m_oData.Tables)
 			{
 				foreach (DataColumn c in oOther.Columns)

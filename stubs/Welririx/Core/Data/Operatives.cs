@@ -7,11 +7,26 @@ using System.Data;
 namespace Welririx.Core.Data
 {
 	/// <summary>
-	/// How an operative compares a column with its value.
+	/// How an operative compares a column with its value; the module's files spell some of them two ways.
 	/// </summary>
 	public enum ComparisonOperator
 	{
-		EqualsOperator
+		EqualsOperator,
+		Equals = EqualsOperator,
+		EqualsTo = EqualsOperator,
+		GreaterThan,
+		GreaterThanOrEqual,
+		GreaterThanOrEquals = GreaterThanOrEqual,
+		IsNull
+	}
+
+	/// <summary>
+	/// How an operative joins the ones before it.
+	/// </summary>
+	public enum Concatinator
+	{
+		And,
+		Or
 	}
 
 	/// <summary>
@@ -19,6 +34,8 @@ namespace Welririx.Core.Data
 	/// </summary>
 	public abstract class DBOperative
 	{
+		internal Concatinator m_eJoin = Concatinator.And;
+
 		internal abstract bool Matches(Database db, DataTable table, DataRow row);
 	}
 
@@ -39,11 +56,22 @@ namespace Welririx.Core.Data
 			m_oValue = value;
 		}
 
+		public object Value
+		{
+			get { return m_oValue; }
+		}
+
 		internal override bool Matches(Database db, DataTable table, DataRow row)
 		{
 			object oColumn = db.Resolve(table, row, m_sBind);
 			switch (m_eOperator)
 			{
+				case ComparisonOperator.IsNull:
+					return oColumn == null;
+				case ComparisonOperator.GreaterThan:
+					return oColumn != null && Database.Compare(oColumn, m_oValue) > 0;
+				case ComparisonOperator.GreaterThanOrEqual:
+					return oColumn != null && Database.Compare(oColumn, m_oValue) >= 0;
 				default:
 					return Database.Compare(oColumn, m_oValue) == 0;
 			}
@@ -51,7 +79,28 @@ namespace Welririx.Core.Data
 	}
 
 	/// <summary>
-	/// Operatives that must all hold.
+	/// Operatives in brackets: joined among themselves by the inner concatinator, to the ones before by the outer.
+	/// </summary>
+	public class IDOpNestCollection : DBOperative
+	{
+		private DBOperativeCollection m_oOperatives;
+		private Concatinator m_eInner;
+
+		public IDOpNestCollection(DBOperativeCollection operatives, Concatinator inner, Concatinator outer)
+		{
+			m_oOperatives = operatives;
+			m_eInner = inner;
+			m_eJoin = outer;
+		}
+
+		internal override bool Matches(Database db, DataTable table, DataRow row)
+		{
+			return m_oOperatives.Matches(db, table, row, m_eInner);
+		}
+	}
+
+	/// <summary>
+	/// The operatives of a where clause, each joined to the ones before it (by And unless it says Or).
 	/// </summary>
 	public class DBOperativeCollection : CollectionBase
 	{
@@ -60,14 +109,31 @@ namespace Welririx.Core.Data
 			return List.Add(operative);
 		}
 
+		public DBOperative this[int index]
+		{
+			get { return (DBOperative)List[index]; }
+		}
+
 		internal bool Matches(Database db, DataTable table, DataRow row)
 		{
-			foreach (DBOperative op in List)
+			return Matches(db, table, row, Concatinator.And);
+		}
+
+		internal bool Matches(Database db, DataTable table, DataRow row, Concatinator join)
+		{
+			bool bMatch = true;
+			for (int i = 0; i < List.Count; i++)
 			{
-				if (!op.Matches(db, table, row))
-					return false;
+				DBOperative op = (DBOperative)List[i];
+				Concatinator eJoin = op is IDOpNestCollection ? op.m_eJoin : join;
+				if (i == 0)
+					bMatch = op.Matches(db, table, row);
+				else if (eJoin == Concatinator.Or)
+					bMatch = bMatch || op.Matches(db, table, row);
+				else
+					bMatch = bMatch && op.Matches(db, table, row);
 			}
-			return true;
+			return bMatch;
 		}
 	}
 }

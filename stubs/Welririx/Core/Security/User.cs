@@ -1,4 +1,8 @@
 // Stand-in for the Welririx platform (security and data provider): the signed-in user, here always the administrator.
+using System.Data;
+using Welririx.Core.AccessControl;
+using Welririx.Core.Data;
+
 namespace Welririx.Core.Data
 {
 	/// <summary>
@@ -24,15 +28,105 @@ namespace Welririx.Core.Data
 namespace Welririx.Core.Security
 {
 	/// <summary>
-	/// The user an applet runs for.
+	/// What the platform knows of the user.
+	/// </summary>
+	public class UserInfo
+	{
+		private Provider m_oProvider = new Provider();
+
+		public Provider UsersDefaultProvider
+		{
+			get { return m_oProvider; }
+		}
+	}
+
+	/// <summary>
+	/// The user an applet runs for: the administrator, who may see and do everything, on a server where no
+	/// licence beyond the base product has been purchased.
 	/// </summary>
 	public class User
 	{
-		private Welririx.Core.Data.Provider m_oProvider = new Welririx.Core.Data.Provider();
+		internal static readonly User Current = new User();
+		private UserInfo m_oUserInfo = new UserInfo();
 
-		public Welririx.Core.Data.Provider GetProvider()
+		public string UserName
 		{
-			return m_oProvider;
+			get { return "admin"; }
+		}
+
+		public UserInfo UserInfo
+		{
+			get { return m_oUserInfo; }
+		}
+
+		public Provider GetProvider()
+		{
+			return m_oUserInfo.UsersDefaultProvider;
+		}
+
+		public bool HasAccess(int accessId)
+		{
+			return true;
+		}
+
+		/// <summary>
+		/// Whether the server's licence holds that product; the stand-in's holds none beyond the base product.
+		/// </summary>
+		public bool HasPurchasedServerLicense(string product)
+		{
+			return false;
+		}
+
+		/// <summary>
+		/// The key of the access group at that path of group names ("CDR/Trade License/License Types").
+		/// </summary>
+		public int GetGroupId(string path, ref Result result)
+		{
+			int nGroup = 1;
+			result = Result.Success;
+			foreach (string sName in path.Split('/'))
+			{
+				nGroup = FindGroup(nGroup, sName);
+				if (nGroup == 0)
+				{
+					result = new Result(2934001, ResultSeverity.Error, "No access group " + path + ".");
+					return 0;
+				}
+			}
+			return nGroup;
+		}
+
+		/// <summary>
+		/// The id of the access item at that path: the group path, then the item's name.
+		/// </summary>
+		public int GetAccessId(string path, ref Result result)
+		{
+			return GetAccessId(path.Split('/'), ref result);
+		}
+
+		public int GetAccessId(string[] path, ref Result result)
+		{
+			int nGroup = GetGroupId(string.Join("/", path, 0, path.Length - 1), ref result);
+			if (nGroup == 0)
+				return 0;
+			foreach (DataRow row in Database.Current.GetTable(typeof(AccessItem)).Rows)
+			{
+				if (Database.Compare(row["AccessGroup"], nGroup) == 0 && Database.Compare(row["AccessName"], path[path.Length - 1]) == 0)
+					return (int)row["AccessId"];
+			}
+			result = new Result(2934002, ResultSeverity.Error, "No access item " + string.Join("/", path) + ".");
+			return 0;
+		}
+
+		private static int FindGroup(int parent, string name)
+		{
+			foreach (DataRow row in Database.Current.GetTable(typeof(AccessGroup)).Rows)
+			{
+				object oParent = row["AccessGroupParent"];
+				if (Database.Compare(row["AccessGroupName"], name) == 0 && (parent <= 1 ? oParent is System.DBNull : Database.Compare(oParent, parent) == 0))
+					return (int)row["AccessGroupKey"];
+			}
+			return 0;
 		}
 	}
 }

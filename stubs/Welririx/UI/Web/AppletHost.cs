@@ -1,23 +1,28 @@
 // Stand-in for the Welririx platform (web host): it plays the browser and the page framework for one user.
 // Execute runs one command line as the user's action on the open screen and returns, a line each, what the
-// applets sent back: applets and views opened and closed, grid rows, messages, the Result.
+// applets sent back: applets and views opened and closed, commands, grid rows, messages, the Result.
 using System;
 using System.Collections;
 using System.Globalization;
 using System.Reflection;
+using System.Reflection.Emit;
 using System.Text;
 using System.Web.UI;
 using Welririx.Core;
 using Welririx.Core.Data;
 using Welririx.UI.Web.Controls;
+using Welririx.UI.Web.Events;
 
 namespace Welririx.UI.Web
 {
 	public class AppletHost
 	{
+		private static Hashtable s_oViewClasses = new Hashtable();
 		private ArrayList m_oOutput = new ArrayList();
-		private VisualApplet m_oApplet;
-		private Control m_oView;
+		private ArrayList m_oApplets = new ArrayList();
+		private VisualApplet m_oAsking;
+		private EventDelegate m_oAnswer;
+		private ArrayList m_oToLoad = new ArrayList();
 
 		/// <summary>
 		/// A new session, on a new database that holds only the seed data.
@@ -27,9 +32,15 @@ namespace Welririx.UI.Web
 			Database.Open();
 		}
 
+		private VisualApplet Active
+		{
+			get { return m_oApplets.Count == 0 ? null : (VisualApplet)m_oApplets[m_oApplets.Count - 1]; }
+		}
+
 		/// <summary>
-		/// Runs one command:
-		/// open moniker [args] | do rule [args] | show gridId |
+		/// Runs one command (see README.md):
+		/// open moniker [args] | set control value | expand tree node | select tree node | menu tree node rule |
+		/// do rule [args] | answer button | show grid-or-tree |
 		/// grid gridId add column=value ... | grid gridId update key column=value ... | grid gridId delete key
 		/// </summary>
 		public string[] Execute(string line)
@@ -37,27 +48,30 @@ namespace Welririx.UI.Web
 			string[] aWords = Split(line);
 			try
 			{
-				Result result = null;
 				if (aWords.Length == 0 || aWords[0].StartsWith("#"))
 					return new string[0];
 				else if (aWords[0] == "open")
-					result = Open(aWords[1], Rest(aWords, 2));
-				else if (m_oApplet == null)
+				{
+					while (Active != null)
+						CloseApplet(Active);
+					ShowResult(StartApplet(aWords[1], null, null, Rest(aWords, 2)));
+				}
+				else if (Active == null)
 					Say("no applet is open");
 				else if (aWords[0] == "do")
-				{
-					Post(null, null);
-					result = Invoke(aWords[1], Rest(aWords, 2));
-				}
+					ShowResult(RunEvent(Active, null, null, aWords[1], Rest(aWords, 2)));
+				else if (aWords[0] == "set")
+					((ValueControl)FindOpen(aWords[1], typeof(ValueControl))).Type(aWords[2]);
+				else if (aWords[0] == "expand" || aWords[0] == "select" || aWords[0] == "menu")
+					ShowResult(TreeAction(aWords));
+				else if (aWords[0] == "answer")
+					ShowResult(Answer(aWords[1]));
 				else if (aWords[0] == "grid")
-					result = EditGrid(FindGrid(aWords[1]), aWords[2], Rest(aWords, 3));
+					ShowResult(EditGrid((Grid)FindOpen(aWords[1], typeof(Grid)), aWords[2], Rest(aWords, 3)));
 				else if (aWords[0] == "show")
-					FindGrid(aWords[1]).m_bRefresh = true;
+					Show(FindOpen(aWords[1], typeof(Control)));
 				else
 					Say("unknown command: " + aWords[0]);
-				ShowRefreshedGrids();
-				if (result != null)
-					Say("result: " + result);
 			}
 			catch (Exception ex)
 			{
@@ -73,62 +87,219 @@ namespace Welririx.UI.Web
 			m_oOutput.Add(line);
 		}
 
-		#region Applets
-		private Result Open(string moniker, string[] args)
+		/// <summary>
+		/// After an event: the pages that it opened load (InitialLoad), then the views are shown.
+		/// </summary>
+		private void ShowResult(Result result)
 		{
-			m_oApplet = (VisualApplet)Monikers.Create(moniker);
-			m_oApplet.m_oHost = this;
-			m_oView = null;
-			Say("applet started: " + moniker);
-			Result result = m_oApplet.SetDefaultValues();
+			while (m_oToLoad.Count > 0)
+			{
+				VisualApplet oApplet = (VisualApplet)m_oToLoad[0];
+				m_oToLoad.RemoveAt(0);
+				if (m_oApplets.Contains(oApplet))
+				{
+					oApplet.RetrieveStateSettings();
+					Result r = oApplet.InitialLoad();
+					oApplet.SaveStateSettings(false);
+					result = result == null ? r : result + r;
+				}
+			}
+			ShowViews();
+			if (result != null)
+				Say("result: " + result);
+		}
+
+		#region Applets
+		/// <summary>
+		/// Starts an applet: SetDefaultValues, the InitView whose parameters take the arguments, InitialLoad.
+		/// </summary>
+		internal Result StartApplet(string moniker, VisualApplet parent, EventDelegate callback, object[] args)
+		{
+			VisualApplet oApplet = (VisualApplet)Monikers.Create(moniker);
+			oApplet.m_oHost = this;
+			oApplet.m_oParent = parent;
+			oApplet.m_oCallback = callback;
+			m_oApplets.Add(oApplet);
+			Say((parent == null ? "applet started: " : "child applet started: ") + moniker);
+			Result result = oApplet.SetDefaultValues();
 			if (result.IsSuccess)
-				result = Invoke("InitView", args);
-			if (result.IsSuccess && m_oView != null)
-				result = m_oApplet.InitialLoad();
+				result = Call(oApplet, "InitView", args);
+			m_oToLoad.Remove(oApplet);
+			if (result.IsSuccess && oApplet.m_oViews.Count > 0)
+				result = oApplet.InitialLoad();
+			oApplet.SaveStateSettings(false);
 			return result;
 		}
 
 		/// <summary>
-		/// Calls the applet's public method of that name whose parameters take the arguments.
+		/// Ends an applet and the children on top of it.
 		/// </summary>
-		private Result Invoke(string name, string[] args)
+		internal Result CloseApplet(VisualApplet applet)
 		{
-			foreach (MethodInfo m in m_oApplet.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance))
+			while (m_oApplets.Contains(applet))
 			{
-				ParameterInfo[] aParams = m.GetParameters();
-				if (m.Name != name || aParams.Length != args.Length)
-					continue;
-				object[] aValues = new object[args.Length];
-				for (int i = 0; i < args.Length; i++)
-					aValues[i] = Convert.ChangeType(args[i], aParams[i].ParameterType, CultureInfo.InvariantCulture);
-				return (Result)m.Invoke(m_oApplet, aValues);
+				VisualApplet oTop = Active;
+				if (oTop.m_oViews.Count > 0)
+					Say("view closed");
+				oTop.m_oViews.Clear();
+				oTop.CleanUpStateSettings();
+				m_oApplets.Remove(oTop);
+				Say("applet closed: " + oTop.GetType().FullName);
 			}
-			throw new MissingMethodException(m_oApplet.GetType().Name, name);
+			return Result.Success;
 		}
 
-		internal Result CloseApplet()
+		/// <summary>
+		/// Runs an event on an applet: the typed values are written back to the components they are bound to and
+		/// posted with it, the applet retrieves its state, the rule (or the action) runs, the applet saves its state.
+		/// </summary>
+		private Result RunEvent(VisualApplet applet, Grid grid, GridState state, string rule, object[] args)
 		{
-			if (m_oView != null)
-				Say("view closed");
-			Say("applet closed: " + m_oApplet.GetType().FullName);
-			m_oApplet = null;
-			m_oView = null;
-			return Result.Success;
+			WriteBack(applet);
+			Post(applet, grid, state);
+			applet.RetrieveStateSettings();
+			Result result;
+			if (rule == null)
+				result = state.AddedRows.Count > 0 ? Bind(applet, state, true) : state.UpdatedRows.Count > 0 ? Bind(applet, state, false) : applet.DeleteGridRows(state, grid.Moniker);
+			else
+				result = Call(applet, rule, args);
+			if (m_oApplets.Contains(applet))
+				applet.SaveStateSettings(false);
+			return result;
+		}
+
+		private static Result Bind(VisualApplet applet, GridState state, bool added)
+		{
+			bool bContinue;
+			return added ? applet.BindAddedGridRows(state, out bContinue) : applet.BindUpdatedGridRows(state, out bContinue);
+		}
+
+		/// <summary>
+		/// Calls the applet's public method of that name whose parameters take the values (text is converted);
+		/// a method of one params object[] takes them all. Null for a method that returns nothing.
+		/// </summary>
+		internal static Result Call(VisualApplet applet, string name, object[] values)
+		{
+			values = values == null ? new object[0] : values;
+			foreach (MethodInfo m in applet.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance))
+			{
+				ParameterInfo[] aParams = m.GetParameters();
+				if (m.Name != name)
+					continue;
+				if (aParams.Length == 1 && aParams[0].ParameterType == typeof(object[]) && aParams[0].IsDefined(typeof(ParamArrayAttribute), false))
+					return (Result)m.Invoke(applet, new object[] { values });
+				if (aParams.Length != values.Length)
+					continue;
+				object[] aValues = new object[values.Length];
+				bool bFits = true;
+				for (int i = 0; i < values.Length && bFits; i++)
+				{
+					Type t = aParams[i].ParameterType;
+					if (values[i] == null || t.IsInstanceOfType(values[i]))
+						aValues[i] = values[i];
+					else if (values[i] is string && typeof(IConvertible).IsAssignableFrom(t))
+						aValues[i] = Convert.ChangeType(values[i], t, CultureInfo.InvariantCulture);
+					else
+						bFits = false;
+					bFits = bFits && (values[i] != null || !t.IsValueType);
+				}
+				if (bFits)
+					return (Result)m.Invoke(applet, aValues);
+			}
+			throw new MissingMethodException(applet.GetType().Name, name);
+		}
+
+		/// <summary>
+		/// A child applet's values go back to its parent's callback.
+		/// </summary>
+		private Result CallBack(VisualApplet applet, EventDelegate callback, object[] values)
+		{
+			applet.RetrieveStateSettings();
+			Result result = callback(values);
+			if (m_oApplets.Contains(applet))
+				applet.SaveStateSettings(false);
+			return result;
+		}
+
+		internal void Ask(VisualApplet applet, string question, EventDelegate callback)
+		{
+			Say("message box: " + question);
+			m_oAsking = applet;
+			m_oAnswer = callback;
+		}
+
+		private Result Answer(string button)
+		{
+			if (m_oAnswer == null)
+				throw new InvalidOperationException("No message box is open.");
+			EventDelegate oAnswer = m_oAnswer;
+			m_oAnswer = null;
+			return CallBack(m_oAsking, oAnswer, new object[] { button });
 		}
 		#endregion
 
 		#region Views
 		/// <summary>
-		/// Opens the page or user control class named by the URL's file name, with its declared controls.
+		/// Opens the page that the URL names as the applet's view, or as a modal window on top of it.
 		/// </summary>
-		internal Result OpenView(string url)
+		internal Result OpenView(VisualApplet applet, string url, bool modal, string title)
+		{
+			Control oView = CreateView(url);
+			((Welririx.UI.Web.Controls.Page)oView).m_oHost = this;
+			if (!modal)
+				applet.m_oViews.Clear();
+			applet.m_oViews.Add(oView);
+			if (!m_oToLoad.Contains(applet))
+				m_oToLoad.Add(applet);
+			Say(modal ? "modal opened: " + title + " (" + url + ")" : "view opened: " + url);
+			return Result.Success;
+		}
+
+		internal Result SwapView(VisualApplet applet, string container, string url, CmdSwapView command)
+		{
+			UserControlContainer oContainer = null;
+			for (int i = applet.m_oViews.Count - 1; i >= 0 && oContainer == null; i--)
+				oContainer = Find((Control)applet.m_oViews[i], container) as UserControlContainer;
+			if (oContainer == null)
+				return new Result(1, ResultSeverity.Error, "The open view has no container " + container + ".");
+			Control oView = CreateView(url);
+			oContainer.Controls.Clear();
+			oContainer.Controls.Add(oView);
+			Say(command.ToString());
+			return Result.Success;
+		}
+
+		/// <summary>
+		/// Closes the applet's modal window and runs the rule; on the applet's own view, ends the applet and, for a
+		/// child, calls its parent back with the values.
+		/// </summary>
+		internal Result CloseModalView(VisualApplet applet, string rule, object[] values)
+		{
+			if (applet.m_oViews.Count > 1)
+			{
+				applet.m_oViews.RemoveAt(applet.m_oViews.Count - 1);
+				Say("modal closed");
+				return rule == null || rule.Length == 0 ? Result.Success : Call(applet, rule, values);
+			}
+			CloseApplet(applet);
+			if (applet.m_oParent == null || applet.m_oCallback == null)
+				return Result.Success;
+			return CallBack(applet.m_oParent, applet.m_oCallback, values);
+		}
+
+		/// <summary>
+		/// The page or user control class named by the URL's file name, with its declared controls: what the
+		/// markup and the page parser make. An abstract code-behind gets the class the parser would derive from it.
+		/// </summary>
+		private Control CreateView(string url)
 		{
 			string sName = url.Substring(url.LastIndexOf('/') + 1);
 			sName = sName.Substring(0, sName.IndexOf('.'));
-			Type t = Monikers.FindType(m_oApplet.GetType().Namespace + "." + sName, null);
+			Type t = Monikers.FindType(sName, typeof(Control));
 			if (t == null)
-				t = Monikers.FindType(sName, typeof(Control));
-			Control oView = (Control)Activator.CreateInstance(t);
+				throw new TypeLoadException("No page or user control class is found for " + url + ".");
+			Control oView = (Control)Activator.CreateInstance(ViewClass(t));
+			oView.ID = sName;
 			for (Type tLevel = t; tLevel.Assembly != typeof(Control).Assembly; tLevel = tLevel.BaseType)
 			{
 				foreach (FieldInfo f in tLevel.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
@@ -144,47 +315,208 @@ namespace Welririx.UI.Web
 			}
 			typeof(Control).GetMethod("OnInit", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(oView, new object[] { EventArgs.Empty });
 			typeof(Control).GetMethod("OnLoad", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(oView, new object[] { EventArgs.Empty });
-			m_oView = oView;
-			foreach (Grid g in Grids(m_oView, new ArrayList()))
+			foreach (Grid g in FindAll(oView, typeof(Grid), new ArrayList()))
 				g.m_bRefresh = true;
-			Say("view opened: " + url);
-			return Result.Success;
+			return oView;
 		}
 
-		private ArrayList Grids(Control parent, ArrayList found)
+		private static Type ViewClass(Type codeBehind)
+		{
+			if (!codeBehind.IsAbstract)
+				return codeBehind;
+			lock (s_oViewClasses)
+			{
+				if (!s_oViewClasses.Contains(codeBehind))
+				{
+					AssemblyBuilder oAssembly = AppDomain.CurrentDomain.DefineDynamicAssembly(new AssemblyName("Views." + codeBehind.Name), AssemblyBuilderAccess.Run);
+					TypeBuilder oType = oAssembly.DefineDynamicModule("Views").DefineType(codeBehind.Name + "_ascx", TypeAttributes.Public, codeBehind);
+					oType.DefineDefaultConstructor(MethodAttributes.Public);
+					s_oViewClasses[codeBehind] = oType.CreateType();
+				}
+				return (Type)s_oViewClasses[codeBehind];
+			}
+		}
+
+		internal static Control Find(Control parent, string id)
 		{
 			foreach (Control c in parent.Controls)
 			{
-				if (c is Grid)
+				Control oFound = c.ID == id ? c : Find(c, id);
+				if (oFound != null)
+					return oFound;
+			}
+			return null;
+		}
+
+		internal static ArrayList FindAll(Control parent, Type type, ArrayList found)
+		{
+			foreach (Control c in parent.Controls)
+			{
+				if (type.IsInstanceOfType(c))
 					found.Add(c);
-				Grids(c, found);
+				FindAll(c, type, found);
 			}
 			return found;
 		}
 
-		private Grid FindGrid(string id)
+		/// <summary>
+		/// A control of the active applet's views, the top one first.
+		/// </summary>
+		private Control FindOpen(string id, Type type)
 		{
-			Grid oGrid = m_oView == null ? null : m_oView.FindControl(id) as Grid;
-			if (oGrid == null)
-				throw new ArgumentException("The open view has no grid " + id + ".");
-			return oGrid;
+			for (int i = Active.m_oViews.Count - 1; i >= 0; i--)
+			{
+				Control c = Find((Control)Active.m_oViews[i], id);
+				if (type.IsInstanceOfType(c))
+					return c;
+			}
+			throw new ArgumentException("The open views have no " + type.Name + " " + id + ".");
 		}
 
 		/// <summary>
-		/// Posts the values of the view's controls, by their decorated names; target posts state.
+		/// A command the applet sends to the browser: shown, and applied to the open views.
 		/// </summary>
-		private void Post(Grid target, GridState state)
+		internal void Command(Command command)
 		{
-			m_oApplet.VContext.ControlValues.Clear();
-			foreach (Grid g in Grids(m_oView, new ArrayList()))
-				m_oApplet.VContext.ControlValues[g.UniqueID] = g == target ? state : new GridState(g);
+			Say(command.ToString());
+			foreach (VisualApplet a in m_oApplets)
+			{
+				foreach (Control v in a.m_oViews)
+					command.Apply(v);
+			}
+		}
+		#endregion
+
+		#region Posted values
+		/// <summary>
+		/// Writes what the user typed into bound controls back to the components they are bound to.
+		/// </summary>
+		private static void WriteBack(VisualApplet applet)
+		{
+			foreach (Control v in applet.m_oViews)
+			{
+				foreach (ValueControl c in FindAll(v, typeof(ValueControl), new ArrayList()))
+				{
+					object oComponent = c.Moniker.Length == 0 ? null : applet.CompList.GetByID(c.Moniker);
+					if (c.m_bTyped && oComponent != null && c.Bind.Length > 0)
+						SetPath(oComponent, c.Bind, c.m_oValue);
+					c.m_bTyped = false;
+				}
+			}
+		}
+
+		private static void SetPath(object target, string path, object value)
+		{
+			string[] aParts = path.Split('.');
+			for (int i = 0; i < aParts.Length - 1; i++)
+				target = Monikers.FindProperty(target.GetType(), aParts[i]).GetValue(target, null);
+			PropertyInfo p = Monikers.FindProperty(target.GetType(), aParts[aParts.Length - 1]);
+			Type t = p.PropertyType;
+			if (value is string && t.IsEnum)
+				value = Enum.Parse(t, (string)value, true);
+			else if (value is string && t != typeof(string))
+				value = ((string)value).Length == 0 ? Activator.CreateInstance(t) : Convert.ChangeType(value, t, CultureInfo.InvariantCulture);
+			p.SetValue(target, value, null);
+		}
+
+		/// <summary>
+		/// Posts the values of the applet's views, the top one last: text, bool or value of the value controls, a
+		/// TreeSelectionState of a tree, a GridState of a grid (the target grid posts the edits in state).
+		/// </summary>
+		private static void Post(VisualApplet applet, Grid target, GridState state)
+		{
+			IDictionary oValues = applet.VContext.ControlValues;
+			oValues.Clear();
+			foreach (Control v in applet.m_oViews)
+			{
+				foreach (Control c in FindAll(v, typeof(Control), new ArrayList()))
+				{
+					if (c is ValueControl)
+						oValues[c.UniqueID] = ((ValueControl)c).m_oValue;
+					else if (c is Tree)
+						oValues[c.UniqueID] = new TreeSelectionState(((Tree)c).m_sActionNodeId, ((Tree)c).m_sSelectedNodeId);
+					else if (c is Grid)
+						oValues[c.UniqueID] = c == target ? state : new GridState((Grid)c);
+				}
+			}
+		}
+
+		/// <summary>
+		/// After an event: bound controls show their properties again, and grids that are to be shown again are shown.
+		/// </summary>
+		private void ShowViews()
+		{
+			foreach (VisualApplet a in m_oApplets)
+			{
+				foreach (Control v in a.m_oViews)
+				{
+					foreach (ValueControl c in FindAll(v, typeof(ValueControl), new ArrayList()))
+					{
+						object oComponent = c.Moniker.Length == 0 ? null : a.CompList.GetByID(c.Moniker);
+						if (oComponent != null && c.Bind.Length > 0)
+							c.m_oValue = c is EditBox ? (object)Grid.Text(oComponent, c.Bind) : Grid.Value(oComponent, c.Bind);
+					}
+					foreach (Grid g in FindAll(v, typeof(Grid), new ArrayList()))
+					{
+						if (g.m_bRefresh)
+							ShowGrid(a, g);
+					}
+				}
+			}
+		}
+
+		private void Show(Control control)
+		{
+			if (control is Grid)
+				ShowGrid(Active, (Grid)control);
+			else if (control is Tree)
+				ShowTree((Tree)control, null, "  ");
+			else
+				Say(control.ID + " = " + ((ValueControl)control).m_oValue);
+		}
+		#endregion
+
+		#region Trees
+		/// <summary>
+		/// expand tree node | select tree node | menu tree node rule: the tree posts the node acted on and raises
+		/// its expand or select rule, or the rule of the node's context menu.
+		/// </summary>
+		private Result TreeAction(string[] words)
+		{
+			Tree oTree = (Tree)FindOpen(words[1], typeof(Tree));
+			TreeNodeWeb oNode = oTree.FindNode(words[2]);
+			string sRule = words[0] == "expand" ? oTree.ExpandRule : oTree.SelectRule;
+			if (words[0] == "menu")
+			{
+				sRule = null;
+				foreach (MenuCommand c in oNode.ContextMenu)
+					sRule = c.Rule == words[3] ? c.Rule : sRule;
+				if (sRule == null)
+					throw new ArgumentException("The menu of node " + oNode.ID + " has no " + words[3] + ".");
+			}
+			oTree.m_sActionNodeId = oNode.ID;
+			if (words[0] == "select")
+				oTree.m_sSelectedNodeId = oNode.ID;
+			return RunEvent(Active, null, null, sRule, new object[0]);
+		}
+
+		private void ShowTree(Tree tree, string parentId, string indent)
+		{
+			foreach (string sId in tree.m_oOrder)
+			{
+				TreeNodeWeb oNode = (TreeNodeWeb)tree.m_oNodes[sId];
+				if (oNode.m_sParentId != parentId)
+					continue;
+				Say(indent + oNode);
+				ShowTree(tree, sId, indent + "  ");
+			}
 		}
 		#endregion
 
 		#region Grids
-		private IEnumerable Items(Grid grid)
+		private IEnumerable Items(VisualApplet applet, Grid grid)
 		{
-			IEnumerable oItems = m_oApplet.CompList.GetByID(grid.Moniker) as IEnumerable;
+			IEnumerable oItems = applet.CompList.GetByID(grid.Moniker) as IEnumerable;
 			return oItems == null ? new ArrayList() : oItems;
 		}
 
@@ -200,9 +532,9 @@ namespace Welririx.UI.Web
 
 		private object FindItem(Grid grid, string key)
 		{
-			foreach (object oItem in Items(grid))
+			foreach (object oItem in Items(Active, grid))
 			{
-				if (Grid.Text(oItem, Column(grid, grid.KeyColumn)) == key)
+				if (Grid.Text(oItem, Column(grid, grid.KeyColumn).Bind) == key)
 					return oItem;
 			}
 			throw new ArgumentException("Grid " + grid.ID + " has no row " + key + ".");
@@ -221,52 +553,37 @@ namespace Welririx.UI.Web
 			}
 			GridState.GridRow oRow = new GridState.GridRow();
 			foreach (GridColumn c in grid.Columns)
-				oRow.Cells.Add(new GridState.GridCell(c, oTyped.Contains(c.ID) ? oTyped[c.ID] : (item == null ? "" : Grid.Text(item, c))));
+				oRow.Cells.Add(new GridState.GridCell(c, oTyped.Contains(c.ID) ? oTyped[c.ID] : (item == null ? "" : Grid.Text(item, c.Bind))));
 			return oRow;
 		}
 
 		private Result EditGrid(Grid grid, string action, string[] words)
 		{
 			GridState oState = new GridState(grid);
-			Post(grid, oState);
 			if (action == "add")
-			{
 				oState.AddedRows.Add(Row(grid, null, words));
-				return m_oApplet.AddGridRows(oState, grid.Moniker);
-			}
-			if (action == "update")
-			{
+			else if (action == "update")
 				oState.UpdatedRows.Add(Row(grid, FindItem(grid, words[0]), words));
-				return m_oApplet.UpdateGridRows(oState, grid.Moniker);
-			}
-			if (action == "delete")
-			{
-				oState.DeletedKeys.Add(Grid.Value(FindItem(grid, words[0]), Column(grid, grid.KeyColumn)));
-				return m_oApplet.DeleteGridRows(oState, grid.Moniker);
-			}
-			throw new ArgumentException("A grid's actions are add, update and delete.");
+			else if (action == "delete")
+				oState.DeletedKeys.Add(Grid.Value(FindItem(grid, words[0]), Column(grid, grid.KeyColumn).Bind));
+			else
+				throw new ArgumentException("A grid's actions are add, update and delete.");
+			return RunEvent(Active, grid, oState, null, null);
 		}
 
-		private void ShowRefreshedGrids()
+		private void ShowGrid(VisualApplet applet, Grid grid)
 		{
-			if (m_oView == null)
-				return;
-			foreach (Grid g in Grids(m_oView, new ArrayList()))
+			grid.m_bRefresh = false;
+			ArrayList aRows = new ArrayList();
+			foreach (object oItem in Items(applet, grid))
 			{
-				if (!g.m_bRefresh)
-					continue;
-				g.m_bRefresh = false;
-				ArrayList aRows = new ArrayList();
-				foreach (object oItem in Items(g))
-				{
-					StringBuilder sb = new StringBuilder(" ");
-					foreach (GridColumn c in g.Columns)
-						sb.Append(" " + c.ID + "=" + Grid.Text(oItem, c));
-					aRows.Add(sb.ToString());
-				}
-				Say("grid " + g.ID + ": " + aRows.Count + " row(s)");
-				m_oOutput.AddRange(aRows);
+				StringBuilder sb = new StringBuilder(" ");
+				foreach (GridColumn c in grid.Columns)
+					sb.Append(" " + c.ID + "=" + Grid.Text(oItem, c.Bind));
+				aRows.Add(sb.ToString());
 			}
+			Say("grid " + grid.ID + ": " + aRows.Count + " row(s)");
+			m_oOutput.AddRange(aRows);
 		}
 		#endregion
 

@@ -31,6 +31,8 @@ namespace Welririx.CDR.TradeLicense
 		/// </summary>
 		private void InitializeComponent()
 		{    
+			this.ebCatName.Moniker = "LicenseTypeCategory";
+			this.ebCatName.Bind = "CategoryName";
 			this.Load += new System.EventHandler(this.Page_Load);
 		}
 		#endregion

@@ -7,6 +7,11 @@ namespace Welririx.CDR.TradeLicense
 {
 	public abstract class TradeLicenseTypesGrid : System.Web.UI.UserControl
 	{
+		protected Welririx.UI.Web.Controls.Grid gLicenseTypes;
+		protected Welririx.UI.Web.Controls.GridColumn gcKey;
+		protected Welririx.UI.Web.Controls.GridColumn gcType;
+		protected Welririx.UI.Web.Controls.GridColumn gcDescription;
+
 
 		private void Page_Load(object sender, System.EventArgs e)
 		{
@@ -28,6 +33,14 @@ namespace Welririx.CDR.TradeLicense
 		/// </summary>
 		private void InitializeComponent()
 		{    
+			this.gLicenseTypes.Moniker = "LicenseTypes";
+			this.gLicenseTypes.KeyColumn = "gcKey";
+			this.gcKey.Bind = "LicenseTypeKey";
+			this.gcType.Bind = "LicenseType";
+			this.gcDescription.Bind = "Description";
+			this.gLicenseTypes.Columns.Add(this.gcKey);
+			this.gLicenseTypes.Columns.Add(this.gcType);
+			this.gLicenseTypes.Columns.Add(this.gcDescription);
 			this.Load += new System.EventHandler(this.Page_Load);
 		}
 		#endregion

@@ -6,7 +6,7 @@ namespace Welririx.CDR.TradeLicense
   using System.Web.UI.WebControls;
   using System.Web.UI.HtmlControls;
 
-  using Welririx.CDR.CDRCommonApplet;
+  using CDRCommonApplet;
   using Welririx.CDR.TradeLicense;
   using Welririx.Core;
   using Welririx.Core.Business;

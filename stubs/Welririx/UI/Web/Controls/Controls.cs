@@ -5,14 +5,74 @@ using System.Collections;
 namespace Welririx.UI.Web.Controls
 {
 	/// <summary>
-	/// Base of the applets' pages.
+	/// Base of the applets' pages: the commands that the applet adds go to the browser, in order.
 	/// </summary>
 	public class Page : System.Web.UI.Page
 	{
+		private string m_sHeaderTitle = "";
+		internal AppletHost m_oHost;
+
+		public string HeaderTitle
+		{
+			get { return m_sHeaderTitle; }
+			set { m_sHeaderTitle = value; }
+		}
+
+		public Welririx.Core.Result AddCommand(Command command)
+		{
+			m_oHost.Command(command);
+			return Welririx.Core.Result.Success;
+		}
 	}
 
+	/// <summary>
+	/// A page that shows a record's details.
+	/// </summary>
+	public class InfoViewerPage : Page
+	{
+	}
+
+	/// <summary>
+	/// The bar of a page's buttons; an item a button.
+	/// </summary>
 	public class NavigationBar : System.Web.UI.Control
 	{
+		private NavigationItemCollection m_oItems = new NavigationItemCollection();
+
+		public NavigationItemCollection Items
+		{
+			get { return m_oItems; }
+		}
+	}
+
+	public class NavigationItem
+	{
+		private int m_nViewAccessId;
+
+		/// <summary>
+		/// The access id that the user needs to see the button.
+		/// </summary>
+		public int ViewAccessId
+		{
+			get { return m_nViewAccessId; }
+			set { m_nViewAccessId = value; }
+		}
+	}
+
+	/// <summary>
+	/// The bar's buttons, as many as are asked for.
+	/// </summary>
+	public class NavigationItemCollection : CollectionBase
+	{
+		public NavigationItem this[int index]
+		{
+			get
+			{
+				while (List.Count <= index)
+					List.Add(new NavigationItem());
+				return (NavigationItem)List[index];
+			}
+		}
 	}
 
 	public class Button : System.Web.UI.Control
@@ -44,17 +104,36 @@ namespace Welririx.UI.Web.Controls
 		{
 			get { return (GridColumn)List[index]; }
 		}
+
+		public GridColumn this[string id]
+		{
+			get
+			{
+				foreach (GridColumn c in List)
+				{
+					if (c.ID == id)
+						return c;
+				}
+				return null;
+			}
+		}
 	}
 
 	/// <summary>
-	/// A grid that shows the items of the CompList collection its Moniker names, a row an item.
+	/// A grid that shows the items of the CompList collection its Moniker names, a row an item; or the rows that
+	/// the applet fills it with, cell by cell.
 	/// </summary>
 	public class Grid : System.Web.UI.Control
 	{
 		private string m_sMoniker = "";
 		private string m_sKeyColumn = "";
+		private string m_sSortColumn = "";
+		private bool m_bSortAscending;
 		private GridColumnCollection m_oColumns = new GridColumnCollection();
 		internal bool m_bRefresh;
+		internal ArrayList m_oDataRows = new ArrayList();
+		internal ArrayList m_oSelectedKeys = new ArrayList();
+		internal Hashtable m_oEditorCells = new Hashtable();
 
 		public string Moniker
 		{
@@ -76,25 +155,76 @@ namespace Welririx.UI.Web.Controls
 			get { return m_oColumns; }
 		}
 
-		/// <summary>
-		/// The value that a column shows for an item.
-		/// </summary>
-		internal static object Value(object item, GridColumn column)
+		public string SortColumn
 		{
-			foreach (string sPart in column.Bind.Split('.'))
+			get { return m_sSortColumn; }
+			set { m_sSortColumn = value; }
+		}
+
+		public bool SortAscending
+		{
+			get { return m_bSortAscending; }
+			set { m_bSortAscending = value; }
+		}
+
+		#region Rows filled by the applet
+		/// <summary>
+		/// Adds an empty row; its key is returned.
+		/// </summary>
+		public string AddRow()
+		{
+			Hashtable oRow = new Hashtable();
+			oRow[""] = "row" + (m_oDataRows.Count + 1);
+			m_oDataRows.Add(oRow);
+			m_bRefresh = true;
+			return (string)oRow[""];
+		}
+
+		public void SetCellData(string row, string column, object value)
+		{
+			foreach (Hashtable oRow in m_oDataRows)
 			{
-				System.Reflection.PropertyInfo p = item == null ? null : item.GetType().GetProperty(sPart);
+				if ((string)oRow[""] == row)
+					oRow[column] = value;
+			}
+		}
+
+		/// <summary>
+		/// Gives a cell a list to choose its value from, and the chosen value.
+		/// </summary>
+		public void SetCellValueList(string row, string column, System.Collections.Specialized.ListDictionary options, string value)
+		{
+			SetCellData(row, column, value);
+		}
+
+		public void ClearData()
+		{
+			m_oDataRows.Clear();
+			m_bRefresh = true;
+		}
+		#endregion
+
+		/// <summary>
+		/// The value at the end of a bind path from an item.
+		/// </summary>
+		internal static object Value(object item, string bind)
+		{
+			if (item is Hashtable)
+				return ((Hashtable)item)[bind];
+			foreach (string sPart in bind.Split('.'))
+			{
+				System.Reflection.PropertyInfo p = item == null ? null : Monikers.FindProperty(item.GetType(), sPart);
 				item = p == null ? null : p.GetValue(item, null);
 			}
 			return item;
 		}
 
 		/// <summary>
-		/// The text that a column shows for an item; dates without their time, no date as blank.
+		/// The text of the value at a bind path; dates without their time, no date as blank.
 		/// </summary>
-		internal static string Text(object item, GridColumn column)
+		internal static string Text(object item, string bind)
 		{
-			object o = Value(item, column);
+			object o = Value(item, bind);
 			if (o is System.DateTime)
 				return (System.DateTime)o == System.DateTime.MinValue ? "" : ((System.DateTime)o).ToString("yyyy-MM-dd");
 			return o == null ? "" : o.ToString();

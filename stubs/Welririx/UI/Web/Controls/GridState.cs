@@ -2,6 +2,7 @@
 // and deleted rows.
 using System.Collections;
 using Welririx.Core;
+using Welririx.Core.Business;
 
 namespace Welririx.UI.Web.Controls
 {
@@ -11,15 +12,48 @@ namespace Welririx.UI.Web.Controls
 		private GridRowCollection m_oAddedRows = new GridRowCollection();
 		private GridRowCollection m_oUpdatedRows = new GridRowCollection();
 		private ArrayList m_oDeletedKeys = new ArrayList();
+		private GridRowCollection m_oSelectedRows = new GridRowCollection();
+		internal object m_oSelectedKey;
 
 		internal GridState(Grid grid)
 		{
 			m_oGrid = grid;
 		}
 
+		/// <summary>
+		/// The grid's moniker: the CompList id of the collection it shows.
+		/// </summary>
+		public string Bind
+		{
+			get { return m_oGrid.Moniker; }
+		}
+
 		public GridRowCollection AddedRows
 		{
 			get { return m_oAddedRows; }
+		}
+
+		public GridRowCollection SelectedRows
+		{
+			get { return m_oSelectedRows; }
+		}
+
+		/// <summary>
+		/// The key of the first selected row; null when none is.
+		/// </summary>
+		public object SelectedKey
+		{
+			get { return m_oSelectedKey; }
+		}
+
+		public string ID
+		{
+			get { return m_oGrid.ID; }
+		}
+
+		public GridColumnCollection Columns
+		{
+			get { return m_oGrid.Columns; }
 		}
 
 		public GridRowCollection UpdatedRows
@@ -40,6 +74,64 @@ namespace Welririx.UI.Web.Controls
 			m_oGrid.m_bRefresh = true;
 			return Result.Success;
 		}
+
+		/// <summary>
+		/// The edits are taken: the state holds none.
+		/// </summary>
+		public void AcceptEdits()
+		{
+			m_oAddedRows.Clear();
+			m_oUpdatedRows.Clear();
+			m_oDeletedKeys.Clear();
+		}
+
+		/// <summary>
+		/// The item of the collection whose key is given.
+		/// </summary>
+		public Result FindSelectedComponent(int key, IComponentCollection collection, out IComponent component)
+		{
+			component = null;
+			foreach (IComponent o in collection)
+			{
+				if (((BusinessComponent)o).Key == key)
+					component = o;
+			}
+			return component == null ? Result.NoDataFound : Result.Success;
+		}
+
+		/// <summary>
+		/// Sets a cell of a row; "_EDITOR_RECORD_" is the row that the user is editing, whose cells are posted with
+		/// the next add or update.
+		/// </summary>
+		public void SetCellValue(string row, GridColumn column, object value)
+		{
+			if (row == "_EDITOR_RECORD_")
+				m_oGrid.m_oEditorCells[column.ID] = value;
+			else
+				m_oGrid.SetCellData(row, column.ID, value);
+		}
+
+		#region Rows filled by the applet
+		public string AddRow()
+		{
+			return m_oGrid.AddRow();
+		}
+
+		public void SetCellData(string row, string column, object value)
+		{
+			m_oGrid.SetCellData(row, column, value);
+		}
+
+		public void SetCellValueList(string row, string column, System.Collections.Specialized.ListDictionary options, string value)
+		{
+			m_oGrid.SetCellValueList(row, column, options, value);
+		}
+
+		public void ClearData()
+		{
+			m_oGrid.ClearData();
+		}
+		#endregion
 
 		public class GridRowCollection : CollectionBase
 		{
@@ -72,6 +164,11 @@ namespace Welririx.UI.Web.Controls
 			internal int Add(GridCell cell)
 			{
 				return List.Add(cell);
+			}
+
+			public GridCell this[int index]
+			{
+				get { return (GridCell)List[index]; }
 			}
 
 			/// <summary>

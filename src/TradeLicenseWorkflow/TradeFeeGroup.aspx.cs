@@ -1,0 +1,30 @@
+using System;
+
+namespace Welririx.CDR.TradeLicense 
+{
+	/// <summary>
+	/// The page of a fee group.
+	/// </summary>
+	public class TradeFeeGroup : Welririx.UI.Web.Controls.Page 
+	{
+		protected Welririx.UI.Web.Controls.NavigationBar nbFeeGroup;
+		protected Welririx.UI.Web.Controls.EditBox ebFeeGroup;
+
+		private void Page_Load(object sender, System.EventArgs e)
+		{
+		}
+
+		#region Web Form Designer generated code
+		override protected void OnInit(EventArgs e)
+		{
+			InitializeComponent();
+			base.OnInit(e);
+		}
+
+		private void InitializeComponent()
+		{
+			this.Load += new System.EventHandler(this.Page_Load);
+		}
+		#endregion
+	}
+}

@@ -1,0 +1,39 @@
+// Stand-in for the Welririx platform (business-component base): the list of components that an applet keeps.
+using System.Collections;
+
+namespace Welririx.Core.Business
+{
+	/// <summary>
+	/// The components an applet keeps by ID for its views.
+	/// </summary>
+	public class ApplicationComponentList
+	{
+		private Hashtable m_oItems = new Hashtable();
+
+		public void Add(object component, string id)
+		{
+			m_oItems[id] = component;
+		}
+
+		public object GetByID(string id)
+		{
+			return m_oItems[id];
+		}
+
+		public void Remove(object component, string id)
+		{
+			if (m_oItems[id] == component)
+				m_oItems.Remove(id);
+		}
+
+		public void RemoveByID(string id)
+		{
+			m_oItems.Remove(id);
+		}
+
+		public void Clear()
+		{
+			m_oItems.Clear();
+		}
+	}
+}

@@ -1,0 +1,89 @@
+// Stand-in for the Welririx platform (data layer): a query built column by column, run on the stand-in's store;
+// its answer comes as pages of rows.
+using System.Collections;
+using System.Data;
+using Welririx.Core.Data.Paging;
+
+namespace Welririx.Core.Data
+{
+	/// <summary>
+	/// A query: one table, the columns to select (paths from the table), and where-clause operatives.
+	/// </summary>
+	public class SqlBuilder
+	{
+		private string m_sTable;
+		private ArrayList m_oColumns = new ArrayList();
+		private DBOperativeCollection m_oWhere;
+
+		public SqlBuilder(Provider provider)
+		{
+		}
+
+		public void InitializeQuery()
+		{
+			m_sTable = null;
+			m_oColumns.Clear();
+			m_oWhere = null;
+		}
+
+		public void SetAllWhereOperatives(DBOperativeCollection operatives)
+		{
+			m_oWhere = operatives;
+		}
+
+		public void AddTableToQuery(string domain, string table)
+		{
+			m_sTable = table;
+		}
+
+		public void AddSelectColumn(string domain, string path)
+		{
+			m_oColumns.Add(path);
+		}
+
+		public Result ExecuteSql(out DataSetPager pager)
+		{
+			DataTable oTable = Database.Current.GetTable(m_sTable);
+			DataTablePager oAnswer = new DataTablePager();
+			foreach (string sPath in m_oColumns)
+				oAnswer.Columns.Add(sPath, typeof(object));
+			foreach (DataRow row in Database.Current.Select(oTable, m_oWhere))
+			{
+				object[] aValues = new object[m_oColumns.Count];
+				for (int i = 0; i < aValues.Length; i++)
+					aValues[i] = Database.Current.Resolve(oTable, row, (string)m_oColumns[i]);
+				oAnswer.Rows.Add(aValues);
+			}
+			pager = new DataSetPager(oAnswer);
+			return oAnswer.Rows.Count == 0 ? Result.NoDataFound : Result.Success;
+		}
+	}
+}
+
+namespace Welririx.Core.Data.Paging
+{
+	/// <summary>
+	/// A page of a query's rows.
+	/// </summary>
+	public class DataTablePager : DataTable
+	{
+	}
+
+	/// <summary>
+	/// A query's answer: a page of rows per table.
+	/// </summary>
+	public class DataSetPager
+	{
+		private DataTablePager[] m_aTables;
+
+		internal DataSetPager(DataTablePager table)
+		{
+			m_aTables = new DataTablePager[] { table };
+		}
+
+		public DataTablePager[] Tables
+		{
+			get { return m_aTables; }
+		}
+	}
+}

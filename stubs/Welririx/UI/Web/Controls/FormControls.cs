@@ -1,0 +1,133 @@
+// Stand-in for the Welririx platform (web controls): the input and layout controls that the module's pages
+// declare. A control whose Moniker names a CompList component and whose Bind names a property shows that
+// property; what the user types into it is posted with the next event and written back to the property.
+using System;
+using System.Collections;
+
+namespace Welririx.UI.Web.Controls
+{
+	/// <summary>
+	/// A control that holds a value: the text of an edit box, the bool of a check box, the value of a drop-down.
+	/// </summary>
+	public class ValueControl : System.Web.UI.Control
+	{
+		private string m_sMoniker = "";
+		private string m_sBind = "";
+		private bool m_bEnabled = true;
+		internal object m_oValue;
+		internal bool m_bTyped;
+
+		public string Moniker
+		{
+			get { return m_sMoniker; }
+			set { m_sMoniker = value; }
+		}
+
+		public string Bind
+		{
+			get { return m_sBind; }
+			set { m_sBind = value; }
+		}
+
+		public bool Enabled
+		{
+			get { return m_bEnabled; }
+			set { m_bEnabled = value; }
+		}
+
+		/// <summary>
+		/// The value that the user gives the control, as typed.
+		/// </summary>
+		internal virtual void Type(string text)
+		{
+			m_oValue = text;
+			m_bTyped = true;
+		}
+	}
+
+	public class EditBox : ValueControl
+	{
+		private bool m_bRequired;
+
+		public event EventHandler TextChanged;
+
+		public bool Required
+		{
+			get { return m_bRequired; }
+			set { m_bRequired = value; }
+		}
+
+		public string Text
+		{
+			get { return m_oValue == null ? "" : m_oValue.ToString(); }
+			set { m_oValue = value; }
+		}
+	}
+
+	public class CheckBox : ValueControl
+	{
+		internal override void Type(string text)
+		{
+			m_oValue = bool.Parse(text);
+			m_bTyped = true;
+		}
+	}
+
+	public class DropDownItem
+	{
+		private string m_sID = "";
+		private string m_sText = "";
+		private string m_sValue = "";
+
+		public string ID
+		{
+			get { return m_sID; }
+			set { m_sID = value; }
+		}
+
+		public string Text
+		{
+			get { return m_sText; }
+			set { m_sText = value; }
+		}
+
+		public string Value
+		{
+			get { return m_sValue; }
+			set { m_sValue = value; }
+		}
+	}
+
+	public class DropDownBox : ValueControl
+	{
+		internal ArrayList m_oItems = new ArrayList();
+
+		public void AddItem(DropDownItem item)
+		{
+			m_oItems.Add(item);
+		}
+	}
+
+	public class Label : System.Web.UI.Control
+	{
+	}
+
+	public class HTMLComments : ValueControl
+	{
+	}
+
+	public class GroupBox : System.Web.UI.Control
+	{
+	}
+
+	public class Splitter : System.Web.UI.Control
+	{
+	}
+
+	/// <summary>
+	/// The place on a page that a user control is swapped into.
+	/// </summary>
+	public class UserControlContainer : System.Web.UI.Control
+	{
+	}
+}
