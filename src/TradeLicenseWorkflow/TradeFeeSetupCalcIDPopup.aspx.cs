@@ -5,6 +5,7 @@ namespace Welririx.CDR.TradeLicense
 	public class TradeFeeSetupCalcIDPopup : Welririx.UI.Web.Controls.Page 
 	{
 		protected Welririx.UI.Web.Controls.GridColumn intName;
+		protected Welririx.UI.Web.Controls.GridColumn dispName;
 		protected Welririx.UI.Web.Controls.NavigationBar PageNavBar;
 		protected Welririx.UI.Web.Controls.Button button1;
 		protected Welririx.UI.Web.Controls.Button button2;
@@ -35,6 +36,12 @@ namespace Welririx.CDR.TradeLicense
 		/// </summary>
 		private void InitializeComponent()
 		{    
+			this.CalcGrid.Moniker = "Formulas";
+			this.CalcGrid.KeyColumn = "intName";
+			this.intName.Bind = "HandlerKey";
+			this.dispName.Bind = "HandlerDisplayName";
+			this.CalcGrid.Columns.Add(this.intName);
+			this.CalcGrid.Columns.Add(this.dispName);
 			this.Load += new System.EventHandler(this.Page_Load);
 		}
 		#endregion

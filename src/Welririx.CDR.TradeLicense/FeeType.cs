@@ -73,4 +73,22 @@ namespace Welririx.CDR.TradeLicense
 		string Description { get; }
 		Result GetFeeGroupsByLicenseType(ref DataSet groups, string licenseTypeKey);
 	}
+
+	/// <summary>
+	/// Summary description for FeeTypeCollection.
+	/// </summary>
+	public class FeeTypeCollection : BusinessComponentCollection, IFeeTypeCollection
+	{
+		public int LicenseType
+		{
+			get { return GetFilter("LicenseType"); }
+			set { SetFilter("LicenseType", value); }
+		}
+
+		public int AddOnProcessState
+		{
+			get { return GetFilter("AddOnProcessState"); }
+			set { SetFilter("AddOnProcessState", value); }
+		}
+	}
 }

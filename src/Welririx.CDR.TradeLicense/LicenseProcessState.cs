@@ -45,4 +45,149 @@ namespace Welririx.CDR.TradeLicense
 	{
 		void SetOrderBy(string column, OrderByDirection direction);
 	}
+
+	/// <summary>
+	/// Summary description for LicenseProcessState: a milestone's code is unique within its license type.
+	/// </summary>
+	public class LicenseProcessState : BusinessComponent, ILicenseProcessState
+	{
+		protected override string KeyField
+		{
+			get { return "ProcessStateKey"; }
+		}
+
+		protected override string[] IDFields
+		{
+			get { return new string[] { "LicenseType", "Code" }; }
+		}
+
+		#region Columns
+		public int ProcessStateKey
+		{
+			get { return GetInt("ProcessStateKey"); }
+			set { SetValue("ProcessStateKey", value); }
+		}
+
+		public string Code
+		{
+			get { return GetString("Code"); }
+			set { SetValue("Code", value); }
+		}
+
+		public int DisplayOrder
+		{
+			get { return GetInt("DisplayOrder"); }
+			set { SetValue("DisplayOrder", value); }
+		}
+
+		public bool IsInitialProcessState
+		{
+			get { return GetBool("IsInitialProcessState"); }
+			set { SetValue("IsInitialProcessState", value); }
+		}
+
+		public bool IsCompletedProcessState
+		{
+			get { return GetBool("IsCompletedProcessState"); }
+			set { SetValue("IsCompletedProcessState", value); }
+		}
+
+		public DateTime ExpireDate
+		{
+			get { return GetDate("ExpireDate"); }
+			set { SetValue("ExpireDate", value); }
+		}
+
+		public string AddedBy
+		{
+			get { return GetString("AddedBy"); }
+			set { SetValue("AddedBy", value); }
+		}
+
+		public DateTime AddedDateTime
+		{
+			get { return GetDate("AddedDateTime"); }
+			set { SetValue("AddedDateTime", value); }
+		}
+
+		public ILicenseType LicenseType
+		{
+			get { return (ILicenseType)GetReference("LicenseType"); }
+			set { SetValue("LicenseType", value); }
+		}
+
+		public ILicenseProcessState DefaultNextState
+		{
+			get { return (ILicenseProcessState)GetReference("DefaultNextState"); }
+			set { SetValue("DefaultNextState", value); }
+		}
+
+		public IEventHandler NextStateFormula
+		{
+			get { return (IEventHandler)GetReference("NextStateFormula"); }
+		}
+
+		public ITradeStatusCode TradeStatus
+		{
+			get { return (ITradeStatusCode)GetReference("TradeStatus"); }
+		}
+		#endregion
+
+		#region Children
+		public IProcessStateStatusCheckCollection ProcessStateStatusChecks
+		{
+			get { return (IProcessStateStatusCheckCollection)GetChildren("ProcessStateStatusChecks", "ProcessState"); }
+		}
+
+		public IReviewTypeCollection ReviewTypes
+		{
+			get { return (IReviewTypeCollection)GetChildren("ReviewTypes", "AddOnProcessState"); }
+		}
+
+		public IInspectionTypeCollection TradeInspectionTypes
+		{
+			get { return (IInspectionTypeCollection)GetChildren("TradeInspectionTypes", "AddOnProcessState"); }
+		}
+
+		/// <summary>
+		/// The constraints of the milestone.
+		/// </summary>
+		public IConstraintCollection Constraints
+		{
+			get { return (IConstraintCollection)GetChildren("Constraints", "Milestone"); }
+		}
+		#endregion
+
+		/// <summary>
+		/// Gives the milestone the constraints of its license type, with their settings.
+		/// </summary>
+		public Result AddConstraints()
+		{
+			Result result = Result.Success;
+			IConstraintCollection oTypeConstraints = LicenseType.Constraints;
+			oTypeConstraints.Load();
+			foreach (IConstraint oTypeConstraint in oTypeConstraints)
+			{
+				Constraint oConstraint = new Constraint();
+				oConstraint.ConstraintName = oTypeConstraint.ConstraintName;
+				oConstraint.ConstraintControlType = oTypeConstraint.ConstraintControlType;
+				oConstraint.Setting = oTypeConstraint.Setting;
+				oConstraint.Milestone = this;
+				result += Constraints.Add(oConstraint);
+			}
+			return result;
+		}
+	}
+
+	/// <summary>
+	/// Summary description for LicenseProcessStateCollection.
+	/// </summary>
+	public class LicenseProcessStateCollection : BusinessComponentCollection, ILicenseProcessStateCollection
+	{
+		public int LicenseType
+		{
+			get { return GetFilter("LicenseType"); }
+			set { SetFilter("LicenseType", value); }
+		}
+	}
 }

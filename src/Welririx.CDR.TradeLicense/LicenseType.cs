@@ -86,6 +86,15 @@ namespace Welririx.CDR.TradeLicense
 			set { SetValue("Description", value); }
 		}
 
+		/// <summary>
+		/// What the numbers of the license type's licenses start with.
+		/// </summary>
+		public string NumberPrefix
+		{
+			get { return GetString("NumberPrefix"); }
+			set { SetValue("NumberPrefix", value); }
+		}
+
 		public int BillTypeKey
 		{
 			get { return GetInt("BillTypeKey"); }
@@ -96,6 +105,12 @@ namespace Welririx.CDR.TradeLicense
 		{
 			get { return GetDate("EffectiveDate"); }
 			set { SetValue("EffectiveDate", value); }
+		}
+
+		public DateTime ExpireDate
+		{
+			get { return GetDate("ExpireDate"); }
+			set { SetValue("ExpireDate", value); }
 		}
 
 		public CDRRespAccountHolder RespAccountHolder
@@ -179,24 +194,73 @@ namespace Welririx.CDR.TradeLicense
 		#endregion
 
 		#region Rules
+		/// <summary>
+		/// Gives a new license type the status codes in force: its licenses may have any of them.
+		/// </summary>
 		public Result AddStatusCodes()
 		{
-			throw new NotImplementedException();
+			Result result = Result.Success;
+			TradeStatusCodeCollection oCodes = new TradeStatusCodeCollection();
+			oCodes.Load();
+			foreach (TradeStatusCode oCode in oCodes)
+			{
+				if (!oCode.IsEffective)
+					continue;
+				StatusCodeLink oLink = new StatusCodeLink();
+				oLink.LicenseTypeKey = this;
+				oLink.TradeStatusCode = oCode;
+				result += StatusCodes.Add(oLink);
+			}
+			return result;
 		}
 
+		/// <summary>
+		/// Gives a new license type a constraint on each control that constraints govern, default available.
+		/// </summary>
 		public Result AddConstraints()
 		{
-			throw new NotImplementedException();
+			Result result = Result.Success;
+			foreach (CDRConstraintControlEnum eControl in Enum.GetValues(typeof(CDRConstraintControlEnum)))
+			{
+				Constraint oConstraint = new Constraint();
+				oConstraint.ConstraintName = eControl.ToString();
+				oConstraint.ConstraintControlType = eControl;
+				oConstraint.Setting = CDRConstraintsEnum.DefaultAvailable;
+				oConstraint.LicenseTypeKey = this;
+				result += Constraints.Add(oConstraint);
+			}
+			return result;
 		}
 
+		/// <summary>
+		/// Whether the license type has an initial milestone; its code goes in the argument.
+		/// </summary>
 		public bool CheckInitialState(ref string code)
 		{
-			throw new NotImplementedException();
+			LicenseProcessStates.Load();
+			foreach (ILicenseProcessState oState in LicenseProcessStates)
+			{
+				if (oState.IsInitialProcessState)
+				{
+					code = oState.Code;
+					return true;
+				}
+			}
+			return false;
 		}
 
+		/// <summary>
+		/// A milestone's status code must be one of the license type's status codes.
+		/// </summary>
 		public Result ValidateStatusCode(ITradeStatusCode status)
 		{
-			throw new NotImplementedException();
+			StatusCodes.Load();
+			foreach (IStatusCodeLink oLink in StatusCodes)
+			{
+				if (string.Compare(oLink.TradeStatusCode.Code, status.Code, true) == 0)
+					return Result.Success;
+			}
+			return new Result(100, ResultSeverity.Error, "Status code " + status.Code + " is not a status code of this license type.");
 		}
 
 		public Result CloneLicenseType(CloningRule rule, ref IComponent clone)

@@ -60,4 +60,91 @@ namespace Welririx.CDR.TradeLicense
 	{
 		Result LoadByAppType(int licenseTypeKey);
 	}
+
+	/// <summary>
+	/// Summary description for ReviewType: a review type's code is unique within its license type.
+	/// </summary>
+	public class ReviewType : BusinessComponent, IReviewType
+	{
+		protected override string[] IDFields
+		{
+			get { return new string[] { "LicenseType", "Code" }; }
+		}
+
+		public int ReviewTypeKey
+		{
+			get { return GetInt("ReviewTypeKey"); }
+			set { SetValue("ReviewTypeKey", value); }
+		}
+
+		public string Code
+		{
+			get { return GetString("Code"); }
+			set { SetValue("Code", value); }
+		}
+
+		public string Description
+		{
+			get { return GetString("Description"); }
+			set { SetValue("Description", value); }
+		}
+
+		public ILicenseType LicenseType
+		{
+			get { return (ILicenseType)GetReference("LicenseType"); }
+			set { SetValue("LicenseType", value); }
+		}
+
+		public ILicenseProcessState AddOnProcessState
+		{
+			get { return (ILicenseProcessState)GetReference("AddOnProcessState"); }
+		}
+
+		public IEventHandler AddOnConditionFormula
+		{
+			get { return (IEventHandler)GetReference("AddOnConditionFormula"); }
+		}
+
+		public IEventHandler AssignmentGroupFormula
+		{
+			get { return (IEventHandler)GetReference("AssignmentGroupFormula"); }
+		}
+
+		public IReviewDetailTypeCollection ReviewDetailTypes
+		{
+			get { return (IReviewDetailTypeCollection)GetChildren("ReviewDetailTypes", "ReviewType"); }
+		}
+
+		public DateTime ExpireDate
+		{
+			get { return GetDate("ExpireDate"); }
+			set { SetValue("ExpireDate", value); }
+		}
+
+		/// <summary>
+		/// Finds the review type of this code in this license type; no data found when it has none.
+		/// </summary>
+		public Result ValidateReviewType()
+		{
+			return LoadByID();
+		}
+	}
+
+	/// <summary>
+	/// Summary description for ReviewTypeCollection.
+	/// </summary>
+	public class ReviewTypeCollection : BusinessComponentCollection, IReviewTypeCollection
+	{
+		public int LicenseType
+		{
+			get { return GetFilter("LicenseType"); }
+			set { SetFilter("LicenseType", value); }
+		}
+
+		public int AddOnProcessState
+		{
+			get { return GetFilter("AddOnProcessState"); }
+			set { SetFilter("AddOnProcessState", value); }
+		}
+	}
 }

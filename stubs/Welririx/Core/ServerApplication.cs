@@ -60,11 +60,16 @@ namespace Welririx.Core
 	public static class EnumerationUtil
 	{
 		/// <summary>
-		/// The member of the enum that the text names.
+		/// The member of the enum that the text names; the enum's default when the text names none.
 		/// </summary>
 		public static T GetValue<T>(string text)
 		{
-			return (T)Enum.Parse(typeof(T), text, true);
+			foreach (string sName in Enum.GetNames(typeof(T)))
+			{
+				if (string.Compare(sName, text, true) == 0)
+					return (T)Enum.Parse(typeof(T), sName);
+			}
+			return default(T);
 		}
 	}
 

@@ -222,19 +222,22 @@ namespace Welririx.Core.Business
 		}
 
 		/// <summary>
-		/// The collection of this component's children that the property names, loaded for this component: the
-		/// collection's filter property is set to this component's key.
+		/// The collection of this component's children that the property names: its filter property is set to this
+		/// component's key, and it is loaded on first use when this component is stored.
 		/// </summary>
 		protected IComponentCollection GetChildren(string name, string filter)
 		{
 			IComponentCollection oChildren = m_oValues[name] as IComponentCollection;
-			if (oChildren == null)
+			bool bNew = oChildren == null;
+			if (bNew)
 			{
 				Type t = Monikers.FindProperty(GetType(), name).PropertyType;
 				oChildren = (IComponentCollection)Monikers.Create(t.Namespace + "." + t.Name.Substring(1));
-				oChildren.SetProperty(filter, Key);
 				m_oValues[name] = oChildren;
 			}
+			oChildren.SetProperty(filter, Key);
+			if (bNew && Key > 1)
+				oChildren.Load();
 			return oChildren;
 		}
 		#endregion
@@ -302,6 +305,9 @@ namespace Welririx.Core.Business
 		#endregion
 
 		#region IComponent
+		/// <summary>
+		/// Adds the row; with ProcessCollectionsRecursively, then the items of the child collections it holds.
+		/// </summary>
 		public Result Add()
 		{
 			Hashtable oRow = ToRow();
@@ -311,6 +317,14 @@ namespace Welririx.Core.Business
 				m_oValues[KeyField] = oRow[KeyField];
 				m_bLoaded = true;
 			}
+			if (result.IsSuccess && GetBool("ProcessCollectionsRecursively"))
+			{
+				foreach (object o in new ArrayList(m_oValues.Values))
+				{
+					if (o is IComponentCollection && result.IsSuccess)
+						result = ((IComponentCollection)o).Add();
+				}
+			}
 			return result;
 		}
 
@@ -319,9 +333,28 @@ namespace Welririx.Core.Business
 			return Database.Current.Update(Table, ToRow());
 		}
 
+		/// <summary>
+		/// Deletes the row with its children: the items of its child collections, each with its own children.
+		/// A child collection whose class the server has not got has no rows.
+		/// </summary>
 		public Result Delete()
 		{
-			return Database.Current.Delete(Table, m_oValues[KeyField]);
+			Result result = Result.Success;
+			foreach (PropertyInfo p in GetType().GetProperties())
+			{
+				string sCollection = p.PropertyType.Namespace + "." + p.PropertyType.Name.Substring(1);
+				if (!typeof(IComponentCollection).IsAssignableFrom(p.PropertyType) || Monikers.FindType(sCollection, null) == null ||
+					Monikers.FindType(sCollection.Substring(0, sCollection.Length - "Collection".Length), null) == null)
+					continue;
+				IComponentCollection oChildren = (IComponentCollection)p.GetValue(this, null);
+				oChildren.Load();
+				foreach (IComponent o in oChildren)
+				{
+					if (result.IsSuccess)
+						result = o.Delete();
+				}
+			}
+			return result.IsSuccess ? Database.Current.Delete(Table, m_oValues[KeyField]) : result;
 		}
 
 		/// <summary>

@@ -39,9 +39,10 @@ namespace Welririx.UI.Web
 
 		/// <summary>
 		/// Runs one command (see README.md):
-		/// open moniker [args] | set control value | expand tree node | select tree node | menu tree node rule |
-		/// do rule [args] | answer button | show grid-or-tree |
-		/// grid gridId add column=value ... | grid gridId update key column=value ... | grid gridId delete key
+		/// open moniker [args] | set control value | lookup control | close | expand tree node | select tree node |
+		/// menu tree node rule | do rule [args] | answer button | show grid-or-tree-or-control |
+		/// grid gridId add column=value ... | grid gridId update key column=value ... | grid gridId delete key |
+		/// grid gridId select key
 		/// </summary>
 		public string[] Execute(string line)
 		{
@@ -62,6 +63,10 @@ namespace Welririx.UI.Web
 					ShowResult(RunEvent(Active, null, null, aWords[1], Rest(aWords, 2)));
 				else if (aWords[0] == "set")
 					((ValueControl)FindOpen(aWords[1], typeof(ValueControl))).Type(aWords[2]);
+				else if (aWords[0] == "lookup")
+					ShowResult(Lookup((EditBox)FindOpen(aWords[1], typeof(EditBox))));
+				else if (aWords[0] == "close")
+					ShowResult(CloseWindow(Active));
 				else if (aWords[0] == "expand" || aWords[0] == "select" || aWords[0] == "menu")
 					ShowResult(TreeAction(aWords));
 				else if (aWords[0] == "answer")
@@ -155,8 +160,14 @@ namespace Welririx.UI.Web
 		/// </summary>
 		private Result RunEvent(VisualApplet applet, Grid grid, GridState state, string rule, object[] args)
 		{
+			return RunEvent(applet, grid, state, rule, args, "");
+		}
+
+		private Result RunEvent(VisualApplet applet, Grid grid, GridState state, string rule, object[] args, string source)
+		{
 			WriteBack(applet);
 			Post(applet, grid, state);
+			applet.VContext.m_sSourceID = source;
 			applet.RetrieveStateSettings();
 			Result result;
 			if (rule == null)
@@ -221,6 +232,26 @@ namespace Welririx.UI.Web
 			return result;
 		}
 
+		/// <summary>
+		/// The lookup button of an edit box: raises the box's lookup rule, with the box as the event's source.
+		/// </summary>
+		private Result Lookup(EditBox box)
+		{
+			if (box.LookupRule.Length == 0)
+				throw new ArgumentException(box.ID + " has no lookup.");
+			return RunEvent(Active, null, null, box.LookupRule, new object[0], box.UniqueID);
+		}
+
+		/// <summary>
+		/// The user closes the window on top: a modal window of the applet, or the child applet's own (a cancel).
+		/// </summary>
+		private Result CloseWindow(VisualApplet applet)
+		{
+			if (applet.m_oViews.Count > 1 || applet.m_oParent == null)
+				return CloseModalView(applet, null, new object[0]);
+			return CloseChild(applet, new object[0]);
+		}
+
 		internal void Ask(VisualApplet applet, string question, EventDelegate callback)
 		{
 			Say("message box: " + question);
@@ -270,8 +301,8 @@ namespace Welririx.UI.Web
 		}
 
 		/// <summary>
-		/// Closes the applet's modal window and runs the rule; on the applet's own view, ends the applet and, for a
-		/// child, calls its parent back with the values.
+		/// Closes the applet's modal window and runs the rule (an applet with no modal window open runs the rule);
+		/// on a child applet's own window, ends the child and calls its parent back with the values.
 		/// </summary>
 		internal Result CloseModalView(VisualApplet applet, string rule, object[] values)
 		{
@@ -281,6 +312,16 @@ namespace Welririx.UI.Web
 				Say("modal closed");
 				return rule == null || rule.Length == 0 ? Result.Success : Call(applet, rule, values);
 			}
+			if (applet.m_oParent == null)
+				return rule == null || rule.Length == 0 ? Result.Success : Call(applet, rule, values);
+			return CloseChild(applet, values);
+		}
+
+		/// <summary>
+		/// Ends an applet; a child's values go to its parent's callback.
+		/// </summary>
+		internal Result CloseChild(VisualApplet applet, object[] values)
+		{
 			CloseApplet(applet);
 			if (applet.m_oParent == null || applet.m_oCallback == null)
 				return Result.Success;
@@ -431,18 +472,21 @@ namespace Welririx.UI.Web
 			{
 				foreach (Control c in FindAll(v, typeof(Control), new ArrayList()))
 				{
-					if (c is ValueControl)
+					if (c is EditBox)
+						oValues[c.UniqueID] = ((EditBox)c).Text;
+					else if (c is ValueControl)
 						oValues[c.UniqueID] = ((ValueControl)c).m_oValue;
 					else if (c is Tree)
 						oValues[c.UniqueID] = new TreeSelectionState(((Tree)c).m_sActionNodeId, ((Tree)c).m_sSelectedNodeId);
 					else if (c is Grid)
-						oValues[c.UniqueID] = c == target ? state : new GridState((Grid)c);
+						oValues[c.UniqueID] = c == target ? state : Selection(applet, (Grid)c);
 				}
 			}
 		}
 
 		/// <summary>
-		/// After an event: bound controls show their properties again, and grids that are to be shown again are shown.
+		/// After an event: bound controls show their properties again (but for the values the applet set), and
+		/// grids that are to be shown again are shown.
 		/// </summary>
 		private void ShowViews()
 		{
@@ -453,8 +497,9 @@ namespace Welririx.UI.Web
 					foreach (ValueControl c in FindAll(v, typeof(ValueControl), new ArrayList()))
 					{
 						object oComponent = c.Moniker.Length == 0 ? null : a.CompList.GetByID(c.Moniker);
-						if (oComponent != null && c.Bind.Length > 0)
+						if (oComponent != null && c.Bind.Length > 0 && !c.m_bSet)
 							c.m_oValue = c is EditBox ? (object)Grid.Text(oComponent, c.Bind) : Grid.Value(oComponent, c.Bind);
+						c.m_bSet = false;
 					}
 					foreach (Grid g in FindAll(v, typeof(Grid), new ArrayList()))
 					{
@@ -472,7 +517,7 @@ namespace Welririx.UI.Web
 			else if (control is Tree)
 				ShowTree((Tree)control, null, "  ");
 			else
-				Say(control.ID + " = " + ((ValueControl)control).m_oValue);
+				Say(control.ID + " = " + ((ValueControl)control).m_oValue + (control.Visible ? "" : " (hidden)"));
 		}
 		#endregion
 
@@ -514,13 +559,55 @@ namespace Welririx.UI.Web
 		#endregion
 
 		#region Grids
-		private IEnumerable Items(VisualApplet applet, Grid grid)
+		/// <summary>
+		/// A grid's rows: the items of the CompList collection it is bound to, or the rows filled into it.
+		/// </summary>
+		private static IEnumerable Items(VisualApplet applet, Grid grid)
 		{
 			IEnumerable oItems = applet.CompList.GetByID(grid.Moniker) as IEnumerable;
-			return oItems == null ? new ArrayList() : oItems;
+			return grid.m_oDataRows.Count > 0 || oItems == null ? grid.m_oDataRows : oItems;
 		}
 
-		private GridColumn Column(Grid grid, string id)
+		/// <summary>
+		/// The value of a row's cell: a filled row holds it by the column's ID, an item at the column's bind path.
+		/// </summary>
+		private static object Cell(object item, GridColumn column)
+		{
+			return item is Hashtable ? ((Hashtable)item)[column.ID] : Grid.Value(item, column.Bind);
+		}
+
+		private static string CellText(object item, GridColumn column)
+		{
+			return Grid.Format(Cell(item, column));
+		}
+
+		/// <summary>
+		/// What a grid posts when it is not edited: the rows the user selected.
+		/// </summary>
+		private static GridState Selection(VisualApplet applet, Grid grid)
+		{
+			GridState oState = new GridState(grid);
+			foreach (object oItem in Items(applet, grid))
+			{
+				string sKey = CellText(oItem, KeyColumn(grid));
+				if (!grid.m_oSelectedKeys.Contains(sKey))
+					continue;
+				GridState.GridRow oRow = new GridState.GridRow();
+				foreach (GridColumn c in grid.Columns)
+					oRow.Cells.Add(new GridState.GridCell(c, Cell(oItem, c)));
+				oState.SelectedRows.Add(oRow);
+				if (oState.m_oSelectedKey == null)
+					oState.m_oSelectedKey = Cell(oItem, KeyColumn(grid));
+			}
+			return oState;
+		}
+
+		private static GridColumn KeyColumn(Grid grid)
+		{
+			return Column(grid, grid.KeyColumn);
+		}
+
+		private static GridColumn Column(Grid grid, string id)
 		{
 			foreach (GridColumn c in grid.Columns)
 			{
@@ -534,7 +621,7 @@ namespace Welririx.UI.Web
 		{
 			foreach (object oItem in Items(Active, grid))
 			{
-				if (Grid.Text(oItem, Column(grid, grid.KeyColumn).Bind) == key)
+				if (CellText(oItem, KeyColumn(grid)) == key)
 					return oItem;
 			}
 			throw new ArgumentException("Grid " + grid.ID + " has no row " + key + ".");
@@ -553,7 +640,13 @@ namespace Welririx.UI.Web
 			}
 			GridState.GridRow oRow = new GridState.GridRow();
 			foreach (GridColumn c in grid.Columns)
-				oRow.Cells.Add(new GridState.GridCell(c, oTyped.Contains(c.ID) ? oTyped[c.ID] : (item == null ? "" : Grid.Text(item, c.Bind))));
+			{
+				object oValue = item == null ? "" : CellText(item, c);
+				if (grid.m_oEditorCells.Contains(c.ID))
+					oValue = grid.m_oEditorCells[c.ID];
+				oRow.Cells.Add(new GridState.GridCell(c, oTyped.Contains(c.ID) ? oTyped[c.ID] : oValue));
+			}
+			grid.m_oEditorCells.Clear();
 			return oRow;
 		}
 
@@ -565,9 +658,17 @@ namespace Welririx.UI.Web
 			else if (action == "update")
 				oState.UpdatedRows.Add(Row(grid, FindItem(grid, words[0]), words));
 			else if (action == "delete")
-				oState.DeletedKeys.Add(Grid.Value(FindItem(grid, words[0]), Column(grid, grid.KeyColumn).Bind));
+				oState.DeletedKeys.Add(Cell(FindItem(grid, words[0]), KeyColumn(grid)));
+			else if (action == "select")
+			{
+				FindItem(grid, words[0]);
+				grid.m_oSelectedKeys.Clear();
+				grid.m_oSelectedKeys.Add(words[0]);
+				Say("grid " + grid.ID + ": row " + words[0] + " selected");
+				return null;
+			}
 			else
-				throw new ArgumentException("A grid's actions are add, update and delete.");
+				throw new ArgumentException("A grid's actions are add, update, delete and select.");
 			return RunEvent(Active, grid, oState, null, null);
 		}
 
@@ -579,7 +680,7 @@ namespace Welririx.UI.Web
 			{
 				StringBuilder sb = new StringBuilder(" ");
 				foreach (GridColumn c in grid.Columns)
-					sb.Append(" " + c.ID + "=" + Grid.Text(oItem, c.Bind));
+					sb.Append(" " + c.ID + "=" + CellText(oItem, c));
 				aRows.Add(sb.ToString());
 			}
 			Say("grid " + grid.ID + ": " + aRows.Count + " row(s)");

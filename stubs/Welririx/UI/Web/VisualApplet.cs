@@ -437,6 +437,7 @@ namespace Welririx.UI.Web
 			if (oControl == null)
 				return new Result(1, ResultSeverity.Error, "No control " + id + " is open.");
 			oControl.m_oValue = value;
+			oControl.m_bSet = true;
 			return Result.Success;
 		}
 

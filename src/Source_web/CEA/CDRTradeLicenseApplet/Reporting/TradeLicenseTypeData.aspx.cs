@@ -23,6 +23,8 @@ namespace Welririx.CDR.TradeLicense
 		protected Welririx.UI.Web.Controls.EditBox ebNextRenewalFormulaHidden;
 		protected Welririx.UI.Web.Controls.DropDownBox ddlBillType;
 		protected Welririx.UI.Web.Controls.GroupBox GroupBox1;
+		protected Welririx.UI.Web.Controls.EditBox ebBillType;
+		protected Welririx.UI.Web.Controls.DropDownBox ddbRespAccountHolder;
 		
 		private void Page_Load(object sender, System.EventArgs e)
 		{
@@ -44,6 +46,40 @@ namespace Welririx.CDR.TradeLicense
 		/// </summary>
 		private void InitializeComponent()
 		{    
+			this.ebLicenseType.Moniker = "LicenseType";
+			this.ebLicenseType.Bind = "LicenseType";
+			this.ebCategory.Moniker = "LicenseType";
+			this.ebCategory.Bind = "LicenseTypeCategory.CategoryName";
+			this.ebCategory.LookupRule = "OnCategoryPopup";
+			this.ebCategory.Visible = false;
+			this.ebDescription.Moniker = "LicenseType";
+			this.ebDescription.Bind = "Description";
+			this.ebAPNoPrefix.Moniker = "LicenseType";
+			this.ebAPNoPrefix.Bind = "NumberPrefix";
+			this.ebEffectiveDate.Moniker = "LicenseType";
+			this.ebEffectiveDate.Bind = "EffectiveDate";
+			this.ebExpireDate.Moniker = "LicenseType";
+			this.ebExpireDate.Bind = "ExpireDate";
+			this.ddbDPDisplayLevel.Moniker = "LicenseType";
+			this.ddbDPDisplayLevel.Bind = "DynamicPORTALDisplayLevel";
+			foreach (string sLevel in Enum.GetNames(typeof(DPLevel)))
+			{
+				Welririx.UI.Web.Controls.DropDownItem ddItem = new Welririx.UI.Web.Controls.DropDownItem();
+				ddItem.ID = sLevel;
+				ddItem.Text = sLevel;
+				ddItem.Value = sLevel;
+				this.ddbDPDisplayLevel.AddItem(ddItem);
+			}
+			this.ebExpireDateFormula.Moniker = "LicenseType";
+			this.ebExpireDateFormula.Bind = "ExpirationDateFormula.HandlerDisplayName";
+			this.ebExpireDateFormula.LookupRule = "OnExpireDateFormulaPopup";
+			this.ebNextRenewalFormula.Moniker = "LicenseType";
+			this.ebNextRenewalFormula.Bind = "NextRenewalDateFormula.HandlerDisplayName";
+			this.ebNextRenewalFormula.LookupRule = "OnNextRenewalDateFormulaPopup";
+			this.ebBillType.LookupRule = "OnBillTypePopup";
+			this.ebBillType.Visible = false;
+			this.ddbRespAccountHolder.Visible = false;
+			this.ddlBillType.Visible = false;
 			this.Load += new System.EventHandler(this.Page_Load);
 		}
 		#endregion

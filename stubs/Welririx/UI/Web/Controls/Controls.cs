@@ -209,8 +209,6 @@ namespace Welririx.UI.Web.Controls
 		/// </summary>
 		internal static object Value(object item, string bind)
 		{
-			if (item is Hashtable)
-				return ((Hashtable)item)[bind];
 			foreach (string sPart in bind.Split('.'))
 			{
 				System.Reflection.PropertyInfo p = item == null ? null : Monikers.FindProperty(item.GetType(), sPart);
@@ -220,14 +218,21 @@ namespace Welririx.UI.Web.Controls
 		}
 
 		/// <summary>
-		/// The text of the value at a bind path; dates without their time, no date as blank.
+		/// The text of the value at a bind path.
 		/// </summary>
 		internal static string Text(object item, string bind)
 		{
-			object o = Value(item, bind);
-			if (o is System.DateTime)
-				return (System.DateTime)o == System.DateTime.MinValue ? "" : ((System.DateTime)o).ToString("yyyy-MM-dd");
-			return o == null ? "" : o.ToString();
+			return Format(Value(item, bind));
+		}
+
+		/// <summary>
+		/// The text of a value: dates without their time, no date as blank.
+		/// </summary>
+		internal static string Format(object value)
+		{
+			if (value is System.DateTime)
+				return (System.DateTime)value == System.DateTime.MinValue ? "" : ((System.DateTime)value).ToString("yyyy-MM-dd");
+			return value == null ? "" : value.ToString();
 		}
 	}
 }

@@ -16,6 +16,7 @@ namespace Welririx.UI.Web.Controls
 		private bool m_bEnabled = true;
 		internal object m_oValue;
 		internal bool m_bTyped;
+		internal bool m_bSet;
 
 		public string Moniker
 		{
@@ -48,6 +49,7 @@ namespace Welririx.UI.Web.Controls
 	public class EditBox : ValueControl
 	{
 		private bool m_bRequired;
+		private string m_sLookupRule = "";
 
 		public event EventHandler TextChanged;
 
@@ -55,6 +57,15 @@ namespace Welririx.UI.Web.Controls
 		{
 			get { return m_bRequired; }
 			set { m_bRequired = value; }
+		}
+
+		/// <summary>
+		/// The rule that the box's lookup button raises, with the box as the event's source.
+		/// </summary>
+		public string LookupRule
+		{
+			get { return m_sLookupRule; }
+			set { m_sLookupRule = value; }
 		}
 
 		public string Text
