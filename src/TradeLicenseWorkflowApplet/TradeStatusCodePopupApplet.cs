@@ -127,12 +127,12 @@ namespace Welririx.CDR.TradeLicense
                     DBOperativeCollection dbocol1 = new DBOperativeCollection();
                     dbocol1.Add(new IDOperativeByCommonID(domain, pre + ".TradeStatusCode.EffectiveDate", ComparisonOperator.IsNull, "null"));
                     dbocol1.Add(new IDOperativeByCommonID(domain, pre + ".TradeStatusCode.EffectiveDate", ComparisonOperator.LessEqual, ServerApplication.GetDateToday()));
-                    wheres.Add(new IDOpNestCollection(dbocol1, Concatinator.And, Concatinator.None));
+                    wheres.Add(new IDOpNestCollection(dbocol1, Concatinator.Or, Concatinator.None));
 
                     DBOperativeCollection dbocol2 = new DBOperativeCollection();
                     dbocol2.Add(new IDOperativeByCommonID(domain, pre + ".TradeStatusCode.ExpireDate", ComparisonOperator.IsNull, "null"));
                     dbocol2.Add(new IDOperativeByCommonID(domain, pre + ".TradeStatusCode.ExpireDate", ComparisonOperator.GreaterThan, ServerApplication.GetDateToday()));
-                    wheres.Add(new IDOpNestCollection(dbocol2, Concatinator.And, Concatinator.None));
+                    wheres.Add(new IDOpNestCollection(dbocol2, Concatinator.Or, Concatinator.None));
                 }
                 result = base.PerformSearch(wheres, substitute);
             }

@@ -1,4 +1,5 @@
 using System;
+using System.Data;
 using Welririx.Core;
 using Welririx.Core.Business;
 
@@ -9,6 +10,7 @@ namespace Welririx.CDR.TradeLicense
 	/// </summary>
 	public interface IConditionType : IComponent
 	{
+		Result GetDistinctConditionTypes(ref DataSet types, string code, int licenseTypeKey);
 		int ConditionTypeKey { get; set; }
 		string Code { get; set; }
 		string Description { set; }
@@ -83,6 +85,20 @@ namespace Welririx.CDR.TradeLicense
 		{
 			get { return GetDate("ExpireDate"); }
 			set { SetValue("ExpireDate", value); }
+		}
+
+		public DateTime EffectiveDate
+		{
+			get { return GetDate("EffectiveDate"); }
+			set { SetValue("EffectiveDate", value); }
+		}
+
+		/// <summary>
+		/// The condition types of a license type (1: of all) whose code starts with the code, one per code.
+		/// </summary>
+		public Result GetDistinctConditionTypes(ref DataSet types, string code, int licenseTypeKey)
+		{
+			return DistinctTypes.Load(new ConditionTypeCollection(), licenseTypeKey, code, "ConditionTypeKey", ref types);
 		}
 	}
 

@@ -64,6 +64,14 @@ namespace Welririx.CDR.TradeLicense
 		IReviewType ReviewType { get; }
 	}
 
+	public interface IFeeInspectionTypeLinkCollection : IComponentCollection
+	{
+	}
+
+	public interface IFeeReviewTypeLinkCollection : IComponentCollection
+	{
+	}
+
 	/// <summary>
 	/// A group of fees: a node of the fee schedules.
 	/// </summary>
@@ -89,6 +97,197 @@ namespace Welririx.CDR.TradeLicense
 		{
 			get { return GetFilter("AddOnProcessState"); }
 			set { SetFilter("AddOnProcessState", value); }
+		}
+	}
+
+	/// <summary>
+	/// Summary description for FeeType: a fee of the library is charged once per license type or milestone.
+	/// Its code, description and class are those of its fee library type.
+	/// </summary>
+	public class FeeType : BusinessComponent, IFeeType
+	{
+		protected override string[] IDFields
+		{
+			get { return new string[] { "LicenseType", "AddOnProcessState", "FeeLibraryType" }; }
+		}
+
+		#region Columns
+		public int FeeTypeKey
+		{
+			get { return GetInt("FeeTypeKey"); }
+			set { SetValue("FeeTypeKey", value); }
+		}
+
+		public ILicenseType LicenseType
+		{
+			get { return (ILicenseType)GetReference("LicenseType"); }
+			set { SetValue("LicenseType", value); }
+		}
+
+		public Welririx.CDR.IFeeType FeeLibraryType
+		{
+			get { return (Welririx.CDR.IFeeType)GetReference("FeeLibraryType"); }
+			set { SetValue("FeeLibraryType", value); }
+		}
+
+		public Welririx.CDR.IFeeType InitialDepositFeeLibraryType
+		{
+			get { return (Welririx.CDR.IFeeType)GetReference("InitialDepositFeeLibraryType"); }
+		}
+
+		public ILicenseProcessState AddOnProcessState
+		{
+			get { return (ILicenseProcessState)GetReference("AddOnProcessState"); }
+		}
+
+		public ILicenseProcessState AdditionalDepositMilestone
+		{
+			get { return (ILicenseProcessState)GetReference("AdditionalDepositMilestone"); }
+		}
+
+		public ILicenseProcessState PayFeeMilestone
+		{
+			get { return (ILicenseProcessState)GetReference("PayFeeMilestone"); }
+		}
+
+		public IEventHandler AddOnConditionFormula
+		{
+			get { return (IEventHandler)GetReference("AddOnConditionFormula"); }
+		}
+
+		public IEventHandler QuantityFormula
+		{
+			get { return (IEventHandler)GetReference("QuantityFormula"); }
+		}
+
+		public IEventHandler MinimumBalanceFormula
+		{
+			get { return (IEventHandler)GetReference("MinimumBalanceFormula"); }
+		}
+
+		public IEventHandler ValueFormula
+		{
+			get { return (IEventHandler)GetReference("ValueFormula"); }
+		}
+
+		public FeeTypeUsedFor UsedFor
+		{
+			get { return (FeeTypeUsedFor)GetInt("UsedFor"); }
+			set { SetValue("UsedFor", (int)value); }
+		}
+
+		public DateTime EffectiveDate
+		{
+			get { return GetDate("EffectiveDate"); }
+			set { SetValue("EffectiveDate", value); }
+		}
+
+		public DateTime ExpireDate
+		{
+			get { return GetDate("ExpireDate"); }
+			set { SetValue("ExpireDate", value); }
+		}
+		#endregion
+
+		#region The fee library type's
+		public string FeeCode
+		{
+			get { return FeeLibraryType.FeeCode; }
+			set { FeeLibraryType.FeeCode = value; }
+		}
+
+		public string FeeDescription
+		{
+			get { return FeeLibraryType.FeeDescription; }
+			set { FeeLibraryType.FeeDescription = value; }
+		}
+
+		public Welririx.CDR.ApplicationFeeType FeeClass
+		{
+			get { return FeeLibraryType.FeeClass; }
+		}
+		#endregion
+
+		#region Links
+		public IFeeInspectionTypeLinkCollection InspectionTypes
+		{
+			get { return (IFeeInspectionTypeLinkCollection)GetChildren("InspectionTypes", "FeeType"); }
+		}
+
+		IComponentCollection IFeeType.InspectionTypes
+		{
+			get { return InspectionTypes; }
+		}
+
+		public IFeeReviewTypeLinkCollection ReviewTypes
+		{
+			get { return (IFeeReviewTypeLinkCollection)GetChildren("ReviewTypes", "FeeType"); }
+		}
+
+		IComponentCollection IFeeType.ReviewTypes
+		{
+			get { return ReviewTypes; }
+		}
+		#endregion
+	}
+
+	/// <summary>
+	/// Summary description for FeeInspectionTypeLink.
+	/// </summary>
+	public class FeeInspectionTypeLink : BusinessComponent, IFeeInspectionTypeLink
+	{
+		protected override string[] IDFields
+		{
+			get { return new string[] { "FeeType", "InspectionType" }; }
+		}
+
+		public IFeeType FeeType
+		{
+			get { return (IFeeType)GetReference("FeeType"); }
+		}
+
+		public IInspectionType InspectionType
+		{
+			get { return (IInspectionType)GetReference("InspectionType"); }
+		}
+	}
+
+	public class FeeInspectionTypeLinkCollection : BusinessComponentCollection, IFeeInspectionTypeLinkCollection
+	{
+		public int FeeType
+		{
+			get { return GetFilter("FeeType"); }
+			set { SetFilter("FeeType", value); }
+		}
+	}
+
+	/// <summary>
+	/// Summary description for FeeReviewTypeLink.
+	/// </summary>
+	public class FeeReviewTypeLink : BusinessComponent, IFeeReviewTypeLink
+	{
+		protected override string[] IDFields
+		{
+			get { return new string[] { "FeeType", "ReviewType" }; }
+		}
+
+		public IFeeType FeeType
+		{
+			get { return (IFeeType)GetReference("FeeType"); }
+		}
+
+		public IReviewType ReviewType
+		{
+			get { return (IReviewType)GetReference("ReviewType"); }
+		}
+	}
+
+	public class FeeReviewTypeLinkCollection : BusinessComponentCollection, IFeeReviewTypeLinkCollection
+	{
+		public int FeeType
+		{
+			get { return GetFilter("FeeType"); }
+			set { SetFilter("FeeType", value); }
 		}
 	}
 }

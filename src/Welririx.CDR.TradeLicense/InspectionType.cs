@@ -1,4 +1,5 @@
 using System;
+using System.Data;
 using Welririx.Core;
 using Welririx.Core.AccessControl;
 using Welririx.Core.Business;
@@ -10,6 +11,7 @@ namespace Welririx.CDR.TradeLicense
 	/// </summary>
 	public interface IInspectionType : IComponent
 	{
+		Result GetDistinctInspectionTypes(ref DataSet types, string code, int licenseTypeKey);
 		int InspectionTypeKey { get; set; }
 		string Code { get; set; }
 		string Description { get; set; }
@@ -87,5 +89,129 @@ namespace Welririx.CDR.TradeLicense
 	{
 		int LicenseType { get; set; }
 		int AddOnProcessState { get; set; }
+	}
+
+	/// <summary>
+	/// Summary description for InspectionType: an inspection type's code is unique within its license type.
+	/// </summary>
+	public class InspectionType : BusinessComponent, IInspectionType
+	{
+		protected override string[] IDFields
+		{
+			get { return new string[] { "LicenseType", "Code" }; }
+		}
+
+		public int InspectionTypeKey
+		{
+			get { return GetInt("InspectionTypeKey"); }
+			set { SetValue("InspectionTypeKey", value); }
+		}
+
+		public string Code
+		{
+			get { return GetString("Code"); }
+			set { SetValue("Code", value); }
+		}
+
+		public string Description
+		{
+			get { return GetString("Description"); }
+			set { SetValue("Description", value); }
+		}
+
+		public ILicenseType LicenseType
+		{
+			get { return (ILicenseType)GetReference("LicenseType"); }
+			set { SetValue("LicenseType", value); }
+		}
+
+		public ILicenseProcessState AddOnProcessState
+		{
+			get { return (ILicenseProcessState)GetReference("AddOnProcessState"); }
+		}
+
+		public IEventHandler AddOnConditionFormula
+		{
+			get { return (IEventHandler)GetReference("AddOnConditionFormula"); }
+		}
+
+		public IEventHandler MaximumInspectionFormula
+		{
+			get { return (IEventHandler)GetReference("MaximumInspectionFormula"); }
+		}
+
+		public IEventHandler AssignmentGroupFormula
+		{
+			get { return (IEventHandler)GetReference("AssignmentGroupFormula"); }
+		}
+
+		public IEventHandler ScheduleConditionFormula
+		{
+			get { return (IEventHandler)GetReference("ScheduleConditionFormula"); }
+		}
+
+		public IFeeType MaximumInspectionFee
+		{
+			get { return (IFeeType)GetReference("MaximumInspectionFee"); }
+		}
+
+		public IInspectionDetailTypeCollection InspectionDetailTypes
+		{
+			get { return (IInspectionDetailTypeCollection)GetChildren("InspectionDetailTypes", "InspectionType"); }
+		}
+
+		public DateTime EffectiveDate
+		{
+			get { return GetDate("EffectiveDate"); }
+			set { SetValue("EffectiveDate", value); }
+		}
+
+		public DateTime ExpireDate
+		{
+			get { return GetDate("ExpireDate"); }
+			set { SetValue("ExpireDate", value); }
+		}
+
+		/// <summary>
+		/// Finds the inspection type of this code in this license type; no data found when it has none.
+		/// </summary>
+		public Result ValidateInspectionType()
+		{
+			return LoadByID();
+		}
+
+		/// <summary>
+		/// The inspection types of a license type (1: of all) whose code starts with the code, one per code.
+		/// </summary>
+		public Result GetDistinctInspectionTypes(ref DataSet types, string code, int licenseTypeKey)
+		{
+			return DistinctTypes.Load(new InspectionTypeCollection(), licenseTypeKey, code, "InspectionTypeKey", ref types);
+		}
+	}
+
+	/// <summary>
+	/// Summary description for InspectionTypeCollection.
+	/// </summary>
+	public class InspectionTypeCollection : BusinessComponentCollection, IInspectionTypeCollection
+	{
+		public int LicenseType
+		{
+			get { return GetFilter("LicenseType"); }
+			set { SetFilter("LicenseType", value); }
+		}
+
+		public int AddOnProcessState
+		{
+			get { return GetFilter("AddOnProcessState"); }
+			set { SetFilter("AddOnProcessState", value); }
+		}
+
+		/// <summary>
+		/// Only the inspection types whose maximum inspection fee is that fee type.
+		/// </summary>
+		public int MaximumInspectionFee
+		{
+			set { SetFilter("MaximumInspectionFee", value); }
+		}
 	}
 }

@@ -92,6 +92,12 @@ namespace Welririx.CDR.TradeLicense
 			set { SetValue("IsCompletedProcessState", value); }
 		}
 
+		public DateTime EffectiveDate
+		{
+			get { return GetDate("EffectiveDate"); }
+			set { SetValue("EffectiveDate", value); }
+		}
+
 		public DateTime ExpireDate
 		{
 			get { return GetDate("ExpireDate"); }
@@ -150,6 +156,20 @@ namespace Welririx.CDR.TradeLicense
 		}
 
 		/// <summary>
+		/// The milestones of this code in every license type, this one with them.
+		/// </summary>
+		public ILicenseProcessStateCollection LicenseTypeProcessStates
+		{
+			get
+			{
+				LicenseProcessStateCollection oStates = new LicenseProcessStateCollection();
+				oStates.Code = Code;
+				oStates.Load();
+				return oStates;
+			}
+		}
+
+		/// <summary>
 		/// The constraints of the milestone.
 		/// </summary>
 		public IConstraintCollection Constraints
@@ -157,6 +177,14 @@ namespace Welririx.CDR.TradeLicense
 			get { return (IConstraintCollection)GetChildren("Constraints", "Milestone"); }
 		}
 		#endregion
+
+		/// <summary>
+		/// A milestone owns its status checks and constraints; the types added on at it are its license type's.
+		/// </summary>
+		protected override bool Owns(string children)
+		{
+			return children == "ProcessStateStatusChecks" || children == "Constraints";
+		}
 
 		/// <summary>
 		/// Gives the milestone the constraints of its license type, with their settings.
@@ -188,6 +216,14 @@ namespace Welririx.CDR.TradeLicense
 		{
 			get { return GetFilter("LicenseType"); }
 			set { SetFilter("LicenseType", value); }
+		}
+
+		/// <summary>
+		/// Only the milestones of this code.
+		/// </summary>
+		public string Code
+		{
+			set { SetFilter("Code", value); }
 		}
 	}
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Data;
 using Welririx.Core;
 using Welririx.Core.AccessControl;
 using Welririx.Core.Business;
@@ -10,6 +11,7 @@ namespace Welririx.CDR.TradeLicense
 	/// </summary>
 	public interface IReviewType : IComponent
 	{
+		Result GetDistinctReviewTypes(ref DataSet types, string code, int licenseTypeKey);
 		int ReviewTypeKey { get; set; }
 		string Code { get; set; }
 		string Description { get; set; }
@@ -127,6 +129,20 @@ namespace Welririx.CDR.TradeLicense
 		public Result ValidateReviewType()
 		{
 			return LoadByID();
+		}
+
+		public DateTime EffectiveDate
+		{
+			get { return GetDate("EffectiveDate"); }
+			set { SetValue("EffectiveDate", value); }
+		}
+
+		/// <summary>
+		/// The review types of a license type (1: of all) whose code starts with the code, one per code.
+		/// </summary>
+		public Result GetDistinctReviewTypes(ref DataSet types, string code, int licenseTypeKey)
+		{
+			return DistinctTypes.Load(new ReviewTypeCollection(), licenseTypeKey, code, "ReviewTypeKey", ref types);
 		}
 	}
 

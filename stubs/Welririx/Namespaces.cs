@@ -24,7 +24,10 @@ namespace Welririx.Core.UserAdmin { internal class Marker { } }
 namespace Welririx.Diagnostics { internal class Marker { } }
 namespace Welririx.Exceptions { internal class Marker { } }
 namespace Welririx.Library { internal class Marker { } }
-namespace Welririx.Search { internal class Marker { } }
+namespace Welririx.Notification { internal class Marker { } }
+namespace Welririx.Notification.Business { internal class Marker { } }
+namespace Welririx.Audits { internal class Marker { } }
+namespace WelririxApplets { internal class Marker { } }
 namespace Welririx.Security.Authorization { internal class Marker { } }
 namespace Welririx.Threading { internal class Marker { } }
 namespace Welririx.UI { internal class Marker { } }

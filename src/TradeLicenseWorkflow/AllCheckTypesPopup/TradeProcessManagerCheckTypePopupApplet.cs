@@ -336,6 +336,14 @@ public class TradeProcessManagerCheckTypePopupApplet : ChildVisualApplet
 				result = ReviewType.GetDistinctReviewTypes(ref TempSet, sCheckType, ProcessStateKey);
 			}
 		}
+		else if ( sType == "Inspection" )
+		{
+			IInspectionType InspectionType = ServerApplication.NewComponent("Welririx.CDR.TradeLicense.InspectionType", null, CurrentUser) as IInspectionType;
+			if ( InspectionType != null )
+			{
+				result = InspectionType.GetDistinctInspectionTypes(ref TempSet, sCheckType, ProcessStateKey);
+			}
+		}
 
 		if ( result.IsSuccess && result != Result.NoDataFound )
 		{

@@ -59,6 +59,27 @@ namespace Welririx.CDR.TradeLicense
 		/// </summary>
 	  private void InitializeComponent()
 	  {
+		this.ebProcessState.Moniker = "LicenseProcessState";
+		this.ebProcessState.Bind = "Code";
+		this.ebDisplayOrder.Moniker = "LicenseProcessState";
+		this.ebDisplayOrder.Bind = "DisplayOrder";
+		this.ebEffectiveDate.Moniker = "LicenseProcessState";
+		this.ebEffectiveDate.Bind = "EffectiveDate";
+		this.ebExpireDate.Moniker = "LicenseProcessState";
+		this.ebExpireDate.Bind = "ExpireDate";
+		this.cbInitialProcessState.Moniker = "LicenseProcessState";
+		this.cbInitialProcessState.Bind = "IsInitialProcessState";
+		this.cbCompletedProcessState.Moniker = "LicenseProcessState";
+		this.cbCompletedProcessState.Bind = "IsCompletedProcessState";
+		this.ebDefaultNextState.Moniker = "LicenseProcessState";
+		this.ebDefaultNextState.Bind = "DefaultNextState.Code";
+		this.ebDefaultNextState.LookupRule = "OnProcessDefultMileStone";
+		this.ebNextStateFormula.Moniker = "LicenseProcessState";
+		this.ebNextStateFormula.Bind = "NextStateFormula.HandlerDisplayName";
+		this.ebNextStateFormula.LookupRule = "OnNextStateFormulaPopup";
+		this.ebLicenseStatus.Moniker = "LicenseProcessState";
+		this.ebLicenseStatus.Bind = "TradeStatus.Code";
+		this.ebLicenseStatus.LookupRule = "OnRuleStatusSearch";
 		this.Load += new System.EventHandler(this.Page_Load);
 	  }
 	  #endregion

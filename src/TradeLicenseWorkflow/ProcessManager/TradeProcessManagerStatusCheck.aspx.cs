@@ -46,6 +46,23 @@ namespace Welririx.CDR.TradeLicense
    /// </summary>
    private void InitializeComponent()
    {
+	  this.ebTradeCheckTitle.Moniker = "ProcessStateStatusCheck";
+	  this.ebTradeCheckTitle.Bind = "Title";
+	  this.ebEffectiveDate.Moniker = "ProcessStateStatusCheck";
+	  this.ebEffectiveDate.Bind = "EffectiveDate";
+	  this.ebExpireDate.Moniker = "ProcessStateStatusCheck";
+	  this.ebExpireDate.Bind = "ExpireDate";
+	  this.ddbStatusChecks.Moniker = "ProcessStateStatusCheck";
+	  this.ddbStatusChecks.Bind = "CheckType";
+	  this.ddbStatusChecks.AutoPostBack = true;
+	  foreach (string sCheckType in Enum.GetNames(typeof(TradeProcessStateCheckType)))
+	  {
+	  	DropDownItem ddItem = new DropDownItem();
+	  	ddItem.ID = sCheckType;
+	  	ddItem.Text = sCheckType;
+	  	ddItem.Value = sCheckType;
+	  	this.ddbStatusChecks.AddItem(ddItem);
+	  }
 	  this.Load += new System.EventHandler(this.Page_Load);
    }
    #endregion

@@ -50,4 +50,57 @@ namespace Welririx.CDR
 	{
 		Result LoadByFeeType(int feeTypeKey, int productFamily);
 	}
+
+	/// <summary>
+	/// A fee type of the library: identified by its product family and code.
+	/// </summary>
+	public class FeeType : BusinessComponent, IFeeType
+	{
+		protected override string[] IDFields
+		{
+			get { return new string[] { "CDRProductFamily", "FeeCode" }; }
+		}
+
+		/// <summary>
+		/// Whether the fee type loads its details on its own; the stand-in loads when asked.
+		/// </summary>
+		public bool AutoLoad
+		{
+			set { }
+		}
+
+		public CDRProductFamily CDRProductFamily
+		{
+			get { return (CDRProductFamily)GetInt("CDRProductFamily"); }
+			set { SetValue("CDRProductFamily", (int)value); }
+		}
+
+		public int FeeTypeKey
+		{
+			get { return GetInt("FeeTypeKey"); }
+			set { SetValue("FeeTypeKey", value); }
+		}
+
+		public string FeeCode
+		{
+			get { return GetString("FeeCode"); }
+			set { SetValue("FeeCode", value); }
+		}
+
+		public string FeeDescription
+		{
+			get { return GetString("FeeDescription"); }
+			set { SetValue("FeeDescription", value); }
+		}
+
+		public ApplicationFeeType FeeClass
+		{
+			get { return (ApplicationFeeType)GetInt("FeeClass"); }
+			set { SetValue("FeeClass", (int)value); }
+		}
+	}
+
+	public class FeeTypeCollection : BusinessComponentCollection
+	{
+	}
 }

@@ -22,6 +22,14 @@ namespace Welririx.Core
 			return t == null ? null : (IComponent)Activator.CreateInstance(t);
 		}
 
+		/// <summary>
+		/// The folder of the server's files: the program's folder.
+		/// </summary>
+		public static string Path
+		{
+			get { return AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/', '\\'); }
+		}
+
 		public static DateTime GetDateToday()
 		{
 			return DateTime.Today;
@@ -87,6 +95,26 @@ namespace Welririx.Core
 		public static string GetCompName(string moniker)
 		{
 			return moniker.Substring(moniker.LastIndexOf('.') + 1);
+		}
+	}
+
+	/// <summary>
+	/// Finding nodes of an XML document.
+	/// </summary>
+	public static class XmlUtils
+	{
+		/// <summary>
+		/// The node at the path whose attribute has that value; null when there is none.
+		/// </summary>
+		public static System.Xml.XmlNode FindSubNode(System.Xml.XmlNode parent, string path, string attribute, string value)
+		{
+			foreach (System.Xml.XmlNode oNode in parent.SelectNodes(path))
+			{
+				System.Xml.XmlNode oAttribute = oNode.Attributes.GetNamedItem(attribute);
+				if (oAttribute != null && oAttribute.Value == value)
+					return oNode;
+			}
+			return null;
 		}
 	}
 }

@@ -9,6 +9,9 @@ namespace Welririx.CDR.TradeLicense
 	public abstract class TradeProcessManagerAppTypeGrid : System.Web.UI.UserControl
 	{
 		protected Welririx.UI.Web.Controls.Grid gLicenseTypes;
+		protected Welririx.UI.Web.Controls.GridColumn gcKey;
+		protected Welririx.UI.Web.Controls.GridColumn gcType;
+		protected Welririx.UI.Web.Controls.GridColumn gcInitial;
 
 		#region Page Control and Event Handler
 		private void Page_Load(object sender, System.EventArgs e)
@@ -30,6 +33,15 @@ namespace Welririx.CDR.TradeLicense
 		/// </summary>
 		private void InitializeComponent()
 		{    
+			this.gLicenseTypes.Moniker = "LicenseProcessState.LicenseTypeProcessStates";
+			this.gLicenseTypes.KeyColumn = "gcKey";
+			this.gcKey.Bind = "ProcessStateKey";
+			this.gLicenseTypes.Columns.Add(this.gcKey);
+			this.gcType.Bind = "LicenseType.LicenseType";
+			this.gLicenseTypes.Columns.Add(this.gcType);
+			this.gcInitial.Bind = "IsInitialProcessState";
+			this.gLicenseTypes.Columns.Add(this.gcInitial);
+			this.gLicenseTypes.OnDeleteRuleId = "OnTradeApTypeProcessStateDelete";
 			this.Load += new System.EventHandler(this.Page_Load);
 
 		}

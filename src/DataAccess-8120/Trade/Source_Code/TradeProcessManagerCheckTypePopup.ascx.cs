@@ -15,6 +15,9 @@ namespace Welririx.CDR.TradeLicense
 	public class TradeProcessManagerCheckTypePopup : Welririx.UI.Web.Controls.Page
 	{
 		protected Welririx.UI.Web.Controls.Grid gCheckTypes;
+		protected Welririx.UI.Web.Controls.GridColumn gcCheckTypeId;
+		protected Welririx.UI.Web.Controls.GridColumn gcCheckType;
+		protected Welririx.UI.Web.Controls.GridColumn gcTableName;
 		protected Welririx.UI.Web.Controls.NavigationBar nbCheckType;
 
 		public Welririx.UI.Web.Controls.Grid SelectionGrid { get { return gCheckTypes; }}
@@ -40,6 +43,11 @@ namespace Welririx.CDR.TradeLicense
 		/// </summary>
 		private void InitializeComponent()
 		{    
+			this.gCheckTypes.KeyColumn = "gcCheckTypeId";
+			this.gCheckTypes.Columns.Add(this.gcCheckTypeId);
+			this.gCheckTypes.Columns.Add(this.gcCheckType);
+			this.gCheckTypes.Columns.Add(this.gcTableName);
+			this.gCheckTypes.OnDoubleClickRuleId = "OnCheckTypeSelect";
 			this.Load += new System.EventHandler(this.Page_Load);
 
 		}

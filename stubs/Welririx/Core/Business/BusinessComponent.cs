@@ -38,6 +38,7 @@ namespace Welririx.Core.Business
 	public interface IReadOnlyComponent
 	{
 		Result Load();
+		Result LoadByKey();
 	}
 
 	/// <summary>
@@ -78,6 +79,8 @@ namespace Welririx.Core.Business
 
 		public abstract Result Load();
 
+		public abstract Result LoadByKey();
+
 		/// <summary>
 		/// Sets the property that a bind path names ("LicenseType.LicenseTypeKey"; a leading part naming this
 		/// component's class is skipped), converting text to the property's type.
@@ -115,6 +118,7 @@ namespace Welririx.Core.Business
 	public abstract class BusinessComponent : Transactional, IComponent
 	{
 		private Hashtable m_oValues = new Hashtable();
+		private Hashtable m_oFilters = new Hashtable();
 		private bool m_bLoaded;
 
 		protected BusinessComponent()
@@ -236,6 +240,7 @@ namespace Welririx.Core.Business
 				m_oValues[name] = oChildren;
 			}
 			oChildren.SetProperty(filter, Key);
+			m_oFilters[name] = filter;
 			if (bNew && Key > 1)
 				oChildren.Load();
 			return oChildren;
@@ -306,7 +311,23 @@ namespace Welririx.Core.Business
 
 		#region IComponent
 		/// <summary>
-		/// Adds the row; with ProcessCollectionsRecursively, then the items of the child collections it holds.
+		/// Whether Add takes the items of the child collections the component holds with it.
+		/// </summary>
+		protected virtual bool AddsChildren
+		{
+			get { return GetBool("ProcessCollectionsRecursively"); }
+		}
+
+		/// <summary>
+		/// Whether the component owns the children of that collection property: Delete deletes them with it.
+		/// </summary>
+		protected virtual bool Owns(string children)
+		{
+			return true;
+		}
+
+		/// <summary>
+		/// Adds the row; with AddsChildren, then the items of the child collections it holds, each referring to it.
 		/// </summary>
 		public Result Add()
 		{
@@ -317,12 +338,20 @@ namespace Welririx.Core.Business
 				m_oValues[KeyField] = oRow[KeyField];
 				m_bLoaded = true;
 			}
-			if (result.IsSuccess && GetBool("ProcessCollectionsRecursively"))
+			if (result.IsSuccess && AddsChildren)
 			{
-				foreach (object o in new ArrayList(m_oValues.Values))
+				foreach (DictionaryEntry e in new Hashtable(m_oValues))
 				{
-					if (o is IComponentCollection && result.IsSuccess)
-						result = ((IComponentCollection)o).Add();
+					IComponentCollection oChildren = e.Value as IComponentCollection;
+					if (oChildren == null || !result.IsSuccess)
+						continue;
+					foreach (object o in oChildren)
+					{
+						BusinessComponent oChild = o as BusinessComponent;
+						if (oChild != null && m_oFilters[e.Key] != null)
+							oChild.m_oValues[(string)m_oFilters[e.Key]] = this;
+					}
+					result = oChildren.Add();
 				}
 			}
 			return result;
@@ -343,7 +372,7 @@ namespace Welririx.Core.Business
 			foreach (PropertyInfo p in GetType().GetProperties())
 			{
 				string sCollection = p.PropertyType.Namespace + "." + p.PropertyType.Name.Substring(1);
-				if (!typeof(IComponentCollection).IsAssignableFrom(p.PropertyType) || Monikers.FindType(sCollection, null) == null ||
+				if (!typeof(IComponentCollection).IsAssignableFrom(p.PropertyType) || !Owns(p.Name) || Monikers.FindType(sCollection, null) == null ||
 					Monikers.FindType(sCollection.Substring(0, sCollection.Length - "Collection".Length), null) == null)
 					continue;
 				IComponentCollection oChildren = (IComponentCollection)p.GetValue(this, null);
@@ -365,7 +394,7 @@ namespace Welririx.Core.Business
 			return m_oValues[KeyField] is int && (int)m_oValues[KeyField] > 1 ? LoadByKey() : LoadByID();
 		}
 
-		public Result LoadByKey()
+		public override Result LoadByKey()
 		{
 			return Load(Database.Current.Find(Table, m_oValues[KeyField]));
 		}

@@ -60,7 +60,11 @@ namespace Welririx.Core.Business
 			return m_oFilters[column] == null ? 0 : (int)m_oFilters[column];
 		}
 
-		protected void SetFilter(string column, int value)
+		/// <summary>
+		/// Sets a filter: the key of the row that the reference column must refer to (1 or less: to none), or
+		/// the value that the column must hold.
+		/// </summary>
+		protected void SetFilter(string column, object value)
 		{
 			m_oFilters[column] = value;
 		}
@@ -97,7 +101,7 @@ namespace Welririx.Core.Business
 			DBOperativeCollection oWhere = new DBOperativeCollection();
 			foreach (DictionaryEntry e in m_oFilters)
 			{
-				bool bNone = oTable.Columns[(string)e.Key].ExtendedProperties["Ref"] != null && (int)e.Value <= 1;
+				bool bNone = oTable.Columns[(string)e.Key].ExtendedProperties["Ref"] != null && e.Value is int && (int)e.Value <= 1;
 				oWhere.Add(new IDOperativeByCommonID("", tItem.Name + "." + e.Key, bNone ? ComparisonOperator.IsNull : ComparisonOperator.Equals, e.Value));
 			}
 			if (operatives != null)
@@ -115,7 +119,7 @@ namespace Welririx.Core.Business
 			return m_oItems.Count == 0 ? Result.NoDataFound : Result.Success;
 		}
 
-		public Result LoadByKey()
+		public override Result LoadByKey()
 		{
 			return Load();
 		}

@@ -14,19 +14,24 @@ namespace Welririx.Core.Data
 		EqualsOperator,
 		Equals = EqualsOperator,
 		EqualsTo = EqualsOperator,
+		Equal = EqualsOperator,
+		EQ = EqualsOperator,
 		GreaterThan,
 		GreaterThanOrEqual,
 		GreaterThanOrEquals = GreaterThanOrEqual,
+		LessEqual,
+		Contains,
 		IsNull
 	}
 
 	/// <summary>
-	/// How an operative joins the ones before it.
+	/// How an operative joins the ones before it; None is the default join, And.
 	/// </summary>
 	public enum Concatinator
 	{
 		And,
-		Or
+		Or,
+		None = And
 	}
 
 	/// <summary>
@@ -35,6 +40,14 @@ namespace Welririx.Core.Data
 	public abstract class DBOperative
 	{
 		internal Concatinator m_eJoin = Concatinator.And;
+
+		/// <summary>
+		/// The value compared with; none for operatives in brackets.
+		/// </summary>
+		public virtual object Value
+		{
+			get { return null; }
+		}
 
 		internal abstract bool Matches(Database db, DataTable table, DataRow row);
 	}
@@ -56,7 +69,7 @@ namespace Welririx.Core.Data
 			m_oValue = value;
 		}
 
-		public object Value
+		public override object Value
 		{
 			get { return m_oValue; }
 		}
@@ -72,6 +85,10 @@ namespace Welririx.Core.Data
 					return oColumn != null && Database.Compare(oColumn, m_oValue) > 0;
 				case ComparisonOperator.GreaterThanOrEqual:
 					return oColumn != null && Database.Compare(oColumn, m_oValue) >= 0;
+				case ComparisonOperator.LessEqual:
+					return oColumn != null && Database.Compare(oColumn, m_oValue) <= 0;
+				case ComparisonOperator.Contains:
+					return oColumn != null && oColumn.ToString().IndexOf(Convert.ToString(m_oValue), StringComparison.OrdinalIgnoreCase) >= 0;
 				default:
 					return Database.Compare(oColumn, m_oValue) == 0;
 			}

@@ -60,6 +60,23 @@ namespace Welririx.Core.Data
 	}
 }
 
+namespace Welririx.Core.Data
+{
+	/// <summary>
+	/// The data layer's descriptions of data.
+	/// </summary>
+	public class DBData
+	{
+		/// <summary>
+		/// How a column's values are formatted.
+		/// </summary>
+		public enum typeFormat
+		{
+			Text
+		}
+	}
+}
+
 namespace Welririx.Core.Data.Paging
 {
 	/// <summary>

@@ -22,6 +22,14 @@ namespace Welririx.Core.Data
 		{
 			get { return PlatformVendor.SqlServer; }
 		}
+
+		/// <summary>
+		/// A column's value as the provider's integers read.
+		/// </summary>
+		public int GetInt(object value)
+		{
+			return System.Convert.ToInt32(value);
+		}
 	}
 }
 

@@ -62,9 +62,9 @@ namespace Welririx.UI.Web
 				else if (aWords[0] == "do")
 					ShowResult(RunEvent(Active, null, null, aWords[1], Rest(aWords, 2)));
 				else if (aWords[0] == "set")
-					((ValueControl)FindOpen(aWords[1], typeof(ValueControl))).Type(aWords[2]);
+					Set((ValueControl)FindOpen(aWords[1], typeof(ValueControl)), aWords[2]);
 				else if (aWords[0] == "lookup")
-					ShowResult(Lookup((EditBox)FindOpen(aWords[1], typeof(EditBox))));
+					ShowResult(Lookup(aWords[1]));
 				else if (aWords[0] == "close")
 					ShowResult(CloseWindow(Active));
 				else if (aWords[0] == "expand" || aWords[0] == "select" || aWords[0] == "menu")
@@ -103,6 +103,7 @@ namespace Welririx.UI.Web
 				m_oToLoad.RemoveAt(0);
 				if (m_oApplets.Contains(oApplet))
 				{
+					Post(oApplet, null, null);
 					oApplet.RetrieveStateSettings();
 					Result r = oApplet.InitialLoad();
 					oApplet.SaveStateSettings(false);
@@ -131,7 +132,10 @@ namespace Welririx.UI.Web
 				result = Call(oApplet, "InitView", args);
 			m_oToLoad.Remove(oApplet);
 			if (result.IsSuccess && oApplet.m_oViews.Count > 0)
+			{
+				Post(oApplet, null, null);
 				result = oApplet.InitialLoad();
+			}
 			oApplet.SaveStateSettings(false);
 			return result;
 		}
@@ -174,6 +178,8 @@ namespace Welririx.UI.Web
 				result = state.AddedRows.Count > 0 ? Bind(applet, state, true) : state.UpdatedRows.Count > 0 ? Bind(applet, state, false) : applet.DeleteGridRows(state, grid.Moniker);
 			else
 				result = Call(applet, rule, args);
+			if (grid != null)
+				grid.m_oEditorCells.Clear();
 			if (m_oApplets.Contains(applet))
 				applet.SaveStateSettings(false);
 			return result;
@@ -206,7 +212,10 @@ namespace Welririx.UI.Web
 				for (int i = 0; i < values.Length && bFits; i++)
 				{
 					Type t = aParams[i].ParameterType;
-					if (values[i] == null || t.IsInstanceOfType(values[i]))
+					int nValue;
+					if (t == typeof(object) && values[i] is string && int.TryParse((string)values[i], out nValue))
+						aValues[i] = nValue;
+					else if (values[i] == null || t.IsInstanceOfType(values[i]))
 						aValues[i] = values[i];
 					else if (values[i] is string && typeof(IConvertible).IsAssignableFrom(t))
 						aValues[i] = Convert.ChangeType(values[i], t, CultureInfo.InvariantCulture);
@@ -233,13 +242,57 @@ namespace Welririx.UI.Web
 		}
 
 		/// <summary>
-		/// The lookup button of an edit box: raises the box's lookup rule, with the box as the event's source.
+		/// The user types a value; a control that posts back makes the page load again with it.
 		/// </summary>
-		private Result Lookup(EditBox box)
+		private void Set(ValueControl control, string value)
 		{
-			if (box.LookupRule.Length == 0)
-				throw new ArgumentException(box.ID + " has no lookup.");
-			return RunEvent(Active, null, null, box.LookupRule, new object[0], box.UniqueID);
+			control.Type(value);
+			if (!control.AutoPostBack)
+				return;
+			WriteBack(Active);
+			if (!m_oToLoad.Contains(Active))
+				m_oToLoad.Add(Active);
+			ShowResult(null);
+		}
+
+		/// <summary>
+		/// The lookup button of an edit box, or of the editing row's cell of a grid column (grid!column): raises
+		/// its lookup rule, with the box or the cell as the event's source.
+		/// </summary>
+		private Result Lookup(string id)
+		{
+			string sRule;
+			string sSource;
+			if (id.IndexOf('!') > 0)
+			{
+				Grid oGrid = (Grid)FindOpen(id.Substring(0, id.IndexOf('!')), typeof(Grid));
+				GridColumn oColumn = Column(oGrid, id.Substring(id.IndexOf('!') + 1));
+				sRule = oColumn.LookupRule;
+				sSource = oGrid.UniqueID + "!" + oColumn.ID;
+			}
+			else
+			{
+				EditBox oBox = (EditBox)FindOpen(id, typeof(EditBox));
+				sRule = oBox.LookupRule;
+				sSource = oBox.UniqueID;
+			}
+			if (sRule.Length == 0)
+				throw new ArgumentException(id + " has no lookup.");
+			return RunEvent(Active, null, null, sRule, new object[0], sSource);
+		}
+
+		/// <summary>
+		/// Closes the applet's modal window, or the applet when none is open.
+		/// </summary>
+		internal Result CloseView(VisualApplet applet)
+		{
+			if (applet.m_oViews.Count > 1)
+			{
+				applet.m_oViews.RemoveAt(applet.m_oViews.Count - 1);
+				Say("modal closed");
+				return Result.Success;
+			}
+			return CloseApplet(applet);
 		}
 
 		/// <summary>
@@ -497,9 +550,8 @@ namespace Welririx.UI.Web
 					foreach (ValueControl c in FindAll(v, typeof(ValueControl), new ArrayList()))
 					{
 						object oComponent = c.Moniker.Length == 0 ? null : a.CompList.GetByID(c.Moniker);
-						if (oComponent != null && c.Bind.Length > 0 && !c.m_bSet)
+						if (oComponent != null && c.Bind.Length > 0 && !c.m_bTyped)
 							c.m_oValue = c is EditBox ? (object)Grid.Text(oComponent, c.Bind) : Grid.Value(oComponent, c.Bind);
-						c.m_bSet = false;
 					}
 					foreach (Grid g in FindAll(v, typeof(Grid), new ArrayList()))
 					{
@@ -564,8 +616,11 @@ namespace Welririx.UI.Web
 		/// </summary>
 		private static IEnumerable Items(VisualApplet applet, Grid grid)
 		{
-			IEnumerable oItems = applet.CompList.GetByID(grid.Moniker) as IEnumerable;
-			return grid.m_oDataRows.Count > 0 || oItems == null ? grid.m_oDataRows : oItems;
+			string sId = grid.Moniker;
+			object oItems = applet.CompList.GetByID(sId);
+			if (oItems == null && sId.IndexOf('.') > 0)
+				oItems = Grid.Value(applet.CompList.GetByID(sId.Substring(0, sId.IndexOf('.'))), sId.Substring(sId.IndexOf('.') + 1));
+			return grid.m_oDataRows.Count > 0 || !(oItems is IEnumerable) ? grid.m_oDataRows : (IEnumerable)oItems;
 		}
 
 		/// <summary>
@@ -646,19 +701,39 @@ namespace Welririx.UI.Web
 					oValue = grid.m_oEditorCells[c.ID];
 				oRow.Cells.Add(new GridState.GridCell(c, oTyped.Contains(c.ID) ? oTyped[c.ID] : oValue));
 			}
-			grid.m_oEditorCells.Clear();
 			return oRow;
 		}
 
+		/// <summary>
+		/// A grid edit: an added, updated or deleted row goes to the grid's rule for it, else to the applet's
+		/// BindAddedGridRows, BindUpdatedGridRows or DeleteGridRows; a double click (open) raises its rule.
+		/// </summary>
 		private Result EditGrid(Grid grid, string action, string[] words)
 		{
 			GridState oState = new GridState(grid);
+			string sRule = null;
 			if (action == "add")
+			{
 				oState.AddedRows.Add(Row(grid, null, words));
+				sRule = grid.OnAddRuleId;
+			}
 			else if (action == "update")
+			{
 				oState.UpdatedRows.Add(Row(grid, FindItem(grid, words[0]), words));
+				sRule = grid.OnUpdateRuleId;
+			}
 			else if (action == "delete")
+			{
 				oState.DeletedKeys.Add(Cell(FindItem(grid, words[0]), KeyColumn(grid)));
+				sRule = grid.OnDeleteRuleId;
+			}
+			else if (action == "open")
+			{
+				object oKey = Cell(FindItem(grid, words[0]), KeyColumn(grid));
+				grid.m_oSelectedKeys.Clear();
+				grid.m_oSelectedKeys.Add(words[0]);
+				return RunEvent(Active, null, null, grid.OnDoubleClickRuleId, HasRule(Active, grid.OnDoubleClickRuleId, 1) ? new object[] { oKey } : new object[0]);
+			}
 			else if (action == "select")
 			{
 				FindItem(grid, words[0]);
@@ -668,8 +743,18 @@ namespace Welririx.UI.Web
 				return null;
 			}
 			else
-				throw new ArgumentException("A grid's actions are add, update, delete and select.");
-			return RunEvent(Active, grid, oState, null, null);
+				throw new ArgumentException("A grid's actions are add, update, delete, select and open.");
+			return RunEvent(Active, grid, oState, sRule != null && sRule.Length > 0 ? sRule : null, new object[0]);
+		}
+
+		private static bool HasRule(VisualApplet applet, string name, int parameters)
+		{
+			foreach (MethodInfo m in applet.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance))
+			{
+				if (m.Name == name && m.GetParameters().Length == parameters)
+					return true;
+			}
+			return false;
 		}
 
 		private void ShowGrid(VisualApplet applet, Grid grid)

@@ -266,9 +266,12 @@ namespace Welririx.UI.Web
 			return m_oHost.CloseModalView(this, rule, values);
 		}
 
+		/// <summary>
+		/// Closes the view on top: the modal window when one is open, else the applet's own view, which ends it.
+		/// </summary>
 		protected Result CloseView()
 		{
-			return m_oHost.CloseApplet(this);
+			return m_oHost.CloseView(this);
 		}
 
 		/// <summary>
@@ -296,7 +299,7 @@ namespace Welririx.UI.Web
 		/// </summary>
 		protected Result SystemPopupSearch(string moniker, string bind, EventDelegate callback)
 		{
-			throw new NotImplementedException();
+			return CallChildApplet("Welririx.Search.SystemSearchApplet", callback, moniker, bind);
 		}
 		#endregion
 
@@ -429,15 +432,25 @@ namespace Welririx.UI.Web
 		}
 
 		/// <summary>
-		/// Shows a value in the control of this ID.
+		/// Shows a value in the control of this ID (a grid's editing cell: grid!column); it posts with the next event
+		/// as if the user had typed it.
 		/// </summary>
 		protected Result SetControlValue(string id, object value)
 		{
+			id = id.Substring(id.LastIndexOf('$') + 1);
+			if (id.IndexOf('!') > 0)
+			{
+				Grid oGrid = FindControl(id.Substring(0, id.IndexOf('!'))) as Grid;
+				if (oGrid == null)
+					return new Result(1, ResultSeverity.Error, "No grid " + id + " is open.");
+				oGrid.m_oEditorCells[id.Substring(id.IndexOf('!') + 1)] = value;
+				return Result.Success;
+			}
 			ValueControl oControl = FindControl(id) as ValueControl;
 			if (oControl == null)
 				return new Result(1, ResultSeverity.Error, "No control " + id + " is open.");
 			oControl.m_oValue = value;
-			oControl.m_bSet = true;
+			oControl.m_bTyped = true;
 			return Result.Success;
 		}
 

@@ -259,6 +259,7 @@ namespace Welririx.CDR.TradeLicense
             AddConstraintsNode(tradeProcessState.LicenseType.LicenseTypeKey, tradeProcessState.ProcessStateKey, strNodeId);
             AddDetailsGroupNode(tradeProcessState.ProcessStateKey, DetailsParentNodeType.ProcessStateNode, strNodeId);
             AddStatusChecksNode(tradeProcessState.ProcessStateKey, strNodeId);
+            AddLicenseTypesNode(strNodeId);
           }
         }
       }
@@ -368,7 +369,7 @@ namespace Welririx.CDR.TradeLicense
 
         if( sProcessState.StartsWith("PSAPTYPE_"))
         {
-          oProcessStateKey = Int32.Parse(sProcessState.Substring(9));
+          oProcessStateKey = Int32.Parse(sProcessState.Substring(sProcessState.IndexOf("@") + 1));
         }
         if (oProcessStateKey != 1)
         {
@@ -670,6 +671,7 @@ namespace Welririx.CDR.TradeLicense
 
         tradeProcessState.LicenseType.LicenseTypeKey = Int32.Parse(sNodeId.Substring(4, sNodeId.IndexOf("@") - 4));
 
+        this.ClearStateValue("PROCESSSTATE");
         this.SaveStateValue("CurrentPage", "TradeProcessManagerProcessState.aspx");
         this.SaveStateValue("CurrentMode", "Add");
         reslt = OpenModalWindow(PagePath + "/TradeProcessManagerProcessState.aspx", 800, 616, "Milestone");
@@ -708,6 +710,7 @@ namespace Welririx.CDR.TradeLicense
 
             if (reslt.IsSuccess)
             {
+              this.ClearStateValue("PROCESSSTATE");
               this.SaveStateValue("CurrentPage", "TradeProcessManagerProcessState.aspx");
               this.SaveStateValue("CurrentMode", "Update");
               reslt = OpenModalWindow(PagePath + "/TradeProcessManagerProcessState.aspx", 800, 616, "Milestone");
@@ -783,7 +786,6 @@ namespace Welririx.CDR.TradeLicense
 
     public Result OnProcessStateCancel()
     {
-      this.CompList.Clear();
       return this.CloseView();
     }
   }

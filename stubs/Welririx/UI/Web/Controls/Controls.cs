@@ -80,16 +80,56 @@ namespace Welririx.UI.Web.Controls
 	}
 
 	/// <summary>
-	/// A column of a grid; Bind is the path of the property it shows, from the grid's item.
+	/// A column of a grid; Bind is the path of the property it shows, from the grid's item. A column with a lookup
+	/// rule has a lookup button in its cells.
 	/// </summary>
 	public class GridColumn : System.Web.UI.Control
 	{
 		private string m_sBind = "";
+		private string m_sHeader = "";
+		private string m_sLookupRule = "";
+		private EditBox.TextFormats m_eFormat;
+		private int m_nMaxSize;
+		private bool m_bHideAlways;
+
+		public GridColumn()
+		{
+		}
+
+		public GridColumn(string id, string header)
+		{
+			ID = id;
+			m_sHeader = header;
+		}
 
 		public string Bind
 		{
 			get { return m_sBind; }
 			set { m_sBind = value; }
+		}
+
+		public string LookupRule
+		{
+			get { return m_sLookupRule; }
+			set { m_sLookupRule = value; }
+		}
+
+		public EditBox.TextFormats Format
+		{
+			get { return m_eFormat; }
+			set { m_eFormat = value; }
+		}
+
+		public int MaxSize
+		{
+			get { return m_nMaxSize; }
+			set { m_nMaxSize = value; }
+		}
+
+		public bool HideAlways
+		{
+			get { return m_bHideAlways; }
+			set { m_bHideAlways = value; }
 		}
 	}
 
@@ -129,6 +169,12 @@ namespace Welririx.UI.Web.Controls
 		private string m_sKeyColumn = "";
 		private string m_sSortColumn = "";
 		private bool m_bSortAscending;
+		private bool m_bUseBindForId = true;
+		private bool m_bSendSelectedRow;
+		private string m_sOnAddRuleId = "";
+		private string m_sOnUpdateRuleId = "";
+		private string m_sOnDeleteRuleId = "";
+		private string m_sOnDoubleClickRuleId = "";
 		private GridColumnCollection m_oColumns = new GridColumnCollection();
 		internal bool m_bRefresh;
 		internal ArrayList m_oDataRows = new ArrayList();
@@ -153,6 +199,54 @@ namespace Welririx.UI.Web.Controls
 		public GridColumnCollection Columns
 		{
 			get { return m_oColumns; }
+		}
+
+		public bool UseBindForId
+		{
+			get { return m_bUseBindForId; }
+			set { m_bUseBindForId = value; }
+		}
+
+		public bool SendSelectedRow
+		{
+			get { return m_bSendSelectedRow; }
+			set { m_bSendSelectedRow = value; }
+		}
+
+		/// <summary>
+		/// The rule that added rows raise instead of going to the applet's BindAddedGridRows.
+		/// </summary>
+		public string OnAddRuleId
+		{
+			get { return m_sOnAddRuleId; }
+			set { m_sOnAddRuleId = value; }
+		}
+
+		/// <summary>
+		/// The rule that updated rows raise instead of going to the applet's BindUpdatedGridRows.
+		/// </summary>
+		public string OnUpdateRuleId
+		{
+			get { return m_sOnUpdateRuleId; }
+			set { m_sOnUpdateRuleId = value; }
+		}
+
+		/// <summary>
+		/// The rule that deleted rows raise instead of going to the applet's DeleteGridRows.
+		/// </summary>
+		public string OnDeleteRuleId
+		{
+			get { return m_sOnDeleteRuleId; }
+			set { m_sOnDeleteRuleId = value; }
+		}
+
+		/// <summary>
+		/// The rule that a double click on a row raises, with the row's key when the rule takes one.
+		/// </summary>
+		public string OnDoubleClickRuleId
+		{
+			get { return m_sOnDoubleClickRuleId; }
+			set { m_sOnDoubleClickRuleId = value; }
 		}
 
 		public string SortColumn
@@ -202,6 +296,19 @@ namespace Welririx.UI.Web.Controls
 			m_oDataRows.Clear();
 			m_bRefresh = true;
 		}
+
+		/// <summary>
+		/// Adds a row for each row of the table, its cells by the table's column names.
+		/// </summary>
+		public void AddData(System.Data.DataTable table)
+		{
+			foreach (System.Data.DataRow row in table.Rows)
+			{
+				string sRow = AddRow();
+				foreach (System.Data.DataColumn c in table.Columns)
+					SetCellData(sRow, c.ColumnName, row.IsNull(c) ? null : row[c]);
+			}
+		}
 		#endregion
 
 		/// <summary>
@@ -209,8 +316,10 @@ namespace Welririx.UI.Web.Controls
 		/// </summary>
 		internal static object Value(object item, string bind)
 		{
-			foreach (string sPart in bind.Split('.'))
+			string[] aParts = bind.Split('.');
+			for (int i = item != null && aParts.Length > 1 && aParts[0] == item.GetType().Name ? 1 : 0; i < aParts.Length; i++)
 			{
+				string sPart = aParts[i];
 				System.Reflection.PropertyInfo p = item == null ? null : Monikers.FindProperty(item.GetType(), sPart);
 				item = p == null ? null : p.GetValue(item, null);
 			}

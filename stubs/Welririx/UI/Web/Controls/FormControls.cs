@@ -14,9 +14,9 @@ namespace Welririx.UI.Web.Controls
 		private string m_sMoniker = "";
 		private string m_sBind = "";
 		private bool m_bEnabled = true;
+		private bool m_bAutoPostBack;
 		internal object m_oValue;
 		internal bool m_bTyped;
-		internal bool m_bSet;
 
 		public string Moniker
 		{
@@ -37,6 +37,15 @@ namespace Welririx.UI.Web.Controls
 		}
 
 		/// <summary>
+		/// Whether a change posts the page back: the page loads again (InitialLoad) with the new value.
+		/// </summary>
+		public bool AutoPostBack
+		{
+			get { return m_bAutoPostBack; }
+			set { m_bAutoPostBack = value; }
+		}
+
+		/// <summary>
 		/// The value that the user gives the control, as typed.
 		/// </summary>
 		internal virtual void Type(string text)
@@ -48,6 +57,16 @@ namespace Welririx.UI.Web.Controls
 
 	public class EditBox : ValueControl
 	{
+		/// <summary>
+		/// What an edit box takes.
+		/// </summary>
+		public enum TextFormats
+		{
+			Text,
+			Integer,
+			Date
+		}
+
 		private bool m_bRequired;
 		private string m_sLookupRule = "";
 
@@ -77,6 +96,17 @@ namespace Welririx.UI.Web.Controls
 
 	public class CheckBox : ValueControl
 	{
+		public CheckBox()
+		{
+			m_oValue = false;
+		}
+
+		public bool Checked
+		{
+			get { return (bool)m_oValue; }
+			set { m_oValue = value; }
+		}
+
 		internal override void Type(string text)
 		{
 			m_oValue = bool.Parse(text);

@@ -403,6 +403,55 @@ namespace Welririx.UI.Web.Controls
 		}
 	}
 
+	/// <summary>
+	/// Fills a grid of the page with rows: the cells by the table's column names.
+	/// </summary>
+	public class CmdModifyGrid : Command
+	{
+		private string m_sGrid;
+		private bool m_bClearFirst;
+		private bool m_bUseCaption;
+		private System.Data.DataTable m_oRows = new System.Data.DataTable();
+
+		public CmdModifyGrid(string grid)
+		{
+			m_sGrid = grid;
+		}
+
+		public bool ClearFirst
+		{
+			get { return m_bClearFirst; }
+			set { m_bClearFirst = value; }
+		}
+
+		public bool UseCaption
+		{
+			get { return m_bUseCaption; }
+			set { m_bUseCaption = value; }
+		}
+
+		public void AppendRows(System.Data.DataTable rows)
+		{
+			m_oRows.Merge(rows);
+		}
+
+		internal override void Apply(System.Web.UI.Control page)
+		{
+			Grid oGrid = AppletHost.Find(page, m_sGrid) as Grid;
+			if (oGrid == null)
+				return;
+			if (m_bClearFirst)
+				oGrid.ClearData();
+			oGrid.AddData(m_oRows);
+			oGrid.m_bRefresh = true;
+		}
+
+		public override string ToString()
+		{
+			return "grid " + m_sGrid + ": " + m_oRows.Rows.Count + " row(s) sent";
+		}
+	}
+
 	public class CmdShowMessageBox : Command
 	{
 		public enum MessageBoxType

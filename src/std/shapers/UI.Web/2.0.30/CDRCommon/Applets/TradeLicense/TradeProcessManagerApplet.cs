@@ -154,7 +154,8 @@ namespace Welririx.CDR.TradeLicense
                         if (_newProcessState != null)
                         {
                             _newProcessState.Code = sProcessState;
-                            result                = _newProcessState.LoadByKey();
+                            _newProcessState.LicenseType = _currentProcessState.LicenseType;
+                            result                = _newProcessState.LoadByID();
 
                             if ((result.IsSuccess == true ) && ( result != Result.NoDataFound ))
                             {
@@ -814,17 +815,17 @@ namespace Welririx.CDR.TradeLicense
                                 if ((_currentComponent.CheckType == TradeProcessStateCheckType.ConditionApproval) ||
                                     (_currentComponent.CheckType == TradeProcessStateCheckType.ConditionUnapproved))
                                 {
-                                    if (gGridState.Columns[iCol].ID == "ConditionType.Code")
+                                    if (gGridState.Columns[iCol].ID == "gcCode")
                                         break;
                                 }
                                 else if (_currentComponent.CheckType == TradeProcessStateCheckType.ReviewApproval)
                                 {
-                                    if (gGridState.Columns[iCol].ID == "ReviewType.Code")
+                                    if (gGridState.Columns[iCol].ID == "gcCode")
                                         break;
                                 }
                                 else if (_currentComponent.CheckType == TradeProcessStateCheckType.InspectionResult)
                                 {
-                                    if (gGridState.Columns[iCol].ID == "InspectionType.Code")
+                                    if (gGridState.Columns[iCol].ID == "gcCode")
                                         break;
                                 }
                             }
