@@ -110,9 +110,10 @@ namespace Welririx.Core.Business
 	}
 
 	/// <summary>
-	/// Base of the business components. The public properties of plain types are the table's columns; a
-	/// property whose type is a component interface is a reference column that holds the key of the row it
-	/// refers to, in the table that the interface names without its leading I. A key of 1 means none: a new or
+	/// Base of the business components. The public properties of plain types are the table's columns (the table
+	/// is named by the class's full name); a property whose type is a component interface is a reference column
+	/// that holds the key of the row it refers to, in the table of the class that the interface names without its
+	/// leading I. A key of 1 means none: a new or
 	/// cleared component has it, and a reference to none reads as a component with it.
 	/// </summary>
 	public abstract class BusinessComponent : Transactional, IComponent
@@ -177,9 +178,12 @@ namespace Welririx.Core.Business
 		}
 
 		#region Values
+		/// <summary>
+		/// A text column; empty when it holds none.
+		/// </summary>
 		protected string GetString(string name)
 		{
-			return (string)m_oValues[name];
+			return m_oValues[name] == null ? "" : (string)m_oValues[name];
 		}
 
 		protected int GetInt(string name)
@@ -207,10 +211,13 @@ namespace Welririx.Core.Business
 
 		/// <summary>
 		/// The component a reference column refers to, loaded on first use; a new one (key 1) when it refers to none.
+		/// A reference that was given only a key since is loaded by it.
 		/// </summary>
 		protected IComponent GetReference(string name)
 		{
 			BusinessComponent oRef = m_oValues[name] as BusinessComponent;
+			if (oRef != null && !oRef.m_bLoaded && oRef.Key > 1 && oRef.m_oValues.Count == 1)
+				oRef.LoadByKey();
 			if (oRef == null)
 			{
 				Type t = Monikers.FindProperty(GetType(), name).PropertyType;
@@ -251,7 +258,8 @@ namespace Welririx.Core.Business
 		internal static DataTable DefineTable(Type type)
 		{
 			BusinessComponent oProto = (BusinessComponent)Activator.CreateInstance(type);
-			DataTable t = new DataTable(type.Name);
+			DataTable t = new DataTable(type.FullName);
+			t.ExtendedProperties["Name"] = type.Name;
 			ArrayList aProperties = new ArrayList(type.GetProperties(BindingFlags.Public | BindingFlags.Instance));
 			foreach (Type tInterface in type.GetInterfaces())
 				aProperties.AddRange(tInterface.GetProperties());
@@ -260,7 +268,7 @@ namespace Welririx.Core.Business
 				if (p.DeclaringType == typeof(BusinessComponent) || t.Columns.Contains(p.Name))
 					continue;
 				if (p.PropertyType.IsInterface && typeof(IComponent).IsAssignableFrom(p.PropertyType) && !typeof(IComponentCollection).IsAssignableFrom(p.PropertyType))
-					t.Columns.Add(p.Name, typeof(int)).ExtendedProperties["Ref"] = p.PropertyType.Name.Substring(1);
+					t.Columns.Add(p.Name, typeof(int)).ExtendedProperties["Ref"] = p.PropertyType.Namespace + "." + p.PropertyType.Name.Substring(1);
 				else if (p.PropertyType.IsEnum)
 					t.Columns.Add(p.Name, typeof(int));
 				else if (p.PropertyType.IsPrimitive || p.PropertyType == typeof(string) || p.PropertyType == typeof(DateTime))

@@ -54,18 +54,22 @@ namespace Welririx.Core.Data
 		}
 
 		#region Tables
+		/// <summary>
+		/// The table of the component class of that full name, or of that name alone.
+		/// </summary>
 		internal DataTable GetTable(string name)
 		{
 			if (m_oData.Tables.Contains(name))
 				return m_oData.Tables[name];
-			return GetTable(Monikers.FindType(name, typeof(BusinessComponent)));
+			Type t = Monikers.FindType(name, null);
+			return GetTable(t != null ? t : Monikers.FindType(name, typeof(BusinessComponent)));
 		}
 
 		internal DataTable GetTable(Type componentType)
 		{
-			if (!m_oData.Tables.Contains(componentType.Name))
+			if (!m_oData.Tables.Contains(componentType.FullName))
 				m_oData.Tables.Add(BusinessComponent.DefineTable(componentType));
-			return m_oData.Tables[componentType.Name];
+			return m_oData.Tables[componentType.FullName];
 		}
 
 		/// <summary>
@@ -170,7 +174,7 @@ namespace Welririx.Core.Data
 					foreach (DataRow r in oOther.Rows)
 					{
 						if (Compare(r[c], key) == 0)
-							return new Result(6012, ResultSeverity.Error, table.TableName + " " + key + " is used by " + oOther.TableName + " and cannot be deleted.");
+							return new Result(6012, ResultSeverity.Error, table.ExtendedProperties["Name"] + " " + key + " is used by " + oOther.ExtendedProperties["Name"] + " and cannot be deleted.");
 					}
 				}
 			}
@@ -188,7 +192,7 @@ namespace Welririx.Core.Data
 				foreach (DataColumn c in columns)
 					bSame = bSame && Compare(r[c], values[c.ColumnName]) == 0;
 				if (bSame)
-					return new Result(2627, ResultSeverity.Error, table.TableName + ": Record already exists.");
+					return new Result(2627, ResultSeverity.Error, table.ExtendedProperties["Name"] + ": Record already exists.");
 			}
 			return Result.Success;
 		}

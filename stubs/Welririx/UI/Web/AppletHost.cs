@@ -726,6 +726,7 @@ namespace Welririx.UI.Web
 			{
 				oState.DeletedKeys.Add(Cell(FindItem(grid, words[0]), KeyColumn(grid)));
 				sRule = grid.OnDeleteRuleId;
+				grid.m_bRefresh = true;
 			}
 			else if (action == "open")
 			{

@@ -80,9 +80,9 @@ namespace Welririx.UI.Web.Controls
 		/// </summary>
 		public void AcceptEdits()
 		{
-			m_oAddedRows.Clear();
-			m_oUpdatedRows.Clear();
-			m_oDeletedKeys.Clear();
+			m_oAddedRows = new GridRowCollection();
+			m_oUpdatedRows = new GridRowCollection();
+			m_oDeletedKeys = new ArrayList();
 		}
 
 		/// <summary>
