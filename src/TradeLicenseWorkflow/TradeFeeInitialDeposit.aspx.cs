@@ -1,11 +1,76 @@
 using System;
+using Welririx.UI.Web.Controls;
 
-namespace Welririx.CDR.TradeLicense 
+namespace Welririx.CDR.TradeLicense
 {
 	/// <summary>
-	/// The page of a initial deposit fee type: the TradeFeeInitialDepositSetup page, under the name that the applet opens it by.
+	/// The page of an initial deposit fee type: the TradeFeeInitialDepositSetup page, under the name that the applet opens it by, with its fee library code; the delinquency exemption is hidden while "CDR Billing" is not licensed.
 	/// </summary>
 	public class TradeFeeInitialDeposit : TradeFeeInitialDepositSetup
 	{
+		protected Welririx.UI.Web.Controls.EditBox ebFeeCode;
+		protected Welririx.UI.Web.Controls.CheckBox cbDelinquencyExempt;
+
+		private static DropDownItem Item(string sValue)
+		{
+			DropDownItem ddItem = new DropDownItem();
+			ddItem.ID = sValue;
+			ddItem.Text = sValue;
+			ddItem.Value = sValue;
+			return ddItem;
+		}
+
+		private void Page_Load(object sender, System.EventArgs e)
+		{
+		}
+
+		#region Web Form Designer generated code
+		override protected void OnInit(EventArgs e)
+		{
+			InitializeComponent();
+			base.OnInit(e);
+		}
+
+		private void InitializeComponent()
+		{
+			this.ebFeeCode.Moniker = "FeeType";
+			this.ebFeeCode.Bind = "FeeLibraryType.FeeCode";
+			this.ebFeeCode.LookupRule = "OnFeeLibraryPopup";
+			this.ebFeeDescription.Moniker = "FeeType";
+			this.ebFeeDescription.Bind = "FeeLibraryType.FeeDescription";
+			this.ebFeeGroup.Moniker = "FeeType";
+			this.ebFeeGroup.Bind = "FeeGroup";
+			this.ebEffectiveDate.Moniker = "FeeType";
+			this.ebEffectiveDate.Bind = "EffectiveDate";
+			this.ebExpireDate.Moniker = "FeeType";
+			this.ebExpireDate.Bind = "ExpireDate";
+			this.ebProcessState.Moniker = "FeeType";
+			this.ebProcessState.Bind = "AddOnProcessState.Code";
+			this.ebProcessState.LookupRule = "OnProcessDefultMileStone";
+			this.ebConditionFormula.Moniker = "FeeType";
+			this.ebConditionFormula.Bind = "AddOnConditionFormula.HandlerDisplayName";
+			this.ebConditionFormula.LookupRule = "OnFeeConditionFormulaPopup";
+			this.ddbFeeQty.AddItem(Item("QtyDecimalValue"));
+			this.ddbFeeQty.AddItem(Item("QtyCalculationID"));
+			this.ddbFeeValue.AddItem(Item("ValDecimalValue"));
+			this.ddbFeeValue.AddItem(Item("ValCalculationID"));
+			this.ddMinBalance.AddItem(Item("QtyDecimalValue"));
+			this.ddMinBalance.AddItem(Item("QtyCalculationID"));
+			this.ddbFeeQty.ChangeRule = "OnFeeQtySelect";
+			this.ddbFeeValue.ChangeRule = "OnFeeValueSelect";
+			this.ddMinBalance.ChangeRule = "OnFeeMinBalanceSelect";
+			this.uccQtySwap.Src = "TradeFeeSetupQty.ascx";
+			this.uccValueSwap.Src = "TradeFeeSetupValue.ascx";
+			this.uccMinBal.Src = "TradeFeeInitialValueMinBalanceQty.ascx";
+			this.cbDelinquencyExempt.Visible = false;
+			this.edAdditionalMilestone.Moniker = "FeeType";
+			this.edAdditionalMilestone.Bind = "AdditionalDepositMilestone.Code";
+			this.edAdditionalMilestone.LookupRule = "OnProcessStateInitialFeePopup";
+			this.ebPayFeeMilestone.Moniker = "FeeType";
+			this.ebPayFeeMilestone.Bind = "PayFeeMilestone.Code";
+			this.ebPayFeeMilestone.LookupRule = "OnProcessStateInitialFeePopup";
+			this.Load += new System.EventHandler(this.Page_Load);
+		}
+		#endregion
 	}
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Data;
 using Welririx.Core;
 using Welririx.Core.Business;
@@ -46,6 +47,7 @@ namespace Welririx.CDR.TradeLicense
 	{
 		int LicenseType { get; set; }
 		int AddOnProcessState { get; set; }
+		string FeeGroup { set; }
 	}
 
 	/// <summary>
@@ -97,6 +99,14 @@ namespace Welririx.CDR.TradeLicense
 		{
 			get { return GetFilter("AddOnProcessState"); }
 			set { SetFilter("AddOnProcessState", value); }
+		}
+
+		/// <summary>
+		/// Only the fee types of the fee group of this code.
+		/// </summary>
+		public string FeeGroup
+		{
+			set { SetFilter("FeeGroup", value); }
 		}
 	}
 
@@ -168,6 +178,33 @@ namespace Welririx.CDR.TradeLicense
 		public IEventHandler ValueFormula
 		{
 			get { return (IEventHandler)GetReference("ValueFormula"); }
+		}
+
+		/// <summary>
+		/// The code of the fee group that the fee type is in.
+		/// </summary>
+		public string FeeGroup
+		{
+			get { return GetString("FeeGroup"); }
+			set { SetValue("FeeGroup", value); }
+		}
+
+		public decimal Quantity
+		{
+			get { return GetDecimal("Quantity"); }
+			set { SetValue("Quantity", value); }
+		}
+
+		public decimal Value
+		{
+			get { return GetDecimal("Value"); }
+			set { SetValue("Value", value); }
+		}
+
+		public decimal MinimumBalance
+		{
+			get { return GetDecimal("MinimumBalance"); }
+			set { SetValue("MinimumBalance", value); }
 		}
 
 		public FeeTypeUsedFor UsedFor
@@ -289,5 +326,65 @@ namespace Welririx.CDR.TradeLicense
 			get { return GetFilter("FeeType"); }
 			set { SetFilter("FeeType", value); }
 		}
+	}
+
+	/// <summary>
+	/// Summary description for FeeGroup: a fee group is identified by its code.
+	/// </summary>
+	public class FeeGroup : BusinessComponent, IFeeGroup
+	{
+		protected override string[] IDFields
+		{
+			get { return new string[] { "Code" }; }
+		}
+
+		public int FeeGroupKey
+		{
+			get { return GetInt("FeeGroupKey"); }
+		}
+
+		public string Code
+		{
+			get { return GetString("Code"); }
+			set { SetValue("Code", value); }
+		}
+
+		public string Description
+		{
+			get { return GetString("Description"); }
+			set { SetValue("Description", value); }
+		}
+
+		/// <summary>
+		/// The fee groups (code, description) that fee types of the license type are in; of all license types
+		/// for 1.
+		/// </summary>
+		public Result GetFeeGroupsByLicenseType(ref DataSet groups, string licenseTypeKey)
+		{
+			FeeTypeCollection oFeeTypes = new FeeTypeCollection();
+			if (int.Parse(licenseTypeKey) > 1)
+				oFeeTypes.LicenseType = int.Parse(licenseTypeKey);
+			oFeeTypes.Load();
+			ArrayList aCodes = new ArrayList();
+			foreach (FeeType oFeeType in oFeeTypes)
+				aCodes.Add(oFeeType.FeeGroup.ToUpper());
+			DataTable oTable = new DataTable();
+			oTable.Columns.Add("Code", typeof(string));
+			oTable.Columns.Add("Description", typeof(string));
+			FeeGroupCollection oGroups = new FeeGroupCollection();
+			oGroups.Load();
+			foreach (FeeGroup oGroup in oGroups)
+			{
+				if (int.Parse(licenseTypeKey) <= 1 || aCodes.Contains(oGroup.Code.ToUpper()))
+					oTable.Rows.Add(new object[] { oGroup.Code, oGroup.Description });
+			}
+			groups = new DataSet();
+			groups.Tables.Add(oTable);
+			return oTable.Rows.Count == 0 ? Result.NoDataFound : Result.Success;
+		}
+	}
+
+	public class FeeGroupCollection : BusinessComponentCollection
+	{
 	}
 }

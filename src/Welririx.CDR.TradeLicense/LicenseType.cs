@@ -187,6 +187,49 @@ namespace Welririx.CDR.TradeLicense
 			get { return (IConstraintCollection)GetChildren("Constraints", "LicenseTypeKey"); }
 		}
 
+		/// <summary>
+		/// The fee types of the license type's fee list (FeeTypes, as last loaded) of one class: the fee grids of
+		/// the standard, at-cost, initial deposit and additional deposit fees show these.
+		/// </summary>
+		public IFeeTypeCollection StandardFees
+		{
+			get { return FeesOfClass(Welririx.CDR.ApplicationFeeType.Standard); }
+		}
+
+		public IFeeTypeCollection AtCostFees
+		{
+			get { return FeesOfClass(Welririx.CDR.ApplicationFeeType.AtCost); }
+		}
+
+		public IFeeTypeCollection InitialDepositFees
+		{
+			get { return FeesOfClass(Welririx.CDR.ApplicationFeeType.InitialDeposit); }
+		}
+
+		public IFeeTypeCollection AdditionalDeposits
+		{
+			get { return FeesOfClass(Welririx.CDR.ApplicationFeeType.AdditionalDeposit); }
+		}
+
+		/// <summary>
+		/// The fee lists of one class are views of FeeTypes, not children of their own.
+		/// </summary>
+		protected override bool Owns(string children)
+		{
+			return !children.EndsWith("Fees") && children != "AdditionalDeposits";
+		}
+
+		private IFeeTypeCollection FeesOfClass(Welririx.CDR.ApplicationFeeType eClass)
+		{
+			FeeTypeCollection oFees = new FeeTypeCollection();
+			foreach (IFeeType oFeeType in FeeTypes)
+			{
+				if (oFeeType.FeeClass == eClass)
+					oFees.Add(oFeeType);
+			}
+			return oFees;
+		}
+
 		public IComponentCollection FilterGroupLinks
 		{
 			get { return GetChildren("FilterGroupLinks", "LicenseType"); }

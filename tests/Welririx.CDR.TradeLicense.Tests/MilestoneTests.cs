@@ -193,9 +193,8 @@ namespace Welririx.CDR.TradeLicense.Tests
 			oPlan.LicenseType = Hawker();
 			oPlan.Add();
 			Welririx.CDR.FeeType oLibrary = new Welririx.CDR.FeeType();
-			oLibrary.FeeCode = "LIC";
-			oLibrary.FeeDescription = "License fee";
-			oLibrary.Add();
+			oLibrary.FeeTypeKey = 2;
+			oLibrary.LoadByKey();
 			FeeType oFee = new FeeType();
 			oFee.LicenseType = Hawker();
 			oFee.FeeLibraryType = oLibrary;

@@ -62,6 +62,9 @@ namespace Welririx.CDR.TradeLicense
 		this.trProcessManagerTree.AddRootNode(treeNodeProcessStates);
 		TreeNodeWeb treeNodeFeeSchedules = new TreeNodeWeb("treeNodeFeeSchedules", "Fee Schedules");
 		treeNodeFeeSchedules.IconUrl = "folder";
+		mcCreateFeeGroup = new MenuCommand("Create a Fee Group", "OnAddFeeGroup");
+		mcCreateFeeGroup.ViewAccessId = 8626;
+		treeNodeFeeSchedules.ContextMenu.Add(mcCreateFeeGroup);
 		this.trProcessManagerTree.AddRootNode(treeNodeFeeSchedules);
 		this.Load += new System.EventHandler(this.Page_Load);
 

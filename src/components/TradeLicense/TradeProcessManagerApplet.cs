@@ -543,6 +543,7 @@ namespace Welririx.CDR.TradeLicense
 					return IsFound;
 				}
 
+				colFeeType.FeeGroup = sGroupCode.Split('@')[0];
 				Res = colFeeType.Load();
 
 				if (Res.IsSuccess && Res != Welririx.Core.Result.NoDataFound)
@@ -569,10 +570,7 @@ namespace Welririx.CDR.TradeLicense
 			if (!IsFound)
 			{
 				AddPopupMenuCommand(ref menuCommandCollection, "Rename Fee Group", "OnUpdateFeeGroup", 8628);
-				AddPopupMenuCommand(ref menuCommandCollection, "Create a Fee Type", "OnAddFeeType", 4520);
 			}
-			else
-				AddPopupMenuCommand(ref menuCommandCollection, "Create a Fee Type", "OnAddFeeType", 4520);
 
 			Welririx.UI.Web.Controls.CmdAddTreeContextMenuCommands contextMenu = new Welririx.UI.Web.Controls.CmdAddTreeContextMenuCommands(
 				m_PROCESSMANAGER_TREE_ID,
@@ -625,7 +623,7 @@ namespace Welririx.CDR.TradeLicense
 
 				// Get the fee groups
 				DataSet fdsFeeTypes = null;
-				string sLicenseType = strNodeId.Substring(3, strNodeId.LastIndexOf("@") - 3);
+				string sLicenseType = strNodeId.IndexOf("@") < 0 ? "1" : strNodeId.Substring(3, strNodeId.LastIndexOf("@") - 3);
 				IFeeGroup feeGroup = (IFeeGroup)this.NewComponent("Welririx.CDR.TradeLicense.FeeGroup");
 
 				if (feeGroup != null)
@@ -646,6 +644,7 @@ namespace Welririx.CDR.TradeLicense
 
 							if (drowFee[1] != DBNull.Value)
 								sDesc = (string)drowFee[1];
+							AddFeeGroupTreeCommands(sDesc != null && sDesc.Length > 0 ? sFeeGroup + " - " + sDesc : sFeeGroup, sFeeGroup);
 						}
 					}
 				}

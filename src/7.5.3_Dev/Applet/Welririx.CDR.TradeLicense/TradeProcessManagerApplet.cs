@@ -196,7 +196,7 @@ namespace Welririx.CDR.TradeLicense
 
             if (ddUsage != null && ddValue != null && ddQty != null)
             {
-                if (ddUsage == m_InspectionDetailsNodeDisplayText)
+                if (ddUsage.EndsWith(m_InspectionDetailsNodeDisplayText))
                 {
                     if (ddValue == "ValCalculationID")
                     {
@@ -207,7 +207,7 @@ namespace Welririx.CDR.TradeLicense
                         SwapView("uccQtySwap", PagePath + "/TradeFeeAtCostInspectionQtyFormula.ascx");
                     }
                 }
-                else if (ddUsage == m_ReviewDetailsNodeDisplayText)
+                else if (ddUsage.EndsWith(m_ReviewDetailsNodeDisplayText))
                 {
                     if (ddValue == "ValCalculationID")
                     {

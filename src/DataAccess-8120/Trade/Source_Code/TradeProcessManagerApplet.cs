@@ -99,7 +99,7 @@ namespace Welririx.CDR.TradeLicense
 				{
 					oResult = PopulateProcessStates(strNodeId);
 				}
-				else if (strNodeId.StartsWith("AF_"))
+				else if (strNodeId.StartsWith("AF_") || strNodeId == m_FEESCHEDULES_ID)
 				{
 					oResult = GetFeeScheduleChildNodes(strNodeId);
 				}

@@ -196,6 +196,11 @@ namespace Welririx.Core.Business
 			return m_oValues[name] != null && (bool)m_oValues[name];
 		}
 
+		protected decimal GetDecimal(string name)
+		{
+			return m_oValues[name] == null ? 0 : Convert.ToDecimal(m_oValues[name]);
+		}
+
 		protected DateTime GetDate(string name)
 		{
 			return m_oValues[name] == null ? DateTime.MinValue : (DateTime)m_oValues[name];
@@ -271,7 +276,7 @@ namespace Welririx.Core.Business
 					t.Columns.Add(p.Name, typeof(int)).ExtendedProperties["Ref"] = p.PropertyType.Namespace + "." + p.PropertyType.Name.Substring(1);
 				else if (p.PropertyType.IsEnum)
 					t.Columns.Add(p.Name, typeof(int));
-				else if (p.PropertyType.IsPrimitive || p.PropertyType == typeof(string) || p.PropertyType == typeof(DateTime))
+				else if (p.PropertyType.IsPrimitive || p.PropertyType == typeof(string) || p.PropertyType == typeof(DateTime) || p.PropertyType == typeof(decimal))
 					t.Columns.Add(p.Name, p.PropertyType);
 			}
 			if (!t.Columns.Contains(oProto.KeyField))
@@ -297,6 +302,20 @@ namespace Welririx.Core.Business
 		private DataTable Table
 		{
 			get { return Database.Current.GetTable(GetType()); }
+		}
+
+		/// <summary>
+		/// Whether an identifying value is given: a reference given by it, with no key, is looked up by it.
+		/// </summary>
+		private bool HasID
+		{
+			get
+			{
+				foreach (string c in IDFields)
+					if (m_oValues[c] is string && ((string)m_oValues[c]).Length > 0)
+						return true;
+				return false;
+			}
 		}
 
 		private Hashtable ToRow()
@@ -412,13 +431,19 @@ namespace Welririx.Core.Business
 		/// </summary>
 		public Result LoadByID()
 		{
+			string[] aID = IDFields;
+			foreach (string c in aID)
+			{
+				BusinessComponent oRef = m_oValues[c] as BusinessComponent;
+				if (oRef != null && !(oRef.m_oValues[oRef.KeyField] is int && (int)oRef.m_oValues[oRef.KeyField] > 1) && oRef.HasID)
+					oRef.LoadByID();
+			}
 			Hashtable oRow = ToRow();
-			DataColumn[] aID = (DataColumn[])Table.ExtendedProperties["ID"];
 			foreach (DataRow row in Table.Rows)
 			{
 				bool bSame = aID.Length > 0;
-				foreach (DataColumn c in aID)
-					bSame = bSame && Database.Compare(row[c], oRow[c.ColumnName]) == 0;
+				foreach (string c in aID)
+					bSame = bSame && Database.Compare(row[c], oRow[c]) == 0;
 				if (bSame)
 					return Load(row);
 			}

@@ -247,6 +247,11 @@ namespace Welririx.UI.Web
 		private void Set(ValueControl control, string value)
 		{
 			control.Type(value);
+			if (control.ChangeRule.Length > 0)
+			{
+				ShowResult(RunEvent(Active, null, null, control.ChangeRule, new object[0], control.UniqueID));
+				return;
+			}
 			if (!control.AutoPostBack)
 				return;
 			WriteBack(Active);
@@ -409,6 +414,9 @@ namespace Welririx.UI.Web
 			}
 			typeof(Control).GetMethod("OnInit", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(oView, new object[] { EventArgs.Empty });
 			typeof(Control).GetMethod("OnLoad", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(oView, new object[] { EventArgs.Empty });
+			foreach (UserControlContainer c in FindAll(oView, typeof(UserControlContainer), new ArrayList()))
+				if (c.Src.Length > 0 && c.Controls.Count == 0)
+					c.Controls.Add(CreateView(c.Src));
 			foreach (Grid g in FindAll(oView, typeof(Grid), new ArrayList()))
 				g.m_bRefresh = true;
 			return oView;
@@ -551,7 +559,7 @@ namespace Welririx.UI.Web
 					{
 						object oComponent = c.Moniker.Length == 0 ? null : a.CompList.GetByID(c.Moniker);
 						if (oComponent != null && c.Bind.Length > 0 && !c.m_bTyped)
-							c.m_oValue = c is EditBox ? (object)Grid.Text(oComponent, c.Bind) : Grid.Value(oComponent, c.Bind);
+							c.m_oValue = c is CheckBox ? (object)(Grid.Value(oComponent, c.Bind) is bool && (bool)Grid.Value(oComponent, c.Bind)) : Grid.Text(oComponent, c.Bind);
 					}
 					foreach (Grid g in FindAll(v, typeof(Grid), new ArrayList()))
 					{
@@ -745,7 +753,7 @@ namespace Welririx.UI.Web
 			}
 			else
 				throw new ArgumentException("A grid's actions are add, update, delete, select and open.");
-			return RunEvent(Active, grid, oState, sRule != null && sRule.Length > 0 ? sRule : null, new object[0]);
+			return RunEvent(Active, grid, oState, sRule != null && sRule.Length > 0 ? sRule : null, new object[0], grid.UniqueID);
 		}
 
 		private static bool HasRule(VisualApplet applet, string name, int parameters)

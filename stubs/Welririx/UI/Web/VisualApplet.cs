@@ -449,7 +449,7 @@ namespace Welririx.UI.Web
 			ValueControl oControl = FindControl(id) as ValueControl;
 			if (oControl == null)
 				return new Result(1, ResultSeverity.Error, "No control " + id + " is open.");
-			oControl.m_oValue = value;
+			oControl.m_oValue = oControl is CheckBox ? value : Converter.CastToString(value);
 			oControl.m_bTyped = true;
 			return Result.Success;
 		}

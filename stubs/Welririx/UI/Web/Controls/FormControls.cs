@@ -15,6 +15,7 @@ namespace Welririx.UI.Web.Controls
 		private string m_sBind = "";
 		private bool m_bEnabled = true;
 		private bool m_bAutoPostBack;
+		private string m_sChangeRule = "";
 		internal object m_oValue;
 		internal bool m_bTyped;
 
@@ -34,6 +35,15 @@ namespace Welririx.UI.Web.Controls
 		{
 			get { return m_bEnabled; }
 			set { m_bEnabled = value; }
+		}
+
+		/// <summary>
+		/// The rule that a change of the value raises.
+		/// </summary>
+		public string ChangeRule
+		{
+			get { return m_sChangeRule; }
+			set { m_sChangeRule = value; }
 		}
 
 		/// <summary>
@@ -143,9 +153,14 @@ namespace Welririx.UI.Web.Controls
 	{
 		internal ArrayList m_oItems = new ArrayList();
 
+		/// <summary>
+		/// Adds an item; the first one is selected until another is.
+		/// </summary>
 		public void AddItem(DropDownItem item)
 		{
 			m_oItems.Add(item);
+			if (m_oValue == null)
+				m_oValue = item.Value;
 		}
 	}
 
@@ -170,5 +185,9 @@ namespace Welririx.UI.Web.Controls
 	/// </summary>
 	public class UserControlContainer : System.Web.UI.Control
 	{
+		/// <summary>
+		/// The user control that the markup puts in the container first.
+		/// </summary>
+		public string Src = "";
 	}
 }

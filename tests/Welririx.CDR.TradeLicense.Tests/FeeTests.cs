@@ -1,0 +1,237 @@
+using System;
+using System.Collections;
+using Welririx.Core.AccessControl;
+using Welririx.UI.Web;
+using Xunit;
+
+namespace Welririx.CDR.TradeLicense.Tests
+{
+	/// <summary>
+	/// Fee groups and the fee types of license types and milestones, with the fee library popup, run as the host
+	/// example runs them.
+	/// </summary>
+	public class FeeTests
+	{
+		private const string Tree = "trProcessManagerTree";
+		private AppletHost m_oHost = new AppletHost();
+
+		private string Run(params string[] lines)
+		{
+			string sOutput = "";
+			foreach (string sLine in lines)
+				sOutput += string.Join("\n", m_oHost.Execute(sLine)) + "\n";
+			return sOutput;
+		}
+
+		/// <summary>
+		/// The license type Hawker (2) with the milestone APPLIED (2), expanded to its fee nodes.
+		/// </summary>
+		private void OpenWithHawker()
+		{
+			Run("open Welririx.CDR.TradeLicense.TradeProcessManagerApplet", "expand " + Tree + " treeNodeLicenseTypes",
+				"menu " + Tree + " treeNodeLicenseTypes OnCreateLicenseType", "set ebLicenseType Hawker", "do OnSaveLicenseType",
+				"expand " + Tree + " TYPE_2@AT", "menu " + Tree + " IPS_2@PS OnCreateProcessState", "set ebProcessState APPLIED",
+				"do OnProcessStateSave", "expand " + Tree + " PS@2");
+		}
+
+		/// <summary>
+		/// Adds a fee type in the grid of the node, with the library fee of that key and the lines typed on its page.
+		/// </summary>
+		private string AddFeeType(string node, int libraryKey, params string[] lines)
+		{
+			Run("select " + Tree + " " + node, "grid gridFeeTypes add", "lookup ebFeeCode", "grid gFees select " + libraryKey, "do OnSelect");
+			return Run(lines) + Run("do OnSaveFeeType");
+		}
+
+		private string Formula(string control, int key)
+		{
+			return Run("lookup " + control, "grid CalcGrid select " + key, "do OnSelectFormula");
+		}
+
+		private static FeeType Stored(int key)
+		{
+			FeeType oFeeType = new FeeType();
+			oFeeType.FeeTypeKey = key;
+			return oFeeType.LoadByKey().IsNoDataFound ? null : oFeeType;
+		}
+
+		private static AccessGroup GroupUnder(int parentKey, string name)
+		{
+			AccessGroupCollection oGroups = new AccessGroupCollection();
+			oGroups.AccessGroupParent = parentKey;
+			oGroups.Load();
+			foreach (AccessGroup o in oGroups)
+			{
+				if (o.AccessGroupName == name)
+					return o;
+			}
+			return null;
+		}
+
+		/// <summary>
+		/// The access group of a fee type of Hawker, by its "code - description".
+		/// </summary>
+		private static AccessGroup FeeGroupOfHawker(string name)
+		{
+			return GroupUnder(GroupUnder(GroupUnder(2179, "Hawker").AccessGroupKey, "Fee").AccessGroupKey, name);
+		}
+
+		private string CreateFeeGroup(string code, string description)
+		{
+			return Run("menu " + Tree + " treeNodeFeeSchedules OnAddFeeGroup", "set ebFeeGroup " + code, "set ebDescription \"" + description + "\"", "do OnSaveFeeGroup");
+		}
+
+		[Fact]
+		public void CreateFeeGroupShowsItUnderTheFeeSchedulesAndRefusesACodeThatExists()
+		{
+			Run("open Welririx.CDR.TradeLicense.TradeProcessManagerApplet");
+			string sOutput = CreateFeeGroup("PERMIT", "Permit fees");
+			Assert.Contains("add under treeNodeFeeSchedules: PERMIT@FS \"PERMIT - Permit fees\" [none]", sOutput);
+			Assert.Contains("Rename Fee Group -> OnUpdateFeeGroup (8628)", sOutput);
+			Assert.Contains("message: Fee Group PERMIT already exists.", CreateFeeGroup("PERMIT", "Again"));
+			Run("close");
+			Assert.Contains("add under treeNodeFeeSchedules: PERMIT@FS \"PERMIT - Permit fees\"", Run("expand " + Tree + " treeNodeFeeSchedules"));
+		}
+
+		[Fact]
+		public void ChangeAndDeleteAFeeGroupAreRefusedWhileItHoldsFeeTypes()
+		{
+			OpenWithHawker();
+			CreateFeeGroup("PERMIT", "Permit fees");
+			string sOutput = Run("menu " + Tree + " PERMIT@FS OnUpdateFeeGroup", "set ebDescription \"Permit and licence fees\"", "do OnSaveFeeGroup");
+			Assert.Contains("tree trProcessManagerTree: delete PERMIT@FS\ntree trProcessManagerTree: add under treeNodeFeeSchedules: PERMIT@FS \"PERMIT - Permit and licence fees\"", sOutput);
+
+			AddFeeType("REGULAR_2@APPLICATIONTYPE", 2, "set ebFeeGroup PERMIT");
+			Assert.Contains("message: The selected fee group has fee(s)", Run("menu " + Tree + " PERMIT@FS OnUpdateFeeGroup"));
+			Assert.Contains("message: Remove the children nodes before deleting this fee group,", Run("menu " + Tree + " PERMIT@FS OnDeleteFeeGroup"));
+			Assert.DoesNotContain("Rename Fee Group", Run("expand " + Tree + " treeNodeFeeSchedules"));
+
+			Run("select " + Tree + " REGULAR_2@APPLICATIONTYPE", "grid gridFeeTypes delete 2");
+			Assert.Contains("tree trProcessManagerTree: delete PERMIT@FS", Run("menu " + Tree + " PERMIT@FS OnDeleteFeeGroup"));
+			FeeGroupCollection oGroups = new FeeGroupCollection();
+			oGroups.Load();
+			Assert.Equal(0, oGroups.Count);
+		}
+
+		[Fact]
+		public void AStandardFeeTypeIsStoredWithItsFormulasAndAccessGroupOnceAndOnlyFromAStandardLibraryFee()
+		{
+			OpenWithHawker();
+			Run("select " + Tree + " REGULAR_2@APPLICATIONTYPE", "grid gridFeeTypes add", "set ebFeeCode INSP");
+			Assert.Contains("validation ebFeeCode: The fee library type is not of this fee type's class.", Run("do OnSaveFeeType"));
+			Run("close");
+
+			Run("select " + Tree + " REGULAR_2@APPLICATIONTYPE", "grid gridFeeTypes add", "lookup ebFeeCode", "grid gFees select 2", "do OnSelect");
+			Formula("ebConditionFormula", 8);
+			Assert.Contains("view swapped into uccQtySwap: ~/CDR/TradeLicense/TradeFeeSetupQtyCalcID.ascx", Run("set ddbFeeQty QtyCalculationID"));
+			Formula("ebQtyCalcID", 9);
+			string sOutput = Run("set ebValue 25", "do OnSaveFeeType");
+			Assert.Contains("gcKey=2 gcFeeCode=LIC gcFeeDescription=License fee", sOutput);
+
+			FeeType oFeeType = Stored(2);
+			Assert.Equal(2, oFeeType.LicenseType.LicenseTypeKey);
+			Assert.Equal(8, oFeeType.AddOnConditionFormula.HandlerKey);
+			Assert.Equal(9, oFeeType.QuantityFormula.HandlerKey);
+			Assert.Equal(25m, oFeeType.Value);
+			Assert.NotNull(FeeGroupOfHawker("LIC - License fee"));
+
+			Assert.Contains("message: Fee Type License fee already exists.", AddFeeType("REGULAR_2@APPLICATIONTYPE", 2));
+		}
+
+		[Fact]
+		public void AnAtCostFeeTypeLinksEachReviewTypeOnceWithItsReviewFormulas()
+		{
+			OpenWithHawker();
+			ReviewType oReview = new ReviewType();
+			oReview.Code = "PLAN";
+			oReview.LicenseType.LicenseTypeKey = 2;
+			oReview.Add();
+
+			Run("select " + Tree + " ATCOST_2@APPLICATIONTYPE", "grid gridFeeTypes add", "lookup ebFeeCode", "grid gFees select 3", "do OnSelect");
+			Assert.Contains("view swapped into uccSwapInspectionReview: ~/CDR/TradeLicense/TradeFeeAtCostReviewGrid.ascx", Run("set ebUsedFor AmtReview"));
+			Assert.Contains("gcCode=PLAN", Run("grid gridFeeTypeReview add"));
+			Assert.Contains("gcType=PLAN", Run("grid gAllCheckTypes select " + oReview.ReviewTypeKey, "do OnCheckTypeSelect"));
+			Run("grid gridFeeTypeReview add", "grid gAllCheckTypes select " + oReview.ReviewTypeKey);
+			Assert.Contains("message: Review Type already exists within this Fee Type.", Run("do OnCheckTypeSelect"));
+			Assert.Contains("view swapped into uccQtySwap: ~/CDR/TradeLicense/TradeFeeAtCostReviewQtyFormula.ascx", Run("set ddbFeeQty QtyCalculationID"));
+			Formula("ebReviewQtyCalcID", 13);
+			Run("do OnSaveFeeType");
+
+			FeeType oFeeType = Stored(2);
+			Assert.Equal(FeeTypeUsedFor.AmtReview, oFeeType.UsedFor);
+			Assert.Equal(13, oFeeType.QuantityFormula.HandlerKey);
+			Assert.Equal("PLAN", ((IFeeReviewTypeLink)Assert.Single(oFeeType.ReviewTypes)).ReviewType.Code);
+		}
+
+		[Fact]
+		public void DepositFeeTypesOnAMilestoneTakeItsMilestoneAndTheirMinimumBalanceAndInitialDeposit()
+		{
+			OpenWithHawker();
+			Assert.Contains("view swapped into uccMinBal: ~/CDR/TradeLicense/TradeFeeInitialValueMinBalanceFormula.ascx",
+				AddFeeType("INITIALDEPOSIT_2*2@PROCESSSTATE", 4, "set ddMinBalance QtyCalculationID", "lookup ebMinBalanceCalcID", "grid CalcGrid select 11",
+				"do OnSelectFormula", "lookup ebPayFeeMilestone", "grid gProcessStates select APPLIED", "do OnSelect"));
+			FeeType oDeposit = Stored(2);
+			Assert.Equal(2, oDeposit.AddOnProcessState.ProcessStateKey);
+			Assert.Equal(11, oDeposit.MinimumBalanceFormula.HandlerKey);
+			Assert.Equal("APPLIED", oDeposit.PayFeeMilestone.Code);
+
+			string sOutput = AddFeeType("ADDITIONALDEPOSIT_2*2@PROCESSSTATE", 5, "lookup ebInitialDeposit", "grid gFeeTypes select 2", "do OnSelect");
+			Assert.Contains("gcKey=3 gcFeeCode=ADEP gcFeeDescription=Additional deposit gcProcess1=APPLIED", sOutput);
+			Assert.Equal("DEP", Stored(3).InitialDepositFeeLibraryType.FeeCode);
+		}
+
+		[Fact]
+		public void EditingAFeeTypeOpensThePageOfItsClassAndStoresTheChange()
+		{
+			OpenWithHawker();
+			AddFeeType("ATCOST_2*2@PROCESSSTATE", 3);
+			Assert.Contains("modal opened: At Cost Fee Type (~/CDR/TradeLicense/TradeFeeAtCost.aspx)", Run("grid gridFeeTypes open 2"));
+			Run("set ebUsedFor AmtReview", "set ebQuantity 2", "do OnSaveFeeType");
+			Assert.Equal(FeeTypeUsedFor.AmtReview, Stored(2).UsedFor);
+			Assert.Equal(2m, Stored(2).Quantity);
+		}
+
+		[Fact]
+		public void DeleteIsRefusedWhileAStatusCheckAnInspectionTypeOrAFeeUsesTheFeeTypeElseItGoesWithItsLastAccessGroup()
+		{
+			OpenWithHawker();
+			AddFeeType("REGULAR_2@APPLICATIONTYPE", 2);
+			AddFeeType("REGULAR_2*2@PROCESSSTATE", 2);
+			Run("select " + Tree + " PSSTACHK_2", "grid gTradeStatusChecks add", "set ddbStatusChecks CostingCode", "grid gCheckTypeFee add gcFeeCode=LIC",
+				"do OnProcessStateStatusCheckSave", "select " + Tree + " REGULAR_2@APPLICATIONTYPE");
+			Assert.Contains("message: The fee type is in use by fee status checks and cannot be deleted.", Run("grid gridFeeTypes delete 2"));
+
+			InspectionType oInspection = new InspectionType();
+			oInspection.Code = "SITE";
+			oInspection.LicenseType.LicenseTypeKey = 2;
+			oInspection.MaximumInspectionFee.FeeTypeKey = 3;
+			oInspection.Add();
+			Assert.Contains("message: The fee type is in use by inspection types and cannot be deleted.", Run("grid gridFeeTypes delete 3"));
+			oInspection.Delete();
+
+			Welririx.CDR.Fee oFee = new Welririx.CDR.Fee();
+			oFee.FeeTypeKey = 3;
+			oFee.ProductFamily = 5;
+			oFee.Add();
+			Assert.Contains("message: The fee type is in use by fees and cannot be deleted.", Run("grid gridFeeTypes delete 3"));
+			oFee.Delete();
+
+			Run("grid gridFeeTypes delete 3");
+			Assert.Null(Stored(3));
+			Assert.NotNull(FeeGroupOfHawker("LIC - License fee"));
+			AddFeeType("ATCOST_2@APPLICATIONTYPE", 3);
+			Assert.NotNull(FeeGroupOfHawker("INSP - Inspection at cost"));
+			Run("grid gridFeeTypes delete 3");
+			Assert.Null(FeeGroupOfHawker("INSP - Inspection at cost"));
+		}
+
+		[Fact]
+		public void TheBillingFieldsStayHiddenWithoutTheCDRBillingLicence()
+		{
+			OpenWithHawker();
+			string sOutput = Run("select " + Tree + " REGULAR_2@APPLICATIONTYPE", "grid gridFeeTypes add", "show ebPenaltyAssessmentCode", "show cbDelinquencyExempt");
+			Assert.Contains("ebPenaltyAssessmentCode =  (hidden)", sOutput);
+			Assert.Contains("cbDelinquencyExempt = False (hidden)", sOutput);
+		}
+	}
+}
