@@ -1,48 +1,16 @@
 using System;
-using Welririx.UI.Web.Controls;
 
 namespace Welririx.CDR.TradeLicense
 {
 	/// <summary>
-	/// The grid of the at-cost fee types of a milestone.
+	/// The grid of the at-cost fee types of a milestone: the license type's grid, without the milestone column.
 	/// </summary>
-	public class TradeAtCostFeeTypeGridMileStone : System.Web.UI.UserControl
+	public class TradeAtCostFeeTypeGridMileStone : TradeAtCostFeeTypeGrid
 	{
-		protected Welririx.UI.Web.Controls.Grid gridFeeTypes;
-		protected Welririx.UI.Web.Controls.GridColumn gcKey;
-		protected Welririx.UI.Web.Controls.GridColumn gcFeeCode;
-		protected Welririx.UI.Web.Controls.GridColumn gcFeeDescription;
-		protected Welririx.UI.Web.Controls.GridColumn gcProcess1;
-
-		private void Page_Load(object sender, System.EventArgs e)
-		{
-		}
-
-		#region Web Form Designer generated code
 		override protected void OnInit(EventArgs e)
 		{
-			InitializeComponent();
 			base.OnInit(e);
-		}
-
-		private void InitializeComponent()
-		{
-			this.gridFeeTypes.Moniker = "LicenseType.AtCostFees";
-			this.gridFeeTypes.KeyColumn = "gcKey";
-			this.gcKey.Bind = "FeeTypeKey";
-			this.gridFeeTypes.Columns.Add(this.gcKey);
-			this.gcFeeCode.Bind = "FeeLibraryType.FeeCode";
-			this.gridFeeTypes.Columns.Add(this.gcFeeCode);
-			this.gcFeeDescription.Bind = "FeeLibraryType.FeeDescription";
-			this.gridFeeTypes.Columns.Add(this.gcFeeDescription);
-			this.gcProcess1.Bind = "AddOnProcessState.Code";
-			this.gridFeeTypes.Columns.Add(this.gcProcess1);
-			this.gridFeeTypes.OnAddRuleId = "OnAddAtCostFeeType";
-			this.gridFeeTypes.OnDoubleClickRuleId = "OnUpdateFeeType";
-			this.gridFeeTypes.OnDeleteRuleId = "OnDeleteFeeType";
 			this.gcProcess1.Visible = false;
-			this.Load += new System.EventHandler(this.Page_Load);
 		}
-		#endregion
 	}
 }

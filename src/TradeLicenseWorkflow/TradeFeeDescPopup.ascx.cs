@@ -30,11 +30,11 @@ namespace Welririx.CDR.TradeLicense
 			this.ebFeeDescription.Bind = "FeeType.FeeLibraryType.FeeDescription";
 			this.gFeeTypes.Moniker = "Welririx.CDR.TradeLicense.FeeType";
 			this.gFeeTypes.KeyColumn = "gcKey";
-			this.gcKey.Bind = "FeeTypeKey";
+			this.gcKey.Bind = "FeeType.FeeTypeKey";
 			this.gFeeTypes.Columns.Add(this.gcKey);
-			this.gcFeeCode.Bind = "FeeLibraryType.FeeCode";
+			this.gcFeeCode.Bind = "FeeType.FeeLibraryType.FeeCode";
 			this.gFeeTypes.Columns.Add(this.gcFeeCode);
-			this.gcFeeDescription.Bind = "FeeLibraryType.FeeDescription";
+			this.gcFeeDescription.Bind = "FeeType.FeeLibraryType.FeeDescription";
 			this.gFeeTypes.Columns.Add(this.gcFeeDescription);
 			this.gFeeTypes.OnDoubleClickRuleId = "OnSelect";
 			this.Load += new System.EventHandler(this.Page_Load);

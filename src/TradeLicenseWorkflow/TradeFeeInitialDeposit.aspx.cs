@@ -11,15 +11,6 @@ namespace Welririx.CDR.TradeLicense
 		protected Welririx.UI.Web.Controls.EditBox ebFeeCode;
 		protected Welririx.UI.Web.Controls.CheckBox cbDelinquencyExempt;
 
-		private static DropDownItem Item(string sValue)
-		{
-			DropDownItem ddItem = new DropDownItem();
-			ddItem.ID = sValue;
-			ddItem.Text = sValue;
-			ddItem.Value = sValue;
-			return ddItem;
-		}
-
 		private void Page_Load(object sender, System.EventArgs e)
 		{
 		}
@@ -33,29 +24,10 @@ namespace Welririx.CDR.TradeLicense
 
 		private void InitializeComponent()
 		{
-			this.ebFeeCode.Moniker = "FeeType";
-			this.ebFeeCode.Bind = "FeeLibraryType.FeeCode";
-			this.ebFeeCode.LookupRule = "OnFeeLibraryPopup";
-			this.ebFeeDescription.Moniker = "FeeType";
-			this.ebFeeDescription.Bind = "FeeLibraryType.FeeDescription";
-			this.ebFeeGroup.Moniker = "FeeType";
-			this.ebFeeGroup.Bind = "FeeGroup";
-			this.ebEffectiveDate.Moniker = "FeeType";
-			this.ebEffectiveDate.Bind = "EffectiveDate";
-			this.ebExpireDate.Moniker = "FeeType";
-			this.ebExpireDate.Bind = "ExpireDate";
-			this.ebProcessState.Moniker = "FeeType";
-			this.ebProcessState.Bind = "AddOnProcessState.Code";
-			this.ebProcessState.LookupRule = "OnProcessDefultMileStone";
-			this.ebConditionFormula.Moniker = "FeeType";
-			this.ebConditionFormula.Bind = "AddOnConditionFormula.HandlerDisplayName";
-			this.ebConditionFormula.LookupRule = "OnFeeConditionFormulaPopup";
-			this.ddbFeeQty.AddItem(Item("QtyDecimalValue"));
-			this.ddbFeeQty.AddItem(Item("QtyCalculationID"));
-			this.ddbFeeValue.AddItem(Item("ValDecimalValue"));
-			this.ddbFeeValue.AddItem(Item("ValCalculationID"));
-			this.ddMinBalance.AddItem(Item("QtyDecimalValue"));
-			this.ddMinBalance.AddItem(Item("QtyCalculationID"));
+			FeeTypePageControls.Initialize(this.ebFeeCode, this.ebFeeDescription, this.ebFeeGroup, this.ebEffectiveDate, this.ebExpireDate,
+				this.ebProcessState, this.ebConditionFormula, this.ddbFeeQty, this.ddbFeeValue);
+			this.ddMinBalance.AddItem(FeeTypePageControls.Item("QtyDecimalValue"));
+			this.ddMinBalance.AddItem(FeeTypePageControls.Item("QtyCalculationID"));
 			this.ddbFeeQty.ChangeRule = "OnFeeQtySelect";
 			this.ddbFeeValue.ChangeRule = "OnFeeValueSelect";
 			this.ddMinBalance.ChangeRule = "OnFeeMinBalanceSelect";
@@ -63,12 +35,8 @@ namespace Welririx.CDR.TradeLicense
 			this.uccValueSwap.Src = "TradeFeeSetupValue.ascx";
 			this.uccMinBal.Src = "TradeFeeInitialValueMinBalanceQty.ascx";
 			this.cbDelinquencyExempt.Visible = false;
-			this.edAdditionalMilestone.Moniker = "FeeType";
-			this.edAdditionalMilestone.Bind = "AdditionalDepositMilestone.Code";
-			this.edAdditionalMilestone.LookupRule = "OnProcessStateInitialFeePopup";
-			this.ebPayFeeMilestone.Moniker = "FeeType";
-			this.ebPayFeeMilestone.Bind = "PayFeeMilestone.Code";
-			this.ebPayFeeMilestone.LookupRule = "OnProcessStateInitialFeePopup";
+			FeeTypePageControls.Bind(this.edAdditionalMilestone, "AdditionalDepositMilestone.Code", "OnProcessStateInitialFeePopup");
+			FeeTypePageControls.Bind(this.ebPayFeeMilestone, "PayFeeMilestone.Code", "OnProcessStateInitialFeePopup");
 			this.Load += new System.EventHandler(this.Page_Load);
 		}
 		#endregion

@@ -40,8 +40,8 @@ namespace Welririx.CDR.TradeLicense
 			this.CalcGrid.KeyColumn = "intName";
 			this.intName.Bind = "HandlerKey";
 			this.dispName.Bind = "HandlerDisplayName";
-			this.CalcGrid.Columns.Add(this.intName);
 			this.CalcGrid.Columns.Add(this.dispName);
+			this.CalcGrid.Columns.Add(this.intName);
 			this.Load += new System.EventHandler(this.Page_Load);
 		}
 		#endregion

@@ -12,15 +12,6 @@ namespace Welririx.CDR.TradeLicense
 		protected Welririx.UI.Web.Controls.EditBox ebPenaltyAssessmentCode;
 		protected Welririx.UI.Web.Controls.CheckBox cbDelinquencyExempt;
 
-		private static DropDownItem Item(string sValue)
-		{
-			DropDownItem ddItem = new DropDownItem();
-			ddItem.ID = sValue;
-			ddItem.Text = sValue;
-			ddItem.Value = sValue;
-			return ddItem;
-		}
-
 		private void Page_Load(object sender, System.EventArgs e)
 		{
 		}
@@ -34,27 +25,8 @@ namespace Welririx.CDR.TradeLicense
 
 		private void InitializeComponent()
 		{
-			this.ebFeeCode.Moniker = "FeeType";
-			this.ebFeeCode.Bind = "FeeLibraryType.FeeCode";
-			this.ebFeeCode.LookupRule = "OnFeeLibraryPopup";
-			this.ebFeeDescription.Moniker = "FeeType";
-			this.ebFeeDescription.Bind = "FeeLibraryType.FeeDescription";
-			this.ebFeeGroup.Moniker = "FeeType";
-			this.ebFeeGroup.Bind = "FeeGroup";
-			this.ebEffectiveDate.Moniker = "FeeType";
-			this.ebEffectiveDate.Bind = "EffectiveDate";
-			this.ebExpireDate.Moniker = "FeeType";
-			this.ebExpireDate.Bind = "ExpireDate";
-			this.ebProcessState.Moniker = "FeeType";
-			this.ebProcessState.Bind = "AddOnProcessState.Code";
-			this.ebProcessState.LookupRule = "OnProcessDefultMileStone";
-			this.ebConditionFormula.Moniker = "FeeType";
-			this.ebConditionFormula.Bind = "AddOnConditionFormula.HandlerDisplayName";
-			this.ebConditionFormula.LookupRule = "OnFeeConditionFormulaPopup";
-			this.ddbFeeQty.AddItem(Item("QtyDecimalValue"));
-			this.ddbFeeQty.AddItem(Item("QtyCalculationID"));
-			this.ddbFeeValue.AddItem(Item("ValDecimalValue"));
-			this.ddbFeeValue.AddItem(Item("ValCalculationID"));
+			FeeTypePageControls.Initialize(this.ebFeeCode, this.ebFeeDescription, this.ebFeeGroup, this.ebEffectiveDate, this.ebExpireDate,
+				this.ebProcessState, this.ebConditionFormula, this.ddbFeeQty, this.ddbFeeValue);
 			this.ddbFeeQty.ChangeRule = "OnFeeQtySelect";
 			this.ddbFeeValue.ChangeRule = "OnFeeValueSelect";
 			this.uccQtySwap.Src = "TradeFeeSetupQty.ascx";

@@ -27,6 +27,13 @@ namespace TradeLicenseWorkflowApplet
         protected Welririx.UI.Web.Controls.GridColumn gridColumn2;
         protected Welririx.UI.Web.Controls.GridColumn gridColumn4;
         protected Welririx.UI.Web.Controls.GridColumn gridColumn3;
+        protected Welririx.UI.Web.Controls.GridColumn gcKey;
+        protected Welririx.UI.Web.Controls.GridColumn gcType;
+        protected Welririx.UI.Web.Controls.GridColumn gcDescription;
+        protected Welririx.UI.Web.Controls.GridColumn gcProcessState;
+        protected Welririx.UI.Web.Controls.GridColumn gcProcessStateKey;
+        protected Welririx.UI.Web.Controls.GridColumn gcAssignGroupFormula;
+        protected Welririx.UI.Web.Controls.GridColumn gcAssignGroupFormulaKey;
 
         private void Page_Load(object sender, System.EventArgs e)
         {
@@ -47,6 +54,25 @@ namespace TradeLicenseWorkflowApplet
         /// </summary>
         private void InitializeComponent()
         {
+            this.gridReviewTypes.Moniker = "ReviewType";
+            this.gridReviewTypes.KeyColumn = "gcKey";
+            this.gcKey.Bind = "ReviewTypeKey";
+            this.gridReviewTypes.Columns.Add(this.gcKey);
+            this.gcType.Bind = "Code";
+            this.gridReviewTypes.Columns.Add(this.gcType);
+            this.gcDescription.Bind = "Description";
+            this.gridReviewTypes.Columns.Add(this.gcDescription);
+            this.gcProcessState.Bind = "AddOnProcessState.Code";
+            this.gcProcessState.LookupRule = "OnApTypePopup";
+            this.gridReviewTypes.Columns.Add(this.gcProcessState);
+            this.gcProcessStateKey.Bind = "AddOnProcessState.ProcessStateKey";
+            this.gridReviewTypes.Columns.Add(this.gcProcessStateKey);
+            this.gcAssignGroupFormula.Bind = "AssignmentGroupFormula.HandlerDisplayName";
+            this.gcAssignGroupFormula.LookupRule = "OnAssignmentGroupFormulaPopup";
+            this.gridReviewTypes.Columns.Add(this.gcAssignGroupFormula);
+            this.gcAssignGroupFormulaKey.Bind = "AssignmentGroupFormula.HandlerKey";
+            this.gridReviewTypes.Columns.Add(this.gcAssignGroupFormulaKey);
+            this.gridReviewTypes.OnUpdateRuleId = "OnEditReviewType";
             this.Load += new System.EventHandler(this.Page_Load);
 
         }

@@ -119,4 +119,25 @@ namespace Welririx.CDR.TradeLicense
 			set { SetFilter("AddOnProcessState", value); }
 		}
 	}
+
+	/// <summary>
+	/// A condition given to a license (the licensing screens give them): only what the in-use check of a
+	/// condition type reads.
+	/// </summary>
+	public class Condition : BusinessComponent
+	{
+		public IConditionType ConditionType
+		{
+			get { return (IConditionType)GetReference("ConditionType"); }
+		}
+	}
+
+	public class ConditionCollection : BusinessComponentCollection, IConditionCollection
+	{
+		public int ConditionType
+		{
+			get { return GetFilter("ConditionType"); }
+			set { SetFilter("ConditionType", value); }
+		}
+	}
 }

@@ -3,6 +3,7 @@ using System.Data;
 using Welririx.Core;
 using Welririx.Core.AccessControl;
 using Welririx.Core.Business;
+using Welririx.Core.Data;
 
 namespace Welririx.CDR.TradeLicense
 {
@@ -83,6 +84,7 @@ namespace Welririx.CDR.TradeLicense
 		int PeriodicInspectionScheduleSetupKey { get; set; }
 		ILicenseType LicenseType { get; }
 		ILicenseProcessState AddOnProcessState { get; }
+		IInspectionType InspectionType { get; }
 	}
 
 	public interface IPeriodicInspectionScheduleSetupCollection : IComponentCollection
@@ -155,6 +157,16 @@ namespace Welririx.CDR.TradeLicense
 			get { return (IFeeType)GetReference("MaximumInspectionFee"); }
 		}
 
+		public IFeeType ReInspectionFee
+		{
+			get { return (IFeeType)GetReference("ReInspectionFee"); }
+		}
+
+		public IEventHandler ReInspectionFeeFormula
+		{
+			get { return (IEventHandler)GetReference("ReInspectionFeeFormula"); }
+		}
+
 		public IInspectionDetailTypeCollection InspectionDetailTypes
 		{
 			get { return (IInspectionDetailTypeCollection)GetChildren("InspectionDetailTypes", "InspectionType"); }
@@ -173,11 +185,13 @@ namespace Welririx.CDR.TradeLicense
 		}
 
 		/// <summary>
-		/// Finds the inspection type of this code in this license type; no data found when it has none.
+		/// Finds the inspection type of this code in this license type; no data found when it has none, or when
+		/// it has expired.
 		/// </summary>
 		public Result ValidateInspectionType()
 		{
-			return LoadByID();
+			Result result = LoadByID();
+			return result.IsSuccess && ExpireDate != DateTime.MinValue && ExpireDate < DateTime.Today ? Result.NoDataFound : result;
 		}
 
 		/// <summary>
@@ -212,6 +226,133 @@ namespace Welririx.CDR.TradeLicense
 		public int MaximumInspectionFee
 		{
 			set { SetFilter("MaximumInspectionFee", value); }
+		}
+	}
+
+	/// <summary>
+	/// A schedule of periodic inspections of an inspection type, every so many months, for the licenses of a
+	/// license type, or of one of its milestones.
+	/// </summary>
+	public class PeriodicInspectionScheduleSetup : BusinessComponent, IPeriodicInspectionScheduleSetup
+	{
+		public int PeriodicInspectionScheduleSetupKey
+		{
+			get { return GetInt("PeriodicInspectionScheduleSetupKey"); }
+			set { SetValue("PeriodicInspectionScheduleSetupKey", value); }
+		}
+
+		public ILicenseType LicenseType
+		{
+			get { return (ILicenseType)GetReference("LicenseType"); }
+		}
+
+		public ILicenseProcessState AddOnProcessState
+		{
+			get { return (ILicenseProcessState)GetReference("AddOnProcessState"); }
+		}
+
+		public IInspectionType InspectionType
+		{
+			get { return (IInspectionType)GetReference("InspectionType"); }
+		}
+
+		public int FrequencyMonths
+		{
+			get { return GetInt("FrequencyMonths"); }
+			set { SetValue("FrequencyMonths", value); }
+		}
+	}
+
+	public class PeriodicInspectionScheduleSetupCollection : BusinessComponentCollection, IPeriodicInspectionScheduleSetupCollection
+	{
+		public int LicenseType
+		{
+			get { return GetFilter("LicenseType"); }
+			set { SetFilter("LicenseType", value); }
+		}
+
+		public int AddOnProcessState
+		{
+			get { return GetFilter("AddOnProcessState"); }
+			set { SetFilter("AddOnProcessState", value); }
+		}
+	}
+
+	/// <summary>
+	/// A group of code violations, known by its code (the module's seed data holds them).
+	/// </summary>
+	public class CodeViolationGroup : BusinessComponent, ICodeViolationGroup
+	{
+		protected override string[] IDFields
+		{
+			get { return new string[] { "Code" }; }
+		}
+
+		public string Code
+		{
+			get { return GetString("Code"); }
+			set { SetValue("Code", value); }
+		}
+
+		public string Description
+		{
+			get { return GetString("Description"); }
+			set { SetValue("Description", value); }
+		}
+	}
+
+	/// <summary>
+	/// The link of an inspection type to a code violation group, once per pair; its key reads 0 until it is
+	/// stored.
+	/// </summary>
+	public class InspectionTypeCodeViolationGroup : BusinessComponent, IInspectionTypeCodeViolationGroup
+	{
+		protected override string[] IDFields
+		{
+			get { return new string[] { "InspectionType", "CodeViolationGroup" }; }
+		}
+
+		public int InspectionTypeCodeViolationGroupKey
+		{
+			get { return GetInt("InspectionTypeCodeViolationGroupKey") > 1 ? GetInt("InspectionTypeCodeViolationGroupKey") : 0; }
+			set { SetValue("InspectionTypeCodeViolationGroupKey", value); }
+		}
+
+		public IInspectionType InspectionType
+		{
+			get { return (IInspectionType)GetReference("InspectionType"); }
+			set { SetValue("InspectionType", value); }
+		}
+
+		public ICodeViolationGroup CodeViolationGroup
+		{
+			get { return (ICodeViolationGroup)GetReference("CodeViolationGroup"); }
+			set { SetValue("CodeViolationGroup", value); }
+		}
+
+		public DateTime EffectiveDate
+		{
+			get { return GetDate("EffectiveDate"); }
+			set { SetValue("EffectiveDate", value); }
+		}
+
+		public DateTime ExpireDate
+		{
+			get { return GetDate("ExpireDate"); }
+			set { SetValue("ExpireDate", value); }
+		}
+	}
+
+	public class InspectionTypeCodeViolationGroupCollection : BusinessComponentCollection, IInspectionTypeCodeViolationGroupCollection
+	{
+		/// <summary>
+		/// The links of the inspection types of a license type.
+		/// </summary>
+		public Result LoadByAppType(int licenseTypeKey)
+		{
+			DBOperativeCollection oWhere = new DBOperativeCollection();
+			oWhere.Add(new IDOperativeByCommonID("CDR.TradeLicense", "InspectionTypeCodeViolationGroup.InspectionType.LicenseType.LicenseTypeKey", ComparisonOperator.Equals, licenseTypeKey));
+			return Load(oWhere);
 		}
 	}
 }

@@ -3,6 +3,7 @@ using System.Data;
 using Welririx.Core;
 using Welririx.Core.AccessControl;
 using Welririx.Core.Business;
+using Welririx.Core.Data;
 
 namespace Welririx.CDR.TradeLicense
 {
@@ -124,11 +125,13 @@ namespace Welririx.CDR.TradeLicense
 		}
 
 		/// <summary>
-		/// Finds the review type of this code in this license type; no data found when it has none.
+		/// Finds the review type of this code in this license type; no data found when it has none, or when it
+		/// has expired.
 		/// </summary>
 		public Result ValidateReviewType()
 		{
-			return LoadByID();
+			Result result = LoadByID();
+			return result.IsSuccess && ExpireDate != DateTime.MinValue && ExpireDate < DateTime.Today ? Result.NoDataFound : result;
 		}
 
 		public DateTime EffectiveDate
@@ -161,6 +164,60 @@ namespace Welririx.CDR.TradeLicense
 		{
 			get { return GetFilter("AddOnProcessState"); }
 			set { SetFilter("AddOnProcessState", value); }
+		}
+	}
+
+	/// <summary>
+	/// The link of a review type to a code violation group, once per pair; its key reads 0 until it is stored.
+	/// </summary>
+	public class ReviewTypeCodeViolationGroup : BusinessComponent, IReviewTypeCodeViolationGroup
+	{
+		protected override string[] IDFields
+		{
+			get { return new string[] { "ReviewType", "CodeViolationGroup" }; }
+		}
+
+		public int ReviewTypeCodeViolationGroupKey
+		{
+			get { return GetInt("ReviewTypeCodeViolationGroupKey") > 1 ? GetInt("ReviewTypeCodeViolationGroupKey") : 0; }
+			set { SetValue("ReviewTypeCodeViolationGroupKey", value); }
+		}
+
+		public IReviewType ReviewType
+		{
+			get { return (IReviewType)GetReference("ReviewType"); }
+			set { SetValue("ReviewType", value); }
+		}
+
+		public ICodeViolationGroup CodeViolationGroup
+		{
+			get { return (ICodeViolationGroup)GetReference("CodeViolationGroup"); }
+			set { SetValue("CodeViolationGroup", value); }
+		}
+
+		public DateTime EffectiveDate
+		{
+			get { return GetDate("EffectiveDate"); }
+			set { SetValue("EffectiveDate", value); }
+		}
+
+		public DateTime ExpireDate
+		{
+			get { return GetDate("ExpireDate"); }
+			set { SetValue("ExpireDate", value); }
+		}
+	}
+
+	public class ReviewTypeCodeViolationGroupCollection : BusinessComponentCollection, IReviewTypeCodeViolationGroupCollection
+	{
+		/// <summary>
+		/// The links of the review types of a license type.
+		/// </summary>
+		public Result LoadByAppType(int licenseTypeKey)
+		{
+			DBOperativeCollection oWhere = new DBOperativeCollection();
+			oWhere.Add(new IDOperativeByCommonID("CDR.TradeLicense", "ReviewTypeCodeViolationGroup.ReviewType.LicenseType.LicenseTypeKey", ComparisonOperator.Equals, licenseTypeKey));
+			return Load(oWhere);
 		}
 	}
 }

@@ -68,7 +68,7 @@ namespace Welririx
 			return p;
 		}
 
-		private static void LoadFolder()
+		internal static void LoadFolder()
 		{
 			if (s_bFolderLoaded)
 				return;

@@ -114,7 +114,7 @@ namespace Welririx.CDR.TradeLicense.Tests
 			Run("menu " + Tree + " TYPE_2@AT OnOpenLicenseType");
 			string sOutput = Run("lookup ebExpireDateFormula");
 			Assert.Contains("child applet started: Welririx.CDR.TradeLicense.TradeFeeSetupCalcIDPopupApplet", sOutput);
-			Assert.Contains("grid CalcGrid: 2 row(s)\n  intName=2 dispName=One Year After Issue\n  intName=3 dispName=End Of Calendar Year", sOutput);
+			Assert.Contains("grid CalcGrid: 2 row(s)\n  dispName=One Year After Issue intName=2\n  dispName=End Of Calendar Year intName=3", sOutput);
 			Assert.Contains("ebExpireDateFormula = End Of Calendar Year", Run("grid CalcGrid select 3", "do OnSelectFormula", "show ebExpireDateFormula"));
 			Assert.Contains("ebNextRenewalFormula = \n", Run("lookup ebNextRenewalFormula", "close", "show ebNextRenewalFormula"));
 			Run("do OnSaveLicenseType");

@@ -157,7 +157,7 @@ namespace Welririx.CDR.TradeLicense
                             GridState gridInspectionTyp = FindGridState("gridInspectionTypes");
                             if (gridInspectionTyp != null)
                             {
-                                gridInspectionTyp.SetCellValue("_EDITOR_RECORD_", gridInspectionTyp.Columns[19], feeKey);
+                                gridInspectionTyp.SetCellValue("_EDITOR_RECORD_", gridInspectionTyp.Columns["gcReInspFeeFormulaKey"], feeKey);
                             }
                         }
                     }
@@ -221,7 +221,7 @@ namespace Welririx.CDR.TradeLicense
                                         if (FeeKey > 1 && GS != null)
                                         {
                                             GS.SetCellValue("_EDITOR_RECORD_",
-                                                GS.Columns[22],
+                                                GS.Columns["gcReInspFeeKey"],
                                                 FeeKey);
                                         }
                                     }
@@ -231,7 +231,7 @@ namespace Welririx.CDR.TradeLicense
                                         if (FeeDesc != null && GS != null)
                                         {
                                             GS.SetCellValue("_EDITOR_RECORD_",
-                                                GS.Columns[21],
+                                                GS.Columns["gcReInspFee"],
                                                 FeeDesc);
                                         }
 
@@ -242,7 +242,7 @@ namespace Welririx.CDR.TradeLicense
                                         if (FeeCode != null && GS != null)
                                         {
                                             GS.SetCellValue("_EDITOR_RECORD_",
-                                                GS.Columns[20],
+                                                GS.Columns["gcReInspFeeCode"],
                                                 FeeCode);
                                         }
                                     }
@@ -277,7 +277,7 @@ namespace Welririx.CDR.TradeLicense
             {
                 bTreeSelected = true;
                 licenseTypeKey = Int32.Parse(actionNodeId.Substring(4, actionNodeId.LastIndexOf("@") - 4));
-                if (actionNodeId.LastIndexOf("@") < (actionNodeId.Length - 3))
+                if (actionNodeId.LastIndexOf("@") < (actionNodeId.Length - 1))
                 {
                     scheduleProcessStateKey = Int32.Parse(actionNodeId.Substring(actionNodeId.LastIndexOf("@") + 1));
                 }
@@ -434,7 +434,7 @@ namespace Welririx.CDR.TradeLicense
                     if (pPISetupColl != null)
                     {
                         SaveStateValue("PROCESSSTATE", m_InspectionScheduleSetupCompId);
-                        if (nodeID.LastIndexOf("@") < (nodeID.Length - 3))
+                        if (nodeID.LastIndexOf("@") < (nodeID.Length - 1))
                         {
                             pPISetupColl.AddOnProcessState = Int32.Parse(nodeID.Substring(nodeID.LastIndexOf("@") + 1));
                         }

@@ -104,6 +104,7 @@ public class TradeProcessManagerCheckTypePopupApplet : ChildVisualApplet
 				{
 					gcCode.Format = EditBox.TextFormats.Text;
 					gcCode.MaxSize = 10;
+					gcCode.Bind = "InspectionType.Code";
 				}
 
 				GridColumn gcDesc = new GridColumn("gcDesc", "Description");
@@ -157,6 +158,7 @@ public class TradeProcessManagerCheckTypePopupApplet : ChildVisualApplet
 				{
 					gcCode.Format = EditBox.TextFormats.Text;
 					gcCode.MaxSize = 10;
+					gcCode.Bind = "ReviewType.Code";
 				}
 
 				GridColumn gcDesc = new GridColumn("gcDesc", "Description");

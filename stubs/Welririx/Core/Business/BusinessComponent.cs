@@ -209,7 +209,7 @@ namespace Welririx.Core.Business
 		/// <summary>
 		/// Sets a column, or a reference to another component.
 		/// </summary>
-		protected void SetValue(string name, object value)
+		protected internal void SetValue(string name, object value)
 		{
 			m_oValues[name] = value;
 		}
@@ -305,15 +305,19 @@ namespace Welririx.Core.Business
 		}
 
 		/// <summary>
-		/// Whether an identifying value is given: a reference given by it, with no key, is looked up by it.
+		/// Whether a reference is given by an identifying value (a code) that its key's row does not hold: it is
+		/// then looked up by its identifying values.
 		/// </summary>
-		private bool HasID
+		private bool IsGivenByID
 		{
 			get
 			{
+				DataRow row = Database.Current.Find(Table, m_oValues[KeyField]);
 				foreach (string c in IDFields)
-					if (m_oValues[c] is string && ((string)m_oValues[c]).Length > 0)
+				{
+					if (m_oValues[c] is string && ((string)m_oValues[c]).Length > 0 && (row == null || Database.Compare(row[c], m_oValues[c]) != 0))
 						return true;
+				}
 				return false;
 			}
 		}
@@ -324,6 +328,9 @@ namespace Welririx.Core.Business
 			foreach (DataColumn c in Table.Columns)
 			{
 				object o = m_oValues[c.ColumnName];
+				BusinessComponent oRef = o as BusinessComponent;
+				if (oRef != null && oRef.IsGivenByID)
+					oRef.LoadByID();
 				if (o is BusinessComponent)
 					o = ((BusinessComponent)o).m_oValues[((BusinessComponent)o).KeyField];
 				if (o is Enum)
@@ -432,12 +439,6 @@ namespace Welririx.Core.Business
 		public Result LoadByID()
 		{
 			string[] aID = IDFields;
-			foreach (string c in aID)
-			{
-				BusinessComponent oRef = m_oValues[c] as BusinessComponent;
-				if (oRef != null && !(oRef.m_oValues[oRef.KeyField] is int && (int)oRef.m_oValues[oRef.KeyField] > 1) && oRef.HasID)
-					oRef.LoadByID();
-			}
 			Hashtable oRow = ToRow();
 			foreach (DataRow row in Table.Rows)
 			{

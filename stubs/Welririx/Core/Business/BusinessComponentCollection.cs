@@ -195,6 +195,20 @@ namespace Welririx.Core.Business
 			return Result.Success;
 		}
 
+		/// <summary>
+		/// A new item of the collection's class that meets its filters: it refers to the rows they refer to.
+		/// </summary>
+		internal BusinessComponent NewItem()
+		{
+			BusinessComponent oItem = (BusinessComponent)Activator.CreateInstance(ItemType);
+			foreach (DictionaryEntry e in m_oFilters)
+			{
+				if (!(e.Value is int) || (int)e.Value > 1)
+					oItem.SetValue((string)e.Key, e.Value);
+			}
+			return oItem;
+		}
+
 		public IEnumerator GetEnumerator()
 		{
 			return m_oItems.GetEnumerator();

@@ -1,7 +1,8 @@
 // Stand-in for the Welririx platform (data layer): one in-memory database for the process, a DataSet with a
-// table per business component, seeded from Seed.xml. Keys are given from 2 on (1 means none); a row whose
-// identifying columns are taken already is refused, and so is deleting a row that another row refers to
-// (code 6012). Named transactions nest, and a rollback restores the store as it was when that one began.
+// table per business component, seeded from Seed.xml and the seed data that modules embed. Keys are given
+// from 2 on (1 means none); a row whose identifying columns are taken already is refused, and so is deleting
+// a row that another row refers to (code 6012). Named transactions nest, and a rollback restores the store
+// as it was when that one began.
 using System;
 using System.Collections;
 using System.Data;
@@ -36,8 +37,25 @@ namespace Welririx.Core.Data
 		internal static void Open()
 		{
 			s_oCurrent = new Database();
+			Monikers.LoadFolder();
+			foreach (System.Reflection.Assembly a in AppDomain.CurrentDomain.GetAssemblies())
+			{
+				foreach (string sName in a.IsDynamic ? new string[0] : a.GetManifestResourceNames())
+				{
+					if (sName.EndsWith("Seed.xml"))
+						Seed(a.GetManifestResourceStream(sName));
+				}
+			}
+		}
+
+		/// <summary>
+		/// Adds the rows of a seed file: the platform's own, or a module's (an embedded resource named
+		/// "&lt;assembly&gt;.Seed.xml").
+		/// </summary>
+		private static void Seed(System.IO.Stream stream)
+		{
 			XmlDocument oSeed = new XmlDocument();
-			oSeed.Load(typeof(Database).Assembly.GetManifestResourceStream("Welririx.Seed.xml"));
+			oSeed.Load(stream);
 			foreach (XmlNode oNode in oSeed.DocumentElement.ChildNodes)
 			{
 				if (oNode.NodeType != XmlNodeType.Element)

@@ -9,6 +9,7 @@ using System.Reflection.Emit;
 using System.Text;
 using System.Web.UI;
 using Welririx.Core;
+using Welririx.Core.Business;
 using Welririx.Core.Data;
 using Welririx.UI.Web.Controls;
 using Welririx.UI.Web.Events;
@@ -704,7 +705,7 @@ namespace Welririx.UI.Web
 			GridState.GridRow oRow = new GridState.GridRow();
 			foreach (GridColumn c in grid.Columns)
 			{
-				object oValue = item == null ? "" : CellText(item, c);
+				object oValue = item == null ? "" : Cell(item, c) is int ? Cell(item, c) : CellText(item, c);
 				if (grid.m_oEditorCells.Contains(c.ID))
 					oValue = grid.m_oEditorCells[c.ID];
 				oRow.Cells.Add(new GridState.GridCell(c, oTyped.Contains(c.ID) ? oTyped[c.ID] : oValue));
@@ -753,7 +754,57 @@ namespace Welririx.UI.Web
 			}
 			else
 				throw new ArgumentException("A grid's actions are add, update, delete, select and open.");
+			BusinessComponentCollection oItems = grid.m_oDataRows.Count == 0 ? Active.CompList.GetByID(grid.Moniker) as BusinessComponentCollection : null;
+			if ((sRule == null || sRule.Length == 0) && action != "update" && oItems != null && grid.OnUpdateRuleId.Length > 0)
+				return EditCollection(Active, grid, oState, oItems, words);
 			return RunEvent(Active, grid, oState, sRule != null && sRule.Length > 0 ? sRule : null, new object[0], grid.UniqueID);
+		}
+
+		/// <summary>
+		/// The platform's part for a grid bound to a collection of the applet's components that submits its edited
+		/// rows to an update rule and has no rule for this edit: a deleted row's item is deleted from the store; a
+		/// new row becomes a new item of the collection, meeting its filters, with the cells of the item's own
+		/// columns, and is stored; then, with its key, it goes to the update rule like an edited row.
+		/// </summary>
+		private Result EditCollection(VisualApplet applet, Grid grid, GridState state, BusinessComponentCollection items, string[] words)
+		{
+			WriteBack(applet);
+			Post(applet, grid, state);
+			applet.VContext.m_sSourceID = grid.UniqueID;
+			applet.RetrieveStateSettings();
+			BusinessComponent oItem = state.DeletedKeys.Count > 0 ? (BusinessComponent)FindItem(grid, Grid.Format(state.DeletedKeys[0])) : items.NewItem();
+			if (state.AddedRows.Count > 0)
+			{
+				foreach (GridState.GridCell c in state.AddedRows[0].Cells)
+				{
+					if (c.Column.Bind.IndexOf('.') < 0 && c.Column.ID != grid.KeyColumn && c.Value is string && ((string)c.Value).Length > 0)
+						oItem.SetProperty(c.Column.Bind, c.Value);
+				}
+			}
+			Result result = oItem.BeginTransaction("EditCollection");
+			result += state.AddedRows.Count > 0 ? oItem.Add() : oItem.Delete();
+			if (result.IsSuccess)
+			{
+				result = oItem.CommitTransaction("EditCollection");
+				if (state.AddedRows.Count > 0)
+					items.Add(oItem);
+				else
+					items.Remove(oItem);
+			}
+			else
+				oItem.RollBackTransaction("EditCollection");
+			grid.m_bRefresh = true;
+			if (result.IsSuccess && state.AddedRows.Count > 0)
+			{
+				GridState oSubmitted = new GridState(grid);
+				oSubmitted.UpdatedRows.Add(Row(grid, oItem, words));
+				Post(applet, grid, oSubmitted);
+				result = Call(applet, grid.OnUpdateRuleId, new object[0]);
+			}
+			grid.m_oEditorCells.Clear();
+			if (m_oApplets.Contains(applet))
+				applet.SaveStateSettings(false);
+			return result;
 		}
 
 		private static bool HasRule(VisualApplet applet, string name, int parameters)

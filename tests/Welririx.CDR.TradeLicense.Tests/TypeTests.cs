@@ -1,0 +1,186 @@
+using System;
+using System.Collections;
+using Welririx.Core.AccessControl;
+using Welririx.UI.Web;
+using Xunit;
+
+namespace Welririx.CDR.TradeLicense.Tests
+{
+	/// <summary>
+	/// Inspection, review and condition types, periodic inspection schedules and code violation group links,
+	/// run as the host example runs them.
+	/// </summary>
+	public class TypeTests
+	{
+		private const string Tree = "trProcessManagerTree";
+		private AppletHost m_oHost = new AppletHost();
+
+		private string Run(params string[] lines)
+		{
+			string sOutput = "";
+			foreach (string sLine in lines)
+				sOutput += string.Join("\n", m_oHost.Execute(sLine)) + "\n";
+			return sOutput;
+		}
+
+		/// <summary>
+		/// The license type Hawker (2) with the milestone APPLIED (2), expanded to its nodes.
+		/// </summary>
+		private void OpenWithHawker()
+		{
+			Run("open Welririx.CDR.TradeLicense.TradeProcessManagerApplet", "expand " + Tree + " treeNodeLicenseTypes",
+				"menu " + Tree + " treeNodeLicenseTypes OnCreateLicenseType", "set ebLicenseType Hawker", "do OnSaveLicenseType",
+				"expand " + Tree + " TYPE_2@AT", "menu " + Tree + " IPS_2@PS OnCreateProcessState", "set ebProcessState APPLIED",
+				"do OnProcessStateSave", "expand " + Tree + " PS@2");
+		}
+
+		private string Pick(string lookup, string grid, object key, string rule)
+		{
+			return Run("lookup " + lookup, "grid " + grid + " select " + key, "do " + rule);
+		}
+
+		private static AccessGroup TypeGroup(string kind, string name)
+		{
+			AccessGroup oGroup = null;
+			int nParent = 2179;
+			foreach (string sName in new string[] { "Hawker", kind, name })
+			{
+				AccessGroupCollection oGroups = new AccessGroupCollection();
+				oGroups.AccessGroupParent = nParent;
+				oGroups.Load();
+				oGroup = null;
+				foreach (AccessGroup o in oGroups)
+				{
+					if (o.AccessGroupName == sName)
+						oGroup = o;
+				}
+				if (oGroup == null)
+					return null;
+				nParent = oGroup.AccessGroupKey;
+			}
+			return oGroup;
+		}
+
+		private static T Stored<T>(int key) where T : Welririx.Core.Business.BusinessComponent, new()
+		{
+			T o = new T();
+			o.SetProperty(typeof(T).Name + "Key", key);
+			return o.LoadByKey().IsNoDataFound ? null : o;
+		}
+
+		[Fact]
+		public void InspectionTypesAreAddedOnceAndEditedWithTheirFeesFormulasAndAccessGroup()
+		{
+			OpenWithHawker();
+			Run("select " + Tree + " REGULAR_2@APPLICATIONTYPE", "grid gridFeeTypes add", "lookup ebFeeCode", "grid gFees select 2", "do OnSelect", "do OnSaveFeeType");
+			Run("select " + Tree + " ICAT_2@AT");
+			Assert.Contains("gcKey=2 gcType=SITE gcDescription=Site visit", Run("grid gridInspectionTypes add gcType=SITE \"gcDescription=Site visit\""));
+			Assert.Contains("InspectionType: Record already exists.", Run("grid gridInspectionTypes add gcType=site"));
+			Assert.Equal(13720, TypeGroup("Inspection", "SITE - Site visit").SourceGroupKey);
+
+			Pick("gridInspectionTypes!gcAssignGroupFormula", "CalcGrid", 14, "OnSelectFormula");
+			Pick("gridInspectionTypes!gcScheduleCondition", "CalcGrid", 16, "OnSelectFormula");
+			Pick("gridInspectionTypes!gcReInspFeeFormula", "CalcGrid", 17, "OnSelectFormula");
+			Pick("gridInspectionTypes!gcReInspFeeCode", "gFeeTypes", 2, "OnSelect");
+			Run("grid gridInspectionTypes update 2 gcFeeCode=LIC \"gcMaxInspFee=License fee\"");
+			InspectionType oType = Stored<InspectionType>(2);
+			Assert.Equal(14, oType.AssignmentGroupFormula.HandlerKey);
+			Assert.Equal(16, oType.ScheduleConditionFormula.HandlerKey);
+			Assert.Equal(17, oType.ReInspectionFeeFormula.HandlerKey);
+			Assert.Equal(2, oType.ReInspectionFee.FeeTypeKey);
+			Assert.Equal(2, oType.MaximumInspectionFee.FeeTypeKey);
+
+			Run("select " + Tree + " PSI_2@PS2", "grid gridInspectionTypes add gcType=FINAL");
+			Assert.Equal(2, Stored<InspectionType>(3).AddOnProcessState.ProcessStateKey);
+		}
+
+		[Fact]
+		public void ReviewTypesAreAddedOnceAndEditedWithTheirFormulaAndAccessGroup()
+		{
+			OpenWithHawker();
+			Run("select " + Tree + " PCAT_2@AT", "grid gridReviewTypes add gcType=PLAN \"gcDescription=Plan review\"");
+			Assert.Contains("ReviewType: Record already exists.", Run("grid gridReviewTypes add gcType=PLAN"));
+			Pick("gridReviewTypes!gcAssignGroupFormula", "CalcGrid", 15, "OnSelectFormula");
+			Run("grid gridReviewTypes update 2 \"gcDescription=Plan check\"");
+			Assert.Equal(15, Stored<ReviewType>(2).AssignmentGroupFormula.HandlerKey);
+			Assert.Null(TypeGroup("Review", "PLAN - Plan review"));
+			Assert.Equal(2182, TypeGroup("Review", "PLAN - Plan check").SourceGroupKey);
+		}
+
+		[Fact]
+		public void TheDefaultMilestoneOfATypeIsPickedWithTheMilestonePopup()
+		{
+			OpenWithHawker();
+			Run("select " + Tree + " CCAT_2@AT", "grid gridConditionTypes add gcType=NOISE");
+			Assert.Contains("gcCode=APPLIED", Run("lookup gridConditionTypes!gcProcessState"));
+			Run("grid gProcessStates select APPLIED", "do OnSelect", "grid gridConditionTypes update 2");
+			Assert.Equal("APPLIED", Stored<ConditionType>(2).AddOnProcessState.Code);
+		}
+
+		[Fact]
+		public void AConditionTypeTakesItsFormulaAndIsDeletedOnlyWhenNothingUsesIt()
+		{
+			OpenWithHawker();
+			Run("select " + Tree + " CCAT_2@AT", "grid gridConditionTypes add gcType=NOISE \"gcDescription=Noise limits\"");
+			Pick("gridConditionTypes!gcCondition", "CalcGrid", 8, "OnSelectFormula");
+			Run("grid gridConditionTypes update 2");
+			Assert.Equal(8, Stored<ConditionType>(2).AddOnConditionFormula.HandlerKey);
+
+			Run("select " + Tree + " PSSTACHK_2", "grid gTradeStatusChecks add", "set ddbStatusChecks ConditionApproval", "grid gCheckTypeCond add gcType=NOISE",
+				"do OnProcessStateStatusCheckSave", "select " + Tree + " CCAT_2@AT");
+			Assert.Contains("message: NOISE is In Use.", Run("grid gridConditionTypes delete 2"));
+
+			Run("select " + Tree + " PSC_2@PS2", "grid gridConditionTypes add gcType=HOURS");
+			Condition oCondition = new Condition();
+			oCondition.SetProperty("ConditionType.ConditionTypeKey", 3);
+			oCondition.Add();
+			Assert.Contains("message: HOURS is In Use.", Run("grid gridConditionTypes delete 3"));
+			oCondition.Delete();
+			Run("grid gridConditionTypes delete 3");
+			Assert.Null(Stored<ConditionType>(3));
+		}
+
+		[Fact]
+		public void SchedulesAreCreatedAndEditedForALicenseTypeAndForAMilestone()
+		{
+			OpenWithHawker();
+			Run("select " + Tree + " ICAT_2@AT", "grid gridInspectionTypes add gcType=SITE");
+			Run("select " + Tree + " SCAT_2@AT", "grid gridInspectionSchedules add");
+			Pick("ebInspectionType", "gAllCheckTypes", 2, "OnCheckTypeSelect");
+			Assert.Contains("gcKey=2 gcInspType=SITE gcFrequency=12 gcProcessState=", Run("set ebFrequency 12", "do OnSaveSchedule"));
+			Assert.Contains("gcFrequency=6", Run("grid gridInspectionSchedules open 2", "set ebFrequency 6", "do OnSaveSchedule"));
+
+			Run("select " + Tree + " SSL_2@2", "grid gridInspectionSchedules add", "set ebInspectionType NOPE");
+			Assert.Contains("validation ebInspectionType: Invalid value for Inspection Type", Run("do OnSaveSchedule"));
+			Assert.Contains("gcKey=3 gcInspType=SITE gcFrequency=3 gcProcessState=APPLIED", Run("set ebInspectionType SITE", "set ebFrequency 3", "do OnSaveSchedule"));
+		}
+
+		[Fact]
+		public void TypesAreLinkedToCodeViolationGroupsOnceAndOnlyToKnownOnes()
+		{
+			OpenWithHawker();
+			Run("select " + Tree + " ICAT_2@AT", "grid gridInspectionTypes add gcType=SITE", "select " + Tree + " PCAT_2@AT", "grid gridReviewTypes add gcType=PLAN",
+				"expand " + Tree + " GRP_2@AT", "select " + Tree + " VCAT_2@AT");
+			Pick("grInspTypeCVGrps!gcInspType", "gAllCheckTypes", 2, "OnCheckTypeSelect");
+			Assert.Contains("gcKey=2 gcInspType=SITE gcCVGrp=FIRE", Run("grid grInspTypeCVGrps add gcCVGrp=FIRE"));
+			Assert.Contains("already exist in Code Violation Group FIRE.", Run("grid grInspTypeCVGrps add gcInspType=SITE gcCVGrp=FIRE"));
+			Assert.Contains("message: Unable to find Code Violation Group NOPE.", Run("grid grInspTypeCVGrps add gcInspType=SITE gcCVGrp=NOPE"));
+			Assert.Contains("message: Unable to find NOPE Inspection type", Run("grid grInspTypeCVGrps add gcInspType=NOPE gcCVGrp=FIRE"));
+			Assert.Contains("gcKey=2 gcInspType=SITE gcCVGrp=HEALTH", Run("grid grInspTypeCVGrps update 2 gcCVGrp=HEALTH"));
+
+			Run("select " + Tree + " RCAT_2@AT");
+			Pick("grReviewTypeCVGrps!gcReviewType", "gAllCheckTypes", 2, "OnCheckTypeSelect");
+			Assert.Contains("gcKey=2 gcReviewType=PLAN gcCVGrp=FIRE", Run("grid grReviewTypeCVGrps add gcCVGrp=FIRE"));
+			Assert.Contains("already exist in Code Violation Group FIRE.", Run("grid grReviewTypeCVGrps add gcReviewType=PLAN gcCVGrp=FIRE"));
+		}
+
+		[Fact]
+		public void ALicenseTypeThatHoldsReviewOrConditionTypesIsNotDeleted()
+		{
+			OpenWithHawker();
+			Run("select " + Tree + " CCAT_2@AT", "grid gridConditionTypes add gcType=NOISE", "expand " + Tree + " treeNodeLicenseTypes");
+			Assert.Contains("message: Remove child nodes before deleting this application type.", Run("menu " + Tree + " TYPE_2@AT OnDeleteLicenseType"));
+			Assert.NotNull(Stored<LicenseType>(2));
+		}
+	}
+}
