@@ -38,6 +38,24 @@ namespace Welririx.CDR.TradeLicense
 		/// </summary>
 		private void InitializeComponent()
 		{    
+			this.ebDescription.Moniker = "DetailType";
+			this.ebDescription.Bind = "Description";
+			this.ClassName.Moniker = "DetailType";
+			this.ClassName.Bind = "ClassName";
+			this.ClassName.LookupRule = "OnSelectPage";
+			this.Path.Moniker = "DetailType";
+			this.Path.Bind = "PagePath";
+			this.ebOrderNo.Moniker = "DetailType";
+			this.ebOrderNo.Bind = "DisplayOrder";
+			this.ebEffectiveDate.Moniker = "DetailType";
+			this.ebEffectiveDate.Bind = "EffectiveDate";
+			this.ebExpireDate.Moniker = "DetailType";
+			this.ebExpireDate.Bind = "ExpireDate";
+			this.cbStartup.Moniker = "DetailType";
+			this.cbStartup.Bind = "IsShownInStartLicense";
+			this.ebProcessState.Moniker = "DetailType";
+			this.ebProcessState.Bind = "AddOnProcessState.Code";
+			this.ebProcessState.Enabled = false;
 			this.Load += new System.EventHandler(this.Page_Load);
 		}
 		#endregion

@@ -22,6 +22,7 @@ namespace Welririx.CDR.TradeLicense
         private const string m_REVIEWTYPEFOUND = "Page is used by: \r\n\r\n";
         private const string m_REVIEWTYPE = "Review Type";
         private const string m_DETAILTYPE = "Detail Type";
+        private const int RESULT_CHANGED = 4;
         public TradeReviewDetailWiz()
             : base()
 		{

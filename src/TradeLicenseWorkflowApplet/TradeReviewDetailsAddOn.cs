@@ -56,6 +56,21 @@ namespace Welririx.CDR.TradeLicense
         /// </summary>
         private void InitializeComponent()
         {
+            this.gridReviewDetails.Moniker = "ReviewDetailTypes";
+            this.gridReviewDetails.KeyColumn = "gridColumn1";
+            this.gridColumn1.Bind = "ReviewDetailTypeKey";
+            this.gridReviewDetails.Columns.Add(this.gridColumn1);
+            this.gridColumn2.Bind = "ReviewType.Code";
+            this.gridReviewDetails.Columns.Add(this.gridColumn2);
+            this.gridColumn3.Bind = "Description";
+            this.gridReviewDetails.Columns.Add(this.gridColumn3);
+            this.gridColumn4.Bind = "ClassName";
+            this.gridReviewDetails.Columns.Add(this.gridColumn4);
+            this.gridColumn5.Bind = "ReviewType.AddOnProcessState.Code";
+            this.gridReviewDetails.Columns.Add(this.gridColumn5);
+            this.gridReviewDetails.OnAddRuleId = "OnCreateReviewDetailType";
+            this.gridReviewDetails.OnDoubleClickRuleId = "OnEditReviewDetailType";
+            this.gridReviewDetails.OnDeleteRuleId = "OnDeleteReviewDetailType";
             this.Load += new System.EventHandler(this.Page_Load);
 
         }

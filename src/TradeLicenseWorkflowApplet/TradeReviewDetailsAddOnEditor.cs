@@ -49,6 +49,25 @@ namespace Welririx.CDR.TradeLicense
         /// </summary>
         private void InitializeComponent()
         {
+            this.ReviewTypeEditBox.Moniker = "DetailType";
+            this.ReviewTypeEditBox.Bind = "ReviewType.Code";
+            this.ReviewTypeEditBox.LookupRule = "OnReviewTypePopup";
+            this.ebDescription.Moniker = "DetailType";
+            this.ebDescription.Bind = "Description";
+            this.ClassName.Moniker = "DetailType";
+            this.ClassName.Bind = "ClassName";
+            this.ClassName.LookupRule = "OnSelectPage";
+            this.PagePathEditBox.Moniker = "DetailType";
+            this.PagePathEditBox.Bind = "PagePath";
+            this.ebOrderNo.Moniker = "DetailType";
+            this.ebOrderNo.Bind = "DisplayOrder";
+            this.ebEffectiveDate.Moniker = "DetailType";
+            this.ebEffectiveDate.Bind = "EffectiveDate";
+            this.ebExpireDate.Moniker = "DetailType";
+            this.ebExpireDate.Bind = "ExpireDate";
+            this.ebProcessState.Moniker = "DetailType";
+            this.ebProcessState.Bind = "ReviewType.AddOnProcessState.Code";
+            this.ebProcessState.Enabled = false;
             this.Load += new System.EventHandler(this.Page_Load);
 
         }

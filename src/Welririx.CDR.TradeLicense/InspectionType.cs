@@ -46,7 +46,8 @@ namespace Welririx.CDR.TradeLicense
 		object PrimaryKey { set; }
 		int InspectionDetailTypeKey { get; }
 		IInspectionType InspectionType { get; }
-		IAccessItem AccessItem { get; }
+		IAccessItem AccessItem { get; }	string ClassName { get; }
+		string Description { get; }
 	}
 
 	public interface IInspectionDetailTypeCollection : IComponentCollection
@@ -354,5 +355,73 @@ namespace Welririx.CDR.TradeLicense
 			oWhere.Add(new IDOperativeByCommonID("CDR.TradeLicense", "InspectionTypeCodeViolationGroup.InspectionType.LicenseType.LicenseTypeKey", ComparisonOperator.Equals, licenseTypeKey));
 			return Load(oWhere);
 		}
+	}
+
+	/// <summary>
+	/// A detail page type of inspection: its description is unique within its inspection type; its page is a class of the
+	/// agency's (ClassName); its access item is the one of its own access group.
+	/// </summary>
+	public class InspectionDetailType : BusinessComponent, IInspectionDetailType, IDetailType
+	{
+		protected override string[] IDFields
+		{
+			get { return new string[] { "InspectionType", "Description" }; }
+		}
+
+		public int InspectionDetailTypeKey
+		{
+			get { return GetInt("InspectionDetailTypeKey"); }
+			set { SetValue("InspectionDetailTypeKey", value); }
+		}
+
+		public IInspectionType InspectionType
+		{
+			get { return (IInspectionType)GetReference("InspectionType"); }
+		}
+
+		public IAccessItem AccessItem
+		{
+			get { return (IAccessItem)GetReference("AccessItem"); }
+		}
+
+		public string Description
+		{
+			get { return GetString("Description"); }
+			set { SetValue("Description", value); }
+		}
+
+		public string ClassName
+		{
+			get { return GetString("ClassName"); }
+			set { SetValue("ClassName", value); }
+		}
+
+		public string PagePath
+		{
+			get { return GetString("PagePath"); }
+			set { SetValue("PagePath", value); }
+		}
+
+		public int DisplayOrder
+		{
+			get { return GetInt("DisplayOrder"); }
+			set { SetValue("DisplayOrder", value); }
+		}
+
+		public DateTime EffectiveDate
+		{
+			get { return GetDate("EffectiveDate"); }
+			set { SetValue("EffectiveDate", value); }
+		}
+
+		public DateTime ExpireDate
+		{
+			get { return GetDate("ExpireDate"); }
+			set { SetValue("ExpireDate", value); }
+		}
+	}
+
+	public class InspectionDetailTypeCollection : BusinessComponentCollection, IInspectionDetailTypeCollection
+	{
 	}
 }

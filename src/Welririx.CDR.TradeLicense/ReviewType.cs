@@ -42,7 +42,8 @@ namespace Welririx.CDR.TradeLicense
 		object PrimaryKey { set; }
 		int ReviewDetailTypeKey { get; }
 		IReviewType ReviewType { get; }
-		IAccessItem AccessItem { get; }
+		IAccessItem AccessItem { get; }	string ClassName { get; }
+		string Description { get; }
 	}
 
 	public interface IReviewDetailTypeCollection : IComponentCollection
@@ -219,5 +220,73 @@ namespace Welririx.CDR.TradeLicense
 			oWhere.Add(new IDOperativeByCommonID("CDR.TradeLicense", "ReviewTypeCodeViolationGroup.ReviewType.LicenseType.LicenseTypeKey", ComparisonOperator.Equals, licenseTypeKey));
 			return Load(oWhere);
 		}
+	}
+
+	/// <summary>
+	/// A detail page type of review: its description is unique within its review type; its page is a class of the
+	/// agency's (ClassName); its access item is the one of its own access group.
+	/// </summary>
+	public class ReviewDetailType : BusinessComponent, IReviewDetailType, IDetailType
+	{
+		protected override string[] IDFields
+		{
+			get { return new string[] { "ReviewType", "Description" }; }
+		}
+
+		public int ReviewDetailTypeKey
+		{
+			get { return GetInt("ReviewDetailTypeKey"); }
+			set { SetValue("ReviewDetailTypeKey", value); }
+		}
+
+		public IReviewType ReviewType
+		{
+			get { return (IReviewType)GetReference("ReviewType"); }
+		}
+
+		public IAccessItem AccessItem
+		{
+			get { return (IAccessItem)GetReference("AccessItem"); }
+		}
+
+		public string Description
+		{
+			get { return GetString("Description"); }
+			set { SetValue("Description", value); }
+		}
+
+		public string ClassName
+		{
+			get { return GetString("ClassName"); }
+			set { SetValue("ClassName", value); }
+		}
+
+		public string PagePath
+		{
+			get { return GetString("PagePath"); }
+			set { SetValue("PagePath", value); }
+		}
+
+		public int DisplayOrder
+		{
+			get { return GetInt("DisplayOrder"); }
+			set { SetValue("DisplayOrder", value); }
+		}
+
+		public DateTime EffectiveDate
+		{
+			get { return GetDate("EffectiveDate"); }
+			set { SetValue("EffectiveDate", value); }
+		}
+
+		public DateTime ExpireDate
+		{
+			get { return GetDate("ExpireDate"); }
+			set { SetValue("ExpireDate", value); }
+		}
+	}
+
+	public class ReviewDetailTypeCollection : BusinessComponentCollection, IReviewDetailTypeCollection
+	{
 	}
 }

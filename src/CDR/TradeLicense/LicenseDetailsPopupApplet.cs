@@ -271,7 +271,7 @@ namespace Welririx.CDR.TradeLicense
                 ));
 
             aDBOpColl.Add(new IDOpNestCollection(aSubCollStart,
-                Concatinator.and,
+                Concatinator.Or,
                 Concatinator.End));
 
 			
@@ -288,7 +288,7 @@ namespace Welririx.CDR.TradeLicense
                     ServerApplication.GetDateToday()));
 
             aDBOpColl.Add(new IDOpNestCollection(aSubCollEnd,
-                Concatinator.and,
+                Concatinator.Or,
                 Concatinator.End));
 
 

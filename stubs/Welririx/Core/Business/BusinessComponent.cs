@@ -30,6 +30,7 @@ namespace Welririx.Core.Business
 		Result CommitTransaction(string name);
 		Result RollBackTransaction();
 		Result RollBackTransaction(string name);
+		Welririx.Core.Security.UserInfo UserInfo { get; }
 	}
 
 	/// <summary>
@@ -47,6 +48,14 @@ namespace Welririx.Core.Business
 	/// </summary>
 	public abstract class Transactional : IReadOnlyComponent
 	{
+		/// <summary>
+		/// What the platform knows of the user the component works for.
+		/// </summary>
+		public Welririx.Core.Security.UserInfo UserInfo
+		{
+			get { return new Welririx.Core.Security.UserInfo(); }
+		}
+
 		public Result BeginTransaction()
 		{
 			return BeginTransaction(null);

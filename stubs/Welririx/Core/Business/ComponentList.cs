@@ -15,6 +15,14 @@ namespace Welririx.Core.Business
 			m_oItems[id] = component;
 		}
 
+		/// <summary>
+		/// Creates the component of that moniker and keeps it by the ID.
+		/// </summary>
+		public void Add(string moniker, string id)
+		{
+			m_oItems[id] = Monikers.Create(moniker);
+		}
+
 		public object GetByID(string id)
 		{
 			return m_oItems[id];

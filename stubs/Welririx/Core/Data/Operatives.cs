@@ -2,6 +2,7 @@
 // evaluated against the stand-in's store.
 using System;
 using System.Collections;
+using System.Linq;
 using System.Data;
 
 namespace Welririx.Core.Data
@@ -20,8 +21,12 @@ namespace Welririx.Core.Data
 		GreaterThanOrEqual,
 		GreaterThanOrEquals = GreaterThanOrEqual,
 		LessEqual,
+		LessThanEqual = LessEqual,
 		Contains,
-		IsNull
+		IsNull,
+		Is,
+		IsNot,
+		NotIn
 	}
 
 	/// <summary>
@@ -31,7 +36,8 @@ namespace Welririx.Core.Data
 	{
 		And,
 		Or,
-		None = And
+		None = And,
+		End = And
 	}
 
 	/// <summary>
@@ -80,7 +86,12 @@ namespace Welririx.Core.Data
 			switch (m_eOperator)
 			{
 				case ComparisonOperator.IsNull:
+				case ComparisonOperator.Is:
 					return oColumn == null;
+				case ComparisonOperator.IsNot:
+					return oColumn != null;
+				case ComparisonOperator.NotIn:
+					return !((ICollection)m_oValue).Cast<object>().Any(v => Database.Compare(oColumn, v) == 0);
 				case ComparisonOperator.GreaterThan:
 					return oColumn != null && Database.Compare(oColumn, m_oValue) > 0;
 				case ComparisonOperator.GreaterThanOrEqual:

@@ -14,6 +14,7 @@ namespace Welririx.Core.Data
 		private string m_sTable;
 		private ArrayList m_oColumns = new ArrayList();
 		private DBOperativeCollection m_oWhere;
+		private string m_sOrderBy;
 
 		public SqlBuilder(Provider provider)
 		{
@@ -24,6 +25,7 @@ namespace Welririx.Core.Data
 			m_sTable = null;
 			m_oColumns.Clear();
 			m_oWhere = null;
+			m_sOrderBy = null;
 		}
 
 		public void SetAllWhereOperatives(DBOperativeCollection operatives)
@@ -31,9 +33,18 @@ namespace Welririx.Core.Data
 			m_oWhere = operatives;
 		}
 
+		/// <summary>
+		/// The first table is the query's; the others are the references its select columns follow.
+		/// </summary>
 		public void AddTableToQuery(string domain, string table)
 		{
-			m_sTable = table;
+			if (m_sTable == null)
+				m_sTable = table;
+		}
+
+		public void AddOrderBy(string domain, string path)
+		{
+			m_sOrderBy = path;
 		}
 
 		public void AddSelectColumn(string domain, string path)
@@ -53,6 +64,14 @@ namespace Welririx.Core.Data
 				for (int i = 0; i < aValues.Length; i++)
 					aValues[i] = Database.Current.Resolve(oTable, row, (string)m_oColumns[i]);
 				oAnswer.Rows.Add(aValues);
+			}
+			if (m_sOrderBy != null && oAnswer.Columns.Contains(m_sOrderBy))
+			{
+				oAnswer.DefaultView.Sort = "[" + m_sOrderBy + "]";
+				DataTable oSorted = oAnswer.DefaultView.ToTable();
+				oAnswer.Rows.Clear();
+				foreach (DataRow row in oSorted.Rows)
+					oAnswer.Rows.Add(row.ItemArray);
 			}
 			pager = new DataSetPager(oAnswer);
 			return oAnswer.Rows.Count == 0 ? Result.NoDataFound : Result.Success;
@@ -91,16 +110,16 @@ namespace Welririx.Core.Data.Paging
 	/// </summary>
 	public class DataSetPager
 	{
-		private DataTablePager[] m_aTables;
+		private System.Collections.Generic.List<DataTablePager> m_oTables = new System.Collections.Generic.List<DataTablePager>();
 
 		internal DataSetPager(DataTablePager table)
 		{
-			m_aTables = new DataTablePager[] { table };
+			m_oTables.Add(table);
 		}
 
-		public DataTablePager[] Tables
+		public System.Collections.Generic.List<DataTablePager> Tables
 		{
-			get { return m_aTables; }
+			get { return m_oTables; }
 		}
 	}
 }

@@ -77,6 +77,28 @@ namespace Welririx.Core.Security
 			return true;
 		}
 
+		public bool HasAccess(System.Collections.Generic.IList<string> path)
+		{
+			return true;
+		}
+
+		/// <summary>
+		/// The names of an access item's path: its groups' names, then its own.
+		/// </summary>
+		public Result GetAccessPath(int accessId, ref System.Collections.Generic.IList<string> path)
+		{
+			DataRow oItem = Database.Current.Find(Database.Current.GetTable(typeof(AccessItem)), accessId);
+			if (oItem == null)
+				return new Result(2934002, ResultSeverity.Error, "No access item " + accessId + ".");
+			System.Collections.Generic.List<string> aPath = new System.Collections.Generic.List<string>();
+			aPath.Add((string)oItem["AccessName"]);
+			DataTable oGroups = Database.Current.GetTable(typeof(AccessGroup));
+			for (DataRow oGroup = oGroups.Rows.Find(oItem["AccessGroup"]); oGroup != null; oGroup = oGroup.IsNull("AccessGroupParent") ? null : oGroups.Rows.Find(oGroup["AccessGroupParent"]))
+				aPath.Insert(0, (string)oGroup["AccessGroupName"]);
+			path = aPath;
+			return Result.Success;
+		}
+
 		/// <summary>
 		/// Whether the server's licence holds that product; the stand-in's holds none beyond the base product.
 		/// </summary>

@@ -382,6 +382,8 @@ namespace Welririx.UI.Web
 		internal Result CloseChild(VisualApplet applet, object[] values)
 		{
 			CloseApplet(applet);
+			if (applet.m_oParent == null && values != null && values.Length > 0)
+				Say("returned: " + string.Join(", ", Array.ConvertAll(values, v => v is GridState ? "grid state" : Convert.ToString(v, CultureInfo.InvariantCulture))));
 			if (applet.m_oParent == null || applet.m_oCallback == null)
 				return Result.Success;
 			return CallBack(applet.m_oParent, applet.m_oCallback, values);
@@ -750,21 +752,21 @@ namespace Welririx.UI.Web
 				grid.m_oSelectedKeys.Clear();
 				grid.m_oSelectedKeys.Add(words[0]);
 				Say("grid " + grid.ID + ": row " + words[0] + " selected");
-				return null;
+				return grid.OnSelectRuleId.Length > 0 ? RunEvent(Active, null, null, grid.OnSelectRuleId, new object[0]) : null;
 			}
 			else
 				throw new ArgumentException("A grid's actions are add, update, delete, select and open.");
 			BusinessComponentCollection oItems = grid.m_oDataRows.Count == 0 ? Active.CompList.GetByID(grid.Moniker) as BusinessComponentCollection : null;
-			if ((sRule == null || sRule.Length == 0) && action != "update" && oItems != null && grid.OnUpdateRuleId.Length > 0)
+			if ((sRule == null || sRule.Length == 0) && action == "add" && oItems != null && grid.OnUpdateRuleId.Length > 0)
 				return EditCollection(Active, grid, oState, oItems, words);
 			return RunEvent(Active, grid, oState, sRule != null && sRule.Length > 0 ? sRule : null, new object[0], grid.UniqueID);
 		}
 
 		/// <summary>
 		/// The platform's part for a grid bound to a collection of the applet's components that submits its edited
-		/// rows to an update rule and has no rule for this edit: a deleted row's item is deleted from the store; a
-		/// new row becomes a new item of the collection, meeting its filters, with the cells of the item's own
-		/// columns, and is stored; then, with its key, it goes to the update rule like an edited row.
+		/// rows to an update rule and has no add rule: a new row becomes a new item of the collection, meeting its
+		/// filters, with the cells of the item's own columns, and is stored; then, with its key, it goes to the
+		/// update rule like an edited row.
 		/// </summary>
 		private Result EditCollection(VisualApplet applet, Grid grid, GridState state, BusinessComponentCollection items, string[] words)
 		{
@@ -772,29 +774,23 @@ namespace Welririx.UI.Web
 			Post(applet, grid, state);
 			applet.VContext.m_sSourceID = grid.UniqueID;
 			applet.RetrieveStateSettings();
-			BusinessComponent oItem = state.DeletedKeys.Count > 0 ? (BusinessComponent)FindItem(grid, Grid.Format(state.DeletedKeys[0])) : items.NewItem();
-			if (state.AddedRows.Count > 0)
+			BusinessComponent oItem = items.NewItem();
+			foreach (GridState.GridCell c in state.AddedRows[0].Cells)
 			{
-				foreach (GridState.GridCell c in state.AddedRows[0].Cells)
-				{
-					if (c.Column.Bind.IndexOf('.') < 0 && c.Column.ID != grid.KeyColumn && c.Value is string && ((string)c.Value).Length > 0)
-						oItem.SetProperty(c.Column.Bind, c.Value);
-				}
+				if (c.Column.Bind.IndexOf('.') < 0 && c.Column.ID != grid.KeyColumn && c.Value is string && ((string)c.Value).Length > 0)
+					oItem.SetProperty(c.Column.Bind, c.Value);
 			}
 			Result result = oItem.BeginTransaction("EditCollection");
-			result += state.AddedRows.Count > 0 ? oItem.Add() : oItem.Delete();
+			result += oItem.Add();
 			if (result.IsSuccess)
 			{
 				result = oItem.CommitTransaction("EditCollection");
-				if (state.AddedRows.Count > 0)
-					items.Add(oItem);
-				else
-					items.Remove(oItem);
+				items.Add(oItem);
 			}
 			else
 				oItem.RollBackTransaction("EditCollection");
 			grid.m_bRefresh = true;
-			if (result.IsSuccess && state.AddedRows.Count > 0)
+			if (result.IsSuccess)
 			{
 				GridState oSubmitted = new GridState(grid);
 				oSubmitted.UpdatedRows.Add(Row(grid, oItem, words));

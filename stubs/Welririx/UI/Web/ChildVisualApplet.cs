@@ -11,6 +11,14 @@ namespace Welririx.UI.Web
 	public class ChildVisualApplet : VisualApplet
 	{
 		/// <summary>
+		/// Opens the applet for the component of that key.
+		/// </summary>
+		public virtual Result InitView(object key)
+		{
+			return InitView();
+		}
+
+		/// <summary>
 		/// Ends this applet: its window closes and the values go to the parent's callback (none on cancel).
 		/// </summary>
 		protected Result CloseModalView(params object[] values)

@@ -2,6 +2,7 @@
 using System;
 using System.Collections;
 using System.IO;
+using System.Linq;
 using System.Web.UI;
 using System.Xml;
 using Welririx.Core;
@@ -200,9 +201,36 @@ namespace Welririx.UI.Web
 			return Result.Success;
 		}
 
+		/// <summary>
+		/// The platform's part: the items of the collection that the component list holds under that id whose
+		/// keys the grid deleted are deleted from the store, with their children, and from the collection.
+		/// </summary>
 		protected internal virtual Result DeleteGridRows(GridState grid, string comp)
 		{
-			return DeleteGridRows(grid);
+			BusinessComponentCollection oItems = CompList.GetByID(comp) as BusinessComponentCollection;
+			if (oItems == null)
+				return DeleteGridRows(grid);
+			Result result = Result.Success;
+			foreach (object oKey in grid.DeletedKeys)
+			{
+				foreach (BusinessComponent oItem in oItems.Cast<BusinessComponent>().ToList())
+				{
+					if (result.IsSuccess && oItem.Key == Convert.ToInt32(oKey))
+					{
+						result = oItem.BeginTransaction("DeleteGridRows");
+						result += oItem.Delete();
+						if (result.IsSuccess)
+						{
+							result = oItem.CommitTransaction("DeleteGridRows");
+							oItems.Remove(oItem);
+						}
+						else
+							oItem.RollBackTransaction("DeleteGridRows");
+					}
+				}
+			}
+			grid.Refresh(true);
+			return result;
 		}
 
 		protected virtual Result DeleteGridRows(GridState grid)

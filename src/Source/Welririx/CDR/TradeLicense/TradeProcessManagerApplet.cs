@@ -185,7 +185,7 @@ namespace Welririx.CDR.TradeLicense
 
                     int accessGroupKey = TradeDetail.AccessItem.AccessGroup.AccessGroupKey;
 
-                    result = this.DeleteGridRows(detailsGridState, "ApplicationDetailTypes");
+                    result = this.DeleteGridRows(detailsGridState, m_DETAILTYPECOLLECTION_ID);
 
                     if (result.IsSuccess)
                     {

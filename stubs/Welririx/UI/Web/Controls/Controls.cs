@@ -175,6 +175,7 @@ namespace Welririx.UI.Web.Controls
 		private string m_sOnUpdateRuleId = "";
 		private string m_sOnDeleteRuleId = "";
 		private string m_sOnDoubleClickRuleId = "";
+		private string m_sOnSelectRuleId = "";
 		private GridColumnCollection m_oColumns = new GridColumnCollection();
 		internal bool m_bRefresh;
 		internal ArrayList m_oDataRows = new ArrayList();
@@ -243,6 +244,15 @@ namespace Welririx.UI.Web.Controls
 		/// <summary>
 		/// The rule that a double click on a row raises, with the row's key when the rule takes one.
 		/// </summary>
+		/// <summary>
+		/// The rule raised when the user selects a row.
+		/// </summary>
+		public string OnSelectRuleId
+		{
+			get { return m_sOnSelectRuleId; }
+			set { m_sOnSelectRuleId = value; }
+		}
+
 		public string OnDoubleClickRuleId
 		{
 			get { return m_sOnDoubleClickRuleId; }
@@ -306,7 +316,15 @@ namespace Welririx.UI.Web.Controls
 			{
 				string sRow = AddRow();
 				foreach (System.Data.DataColumn c in table.Columns)
-					SetCellData(sRow, c.ColumnName, row.IsNull(c) ? null : row[c]);
+				{
+					string sColumn = c.ColumnName;
+					foreach (GridColumn oColumn in Columns)
+					{
+						if (oColumn.Bind == c.ColumnName)
+							sColumn = oColumn.ID;
+					}
+					SetCellData(sRow, sColumn, row.IsNull(c) ? null : row[c]);
+				}
 			}
 		}
 		#endregion

@@ -69,6 +69,15 @@ namespace Welririx.UI.Web.Controls
 		/// <summary>
 		/// Shows the grid again from its bound collection.
 		/// </summary>
+		/// <summary>
+		/// Fills the grid with a query's rows, in place of the ones it had.
+		/// </summary>
+		public void AddData(Welririx.Core.Data.Paging.DataTablePager rows)
+		{
+			m_oGrid.ClearData();
+			m_oGrid.AddData(rows);
+		}
+
 		public Result Refresh(bool force)
 		{
 			m_oGrid.m_bRefresh = true;

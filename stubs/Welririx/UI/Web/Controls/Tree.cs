@@ -404,6 +404,26 @@ namespace Welririx.UI.Web.Controls
 	}
 
 	/// <summary>
+	/// Disables or enables a button of the page's navigation bar.
+	/// </summary>
+	public class CmdSetInternalButtonDisabled : Command
+	{
+		private string m_sButton;
+		private bool m_bDisabled;
+
+		public CmdSetInternalButtonDisabled(string button, bool disabled)
+		{
+			m_sButton = button;
+			m_bDisabled = disabled;
+		}
+
+		public override string ToString()
+		{
+			return "button " + m_sButton + (m_bDisabled ? " disabled" : " enabled");
+		}
+	}
+
+	/// <summary>
 	/// Fills a grid of the page with rows: the cells by the table's column names.
 	/// </summary>
 	public class CmdModifyGrid : Command
