@@ -70,4 +70,19 @@ namespace Welririx.CDR.TradeLicense
 	{
 		NEW
 	}
+
+	/// <summary>
+	/// The kinds of filter group: which codes a group lets a type of license, review or inspection use. The
+	/// filter code manager and the filtered code popup name them two ways; each pair is one kind.
+	/// </summary>
+	public enum CDRFilterCodeGroupType
+	{
+		None,
+		LicenseTypeLicenseCategory,
+		ReviewTypeResult,
+		InspectionTypeResult,
+		LicCat = LicenseTypeLicenseCategory,
+		ReviewResult = ReviewTypeResult,
+		InspResult = InspectionTypeResult
+	}
 }

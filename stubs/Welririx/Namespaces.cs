@@ -14,6 +14,7 @@ namespace Welririx.Core.DAC { internal class Marker { } }
 namespace Welririx.Core.Diagnostics { internal class Marker { } }
 namespace Welririx.Core.Expression { internal class Marker { } }
 namespace Welririx.Core.Finance { internal class Marker { } }
+namespace Welririx.Core.Location { internal class Marker { } }
 namespace Welririx.Core.Module { internal class Marker { } }
 namespace Welririx.Core.Presentation { internal class Marker { } }
 namespace Welririx.Core.ResourceManager { internal class Marker { } }
@@ -38,6 +39,7 @@ namespace Welririx.UI.Web.Dialogs { internal class Marker { } }
 namespace Welririx.UI.Web.Layout { internal class Marker { } }
 namespace Welririx.UI.Web.OMA { internal class Marker { } }
 namespace Welririx.UI.Web.Rules { internal class Marker { } }
+namespace Welririx.UI.Web.Security { internal class Marker { } }
 namespace Welririx.UI.Web.Search { internal class Marker { } }
 namespace Welririx.UI.Web.State { internal class Marker { } }
 namespace Welririx.UI.Web.Utilities { internal class Marker { } }

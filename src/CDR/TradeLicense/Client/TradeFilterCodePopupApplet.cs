@@ -492,7 +492,7 @@ namespace Welririx.CDR.TradeLicense
                             filterGroupOpCollection.Add(new IDOperativeByCommonID("CDR.TradeLicense", LinkOrGroup + ".FilterGroup.Name",ComparisonOperator.Eq, group.Name));
                         }
 
-                        opCollection.Add(new IDOpNestCollection(filterGroupOpCollection, Concatinator.And , Concatinator.None));
+                        opCollection.Add(new IDOpNestCollection(filterGroupOpCollection, Concatinator.Or , Concatinator.None));
 
                         if(SearchCode.Trim() != "")
                         {
@@ -680,7 +680,7 @@ namespace Welririx.CDR.TradeLicense
 
                     if(result.IsSuccess)
                     {
-                        g.Refresh(true);
+                        result = RefreshCodeGrid();
                     }
                 }
             }

@@ -133,7 +133,20 @@ namespace Welririx.Core.Business
 
 		protected BusinessComponent()
 		{
-			m_oValues[KeyField] = 1;
+			m_oValues[KeyField] = NoKey;
+		}
+
+		/// <summary>
+		/// The key of none: 1, or no code for a component keyed by its code.
+		/// </summary>
+		protected virtual object NoKey
+		{
+			get { return 1; }
+		}
+
+		internal object KeyValue
+		{
+			get { return m_oValues[KeyField]; }
 		}
 
 		/// <summary>
@@ -175,7 +188,8 @@ namespace Welririx.Core.Business
 
 		public object PrimaryKey
 		{
-			set { m_oValues[KeyField] = Convert.ToInt32(value); }
+			get { return m_oValues[KeyField]; }
+			set { m_oValues[KeyField] = m_oValues[KeyField] is string ? value : Convert.ToInt32(value); }
 		}
 
 		/// <summary>
@@ -282,7 +296,12 @@ namespace Welririx.Core.Business
 				if (p.DeclaringType == typeof(BusinessComponent) || t.Columns.Contains(p.Name))
 					continue;
 				if (p.PropertyType.IsInterface && typeof(IComponent).IsAssignableFrom(p.PropertyType) && !typeof(IComponentCollection).IsAssignableFrom(p.PropertyType))
-					t.Columns.Add(p.Name, typeof(int)).ExtendedProperties["Ref"] = p.PropertyType.Namespace + "." + p.PropertyType.Name.Substring(1);
+				{
+					string sRef = p.PropertyType.Namespace + "." + p.PropertyType.Name.Substring(1);
+					Type tRef = Monikers.FindType(sRef, null);
+					bool bByCode = tRef != null && !tRef.IsAbstract && ((BusinessComponent)Activator.CreateInstance(tRef)).NoKey is string;
+					t.Columns.Add(p.Name, bByCode ? typeof(string) : typeof(int)).ExtendedProperties["Ref"] = sRef;
+				}
 				else if (p.PropertyType.IsEnum)
 					t.Columns.Add(p.Name, typeof(int));
 				else if (p.PropertyType.IsPrimitive || p.PropertyType == typeof(string) || p.PropertyType == typeof(DateTime) || p.PropertyType == typeof(decimal))
@@ -304,7 +323,7 @@ namespace Welririx.Core.Business
 			foreach (DataColumn c in row.Table.Columns)
 				m_oValues[c.ColumnName] = row.IsNull(c) ? null : row[c];
 			if (m_oValues[KeyField] == null)
-				m_oValues[KeyField] = 1;
+				m_oValues[KeyField] = NoKey;
 			m_bLoaded = true;
 		}
 
@@ -344,7 +363,7 @@ namespace Welririx.Core.Business
 					o = ((BusinessComponent)o).m_oValues[((BusinessComponent)o).KeyField];
 				if (o is Enum)
 					o = Convert.ToInt32(o);
-				if ((o is DateTime && (DateTime)o == DateTime.MinValue) || (o is int && c.ExtendedProperties["Ref"] != null && (int)o <= 1))
+				if ((o is DateTime && (DateTime)o == DateTime.MinValue) || (o is int && c.ExtendedProperties["Ref"] != null && (int)o <= 1) || ("".Equals(o) && c.ExtendedProperties["Ref"] != null))
 					o = null;
 				oRow[c.ColumnName] = o;
 			}
@@ -474,7 +493,7 @@ namespace Welririx.Core.Business
 		public Result Clear()
 		{
 			m_oValues.Clear();
-			m_oValues[KeyField] = 1;
+			m_oValues[KeyField] = NoKey;
 			m_bLoaded = false;
 			return Result.Success;
 		}

@@ -22,7 +22,8 @@ namespace Welririx.Core.Business
 		Result Load(DBOperativeCollection operatives);
 		Result Add(IComponent component);
 		Result Remove(IComponent component);
-		Result RemoveByKey(int key);
+		Result RemoveByKey(object key);
+		Result FindByKey(object key, ref IComponent found);
 		Result CopyFrom(IComponentCollection source);
 	}
 
@@ -94,6 +95,17 @@ namespace Welririx.Core.Business
 		/// <summary>
 		/// Replaces the items with the rows that the filters and the operatives select; no data found when there are none.
 		/// </summary>
+		/// <summary>
+		/// Loads the rows that the where operatives select, in the order of the sort operatives' paths (the
+		/// selection is all columns).
+		/// </summary>
+		public Result Load(DBOperativeCollection select, DBOperativeCollection where, DBOperativeCollection sort)
+		{
+			if (sort != null && sort.Count > 0)
+				SetOrderBy(((IDOperativeByCommonID)sort[0]).Path.Substring(ItemType.Name.Length + 1), OrderByDirection.Ascend);
+			return Load(where);
+		}
+
 		public Result Load(DBOperativeCollection operatives)
 		{
 			Type tItem = ItemType;
@@ -163,13 +175,25 @@ namespace Welririx.Core.Business
 		/// <summary>
 		/// Removes the item of that key.
 		/// </summary>
-		public Result RemoveByKey(int key)
+		public Result RemoveByKey(object key)
+		{
+			IComponent oFound = null;
+			Result result = FindByKey(key, ref oFound);
+			if (oFound != null)
+				m_oItems.Remove(oFound);
+			return result;
+		}
+
+		/// <summary>
+		/// The item of that key; none when the collection holds none.
+		/// </summary>
+		public Result FindByKey(object key, ref IComponent found)
 		{
 			foreach (BusinessComponent oItem in m_oItems)
 			{
-				if (oItem.Key == key)
+				if (Database.Compare(oItem.KeyValue, key) == 0)
 				{
-					m_oItems.Remove(oItem);
+					found = oItem;
 					return Result.Success;
 				}
 			}

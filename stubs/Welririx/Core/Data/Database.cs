@@ -112,6 +112,56 @@ namespace Welririx.Core.Data
 		}
 
 		/// <summary>
+		/// The values at the end of a path that starts with the row's table; a part that names a child collection
+		/// of the table's class goes on in each of the child rows that refer to the row.
+		/// </summary>
+		internal ArrayList ResolveAll(DataTable table, DataRow row, string path)
+		{
+			ArrayList aValues = new ArrayList();
+			string[] aParts = path.Split('.');
+			for (int i = 1; i < aParts.Length && row != null; i++)
+			{
+				if (!table.Columns.Contains(aParts[i]))
+				{
+					Type tChild = Children(table, aParts[i]);
+					DataTable oChildren = GetTable(tChild);
+					string sRest = tChild.Name + (i + 1 < aParts.Length ? "." + string.Join(".", aParts, i + 1, aParts.Length - i - 1) : "");
+					foreach (DataColumn c in oChildren.Columns)
+					{
+						if (!table.TableName.Equals(c.ExtendedProperties["Ref"]))
+							continue;
+						foreach (DataRow oChild in oChildren.Rows)
+						{
+							if (Compare(oChild[c], row[table.PrimaryKey[0]]) == 0)
+								aValues.AddRange(ResolveAll(oChildren, oChild, sRest));
+						}
+					}
+					return aValues;
+				}
+				object oValue = row.IsNull(aParts[i]) ? null : row[aParts[i]];
+				if (i + 1 == aParts.Length)
+				{
+					aValues.Add(oValue);
+					return aValues;
+				}
+				table = GetTable((string)table.Columns[aParts[i]].ExtendedProperties["Ref"]);
+				row = oValue == null ? null : table.Rows.Find(oValue);
+			}
+			aValues.Add(null);
+			return aValues;
+		}
+
+		/// <summary>
+		/// The item class of the child collection property of a table's class.
+		/// </summary>
+		private static Type Children(DataTable table, string property)
+		{
+			Type tCollection = Monikers.FindProperty(Monikers.FindType(table.TableName, null), property).PropertyType;
+			string sCollection = tCollection.Namespace + "." + tCollection.Name.Substring(1);
+			return Monikers.FindType(sCollection.Substring(0, sCollection.Length - "Collection".Length), null);
+		}
+
+		/// <summary>
 		/// Compares as the database does: text without case, null equal only to null.
 		/// </summary>
 		internal static int Compare(object a, object b)

@@ -22,11 +22,16 @@ namespace Welririx.Core.Data
 		GreaterThanOrEquals = GreaterThanOrEqual,
 		LessEqual,
 		LessThanEqual = LessEqual,
+		LtEq = LessEqual,
 		Contains,
 		IsNull,
 		Is,
 		IsNot,
-		NotIn
+		NotIn,
+		NotEq,
+		Like,
+		Eq = EqualsOperator,
+		Gt = GreaterThan
 	}
 
 	/// <summary>
@@ -68,6 +73,19 @@ namespace Welririx.Core.Data
 		private ComparisonOperator m_eOperator;
 		private object m_oValue;
 
+		/// <summary>
+		/// A sort item: the path to order by.
+		/// </summary>
+		public IDOperativeByCommonID(string domain, string bind)
+		{
+			m_sBind = bind;
+		}
+
+		internal string Path
+		{
+			get { return m_sBind; }
+		}
+
 		public IDOperativeByCommonID(string domain, string bind, ComparisonOperator op, object value)
 		{
 			m_sBind = bind;
@@ -80,11 +98,25 @@ namespace Welririx.Core.Data
 			get { return m_oValue; }
 		}
 
+		/// <summary>
+		/// A path through a child collection (FilterGroup.LicenseTypeLinks.LicenseType) matches when one of the
+		/// children matches; the value "null" stands for none.
+		/// </summary>
 		internal override bool Matches(Database db, DataTable table, DataRow row)
 		{
-			object oColumn = db.Resolve(table, row, m_sBind);
+			return db.ResolveAll(table, row, m_sBind).Cast<object>().Any(Matches);
+		}
+
+		private bool Matches(object oColumn)
+		{
+			object oValue = "null".Equals(m_oValue) ? null : m_oValue;
 			switch (m_eOperator)
 			{
+				case ComparisonOperator.NotEq:
+					return Database.Compare(oColumn, oValue) != 0;
+				case ComparisonOperator.Like:
+					return oColumn != null && System.Text.RegularExpressions.Regex.IsMatch(oColumn.ToString(), "^" +
+						System.Text.RegularExpressions.Regex.Escape(Convert.ToString(oValue)).Replace("%", ".*").Replace("_", "."), System.Text.RegularExpressions.RegexOptions.IgnoreCase);
 				case ComparisonOperator.IsNull:
 				case ComparisonOperator.Is:
 					return oColumn == null;
@@ -101,7 +133,7 @@ namespace Welririx.Core.Data
 				case ComparisonOperator.Contains:
 					return oColumn != null && oColumn.ToString().IndexOf(Convert.ToString(m_oValue), StringComparison.OrdinalIgnoreCase) >= 0;
 				default:
-					return Database.Compare(oColumn, m_oValue) == 0;
+					return Database.Compare(oColumn, oValue) == 0;
 			}
 		}
 	}

@@ -24,6 +24,7 @@ namespace Welririx.UI.Web
 		private VisualApplet m_oAsking;
 		private EventDelegate m_oAnswer;
 		private ArrayList m_oToLoad = new ArrayList();
+		private Control m_oLoading;
 
 		/// <summary>
 		/// A new session, on a new database that holds only the seed data.
@@ -106,7 +107,7 @@ namespace Welririx.UI.Web
 				{
 					Post(oApplet, null, null);
 					oApplet.RetrieveStateSettings();
-					Result r = oApplet.InitialLoad();
+					Result r = LoadView(oApplet);
 					oApplet.SaveStateSettings(false);
 					result = result == null ? r : result + r;
 				}
@@ -135,10 +136,26 @@ namespace Welririx.UI.Web
 			if (result.IsSuccess && oApplet.m_oViews.Count > 0)
 			{
 				Post(oApplet, null, null);
-				result = oApplet.InitialLoad();
+				result = LoadView(oApplet);
 			}
 			oApplet.SaveStateSettings(false);
 			return result;
+		}
+
+		/// <summary>
+		/// The applet loads the view on top, which is the one its commands go to meanwhile.
+		/// </summary>
+		private Result LoadView(VisualApplet applet)
+		{
+			m_oLoading = applet.m_oViews.Count > 0 ? (Control)applet.m_oViews[applet.m_oViews.Count - 1] : null;
+			try
+			{
+				return applet.InitialLoad();
+			}
+			finally
+			{
+				m_oLoading = null;
+			}
 		}
 
 		/// <summary>
@@ -199,7 +216,9 @@ namespace Welririx.UI.Web
 		internal static Result Call(VisualApplet applet, string name, object[] values)
 		{
 			values = values == null ? new object[0] : values;
-			foreach (MethodInfo m in applet.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance))
+			MethodInfo[] aMethods = applet.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance);
+			Array.Sort(aMethods, (a, b) => Depth(b.DeclaringType) - Depth(a.DeclaringType));
+			foreach (MethodInfo m in aMethods)
 			{
 				ParameterInfo[] aParams = m.GetParameters();
 				if (m.Name != name)
@@ -218,6 +237,8 @@ namespace Welririx.UI.Web
 						aValues[i] = nValue;
 					else if (values[i] == null || t.IsInstanceOfType(values[i]))
 						aValues[i] = values[i];
+					else if (values[i] is string && t.IsEnum && Enum.IsDefined(t, values[i]))
+						aValues[i] = Enum.Parse(t, (string)values[i]);
 					else if (values[i] is string && typeof(IConvertible).IsAssignableFrom(t))
 						aValues[i] = Convert.ChangeType(values[i], t, CultureInfo.InvariantCulture);
 					else
@@ -352,9 +373,13 @@ namespace Welririx.UI.Web
 				oContainer = Find((Control)applet.m_oViews[i], container) as UserControlContainer;
 			if (oContainer == null)
 				return new Result(1, ResultSeverity.Error, "The open view has no container " + container + ".");
-			Control oView = CreateView(url);
 			oContainer.Controls.Clear();
-			oContainer.Controls.Add(oView);
+			if (url == null)
+			{
+				Say("view removed from " + container);
+				return Result.Success;
+			}
+			oContainer.Controls.Add(CreateView(url));
 			Say(command.ToString());
 			return Result.Success;
 		}
@@ -483,6 +508,15 @@ namespace Welririx.UI.Web
 		/// </summary>
 		internal void Command(Command command)
 		{
+			if (m_oLoading != null)
+			{
+				if (command.AppliesTo(m_oLoading))
+				{
+					Say(command.ToString());
+					command.Apply(m_oLoading);
+				}
+				return;
+			}
 			Say(command.ToString());
 			foreach (VisualApplet a in m_oApplets)
 			{
@@ -801,6 +835,17 @@ namespace Welririx.UI.Web
 			if (m_oApplets.Contains(applet))
 				applet.SaveStateSettings(false);
 			return result;
+		}
+
+		/// <summary>
+		/// How far a class is from the root: a method a subclass declares again is preferred to its base's.
+		/// </summary>
+		private static int Depth(Type type)
+		{
+			int n = 0;
+			for (Type t = type; t != null; t = t.BaseType)
+				n++;
+			return n;
 		}
 
 		private static bool HasRule(VisualApplet applet, string name, int parameters)

@@ -215,7 +215,7 @@ namespace Welririx.UI.Web
 			{
 				foreach (BusinessComponent oItem in oItems.Cast<BusinessComponent>().ToList())
 				{
-					if (result.IsSuccess && oItem.Key == Convert.ToInt32(oKey))
+					if (result.IsSuccess && Welririx.Core.Data.Database.Compare(oItem.KeyValue, oKey) == 0)
 					{
 						result = oItem.BeginTransaction("DeleteGridRows");
 						result += oItem.Delete();
@@ -248,6 +248,11 @@ namespace Welririx.UI.Web
 		protected IComponent NewComponent(string moniker, User user)
 		{
 			return ServerApplication.NewComponent(moniker, user);
+		}
+
+		protected IComponent NewComponent(string moniker, UserInfo user)
+		{
+			return ServerApplication.NewComponent(moniker, CurrentUser);
 		}
 
 		protected T NewComponent<T>()
@@ -341,9 +346,9 @@ namespace Welririx.UI.Web
 		/// <summary>
 		/// A message box with buttons; the button the user answers with goes to the callback.
 		/// </summary>
-		protected Result OpenMessageBox(string message, CmdShowMessageBox.MessageBoxType type, EventDelegate callback, CmdShowMessageBox.MessageBoxButton buttons)
+		protected Result OpenMessageBox(string message, CmdShowMessageBox.MessageBoxType type, EventDelegate callback, params CmdShowMessageBox.MessageBoxButton[] buttons)
 		{
-			m_oHost.Ask(this, message + " [" + buttons + "]", callback);
+			m_oHost.Ask(this, message + " [" + string.Join(", ", buttons) + "]", callback);
 			return Result.Success;
 		}
 

@@ -7,6 +7,9 @@ namespace Welririx.CDR.TradeLicense
 {
 	public class TradeLicTypeGroupGrid : System.Web.UI.UserControl
 	{
+		protected Welririx.UI.Web.Controls.Grid grLicTypeGroupLink;
+		protected Welririx.UI.Web.Controls.GridColumn gcKey;
+		protected Welririx.UI.Web.Controls.GridColumn gcLicType;
 
 		private void Page_Load(object sender, System.EventArgs e)
 		{
@@ -28,6 +31,13 @@ namespace Welririx.CDR.TradeLicense
 		/// </summary>
 		private void InitializeComponent()
 		{    
+			this.grLicTypeGroupLink.Moniker = "LicTypeGroupLinkCollection";
+			this.grLicTypeGroupLink.KeyColumn = "gcKey";
+			this.gcKey.Bind = "LicenseType.LicenseTypeKey";
+			this.grLicTypeGroupLink.Columns.Add(this.gcKey);
+			this.gcLicType.Bind = "LicenseType.LicenseType";
+			this.grLicTypeGroupLink.Columns.Add(this.gcLicType);
+			this.grLicTypeGroupLink.OnDeleteRuleId = "OnDeleteLicTypeGroupLink";
 			this.Load += new System.EventHandler(this.Page_Load);
 		}
 		#endregion

@@ -7,15 +7,37 @@ namespace Welririx.UI.Web.Controls
 	/// <summary>
 	/// Base of the applets' pages: the commands that the applet adds go to the browser, in order.
 	/// </summary>
+	/// <summary>
+	/// The scripts a page includes, by name.
+	/// </summary>
+	public class ScriptManager
+	{
+		private System.Collections.Specialized.StringCollection m_oIncludes = new System.Collections.Specialized.StringCollection();
+
+		public System.Collections.Specialized.StringCollection Includes
+		{
+			get { return m_oIncludes; }
+		}
+	}
+
 	public class Page : System.Web.UI.Page
 	{
 		private string m_sHeaderTitle = "";
 		internal AppletHost m_oHost;
+		private ScriptManager m_oScripts = new ScriptManager();
 
 		public string HeaderTitle
 		{
 			get { return m_sHeaderTitle; }
 			set { m_sHeaderTitle = value; }
+		}
+
+		/// <summary>
+		/// The scripts the page includes.
+		/// </summary>
+		public ScriptManager ScriptMgr
+		{
+			get { return m_oScripts; }
 		}
 
 		public Welririx.Core.Result AddCommand(Command command)

@@ -87,11 +87,12 @@ namespace Welririx.UI.Web.Controls
 		/// <summary>
 		/// The edits are taken: the state holds none.
 		/// </summary>
-		public void AcceptEdits()
+		public Result AcceptEdits()
 		{
 			m_oAddedRows = new GridRowCollection();
 			m_oUpdatedRows = new GridRowCollection();
 			m_oDeletedKeys = new ArrayList();
+			return Result.Success;
 		}
 
 		/// <summary>

@@ -67,6 +67,7 @@ namespace Welririx.UI.Web.Controls
 		private MenuCommandCollection m_oContextMenu = new MenuCommandCollection();
 		internal string m_sParentId;
 		internal bool m_bNoMore;
+		private bool m_bExpanded;
 
 		public TreeNodeWeb(string id, string text)
 		{
@@ -77,6 +78,17 @@ namespace Welririx.UI.Web.Controls
 		public string ID
 		{
 			get { return m_sID; }
+		}
+
+		public string NodeId
+		{
+			get { return m_sID; }
+		}
+
+		public bool IsInitiallyExpanded
+		{
+			get { return m_bExpanded; }
+			set { m_bExpanded = value; }
 		}
 
 		public string IconUrl
@@ -212,6 +224,14 @@ namespace Welririx.UI.Web.Controls
 		}
 
 		/// <summary>
+		/// Whether the page holds what the command acts on.
+		/// </summary>
+		internal virtual bool AppliesTo(System.Web.UI.Control page)
+		{
+			return true;
+		}
+
+		/// <summary>
 		/// A tree command's tree, on the page or a user control in it.
 		/// </summary>
 		internal static Tree FindTree(System.Web.UI.Control parent, string id)
@@ -247,6 +267,11 @@ namespace Welririx.UI.Web.Controls
 		}
 
 		internal abstract void Apply(Tree tree);
+
+		internal override bool AppliesTo(System.Web.UI.Control page)
+		{
+			return FindTree(page, m_sTree) != null;
+		}
 	}
 
 	public class CmdAddTreeNode : TreeCommand
@@ -275,6 +300,26 @@ namespace Welririx.UI.Web.Controls
 		public override string ToString()
 		{
 			return "tree " + m_sTree + ": add under " + m_sNodeId + ": " + m_oNode;
+		}
+	}
+
+	public class CmdAddRootTreeNode : TreeCommand
+	{
+		private TreeNodeWeb m_oNode;
+
+		public CmdAddRootTreeNode(string tree, TreeNodeWeb node) : base(tree, null)
+		{
+			m_oNode = node;
+		}
+
+		internal override void Apply(Tree tree)
+		{
+			tree.AddRootNode(m_oNode);
+		}
+
+		public override string ToString()
+		{
+			return "tree " + m_sTree + ": add root " + m_oNode;
 		}
 	}
 
@@ -455,6 +500,11 @@ namespace Welririx.UI.Web.Controls
 			m_oRows.Merge(rows);
 		}
 
+		internal override bool AppliesTo(System.Web.UI.Control page)
+		{
+			return AppletHost.Find(page, m_sGrid) is Grid;
+		}
+
 		internal override void Apply(System.Web.UI.Control page)
 		{
 			Grid oGrid = AppletHost.Find(page, m_sGrid) as Grid;
@@ -477,13 +527,16 @@ namespace Welririx.UI.Web.Controls
 		public enum MessageBoxType
 		{
 			Information,
-			Exclamation
+			Exclamation,
+			Query
 		}
 
 		public enum MessageBoxButton
 		{
 			OK,
-			YesNo
+			YesNo,
+			Yes,
+			No
 		}
 	}
 	#endregion
