@@ -99,7 +99,7 @@ namespace Welririx.CDR.TradeLicense
 				result = oDetailType.BeginTransaction("OnSaveDetailType");
 				result += bAdd ? oDetailType.Add() : oDetailType.Update();
 				if (result.IsSuccess)
-					result = SaveAccessGroup(oDetailType);
+					result = SaveAccessGroup(oDetailType, false);
 				if (result.IsSuccess)
 					result = oDetailType.Update();
 				if (result.IsSuccess)
@@ -120,14 +120,15 @@ namespace Welririx.CDR.TradeLicense
 		}
 
 		/// <summary>
-		/// Gives the detail type its access group, named by its description, or renames the one it has.
+		/// Gives the detail type its access group, named by its description, or renames the one it has; a copy
+		/// made by a clone always gets one of its own.
 		/// </summary>
-		protected Result SaveAccessGroup(BusinessComponent oDetailType)
+		protected Result SaveAccessGroup(BusinessComponent oDetailType, bool bNew)
 		{
 			Result result = Result.Success;
 			IAccessItem oItem = ((IDetailType)oDetailType).AccessItem;
 			string sName = ((IDetailType)oDetailType).Description;
-			if (oItem.AccessId > 1)
+			if (oItem.AccessId > 1 && !bNew)
 			{
 				oItem.AccessGroup.AccessGroupName = sName;
 				oItem.AccessName = sName;
@@ -198,7 +199,7 @@ namespace Welririx.CDR.TradeLicense
 
 		public Result CreateLicenseDetailTypeAccessGroup(ILicenseDetailType oDetailType)
 		{
-			return SaveAccessGroup((BusinessComponent)oDetailType);
+			return SaveAccessGroup((BusinessComponent)oDetailType, true);
 		}
 	}
 
@@ -247,7 +248,7 @@ namespace Welririx.CDR.TradeLicense
 
 		public Result CreateReviewDetailTypeAccessGroup(IReviewDetailType oDetailType)
 		{
-			return SaveAccessGroup((BusinessComponent)oDetailType);
+			return SaveAccessGroup((BusinessComponent)oDetailType, true);
 		}
 	}
 
@@ -291,7 +292,7 @@ namespace Welririx.CDR.TradeLicense
 
 		public Result CreateInspectionDetailTypeAccessGroup(IInspectionDetailType oDetailType)
 		{
-			return SaveAccessGroup((BusinessComponent)oDetailType);
+			return SaveAccessGroup((BusinessComponent)oDetailType, true);
 		}
 	}
 

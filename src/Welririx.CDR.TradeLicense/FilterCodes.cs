@@ -243,6 +243,11 @@ namespace Welririx.CDR.TradeLicense
 
 	public class LicTypeGroupLinkCollection : GroupLinkCollection, ILicTypeGroupLinkCollection
 	{
+		public int LicenseType
+		{
+			get { return GetFilter("LicenseType"); }
+			set { SetFilter("LicenseType", value); }
+		}
 	}
 
 	public interface ILicenseCategoryGroupLink : IComponent
@@ -303,6 +308,11 @@ namespace Welririx.CDR.TradeLicense
 
 	public class ReviewTypeGroupLinkCollection : GroupLinkCollection, IReviewTypeGroupLinkCollection
 	{
+		public int ReviewType
+		{
+			get { return GetFilter("ReviewType"); }
+			set { SetFilter("ReviewType", value); }
+		}
 	}
 
 	public interface IReviewResultGroupLink : IComponent
@@ -363,6 +373,11 @@ namespace Welririx.CDR.TradeLicense
 
 	public class InspectionTypeGroupLinkCollection : GroupLinkCollection, IInspectionTypeGroupLinkCollection
 	{
+		public int InspectionType
+		{
+			get { return GetFilter("InspectionType"); }
+			set { SetFilter("InspectionType", value); }
+		}
 	}
 
 	public interface IInspectionResultGroupLink : IComponent

@@ -173,6 +173,14 @@ namespace Welririx.CDR.TradeLicense
 			get { return (IInspectionDetailTypeCollection)GetChildren("InspectionDetailTypes", "InspectionType"); }
 		}
 
+		/// <summary>
+		/// The links of the type to the filter groups of its results.
+		/// </summary>
+		public IInspectionTypeGroupLinkCollection FilterGroupLinks
+		{
+			get { return (IInspectionTypeGroupLinkCollection)GetChildren("FilterGroupLinks", "InspectionType"); }
+		}
+
 		public DateTime EffectiveDate
 		{
 			get { return GetDate("EffectiveDate"); }
@@ -423,5 +431,10 @@ namespace Welririx.CDR.TradeLicense
 
 	public class InspectionDetailTypeCollection : BusinessComponentCollection, IInspectionDetailTypeCollection
 	{
+		public int InspectionType
+		{
+			get { return GetFilter("InspectionType"); }
+			set { SetFilter("InspectionType", value); }
+		}
 	}
 }

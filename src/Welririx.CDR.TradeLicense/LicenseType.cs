@@ -30,7 +30,7 @@ namespace Welririx.CDR.TradeLicense
 		ILicenseProcessStateCollection LicenseProcessStates { get; }
 		IPeriodicInspectionScheduleSetupCollection PeriodicInspectionScheduleSetups { get; }
 		IConstraintCollection Constraints { get; }
-		IComponentCollection FilterGroupLinks { get; }
+		ILicTypeGroupLinkCollection FilterGroupLinks { get; }
 		Result AddStatusCodes();
 		Result AddConstraints();
 		bool CheckInitialState(ref string code);
@@ -230,9 +230,9 @@ namespace Welririx.CDR.TradeLicense
 			return oFees;
 		}
 
-		public IComponentCollection FilterGroupLinks
+		public ILicTypeGroupLinkCollection FilterGroupLinks
 		{
-			get { return GetChildren("FilterGroupLinks", "LicenseType"); }
+			get { return (ILicTypeGroupLinkCollection)GetChildren("FilterGroupLinks", "LicenseType"); }
 		}
 		#endregion
 
@@ -306,9 +306,17 @@ namespace Welririx.CDR.TradeLicense
 			return new Result(100, ResultSeverity.Error, "Status code " + status.Code + " is not a status code of this license type.");
 		}
 
+		/// <summary>
+		/// Copies the license type, as it stands in memory (its new name and category, the children left in its
+		/// collections), with the children the rule names and its status codes, into a new license type.
+		/// </summary>
 		public Result CloneLicenseType(CloningRule rule, ref IComponent clone)
 		{
-			throw new NotImplementedException();
+			BusinessComponent oCopy;
+			rule.AddChildCloningRule(new CloningRule("StatusCodes"));
+			Result result = Clone(rule, out oCopy);
+			clone = oCopy;
+			return result;
 		}
 		#endregion
 	}

@@ -119,6 +119,14 @@ namespace Welririx.CDR.TradeLicense
 			get { return (IReviewDetailTypeCollection)GetChildren("ReviewDetailTypes", "ReviewType"); }
 		}
 
+		/// <summary>
+		/// The links of the type to the filter groups of its results.
+		/// </summary>
+		public IReviewTypeGroupLinkCollection FilterGroupLinks
+		{
+			get { return (IReviewTypeGroupLinkCollection)GetChildren("FilterGroupLinks", "ReviewType"); }
+		}
+
 		public DateTime ExpireDate
 		{
 			get { return GetDate("ExpireDate"); }
@@ -288,5 +296,10 @@ namespace Welririx.CDR.TradeLicense
 
 	public class ReviewDetailTypeCollection : BusinessComponentCollection, IReviewDetailTypeCollection
 	{
+		public int ReviewType
+		{
+			get { return GetFilter("ReviewType"); }
+			set { SetFilter("ReviewType", value); }
+		}
 	}
 }

@@ -2,6 +2,7 @@
 // as its class, kept in the stand-in's store.
 using System;
 using System.Collections;
+using System.Linq;
 using System.Data;
 using System.Globalization;
 using System.Reflection;
@@ -279,6 +280,70 @@ namespace Welririx.Core.Business
 			if (bNew && Key > 1)
 				oChildren.Load();
 			return oChildren;
+		}
+		#endregion
+
+		#region Cloning
+		/// <summary>
+		/// The platform's cloning by rule: a copy of the component as a new row, with copies of the items of the
+		/// child collections that the rule's child rules name (those their filter lets through), each referring to
+		/// its parent's copy; then, in each copy, a reference that its rule lists for repair and that points at a
+		/// component copied in this run points at that one's copy.
+		/// </summary>
+		protected Result Clone(CloningRule rule, out BusinessComponent copy)
+		{
+			Hashtable oCopies = new Hashtable();
+			ArrayList aCopied = new ArrayList();
+			Result result = CopyTree(rule, null, null, oCopies, aCopied, out copy);
+			for (int i = 0; i < aCopied.Count && result.IsSuccess; i += 2)
+			{
+				BusinessComponent oCopy = (BusinessComponent)aCopied[i];
+				bool bRepaired = false;
+				foreach (string sName in ((CloningRule)aCopied[i + 1]).m_oReferenceRepairItems)
+				{
+					DataColumn c = oCopy.Table.Columns[sName];
+					object oKey = oCopy.m_oValues[sName] is BusinessComponent ? ((BusinessComponent)oCopy.m_oValues[sName]).KeyValue : oCopy.m_oValues[sName];
+					string sOriginal = c == null ? null : c.ExtendedProperties["Ref"] + "#" + oKey;
+					if (sOriginal != null && oCopies.Contains(sOriginal))
+					{
+						oCopy.m_oValues[sName] = oCopies[sOriginal];
+						bRepaired = true;
+					}
+				}
+				if (bRepaired)
+					result = oCopy.Update();
+			}
+			return result;
+		}
+
+		private Result CopyTree(CloningRule rule, string parentColumn, object parentKey, Hashtable copies, ArrayList copied, out BusinessComponent copy)
+		{
+			copy = (BusinessComponent)Activator.CreateInstance(GetType());
+			foreach (DictionaryEntry e in ToRow())
+			{
+				if ((string)e.Key != KeyField && e.Value != null)
+					copy.m_oValues[(string)e.Key] = e.Value;
+			}
+			if (parentColumn != null)
+				copy.m_oValues[parentColumn] = parentKey;
+			Result result = copy.Add();
+			copies[Table.TableName + "#" + KeyValue] = copy.KeyValue;
+			copied.Add(copy);
+			copied.Add(rule);
+			foreach (CloningRule oChildRule in rule.ChildRules)
+			{
+				PropertyInfo p = Monikers.FindProperty(GetType(), oChildRule.Property);
+				IComponentCollection oChildren = p == null ? null : p.GetValue(this, null) as IComponentCollection;
+				if (oChildren == null)
+					continue;
+				foreach (BusinessComponent oChild in new ArrayList(oChildren.Cast<object>().ToList()))
+				{
+					BusinessComponent oChildCopy;
+					if (result.IsSuccess && (oChildRule.Filter == null || oChildRule.Filter(oChild)))
+						result = oChild.CopyTree(oChildRule, (string)m_oFilters[oChildRule.Property], copy.KeyValue, copies, copied, out oChildCopy);
+				}
+			}
+			return result;
 		}
 		#endregion
 

@@ -25,5 +25,15 @@ namespace Welririx.Core.Business
 		{
 			m_oChildRules.Add(rule);
 		}
+
+		internal string Property
+		{
+			get { return m_sProperty; }
+		}
+
+		internal ArrayList ChildRules
+		{
+			get { return m_oChildRules; }
+		}
 	}
 }
