@@ -10,15 +10,6 @@ using Welririx.UI.Web.Events;
 namespace Welririx.CDR.TradeLicense
 {
 	/// <summary>
-	/// What the editor reads of a detail type of any kind.
-	/// </summary>
-	public interface IDetailType
-	{
-		IAccessItem AccessItem { get; }
-		string Description { get; }
-	}
-
-	/// <summary>
 	/// The editor of a detail page type (of licenses, reviews or inspections), opened by the Process Manager with
 	/// the detail types its grid shows, the detail type and the mode ("Add" or "Update"). Saving stores the type
 	/// with its access group, a group of its description (with an access item of that name) under its owner's

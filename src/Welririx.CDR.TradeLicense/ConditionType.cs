@@ -40,57 +40,12 @@ namespace Welririx.CDR.TradeLicense
 	/// <summary>
 	/// Summary description for ConditionType: a condition type's code is unique within its license type.
 	/// </summary>
-	public class ConditionType : BusinessComponent, IConditionType
+	public class ConditionType : CheckTypeComponent, IConditionType
 	{
-		protected override string[] IDFields
-		{
-			get { return new string[] { "LicenseType", "Code" }; }
-		}
-
 		public int ConditionTypeKey
 		{
 			get { return GetInt("ConditionTypeKey"); }
 			set { SetValue("ConditionTypeKey", value); }
-		}
-
-		public string Code
-		{
-			get { return GetString("Code"); }
-			set { SetValue("Code", value); }
-		}
-
-		public string Description
-		{
-			get { return GetString("Description"); }
-			set { SetValue("Description", value); }
-		}
-
-		public ILicenseType LicenseType
-		{
-			get { return (ILicenseType)GetReference("LicenseType"); }
-			set { SetValue("LicenseType", value); }
-		}
-
-		public ILicenseProcessState AddOnProcessState
-		{
-			get { return (ILicenseProcessState)GetReference("AddOnProcessState"); }
-		}
-
-		public IEventHandler AddOnConditionFormula
-		{
-			get { return (IEventHandler)GetReference("AddOnConditionFormula"); }
-		}
-
-		public DateTime ExpireDate
-		{
-			get { return GetDate("ExpireDate"); }
-			set { SetValue("ExpireDate", value); }
-		}
-
-		public DateTime EffectiveDate
-		{
-			get { return GetDate("EffectiveDate"); }
-			set { SetValue("EffectiveDate", value); }
 		}
 
 		/// <summary>
@@ -105,19 +60,8 @@ namespace Welririx.CDR.TradeLicense
 	/// <summary>
 	/// Summary description for ConditionTypeCollection.
 	/// </summary>
-	public class ConditionTypeCollection : BusinessComponentCollection, IConditionTypeCollection
+	public class ConditionTypeCollection : LicenseTypeChildCollection, IConditionTypeCollection
 	{
-		public int LicenseType
-		{
-			get { return GetFilter("LicenseType"); }
-			set { SetFilter("LicenseType", value); }
-		}
-
-		public int AddOnProcessState
-		{
-			get { return GetFilter("AddOnProcessState"); }
-			set { SetFilter("AddOnProcessState", value); }
-		}
 	}
 
 	/// <summary>

@@ -87,20 +87,8 @@ namespace Welririx.CDR.TradeLicense
 	/// <summary>
 	/// Summary description for FeeTypeCollection.
 	/// </summary>
-	public class FeeTypeCollection : BusinessComponentCollection, IFeeTypeCollection
+	public class FeeTypeCollection : LicenseTypeChildCollection, IFeeTypeCollection
 	{
-		public int LicenseType
-		{
-			get { return GetFilter("LicenseType"); }
-			set { SetFilter("LicenseType", value); }
-		}
-
-		public int AddOnProcessState
-		{
-			get { return GetFilter("AddOnProcessState"); }
-			set { SetFilter("AddOnProcessState", value); }
-		}
-
 		/// <summary>
 		/// Only the fee types of the fee group of this code.
 		/// </summary>

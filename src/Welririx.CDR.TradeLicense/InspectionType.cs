@@ -97,45 +97,12 @@ namespace Welririx.CDR.TradeLicense
 	/// <summary>
 	/// Summary description for InspectionType: an inspection type's code is unique within its license type.
 	/// </summary>
-	public class InspectionType : BusinessComponent, IInspectionType
+	public class InspectionType : CheckTypeComponent, IInspectionType
 	{
-		protected override string[] IDFields
-		{
-			get { return new string[] { "LicenseType", "Code" }; }
-		}
-
 		public int InspectionTypeKey
 		{
 			get { return GetInt("InspectionTypeKey"); }
 			set { SetValue("InspectionTypeKey", value); }
-		}
-
-		public string Code
-		{
-			get { return GetString("Code"); }
-			set { SetValue("Code", value); }
-		}
-
-		public string Description
-		{
-			get { return GetString("Description"); }
-			set { SetValue("Description", value); }
-		}
-
-		public ILicenseType LicenseType
-		{
-			get { return (ILicenseType)GetReference("LicenseType"); }
-			set { SetValue("LicenseType", value); }
-		}
-
-		public ILicenseProcessState AddOnProcessState
-		{
-			get { return (ILicenseProcessState)GetReference("AddOnProcessState"); }
-		}
-
-		public IEventHandler AddOnConditionFormula
-		{
-			get { return (IEventHandler)GetReference("AddOnConditionFormula"); }
 		}
 
 		public IEventHandler MaximumInspectionFormula
@@ -168,6 +135,15 @@ namespace Welririx.CDR.TradeLicense
 			get { return (IEventHandler)GetReference("ReInspectionFeeFormula"); }
 		}
 
+		/// <summary>
+		/// Finds the inspection type of this code in this license type; no data found when it has none, or when
+		/// it has expired.
+		/// </summary>
+		public Result ValidateInspectionType()
+		{
+			return ValidateCode();
+		}
+
 		public IInspectionDetailTypeCollection InspectionDetailTypes
 		{
 			get { return (IInspectionDetailTypeCollection)GetChildren("InspectionDetailTypes", "InspectionType"); }
@@ -179,28 +155,6 @@ namespace Welririx.CDR.TradeLicense
 		public IInspectionTypeGroupLinkCollection FilterGroupLinks
 		{
 			get { return (IInspectionTypeGroupLinkCollection)GetChildren("FilterGroupLinks", "InspectionType"); }
-		}
-
-		public DateTime EffectiveDate
-		{
-			get { return GetDate("EffectiveDate"); }
-			set { SetValue("EffectiveDate", value); }
-		}
-
-		public DateTime ExpireDate
-		{
-			get { return GetDate("ExpireDate"); }
-			set { SetValue("ExpireDate", value); }
-		}
-
-		/// <summary>
-		/// Finds the inspection type of this code in this license type; no data found when it has none, or when
-		/// it has expired.
-		/// </summary>
-		public Result ValidateInspectionType()
-		{
-			Result result = LoadByID();
-			return result.IsSuccess && ExpireDate != DateTime.MinValue && ExpireDate < DateTime.Today ? Result.NoDataFound : result;
 		}
 
 		/// <summary>
@@ -215,20 +169,8 @@ namespace Welririx.CDR.TradeLicense
 	/// <summary>
 	/// Summary description for InspectionTypeCollection.
 	/// </summary>
-	public class InspectionTypeCollection : BusinessComponentCollection, IInspectionTypeCollection
+	public class InspectionTypeCollection : LicenseTypeChildCollection, IInspectionTypeCollection
 	{
-		public int LicenseType
-		{
-			get { return GetFilter("LicenseType"); }
-			set { SetFilter("LicenseType", value); }
-		}
-
-		public int AddOnProcessState
-		{
-			get { return GetFilter("AddOnProcessState"); }
-			set { SetFilter("AddOnProcessState", value); }
-		}
-
 		/// <summary>
 		/// Only the inspection types whose maximum inspection fee is that fee type.
 		/// </summary>
@@ -272,19 +214,8 @@ namespace Welririx.CDR.TradeLicense
 		}
 	}
 
-	public class PeriodicInspectionScheduleSetupCollection : BusinessComponentCollection, IPeriodicInspectionScheduleSetupCollection
+	public class PeriodicInspectionScheduleSetupCollection : LicenseTypeChildCollection, IPeriodicInspectionScheduleSetupCollection
 	{
-		public int LicenseType
-		{
-			get { return GetFilter("LicenseType"); }
-			set { SetFilter("LicenseType", value); }
-		}
-
-		public int AddOnProcessState
-		{
-			get { return GetFilter("AddOnProcessState"); }
-			set { SetFilter("AddOnProcessState", value); }
-		}
 	}
 
 	/// <summary>
@@ -314,7 +245,7 @@ namespace Welririx.CDR.TradeLicense
 	/// The link of an inspection type to a code violation group, once per pair; its key reads 0 until it is
 	/// stored.
 	/// </summary>
-	public class InspectionTypeCodeViolationGroup : BusinessComponent, IInspectionTypeCodeViolationGroup
+	public class InspectionTypeCodeViolationGroup : CodeViolationGroupLink, IInspectionTypeCodeViolationGroup
 	{
 		protected override string[] IDFields
 		{
@@ -323,7 +254,7 @@ namespace Welririx.CDR.TradeLicense
 
 		public int InspectionTypeCodeViolationGroupKey
 		{
-			get { return GetInt("InspectionTypeCodeViolationGroupKey") > 1 ? GetInt("InspectionTypeCodeViolationGroupKey") : 0; }
+			get { return StoredKey; }
 			set { SetValue("InspectionTypeCodeViolationGroupKey", value); }
 		}
 
@@ -333,23 +264,6 @@ namespace Welririx.CDR.TradeLicense
 			set { SetValue("InspectionType", value); }
 		}
 
-		public ICodeViolationGroup CodeViolationGroup
-		{
-			get { return (ICodeViolationGroup)GetReference("CodeViolationGroup"); }
-			set { SetValue("CodeViolationGroup", value); }
-		}
-
-		public DateTime EffectiveDate
-		{
-			get { return GetDate("EffectiveDate"); }
-			set { SetValue("EffectiveDate", value); }
-		}
-
-		public DateTime ExpireDate
-		{
-			get { return GetDate("ExpireDate"); }
-			set { SetValue("ExpireDate", value); }
-		}
 	}
 
 	public class InspectionTypeCodeViolationGroupCollection : BusinessComponentCollection, IInspectionTypeCodeViolationGroupCollection
@@ -369,7 +283,7 @@ namespace Welririx.CDR.TradeLicense
 	/// A detail page type of inspection: its description is unique within its inspection type; its page is a class of the
 	/// agency's (ClassName); its access item is the one of its own access group.
 	/// </summary>
-	public class InspectionDetailType : BusinessComponent, IInspectionDetailType, IDetailType
+	public class InspectionDetailType : DetailType, IInspectionDetailType
 	{
 		protected override string[] IDFields
 		{
@@ -387,46 +301,6 @@ namespace Welririx.CDR.TradeLicense
 			get { return (IInspectionType)GetReference("InspectionType"); }
 		}
 
-		public IAccessItem AccessItem
-		{
-			get { return (IAccessItem)GetReference("AccessItem"); }
-		}
-
-		public string Description
-		{
-			get { return GetString("Description"); }
-			set { SetValue("Description", value); }
-		}
-
-		public string ClassName
-		{
-			get { return GetString("ClassName"); }
-			set { SetValue("ClassName", value); }
-		}
-
-		public string PagePath
-		{
-			get { return GetString("PagePath"); }
-			set { SetValue("PagePath", value); }
-		}
-
-		public int DisplayOrder
-		{
-			get { return GetInt("DisplayOrder"); }
-			set { SetValue("DisplayOrder", value); }
-		}
-
-		public DateTime EffectiveDate
-		{
-			get { return GetDate("EffectiveDate"); }
-			set { SetValue("EffectiveDate", value); }
-		}
-
-		public DateTime ExpireDate
-		{
-			get { return GetDate("ExpireDate"); }
-			set { SetValue("ExpireDate", value); }
-		}
 	}
 
 	public class InspectionDetailTypeCollection : BusinessComponentCollection, IInspectionDetailTypeCollection

@@ -30,7 +30,7 @@ namespace Welririx.CDR.TradeLicense
 	/// A detail page type of licenses: its description is unique within its license type and milestone; its
 	/// page is a class of the agency's (ClassName); its access item is the one of its own access group.
 	/// </summary>
-	public class LicenseDetailType : BusinessComponent, ILicenseDetailType, IDetailType
+	public class LicenseDetailType : DetailType, ILicenseDetailType
 	{
 		protected override string[] IDFields
 		{
@@ -53,38 +53,9 @@ namespace Welririx.CDR.TradeLicense
 			get { return (ILicenseProcessState)GetReference("AddOnProcessState"); }
 		}
 
-		public IAccessItem AccessItem
-		{
-			get { return (IAccessItem)GetReference("AccessItem"); }
-		}
-
 		public IEventHandler AddOnConditionFormula
 		{
 			get { return (IEventHandler)GetReference("AddOnConditionFormula"); }
-		}
-
-		public string Description
-		{
-			get { return GetString("Description"); }
-			set { SetValue("Description", value); }
-		}
-
-		public string ClassName
-		{
-			get { return GetString("ClassName"); }
-			set { SetValue("ClassName", value); }
-		}
-
-		public string PagePath
-		{
-			get { return GetString("PagePath"); }
-			set { SetValue("PagePath", value); }
-		}
-
-		public int DisplayOrder
-		{
-			get { return GetInt("DisplayOrder"); }
-			set { SetValue("DisplayOrder", value); }
 		}
 
 		public bool IsShownInStartLicense
@@ -93,31 +64,9 @@ namespace Welririx.CDR.TradeLicense
 			set { SetValue("IsShownInStartLicense", value); }
 		}
 
-		public DateTime EffectiveDate
-		{
-			get { return GetDate("EffectiveDate"); }
-			set { SetValue("EffectiveDate", value); }
-		}
-
-		public DateTime ExpireDate
-		{
-			get { return GetDate("ExpireDate"); }
-			set { SetValue("ExpireDate", value); }
-		}
 	}
 
-	public class LicenseDetailTypeCollection : BusinessComponentCollection, ILicenseDetailTypeCollection
+	public class LicenseDetailTypeCollection : LicenseTypeChildCollection, ILicenseDetailTypeCollection
 	{
-		public int LicenseType
-		{
-			get { return GetFilter("LicenseType"); }
-			set { SetFilter("LicenseType", value); }
-		}
-
-		public int AddOnProcessState
-		{
-			get { return GetFilter("AddOnProcessState"); }
-			set { SetFilter("AddOnProcessState", value); }
-		}
 	}
 }

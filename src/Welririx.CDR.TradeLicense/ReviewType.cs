@@ -68,50 +68,26 @@ namespace Welririx.CDR.TradeLicense
 	/// <summary>
 	/// Summary description for ReviewType: a review type's code is unique within its license type.
 	/// </summary>
-	public class ReviewType : BusinessComponent, IReviewType
+	public class ReviewType : CheckTypeComponent, IReviewType
 	{
-		protected override string[] IDFields
-		{
-			get { return new string[] { "LicenseType", "Code" }; }
-		}
-
 		public int ReviewTypeKey
 		{
 			get { return GetInt("ReviewTypeKey"); }
 			set { SetValue("ReviewTypeKey", value); }
 		}
 
-		public string Code
-		{
-			get { return GetString("Code"); }
-			set { SetValue("Code", value); }
-		}
-
-		public string Description
-		{
-			get { return GetString("Description"); }
-			set { SetValue("Description", value); }
-		}
-
-		public ILicenseType LicenseType
-		{
-			get { return (ILicenseType)GetReference("LicenseType"); }
-			set { SetValue("LicenseType", value); }
-		}
-
-		public ILicenseProcessState AddOnProcessState
-		{
-			get { return (ILicenseProcessState)GetReference("AddOnProcessState"); }
-		}
-
-		public IEventHandler AddOnConditionFormula
-		{
-			get { return (IEventHandler)GetReference("AddOnConditionFormula"); }
-		}
-
 		public IEventHandler AssignmentGroupFormula
 		{
 			get { return (IEventHandler)GetReference("AssignmentGroupFormula"); }
+		}
+
+		/// <summary>
+		/// Finds the review type of this code in this license type; no data found when it has none, or when it
+		/// has expired.
+		/// </summary>
+		public Result ValidateReviewType()
+		{
+			return ValidateCode();
 		}
 
 		public IReviewDetailTypeCollection ReviewDetailTypes
@@ -127,28 +103,6 @@ namespace Welririx.CDR.TradeLicense
 			get { return (IReviewTypeGroupLinkCollection)GetChildren("FilterGroupLinks", "ReviewType"); }
 		}
 
-		public DateTime ExpireDate
-		{
-			get { return GetDate("ExpireDate"); }
-			set { SetValue("ExpireDate", value); }
-		}
-
-		/// <summary>
-		/// Finds the review type of this code in this license type; no data found when it has none, or when it
-		/// has expired.
-		/// </summary>
-		public Result ValidateReviewType()
-		{
-			Result result = LoadByID();
-			return result.IsSuccess && ExpireDate != DateTime.MinValue && ExpireDate < DateTime.Today ? Result.NoDataFound : result;
-		}
-
-		public DateTime EffectiveDate
-		{
-			get { return GetDate("EffectiveDate"); }
-			set { SetValue("EffectiveDate", value); }
-		}
-
 		/// <summary>
 		/// The review types of a license type (1: of all) whose code starts with the code, one per code.
 		/// </summary>
@@ -161,25 +115,14 @@ namespace Welririx.CDR.TradeLicense
 	/// <summary>
 	/// Summary description for ReviewTypeCollection.
 	/// </summary>
-	public class ReviewTypeCollection : BusinessComponentCollection, IReviewTypeCollection
+	public class ReviewTypeCollection : LicenseTypeChildCollection, IReviewTypeCollection
 	{
-		public int LicenseType
-		{
-			get { return GetFilter("LicenseType"); }
-			set { SetFilter("LicenseType", value); }
-		}
-
-		public int AddOnProcessState
-		{
-			get { return GetFilter("AddOnProcessState"); }
-			set { SetFilter("AddOnProcessState", value); }
-		}
 	}
 
 	/// <summary>
 	/// The link of a review type to a code violation group, once per pair; its key reads 0 until it is stored.
 	/// </summary>
-	public class ReviewTypeCodeViolationGroup : BusinessComponent, IReviewTypeCodeViolationGroup
+	public class ReviewTypeCodeViolationGroup : CodeViolationGroupLink, IReviewTypeCodeViolationGroup
 	{
 		protected override string[] IDFields
 		{
@@ -188,7 +131,7 @@ namespace Welririx.CDR.TradeLicense
 
 		public int ReviewTypeCodeViolationGroupKey
 		{
-			get { return GetInt("ReviewTypeCodeViolationGroupKey") > 1 ? GetInt("ReviewTypeCodeViolationGroupKey") : 0; }
+			get { return StoredKey; }
 			set { SetValue("ReviewTypeCodeViolationGroupKey", value); }
 		}
 
@@ -198,23 +141,6 @@ namespace Welririx.CDR.TradeLicense
 			set { SetValue("ReviewType", value); }
 		}
 
-		public ICodeViolationGroup CodeViolationGroup
-		{
-			get { return (ICodeViolationGroup)GetReference("CodeViolationGroup"); }
-			set { SetValue("CodeViolationGroup", value); }
-		}
-
-		public DateTime EffectiveDate
-		{
-			get { return GetDate("EffectiveDate"); }
-			set { SetValue("EffectiveDate", value); }
-		}
-
-		public DateTime ExpireDate
-		{
-			get { return GetDate("ExpireDate"); }
-			set { SetValue("ExpireDate", value); }
-		}
 	}
 
 	public class ReviewTypeCodeViolationGroupCollection : BusinessComponentCollection, IReviewTypeCodeViolationGroupCollection
@@ -234,7 +160,7 @@ namespace Welririx.CDR.TradeLicense
 	/// A detail page type of review: its description is unique within its review type; its page is a class of the
 	/// agency's (ClassName); its access item is the one of its own access group.
 	/// </summary>
-	public class ReviewDetailType : BusinessComponent, IReviewDetailType, IDetailType
+	public class ReviewDetailType : DetailType, IReviewDetailType
 	{
 		protected override string[] IDFields
 		{
@@ -252,46 +178,6 @@ namespace Welririx.CDR.TradeLicense
 			get { return (IReviewType)GetReference("ReviewType"); }
 		}
 
-		public IAccessItem AccessItem
-		{
-			get { return (IAccessItem)GetReference("AccessItem"); }
-		}
-
-		public string Description
-		{
-			get { return GetString("Description"); }
-			set { SetValue("Description", value); }
-		}
-
-		public string ClassName
-		{
-			get { return GetString("ClassName"); }
-			set { SetValue("ClassName", value); }
-		}
-
-		public string PagePath
-		{
-			get { return GetString("PagePath"); }
-			set { SetValue("PagePath", value); }
-		}
-
-		public int DisplayOrder
-		{
-			get { return GetInt("DisplayOrder"); }
-			set { SetValue("DisplayOrder", value); }
-		}
-
-		public DateTime EffectiveDate
-		{
-			get { return GetDate("EffectiveDate"); }
-			set { SetValue("EffectiveDate", value); }
-		}
-
-		public DateTime ExpireDate
-		{
-			get { return GetDate("ExpireDate"); }
-			set { SetValue("ExpireDate", value); }
-		}
 	}
 
 	public class ReviewDetailTypeCollection : BusinessComponentCollection, IReviewDetailTypeCollection

@@ -275,7 +275,8 @@ namespace Welririx.Core.Business
 				oChildren = (IComponentCollection)Monikers.Create(t.Namespace + "." + t.Name.Substring(1));
 				m_oValues[name] = oChildren;
 			}
-			oChildren.SetProperty(filter, Key);
+			if (oChildren.SetProperty(filter, Key).HasFailed)
+				throw new InvalidOperationException(oChildren.GetType().Name + " has no filter " + filter + " to load the children of " + GetType().Name + " by.");
 			m_oFilters[name] = filter;
 			if (bNew && Key > 1)
 				oChildren.Load();
