@@ -1,7 +1,5 @@
 using System;
 using System.Linq;
-using Welririx.Core;
-using Welririx.UI.Web;
 using Xunit;
 
 namespace Welririx.CDR.TradeLicense.Tests
@@ -9,31 +7,8 @@ namespace Welririx.CDR.TradeLicense.Tests
 	/// <summary>
 	/// "Create License Type based on X", run as the host example runs it.
 	/// </summary>
-	public class CloneTests
+	public class CloneTests : HostTests
 	{
-		private const string Tree = "trProcessManagerTree";
-		private AppletHost m_oHost = new AppletHost();
-
-		private string Run(params string[] lines)
-		{
-			string sOutput = "";
-			foreach (string sLine in lines)
-				sOutput += string.Join("\n", m_oHost.Execute(sLine)) + "\n";
-			return sOutput;
-		}
-
-		private static bool HasGroup(string path)
-		{
-			Result result = Result.Success;
-			return new Welririx.Core.Security.User().GetGroupId(path, ref result) > 1;
-		}
-
-		private static LicenseType Stored(int key)
-		{
-			LicenseType oType = new LicenseType();
-			oType.LicenseTypeKey = key;
-			return oType.LoadByKey().IsNoDataFound ? null : oType;
-		}
 
 		/// <summary>
 		/// Hawker (2) in the category Retail, with the milestones APPLIED (2, initial) and ISSUED (3, next APPLIED),
@@ -71,7 +46,7 @@ namespace Welririx.CDR.TradeLicense.Tests
 			string sOutput = Run("set ebLicenseType Vendor", "do OnSaveLicenseType");
 			Assert.Contains("add under 2@AT: TYPE_3@AT \"Vendor - \" [page]", sOutput);
 
-			LicenseType oVendor = Stored(3);
+			LicenseType oVendor = Stored<LicenseType>(3);
 			Assert.Equal("Retail", oVendor.LicenseTypeCategory.CategoryName);
 			ILicenseProcessState[] aMilestones = oVendor.LicenseProcessStates.Cast<ILicenseProcessState>().OrderBy(m => m.Code).ToArray();
 			Assert.Equal(new[] { "APPLIED", "ISSUED" }, aMilestones.Select(m => m.Code));
@@ -87,9 +62,9 @@ namespace Welririx.CDR.TradeLicense.Tests
 			Assert.Single(oPlan.ReviewDetailTypes.Cast<object>());
 
 			foreach (string sGroup in new[] { "", "/Fee/LIC - License fee", "/Inspection/SITE - Site visit", "/Review/PLAN - Plan review", "/License Detail/Premises", "/Review/PLAN - Plan review/Drawings" })
-				Assert.True(HasGroup("CDR/Trade License/License Types/Vendor" + sGroup), sGroup);
+				Assert.True(GroupAt(LicenseTypes + "Vendor" + sGroup) != null, sGroup);
 
-			LicenseType oHawker = Stored(2);
+			LicenseType oHawker = Stored<LicenseType>(2);
 			Assert.Equal("Hawker", ((ILicenseType)oHawker).LicenseType);
 			Assert.Equal(2, oHawker.FeeTypes.Count);
 			Assert.Equal(2, oHawker.LicenseProcessStates.Count);

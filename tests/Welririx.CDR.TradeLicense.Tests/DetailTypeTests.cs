@@ -1,6 +1,4 @@
 using System;
-using Welririx.Core;
-using Welririx.UI.Web;
 using Xunit;
 
 namespace Welririx.CDR.TradeLicense.Tests
@@ -9,19 +7,9 @@ namespace Welririx.CDR.TradeLicense.Tests
 	/// License, review and inspection detail types, their page wizards and the license detail popup, run as the
 	/// host example runs them.
 	/// </summary>
-	public class DetailTypeTests
+	public class DetailTypeTests : HostTests
 	{
-		private const string Tree = "trProcessManagerTree";
-		private const string Hawker = "CDR/Trade License/License Types/Hawker/";
-		private AppletHost m_oHost = new AppletHost();
-
-		private string Run(params string[] lines)
-		{
-			string sOutput = "";
-			foreach (string sLine in lines)
-				sOutput += string.Join("\n", m_oHost.Execute(sLine)) + "\n";
-			return sOutput;
-		}
+		private const string Hawker = LicenseTypes + "Hawker/";
 
 		/// <summary>
 		/// The license type Hawker (2) with the milestone APPLIED (2), the review type PLAN and the inspection
@@ -29,17 +17,9 @@ namespace Welririx.CDR.TradeLicense.Tests
 		/// </summary>
 		private void OpenWithHawker()
 		{
-			Run("open Welririx.CDR.TradeLicense.TradeProcessManagerApplet", "expand " + Tree + " treeNodeLicenseTypes",
-				"menu " + Tree + " treeNodeLicenseTypes OnCreateLicenseType", "set ebLicenseType Hawker", "do OnSaveLicenseType",
-				"expand " + Tree + " TYPE_2@AT", "menu " + Tree + " IPS_2@PS OnCreateProcessState", "set ebProcessState APPLIED",
-				"do OnProcessStateSave", "expand " + Tree + " PS@2", "select " + Tree + " PCAT_2@AT", "grid gridReviewTypes add gcType=PLAN \"gcDescription=Plan review\"",
+			OpenWithHawkerAndApplied();
+			Run("select " + Tree + " PCAT_2@AT", "grid gridReviewTypes add gcType=PLAN \"gcDescription=Plan review\"",
 				"select " + Tree + " ICAT_2@AT", "grid gridInspectionTypes add gcType=SITE \"gcDescription=Site visit\"");
-		}
-
-		private static bool HasGroup(string path)
-		{
-			Result result = Result.Success;
-			return new Welririx.Core.Security.User().GetGroupId(path, ref result) > 1;
 		}
 
 		private string Wizard(string option, params string[] lines)
@@ -53,14 +33,14 @@ namespace Welririx.CDR.TradeLicense.Tests
 			OpenWithHawker();
 			Run("select " + Tree + " APPLICATIONDETAILS_2@APPLICATIONTYPE", "grid gridLicenseDetails add", "set ebDescription Premises");
 			Assert.Contains("gcKey=2 gcDescription=Premises gcClassName= gridColumn5=", Run("do OnSaveDetailType"));
-			Assert.True(HasGroup(Hawker + "License Detail/Premises"));
+			Assert.NotNull(GroupAt(Hawker + "License Detail/Premises"));
 			Run("grid gridLicenseDetails open 2", "set ebDescription \"Premises details\"", "do OnSaveDetailType");
-			Assert.True(HasGroup(Hawker + "License Detail/Premises details"));
+			Assert.NotNull(GroupAt(Hawker + "License Detail/Premises details"));
 
 			Run("select " + Tree + " APPLICATIONDETAILS_2@PROCESSSTATE", "grid gridLicenseDetails add", "set ebDescription Staff");
 			Assert.Contains("gcKey=3 gcDescription=Staff gcClassName= gridColumn5=APPLIED", Run("do OnSaveDetailType"));
 			Run("grid gridLicenseDetails delete 3");
-			Assert.False(HasGroup(Hawker + "License Detail/Staff"));
+			Assert.Null(GroupAt(Hawker + "License Detail/Staff"));
 			LicenseDetailTypeCollection oLeft = new LicenseDetailTypeCollection();
 			oLeft.Load();
 			Assert.Equal(1, oLeft.Count);
@@ -74,10 +54,10 @@ namespace Welririx.CDR.TradeLicense.Tests
 			Assert.Contains("validation ReviewTypeEditBox: Invalid value for Review Type", Run("do OnSaveDetailType"));
 			Run("lookup ReviewTypeEditBox", "grid gAllCheckTypes select 2", "do OnCheckTypeSelect");
 			Assert.Contains("gridColumn1=2 gridColumn2=PLAN gridColumn3=Drawings", Run("do OnSaveDetailType"));
-			Assert.True(HasGroup(Hawker + "Review/PLAN - Plan review/Drawings"));
+			Assert.NotNull(GroupAt(Hawker + "Review/PLAN - Plan review/Drawings"));
 			Assert.Contains("gridColumn3=Plans", Run("grid gridReviewDetails open 2", "set ebDescription Plans", "do OnSaveDetailType"));
 			Assert.Contains("gridReviewDetails: 0 row(s)", Run("grid gridReviewDetails delete 2"));
-			Assert.False(HasGroup(Hawker + "Review/PLAN - Plan review/Plans"));
+			Assert.Null(GroupAt(Hawker + "Review/PLAN - Plan review/Plans"));
 		}
 
 		[Fact]
@@ -87,7 +67,7 @@ namespace Welririx.CDR.TradeLicense.Tests
 			Run("select " + Tree + " INSPECTIONDETAILS_2@PROCESSSTATE", "select " + Tree + " INSPECTIONDETAILS_2@APPLICATIONTYPE", "grid gridInspectionDetails add",
 				"set InspectionTypeEditBox SITE", "set ebDescription Checklist", "set ClassName Welririx.CDR.TradeLicense.ChecklistPage");
 			Assert.Contains("gcKey=2 gcInspType=SITE gcDescription=Checklist gcClassName=Welririx.CDR.TradeLicense.ChecklistPage", Run("do OnSaveDetailType"));
-			Assert.True(HasGroup(Hawker + "Inspection/SITE - Site visit/Checklist"));
+			Assert.NotNull(GroupAt(Hawker + "Inspection/SITE - Site visit/Checklist"));
 			Assert.Contains("gcDescription=Site checklist", Run("grid gridInspectionDetails open 2", "set ebDescription \"Site checklist\"", "do OnSaveDetailType"));
 			Assert.Contains("gridInspectionDetails: 0 row(s)", Run("grid gridInspectionDetails delete 2"));
 		}

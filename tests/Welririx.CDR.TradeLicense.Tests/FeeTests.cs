@@ -1,7 +1,5 @@
 using System;
-using System.Collections;
 using Welririx.Core.AccessControl;
-using Welririx.UI.Web;
 using Xunit;
 
 namespace Welririx.CDR.TradeLicense.Tests
@@ -10,29 +8,8 @@ namespace Welririx.CDR.TradeLicense.Tests
 	/// Fee groups and the fee types of license types and milestones, with the fee library popup, run as the host
 	/// example runs them.
 	/// </summary>
-	public class FeeTests
+	public class FeeTests : HostTests
 	{
-		private const string Tree = "trProcessManagerTree";
-		private AppletHost m_oHost = new AppletHost();
-
-		private string Run(params string[] lines)
-		{
-			string sOutput = "";
-			foreach (string sLine in lines)
-				sOutput += string.Join("\n", m_oHost.Execute(sLine)) + "\n";
-			return sOutput;
-		}
-
-		/// <summary>
-		/// The license type Hawker (2) with the milestone APPLIED (2), expanded to its fee nodes.
-		/// </summary>
-		private void OpenWithHawker()
-		{
-			Run("open Welririx.CDR.TradeLicense.TradeProcessManagerApplet", "expand " + Tree + " treeNodeLicenseTypes",
-				"menu " + Tree + " treeNodeLicenseTypes OnCreateLicenseType", "set ebLicenseType Hawker", "do OnSaveLicenseType",
-				"expand " + Tree + " TYPE_2@AT", "menu " + Tree + " IPS_2@PS OnCreateProcessState", "set ebProcessState APPLIED",
-				"do OnProcessStateSave", "expand " + Tree + " PS@2");
-		}
 
 		/// <summary>
 		/// Adds a fee type in the grid of the node, with the library fee of that key and the lines typed on its page.
@@ -48,32 +25,12 @@ namespace Welririx.CDR.TradeLicense.Tests
 			return Run("lookup " + control, "grid CalcGrid select " + key, "do OnSelectFormula");
 		}
 
-		private static FeeType Stored(int key)
-		{
-			FeeType oFeeType = new FeeType();
-			oFeeType.FeeTypeKey = key;
-			return oFeeType.LoadByKey().IsNoDataFound ? null : oFeeType;
-		}
-
-		private static AccessGroup GroupUnder(int parentKey, string name)
-		{
-			AccessGroupCollection oGroups = new AccessGroupCollection();
-			oGroups.AccessGroupParent = parentKey;
-			oGroups.Load();
-			foreach (AccessGroup o in oGroups)
-			{
-				if (o.AccessGroupName == name)
-					return o;
-			}
-			return null;
-		}
-
 		/// <summary>
 		/// The access group of a fee type of Hawker, by its "code - description".
 		/// </summary>
 		private static AccessGroup FeeGroupOfHawker(string name)
 		{
-			return GroupUnder(GroupUnder(GroupUnder(2179, "Hawker").AccessGroupKey, "Fee").AccessGroupKey, name);
+			return GroupAt(LicenseTypes + "Hawker/Fee/" + name);
 		}
 
 		private string CreateFeeGroup(string code, string description)
@@ -96,7 +53,7 @@ namespace Welririx.CDR.TradeLicense.Tests
 		[Fact]
 		public void ChangeAndDeleteAFeeGroupAreRefusedWhileItHoldsFeeTypes()
 		{
-			OpenWithHawker();
+			OpenWithHawkerAndApplied();
 			CreateFeeGroup("PERMIT", "Permit fees");
 			string sOutput = Run("menu " + Tree + " PERMIT@FS OnUpdateFeeGroup", "set ebDescription \"Permit and licence fees\"", "do OnSaveFeeGroup");
 			Assert.Contains("tree trProcessManagerTree: delete PERMIT@FS\ntree trProcessManagerTree: add under treeNodeFeeSchedules: PERMIT@FS \"PERMIT - Permit and licence fees\"", sOutput);
@@ -116,7 +73,7 @@ namespace Welririx.CDR.TradeLicense.Tests
 		[Fact]
 		public void AStandardFeeTypeIsStoredWithItsFormulasAndAccessGroupOnceAndOnlyFromAStandardLibraryFee()
 		{
-			OpenWithHawker();
+			OpenWithHawkerAndApplied();
 			Run("select " + Tree + " REGULAR_2@APPLICATIONTYPE", "grid gridFeeTypes add", "set ebFeeCode INSP");
 			Assert.Contains("validation ebFeeCode: The fee library type is not of this fee type's class.", Run("do OnSaveFeeType"));
 			Run("close");
@@ -128,7 +85,7 @@ namespace Welririx.CDR.TradeLicense.Tests
 			string sOutput = Run("set ebValue 25", "do OnSaveFeeType");
 			Assert.Contains("gcKey=2 gcFeeCode=LIC gcFeeDescription=License fee", sOutput);
 
-			FeeType oFeeType = Stored(2);
+			FeeType oFeeType = Stored<FeeType>(2);
 			Assert.Equal(2, oFeeType.LicenseType.LicenseTypeKey);
 			Assert.Equal(8, oFeeType.AddOnConditionFormula.HandlerKey);
 			Assert.Equal(9, oFeeType.QuantityFormula.HandlerKey);
@@ -141,7 +98,7 @@ namespace Welririx.CDR.TradeLicense.Tests
 		[Fact]
 		public void AnAtCostFeeTypeLinksEachReviewTypeOnceWithItsReviewFormulas()
 		{
-			OpenWithHawker();
+			OpenWithHawkerAndApplied();
 			ReviewType oReview = new ReviewType();
 			oReview.Code = "PLAN";
 			oReview.LicenseType.LicenseTypeKey = 2;
@@ -157,7 +114,7 @@ namespace Welririx.CDR.TradeLicense.Tests
 			Formula("ebReviewQtyCalcID", 13);
 			Run("do OnSaveFeeType");
 
-			FeeType oFeeType = Stored(2);
+			FeeType oFeeType = Stored<FeeType>(2);
 			Assert.Equal(FeeTypeUsedFor.AmtReview, oFeeType.UsedFor);
 			Assert.Equal(13, oFeeType.QuantityFormula.HandlerKey);
 			Assert.Equal("PLAN", ((IFeeReviewTypeLink)Assert.Single(oFeeType.ReviewTypes)).ReviewType.Code);
@@ -166,35 +123,35 @@ namespace Welririx.CDR.TradeLicense.Tests
 		[Fact]
 		public void DepositFeeTypesOnAMilestoneTakeItsMilestoneAndTheirMinimumBalanceAndInitialDeposit()
 		{
-			OpenWithHawker();
+			OpenWithHawkerAndApplied();
 			Assert.Contains("view swapped into uccMinBal: ~/CDR/TradeLicense/TradeFeeInitialValueMinBalanceFormula.ascx",
 				AddFeeType("INITIALDEPOSIT_2*2@PROCESSSTATE", 4, "set ddMinBalance QtyCalculationID", "lookup ebMinBalanceCalcID", "grid CalcGrid select 11",
 				"do OnSelectFormula", "lookup ebPayFeeMilestone", "grid gProcessStates select APPLIED", "do OnSelect"));
-			FeeType oDeposit = Stored(2);
+			FeeType oDeposit = Stored<FeeType>(2);
 			Assert.Equal(2, oDeposit.AddOnProcessState.ProcessStateKey);
 			Assert.Equal(11, oDeposit.MinimumBalanceFormula.HandlerKey);
 			Assert.Equal("APPLIED", oDeposit.PayFeeMilestone.Code);
 
 			string sOutput = AddFeeType("ADDITIONALDEPOSIT_2*2@PROCESSSTATE", 5, "lookup ebInitialDeposit", "grid gFeeTypes select 2", "do OnSelect");
 			Assert.Contains("gcKey=3 gcFeeCode=ADEP gcFeeDescription=Additional deposit gcProcess1=APPLIED", sOutput);
-			Assert.Equal("DEP", Stored(3).InitialDepositFeeLibraryType.FeeCode);
+			Assert.Equal("DEP", Stored<FeeType>(3).InitialDepositFeeLibraryType.FeeCode);
 		}
 
 		[Fact]
 		public void EditingAFeeTypeOpensThePageOfItsClassAndStoresTheChange()
 		{
-			OpenWithHawker();
+			OpenWithHawkerAndApplied();
 			AddFeeType("ATCOST_2*2@PROCESSSTATE", 3);
 			Assert.Contains("modal opened: At Cost Fee Type (~/CDR/TradeLicense/TradeFeeAtCost.aspx)", Run("grid gridFeeTypes open 2"));
 			Run("set ebUsedFor AmtReview", "set ebQuantity 2", "do OnSaveFeeType");
-			Assert.Equal(FeeTypeUsedFor.AmtReview, Stored(2).UsedFor);
-			Assert.Equal(2m, Stored(2).Quantity);
+			Assert.Equal(FeeTypeUsedFor.AmtReview, Stored<FeeType>(2).UsedFor);
+			Assert.Equal(2m, Stored<FeeType>(2).Quantity);
 		}
 
 		[Fact]
 		public void DeleteIsRefusedWhileAStatusCheckAnInspectionTypeOrAFeeUsesTheFeeTypeElseItGoesWithItsLastAccessGroup()
 		{
-			OpenWithHawker();
+			OpenWithHawkerAndApplied();
 			AddFeeType("REGULAR_2@APPLICATIONTYPE", 2);
 			AddFeeType("REGULAR_2*2@PROCESSSTATE", 2);
 			Run("select " + Tree + " PSSTACHK_2", "grid gTradeStatusChecks add", "set ddbStatusChecks CostingCode", "grid gCheckTypeFee add gcFeeCode=LIC",
@@ -217,7 +174,7 @@ namespace Welririx.CDR.TradeLicense.Tests
 			oFee.Delete();
 
 			Run("grid gridFeeTypes delete 3");
-			Assert.Null(Stored(3));
+			Assert.Null(Stored<FeeType>(3));
 			Assert.NotNull(FeeGroupOfHawker("LIC - License fee"));
 			AddFeeType("ATCOST_2@APPLICATIONTYPE", 3);
 			Assert.NotNull(FeeGroupOfHawker("INSP - Inspection at cost"));
@@ -228,7 +185,7 @@ namespace Welririx.CDR.TradeLicense.Tests
 		[Fact]
 		public void TheBillingFieldsStayHiddenWithoutTheCDRBillingLicence()
 		{
-			OpenWithHawker();
+			OpenWithHawkerAndApplied();
 			string sOutput = Run("select " + Tree + " REGULAR_2@APPLICATIONTYPE", "grid gridFeeTypes add", "show ebPenaltyAssessmentCode", "show cbDelinquencyExempt");
 			Assert.Contains("ebPenaltyAssessmentCode =  (hidden)", sOutput);
 			Assert.Contains("cbDelinquencyExempt = False (hidden)", sOutput);

@@ -1,5 +1,4 @@
 using System;
-using Welririx.UI.Web;
 using Xunit;
 
 namespace Welririx.CDR.TradeLicense.Tests
@@ -7,20 +6,11 @@ namespace Welririx.CDR.TradeLicense.Tests
 	/// <summary>
 	/// The filter code manager and the filtered code popup, run as the host example runs them.
 	/// </summary>
-	public class FilterCodeTests
+	public class FilterCodeTests : HostTests
 	{
-		private const string Tree = "trFilterGroupTree";
+		private const string FilterTree = "trFilterGroupTree";
 		private const string Manager = "open Welririx.CDR.TradeLicense.TradeFilterCodeTypeManagerApplet";
 		private const string Popup = "open Welririx.CDR.TradeLicense.TradeFilterCodePopupApplet ";
-		private AppletHost m_oHost = new AppletHost();
-
-		private string Run(params string[] lines)
-		{
-			string sOutput = "";
-			foreach (string sLine in lines)
-				sOutput += string.Join("\n", m_oHost.Execute(sLine)) + "\n";
-			return sOutput;
-		}
 
 		/// <summary>
 		/// The license type Hawker (2), its review type PLAN (2) and inspection type SITE (2), and two codes of
@@ -43,7 +33,7 @@ namespace Welririx.CDR.TradeLicense.Tests
 
 		private string CreateGroup(string root, string name)
 		{
-			return Run("menu " + Tree + " " + root + " OnCreateGroup", "set ebGroupName " + name, "do OnCreateGroupSave");
+			return Run("menu " + FilterTree + " " + root + " OnCreateGroup", "set ebGroupName " + name, "do OnCreateGroupSave");
 		}
 
 		[Fact]
@@ -54,7 +44,7 @@ namespace Welririx.CDR.TradeLicense.Tests
 			Assert.Contains("add root CAT_RRRoot \"Review - Result\"", sOutput);
 			Assert.Contains("add root CAT_IRRoot \"Inspection - Result\"", sOutput);
 			CreateGroup("CAT_RRRoot", "PLANS");
-			sOutput = Run("expand " + Tree + " CAT_RRRoot", "expand " + Tree + " GROUP_PLANS¯RR");
+			sOutput = Run("expand " + FilterTree + " CAT_RRRoot", "expand " + FilterTree + " GROUP_PLANS¯RR");
 			Assert.Contains("add under CAT_RRRoot: GROUP_PLANS¯RR \"PLANS\" [page]; menu: Delete PLANS -> OnDeleteGroup | Modify PLANS -> OnModifyGroup", sOutput);
 			Assert.Contains("add under GROUP_PLANS¯RR: CODE_PLANS¯ReviewTypeRR \"Review Type\"", sOutput);
 			Assert.Contains("add under GROUP_PLANS¯RR: CODE_PLANS¯ResultRR \"Result\"", sOutput);
@@ -66,10 +56,10 @@ namespace Welririx.CDR.TradeLicense.Tests
 			Run(Manager);
 			Assert.Contains("add under CAT_LLRoot: GROUP_DOWNTOWN¯LL \"DOWNTOWN\"", CreateGroup("CAT_LLRoot", "DOWNTOWN"));
 			Assert.Contains("validation ebGroupName: Duplicate group name found.", CreateGroup("CAT_IRRoot", "downtown"));
-			Run("close", "menu " + Tree + " GROUP_DOWNTOWN¯LL OnModifyGroup", "set ebGroupName CENTRE", "set cbShowAllCode true");
+			Run("close", "menu " + FilterTree + " GROUP_DOWNTOWN¯LL OnModifyGroup", "set ebGroupName CENTRE", "set cbShowAllCode true");
 			Assert.Contains("add under CAT_LLRoot: GROUP_CENTRE¯LL \"CENTRE (ALL)\"", Run("do OnCreateGroupSave"));
-			Assert.Contains("message box: Do you want to remove this group?", Run("menu " + Tree + " GROUP_CENTRE¯LL OnDeleteGroup"));
-			Assert.DoesNotContain("GROUP_CENTRE", Run("answer Yes", "show " + Tree));
+			Assert.Contains("message box: Do you want to remove this group?", Run("menu " + FilterTree + " GROUP_CENTRE¯LL OnDeleteGroup"));
+			Assert.DoesNotContain("GROUP_CENTRE", Run("answer Yes", "show " + FilterTree));
 		}
 
 		[Fact]
@@ -78,25 +68,25 @@ namespace Welririx.CDR.TradeLicense.Tests
 			Setup();
 			Run(Manager);
 			CreateGroup("CAT_LLRoot", "DOWNTOWN");
-			Run("expand " + Tree + " GROUP_DOWNTOWN¯LL", "select " + Tree + " CODE_DOWNTOWN¯LicenseTypeLL");
+			Run("expand " + FilterTree + " GROUP_DOWNTOWN¯LL", "select " + FilterTree + " CODE_DOWNTOWN¯LicenseTypeLL");
 			Assert.Contains("gcKey=2 gcLicType=Hawker", Run("grid grLicTypeGroupLink add gcLicType=Hawker"));
 			Assert.Contains("!gcLicType: Duplicate found.", Run("grid grLicTypeGroupLink add gcLicType=Hawker"));
 			Assert.Contains("!gcLicType: Invalid application type.", Run("grid grLicTypeGroupLink add gcLicType=Nope"));
 			Assert.Contains("grLicTypeGroupLink: 0 row(s)", Run("grid grLicTypeGroupLink delete 2"));
-			Run("select " + Tree + " CODE_DOWNTOWN¯LicenseCategoryLL");
+			Run("select " + FilterTree + " CODE_DOWNTOWN¯LicenseCategoryLL");
 			Assert.Contains("!gcLicenseCategory: Invalid work type.", Run("grid grLicenseCategoryGroupLink add gcLicenseCategory=NOPE"));
 			Assert.Contains("gcLicenseCategory=RETAIL", Run("grid grLicenseCategoryGroupLink add gcLicenseCategory=RETAIL"));
 
 			CreateGroup("CAT_RRRoot", "PLANS");
-			Run("expand " + Tree + " GROUP_PLANS¯RR", "select " + Tree + " CODE_PLANS¯ReviewTypeRR", "grid grReviewTypeGroupLink add", "grid gAllCheckTypes select 2");
+			Run("expand " + FilterTree + " GROUP_PLANS¯RR", "select " + FilterTree + " CODE_PLANS¯ReviewTypeRR", "grid grReviewTypeGroupLink add", "grid gAllCheckTypes select 2");
 			Assert.Contains("gcKey=2 gcReviewType=PLAN", Run("do OnCheckTypeSelect"));
-			Run("select " + Tree + " CODE_PLANS¯ResultRR", "lookup grReviewResultGroupLink!gcReviewResult", "grid gFilterCodePopup select APPROVED", "do OnSelect");
+			Run("select " + FilterTree + " CODE_PLANS¯ResultRR", "lookup grReviewResultGroupLink!gcReviewResult", "grid gFilterCodePopup select APPROVED", "do OnSelect");
 			Assert.Contains("gcReviewResult=APPROVED", Run("grid grReviewResultGroupLink add"));
 
 			CreateGroup("CAT_IRRoot", "SITES");
-			Run("expand " + Tree + " GROUP_SITES¯IR", "select " + Tree + " CODE_SITES¯InspectionTypeIR", "grid grInspectionTypeGroupLink add", "grid gAllCheckTypes select 2");
+			Run("expand " + FilterTree + " GROUP_SITES¯IR", "select " + FilterTree + " CODE_SITES¯InspectionTypeIR", "grid grInspectionTypeGroupLink add", "grid gAllCheckTypes select 2");
 			Assert.Contains("gcKey=2 gcInspectionType=SITE", Run("do OnCheckTypeSelect"));
-			Run("select " + Tree + " CODE_SITES¯ResultIR", "lookup grInspectionResultGroupLink!gcInspectionResult", "grid gFilterCodePopup select PASS", "do OnSelect");
+			Run("select " + FilterTree + " CODE_SITES¯ResultIR", "lookup grInspectionResultGroupLink!gcInspectionResult", "grid gFilterCodePopup select PASS", "do OnSelect");
 			Assert.Contains("gcInspectionResult=PASS", Run("grid grInspectionResultGroupLink add"));
 			Assert.Contains("grInspectionResultGroupLink: 0 row(s)", Run("grid grInspectionResultGroupLink delete PASS"));
 		}
@@ -114,14 +104,14 @@ namespace Welririx.CDR.TradeLicense.Tests
 			Setup();
 			Run(Manager);
 			CreateGroup("CAT_LLRoot", "DOWNTOWN");
-			Run("expand " + Tree + " GROUP_DOWNTOWN¯LL", "select " + Tree + " CODE_DOWNTOWN¯LicenseTypeLL", "grid grLicTypeGroupLink add gcLicType=Hawker",
-				"select " + Tree + " CODE_DOWNTOWN¯LicenseCategoryLL", "grid grLicenseCategoryGroupLink add gcLicenseCategory=RETAIL");
+			Run("expand " + FilterTree + " GROUP_DOWNTOWN¯LL", "select " + FilterTree + " CODE_DOWNTOWN¯LicenseTypeLL", "grid grLicTypeGroupLink add gcLicType=Hawker",
+				"select " + FilterTree + " CODE_DOWNTOWN¯LicenseCategoryLL", "grid grLicenseCategoryGroupLink add gcLicenseCategory=RETAIL");
 			CreateGroup("CAT_RRRoot", "PLANS");
-			Run("expand " + Tree + " GROUP_PLANS¯RR", "select " + Tree + " CODE_PLANS¯ReviewTypeRR", "grid grReviewTypeGroupLink add", "grid gAllCheckTypes select 2", "do OnCheckTypeSelect",
-				"select " + Tree + " CODE_PLANS¯ResultRR", "grid grReviewResultGroupLink add gcReviewResult=DENIED");
+			Run("expand " + FilterTree + " GROUP_PLANS¯RR", "select " + FilterTree + " CODE_PLANS¯ReviewTypeRR", "grid grReviewTypeGroupLink add", "grid gAllCheckTypes select 2", "do OnCheckTypeSelect",
+				"select " + FilterTree + " CODE_PLANS¯ResultRR", "grid grReviewResultGroupLink add gcReviewResult=DENIED");
 			CreateGroup("CAT_IRRoot", "SITES");
-			Run("expand " + Tree + " GROUP_SITES¯IR", "select " + Tree + " CODE_SITES¯InspectionTypeIR", "grid grInspectionTypeGroupLink add", "grid gAllCheckTypes select 2", "do OnCheckTypeSelect",
-				"menu " + Tree + " GROUP_SITES¯IR OnModifyGroup", "set cbShowAllCode true", "do OnCreateGroupSave");
+			Run("expand " + FilterTree + " GROUP_SITES¯IR", "select " + FilterTree + " CODE_SITES¯InspectionTypeIR", "grid grInspectionTypeGroupLink add", "grid gAllCheckTypes select 2", "do OnCheckTypeSelect",
+				"menu " + FilterTree + " GROUP_SITES¯IR OnModifyGroup", "set cbShowAllCode true", "do OnCreateGroupSave");
 
 			Assert.Contains("grid gFilterCodePopup: 1 row(s)\n  gcCode=RETAIL", Run(Popup + "LicCat Hawker \"\""));
 			Assert.Contains("grid gFilterCodePopup: 1 row(s)\n  gcCode=DENIED", Run(Popup + "ReviewResult 2 \"\""));

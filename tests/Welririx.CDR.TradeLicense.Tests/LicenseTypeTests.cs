@@ -1,7 +1,5 @@
 using System;
-using System.Collections;
 using Welririx.Core.AccessControl;
-using Welririx.UI.Web;
 using Xunit;
 
 namespace Welririx.CDR.TradeLicense.Tests
@@ -10,19 +8,8 @@ namespace Welririx.CDR.TradeLicense.Tests
 	/// License types in the Process Manager, with the formula popup and the category lookup, run as the host
 	/// example runs them.
 	/// </summary>
-	public class LicenseTypeTests
+	public class LicenseTypeTests : HostTests
 	{
-		private const string Tree = "trProcessManagerTree";
-		private const int LicenseTypesGroup = 2179;
-		private AppletHost m_oHost = new AppletHost();
-
-		private string Run(params string[] lines)
-		{
-			string sOutput = "";
-			foreach (string sLine in lines)
-				sOutput += string.Join("\n", m_oHost.Execute(sLine)) + "\n";
-			return sOutput;
-		}
 
 		/// <summary>
 		/// Opens the Process Manager with the category Retail (2@AT), and creates the license type Hawker in it.
@@ -38,37 +25,6 @@ namespace Welririx.CDR.TradeLicense.Tests
 		{
 			return Run("menu " + Tree + " 2@AT OnCreateLicenseType", "set ebLicenseType " + name, "set ebDescription \"Street hawker\"",
 				"set ebAPNoPrefix HWK", "set ebEffectiveDate 2026-01-01", "do OnSaveLicenseType");
-		}
-
-		private static ILicenseType Stored(int key)
-		{
-			ILicenseType oType = new LicenseType();
-			oType.LicenseTypeKey = key;
-			return oType.LoadByKey().IsNoDataFound ? null : oType;
-		}
-
-		private static AccessGroup GroupUnder(int parentKey, string name)
-		{
-			AccessGroupCollection oGroups = new AccessGroupCollection();
-			oGroups.AccessGroupParent = parentKey;
-			oGroups.Load();
-			foreach (AccessGroup o in oGroups)
-			{
-				if (o.AccessGroupName == name)
-					return o;
-			}
-			return null;
-		}
-
-		private static ArrayList ItemsOf(int groupKey)
-		{
-			AccessItemCollection oItems = new AccessItemCollection();
-			oItems.AccessGroup = groupKey;
-			oItems.Load();
-			ArrayList aItems = new ArrayList();
-			foreach (IAccessItem o in oItems)
-				aItems.Add(o);
-			return aItems;
 		}
 
 		[Fact]
@@ -88,7 +44,7 @@ namespace Welririx.CDR.TradeLicense.Tests
 			string sOutput = CreateLicenseType("Hawker");
 			Assert.Contains("add under 2@AT: TYPE_2@AT \"Hawker - Street hawker\" [page]", sOutput);
 			Assert.Contains("menu of TYPE_2@AT: Open License Type -> OnOpenLicenseType (8610) | Create License Type based on Hawker -> OnCloneLicenseType (8607) | Change License Type Category -> OnChangeLicenseTypeCategory (8610) | Delete License Type -> OnDeleteLicenseType (8609)", sOutput);
-			ILicenseType oHawker = Stored(2);
+			ILicenseType oHawker = Stored<LicenseType>(2);
 			Assert.Equal("Hawker", oHawker.LicenseType);
 			Assert.Equal("HWK", ((LicenseType)oHawker).NumberPrefix);
 			Assert.Equal(new DateTime(2026, 1, 1), oHawker.EffectiveDate);
@@ -97,14 +53,14 @@ namespace Welririx.CDR.TradeLicense.Tests
 			Assert.Equal("ACT", oLink.TradeStatusCode.Code);
 			Assert.Equal(CDRConstraintsEnum.DefaultAvailable, ((IConstraint)Assert.Single(oHawker.Constraints)).Setting);
 
-			AccessGroup oGroup = GroupUnder(LicenseTypesGroup, "Hawker");
+			AccessGroup oGroup = GroupAt(LicenseTypes + "Hawker");
 			Assert.Equal(2209, oGroup.SourceGroupKey);
 			Assert.Equal("Hawker", ((IAccessItem)Assert.Single(ItemsOf(oGroup.AccessGroupKey))).AccessName);
-			Assert.NotNull(GroupUnder(oGroup.AccessGroupKey, "Fee"));
+			Assert.NotNull(GroupAt(LicenseTypes + "Hawker/Fee"));
 
 			Assert.Contains("gcType=Hawker gcDescription=Street hawker", Run("select " + Tree + " 2@AT"));
 			Assert.Contains("message: License type hawker already exists.", CreateLicenseType("hawker"));
-			Assert.Null(Stored(3));
+			Assert.Null(Stored<LicenseType>(3));
 		}
 
 		[Fact]
@@ -118,10 +74,10 @@ namespace Welririx.CDR.TradeLicense.Tests
 			Assert.Contains("ebExpireDateFormula = End Of Calendar Year", Run("grid CalcGrid select 3", "do OnSelectFormula", "show ebExpireDateFormula"));
 			Assert.Contains("ebNextRenewalFormula = \n", Run("lookup ebNextRenewalFormula", "close", "show ebNextRenewalFormula"));
 			Run("do OnSaveLicenseType");
-			Assert.Equal(3, Stored(2).ExpirationDateFormula.HandlerKey);
+			Assert.Equal(3, Stored<LicenseType>(2).ExpirationDateFormula.HandlerKey);
 
 			Run("menu " + Tree + " TYPE_2@AT OnOpenLicenseType", "set ebExpireDateFormula \"\"", "do OnSaveLicenseType");
-			Assert.Equal(1, Stored(2).ExpirationDateFormula.HandlerKey);
+			Assert.Equal(1, Stored<LicenseType>(2).ExpirationDateFormula.HandlerKey);
 		}
 
 		[Fact]
@@ -143,13 +99,13 @@ namespace Welririx.CDR.TradeLicense.Tests
 			Assert.Contains("ebLicenseType = Hawker", Run("menu " + Tree + " TYPE_2@AT OnOpenLicenseType", "show ebLicenseType"));
 			string sOutput = Run("set ebLicenseType Hawkers", "set ebDescription \"Street trader\"", "do OnSaveLicenseType");
 			Assert.Contains("add under 2@AT: TYPE_2@AT \"Hawkers - Street trader\"", sOutput);
-			Assert.Equal("Street trader", Stored(2).Description);
-			Assert.Null(GroupUnder(LicenseTypesGroup, "Hawker"));
-			Assert.Equal("Hawkers", ((IAccessItem)Assert.Single(ItemsOf(GroupUnder(LicenseTypesGroup, "Hawkers").AccessGroupKey))).AccessName);
+			Assert.Equal("Street trader", Stored<LicenseType>(2).Description);
+			Assert.Null(GroupAt(LicenseTypes + "Hawker"));
+			Assert.Equal("Hawkers", ((IAccessItem)Assert.Single(ItemsOf(GroupAt(LicenseTypes + "Hawkers").AccessGroupKey))).AccessName);
 
 			CreateLicenseType("Stall");
 			Assert.Contains("message: Application type Stall already exists.", Run("menu " + Tree + " TYPE_2@AT OnOpenLicenseType", "set ebLicenseType Stall", "do OnSaveLicenseType"));
-			Assert.Equal("Hawkers", Stored(2).LicenseType);
+			Assert.Equal("Hawkers", ((ILicenseType)Stored<LicenseType>(2)).LicenseType);
 		}
 
 		[Fact]
@@ -161,11 +117,11 @@ namespace Welririx.CDR.TradeLicense.Tests
 			Assert.Contains("tree trCategories: add under Root: 3 \"Food\"", Run("lookup ebCategory"));
 			Assert.Contains("ebCategory = Food", Run("select trCategories 3", "show ebCategory"));
 			Run("do OnSaveChangeLicenseTypeCategory");
-			Assert.Equal(3, Stored(2).LicenseTypeCategory.LicenseTypeCategoryKey);
+			Assert.Equal(3, Stored<LicenseType>(2).LicenseTypeCategory.LicenseTypeCategoryKey);
 			Assert.Contains("add under 3@AT: TYPE_2@AT \"Hawker - Street hawker\"", Run("expand " + Tree + " 3@AT"));
 
 			Run("menu " + Tree + " TYPE_2@AT OnChangeLicenseTypeCategory", "lookup ebCategory", "select trCategories Root", "do OnSaveChangeLicenseTypeCategory");
-			Assert.Equal(1, Stored(2).LicenseTypeCategory.LicenseTypeCategoryKey);
+			Assert.Equal(1, Stored<LicenseType>(2).LicenseTypeCategory.LicenseTypeCategoryKey);
 			Assert.Contains("add under treeNodeLicenseTypes: TYPE_2@AT", Run("expand " + Tree + " treeNodeLicenseTypes"));
 		}
 
@@ -175,17 +131,17 @@ namespace Welririx.CDR.TradeLicense.Tests
 			OpenWithHawker();
 			TradeLicense oLicense = new TradeLicense();
 			oLicense.LicenseNumber = "HWK-1";
-			oLicense.LicenseType = Stored(2);
+			oLicense.LicenseType = Stored<LicenseType>(2);
 			oLicense.Add();
 			Assert.Contains("message: Unable to delete the record.  TradeLicense Licenses are currently using this type.", Run("menu " + Tree + " TYPE_2@AT OnDeleteLicenseType"));
 			oLicense.Delete();
 
 			Assert.Contains("message box: Are you sure you want to delete the selected license type? [YesNo]", Run("menu " + Tree + " TYPE_2@AT OnDeleteLicenseType"));
 			Run("answer No");
-			Assert.NotNull(Stored(2));
+			Assert.NotNull(Stored<LicenseType>(2));
 			Run("menu " + Tree + " TYPE_2@AT OnDeleteLicenseType", "answer Yes");
-			Assert.Null(Stored(2));
-			Assert.Null(GroupUnder(LicenseTypesGroup, "Hawker"));
+			Assert.Null(Stored<LicenseType>(2));
+			Assert.Null(GroupAt(LicenseTypes + "Hawker"));
 			StatusCodeLinkCollection oLinks = new StatusCodeLinkCollection();
 			oLinks.LicenseTypeKey = 2;
 			Assert.True(oLinks.Load().IsNoDataFound);

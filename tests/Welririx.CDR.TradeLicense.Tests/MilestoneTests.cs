@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using Welririx.UI.Web;
 using Xunit;
 
 namespace Welririx.CDR.TradeLicense.Tests
@@ -9,18 +8,8 @@ namespace Welririx.CDR.TradeLicense.Tests
 	/// Milestones, their status checks, and the status codes and constraints of a license type, run as the host
 	/// example runs them.
 	/// </summary>
-	public class MilestoneTests
+	public class MilestoneTests : HostTests
 	{
-		private const string Tree = "trProcessManagerTree";
-		private AppletHost m_oHost = new AppletHost();
-
-		private string Run(params string[] lines)
-		{
-			string sOutput = "";
-			foreach (string sLine in lines)
-				sOutput += string.Join("\n", m_oHost.Execute(sLine)) + "\n";
-			return sOutput;
-		}
 
 		/// <summary>
 		/// The status codes ACT and PEND, the license type Hawker (2) with them, expanded to its milestones node.

@@ -1,8 +1,6 @@
 using System;
 using System.Collections;
 using Welririx.Core.AccessControl;
-using Welririx.Core.Data;
-using Welririx.UI.Web;
 using Xunit;
 
 // The stand-in platform keeps one database for the process: tests run one at a time.
@@ -13,19 +11,10 @@ namespace Welririx.CDR.TradeLicense.Tests
 	/// <summary>
 	/// The status codes screen, run as the host example runs it.
 	/// </summary>
-	public class TradeLicenseStatusCodeAppletTests
+	public class TradeLicenseStatusCodeAppletTests : HostTests
 	{
 		private const int DuplicatePerStatusCode = 5292;
 		private const int VirtualCopy = 5293;
-		private AppletHost m_oHost = new AppletHost();
-
-		private string Run(params string[] lines)
-		{
-			string sOutput = "";
-			foreach (string sLine in lines)
-				sOutput += string.Join("\n", m_oHost.Execute(sLine)) + "\n";
-			return sOutput;
-		}
 
 		private string OpenWithActive()
 		{
@@ -41,18 +30,6 @@ namespace Welririx.CDR.TradeLicense.Tests
 			foreach (ITradeStatusCode o in oCodes)
 				aCodes.Add(o);
 			return aCodes;
-		}
-
-		private static ArrayList ItemsOf(int groupKey)
-		{
-			ArrayList aItems = new ArrayList();
-			AccessItemCollection oItems = new AccessItemCollection();
-			DBOperativeCollection oOps = new DBOperativeCollection();
-			oOps.Add(new IDOperativeByCommonID("Core.AccessControl", "AccessItem.AccessGroup.AccessGroupKey", ComparisonOperator.EqualsOperator, groupKey));
-			oItems.Load(oOps);
-			foreach (IAccessItem o in oItems)
-				aItems.Add(o);
-			return aItems;
 		}
 
 		private static void AssertOneItemEach(string name)

@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using Welririx.UI.Web;
 using Xunit;
 
 namespace Welririx.CDR.TradeLicense.Tests
@@ -8,18 +7,8 @@ namespace Welririx.CDR.TradeLicense.Tests
 	/// <summary>
 	/// The Process Manager's tree and its license type categories, run as the host example runs it.
 	/// </summary>
-	public class TradeProcessManagerAppletTests
+	public class TradeProcessManagerAppletTests : HostTests
 	{
-		private const string Tree = "trProcessManagerTree";
-		private AppletHost m_oHost = new AppletHost();
-
-		private string Run(params string[] lines)
-		{
-			string sOutput = "";
-			foreach (string sLine in lines)
-				sOutput += string.Join("\n", m_oHost.Execute(sLine)) + "\n";
-			return sOutput;
-		}
 
 		/// <summary>
 		/// Opens the Process Manager and creates a category through its dialog, under the node given.

@@ -1,7 +1,5 @@
 using System;
-using System.Collections;
 using Welririx.Core.AccessControl;
-using Welririx.UI.Web;
 using Xunit;
 
 namespace Welririx.CDR.TradeLicense.Tests
@@ -10,29 +8,8 @@ namespace Welririx.CDR.TradeLicense.Tests
 	/// Inspection, review and condition types, periodic inspection schedules and code violation group links,
 	/// run as the host example runs them.
 	/// </summary>
-	public class TypeTests
+	public class TypeTests : HostTests
 	{
-		private const string Tree = "trProcessManagerTree";
-		private AppletHost m_oHost = new AppletHost();
-
-		private string Run(params string[] lines)
-		{
-			string sOutput = "";
-			foreach (string sLine in lines)
-				sOutput += string.Join("\n", m_oHost.Execute(sLine)) + "\n";
-			return sOutput;
-		}
-
-		/// <summary>
-		/// The license type Hawker (2) with the milestone APPLIED (2), expanded to its nodes.
-		/// </summary>
-		private void OpenWithHawker()
-		{
-			Run("open Welririx.CDR.TradeLicense.TradeProcessManagerApplet", "expand " + Tree + " treeNodeLicenseTypes",
-				"menu " + Tree + " treeNodeLicenseTypes OnCreateLicenseType", "set ebLicenseType Hawker", "do OnSaveLicenseType",
-				"expand " + Tree + " TYPE_2@AT", "menu " + Tree + " IPS_2@PS OnCreateProcessState", "set ebProcessState APPLIED",
-				"do OnProcessStateSave", "expand " + Tree + " PS@2");
-		}
 
 		private string Pick(string lookup, string grid, object key, string rule)
 		{
@@ -41,37 +18,13 @@ namespace Welririx.CDR.TradeLicense.Tests
 
 		private static AccessGroup TypeGroup(string kind, string name)
 		{
-			AccessGroup oGroup = null;
-			int nParent = 2179;
-			foreach (string sName in new string[] { "Hawker", kind, name })
-			{
-				AccessGroupCollection oGroups = new AccessGroupCollection();
-				oGroups.AccessGroupParent = nParent;
-				oGroups.Load();
-				oGroup = null;
-				foreach (AccessGroup o in oGroups)
-				{
-					if (o.AccessGroupName == sName)
-						oGroup = o;
-				}
-				if (oGroup == null)
-					return null;
-				nParent = oGroup.AccessGroupKey;
-			}
-			return oGroup;
-		}
-
-		private static T Stored<T>(int key) where T : Welririx.Core.Business.BusinessComponent, new()
-		{
-			T o = new T();
-			o.SetProperty(typeof(T).Name + "Key", key);
-			return o.LoadByKey().IsNoDataFound ? null : o;
+			return GroupAt(LicenseTypes + "Hawker/" + kind + "/" + name);
 		}
 
 		[Fact]
 		public void InspectionTypesAreAddedOnceAndEditedWithTheirFeesFormulasAndAccessGroup()
 		{
-			OpenWithHawker();
+			OpenWithHawkerAndApplied();
 			Run("select " + Tree + " REGULAR_2@APPLICATIONTYPE", "grid gridFeeTypes add", "lookup ebFeeCode", "grid gFees select 2", "do OnSelect", "do OnSaveFeeType");
 			Run("select " + Tree + " ICAT_2@AT");
 			Assert.Contains("gcKey=2 gcType=SITE gcDescription=Site visit", Run("grid gridInspectionTypes add gcType=SITE \"gcDescription=Site visit\""));
@@ -97,7 +50,7 @@ namespace Welririx.CDR.TradeLicense.Tests
 		[Fact]
 		public void ReviewTypesAreAddedOnceAndEditedWithTheirFormulaAndAccessGroup()
 		{
-			OpenWithHawker();
+			OpenWithHawkerAndApplied();
 			Run("select " + Tree + " PCAT_2@AT", "grid gridReviewTypes add gcType=PLAN \"gcDescription=Plan review\"");
 			Assert.Contains("ReviewType: Record already exists.", Run("grid gridReviewTypes add gcType=PLAN"));
 			Pick("gridReviewTypes!gcAssignGroupFormula", "CalcGrid", 15, "OnSelectFormula");
@@ -110,7 +63,7 @@ namespace Welririx.CDR.TradeLicense.Tests
 		[Fact]
 		public void TheDefaultMilestoneOfATypeIsPickedWithTheMilestonePopup()
 		{
-			OpenWithHawker();
+			OpenWithHawkerAndApplied();
 			Run("select " + Tree + " CCAT_2@AT", "grid gridConditionTypes add gcType=NOISE");
 			Assert.Contains("gcCode=APPLIED", Run("lookup gridConditionTypes!gcProcessState"));
 			Run("grid gProcessStates select APPLIED", "do OnSelect", "grid gridConditionTypes update 2");
@@ -120,7 +73,7 @@ namespace Welririx.CDR.TradeLicense.Tests
 		[Fact]
 		public void AConditionTypeTakesItsFormulaAndIsDeletedOnlyWhenNothingUsesIt()
 		{
-			OpenWithHawker();
+			OpenWithHawkerAndApplied();
 			Run("select " + Tree + " CCAT_2@AT", "grid gridConditionTypes add gcType=NOISE \"gcDescription=Noise limits\"");
 			Pick("gridConditionTypes!gcCondition", "CalcGrid", 8, "OnSelectFormula");
 			Run("grid gridConditionTypes update 2");
@@ -143,7 +96,7 @@ namespace Welririx.CDR.TradeLicense.Tests
 		[Fact]
 		public void SchedulesAreCreatedAndEditedForALicenseTypeAndForAMilestone()
 		{
-			OpenWithHawker();
+			OpenWithHawkerAndApplied();
 			Run("select " + Tree + " ICAT_2@AT", "grid gridInspectionTypes add gcType=SITE");
 			Run("select " + Tree + " SCAT_2@AT", "grid gridInspectionSchedules add");
 			Pick("ebInspectionType", "gAllCheckTypes", 2, "OnCheckTypeSelect");
@@ -158,7 +111,7 @@ namespace Welririx.CDR.TradeLicense.Tests
 		[Fact]
 		public void TypesAreLinkedToCodeViolationGroupsOnceAndOnlyToKnownOnes()
 		{
-			OpenWithHawker();
+			OpenWithHawkerAndApplied();
 			Run("select " + Tree + " ICAT_2@AT", "grid gridInspectionTypes add gcType=SITE", "select " + Tree + " PCAT_2@AT", "grid gridReviewTypes add gcType=PLAN",
 				"expand " + Tree + " GRP_2@AT", "select " + Tree + " VCAT_2@AT");
 			Pick("grInspTypeCVGrps!gcInspType", "gAllCheckTypes", 2, "OnCheckTypeSelect");
@@ -177,7 +130,7 @@ namespace Welririx.CDR.TradeLicense.Tests
 		[Fact]
 		public void ALicenseTypeThatHoldsReviewOrConditionTypesIsNotDeleted()
 		{
-			OpenWithHawker();
+			OpenWithHawkerAndApplied();
 			Run("select " + Tree + " CCAT_2@AT", "grid gridConditionTypes add gcType=NOISE", "expand " + Tree + " treeNodeLicenseTypes");
 			Assert.Contains("message: Remove child nodes before deleting this application type.", Run("menu " + Tree + " TYPE_2@AT OnDeleteLicenseType"));
 			Assert.NotNull(Stored<LicenseType>(2));
