@@ -263,7 +263,6 @@ namespace Welririx.CDR.TradeLicense
 			get { return (IInspectionType)GetReference("InspectionType"); }
 			set { SetValue("InspectionType", value); }
 		}
-
 	}
 
 	public class InspectionTypeCodeViolationGroupCollection : BusinessComponentCollection, IInspectionTypeCodeViolationGroupCollection
@@ -300,7 +299,6 @@ namespace Welririx.CDR.TradeLicense
 		{
 			get { return (IInspectionType)GetReference("InspectionType"); }
 		}
-
 	}
 
 	public class InspectionDetailTypeCollection : BusinessComponentCollection, IInspectionDetailTypeCollection

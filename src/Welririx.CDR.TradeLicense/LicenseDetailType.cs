@@ -63,7 +63,6 @@ namespace Welririx.CDR.TradeLicense
 			get { return GetBool("IsShownInStartLicense"); }
 			set { SetValue("IsShownInStartLicense", value); }
 		}
-
 	}
 
 	public class LicenseDetailTypeCollection : LicenseTypeChildCollection, ILicenseDetailTypeCollection

@@ -140,7 +140,6 @@ namespace Welririx.CDR.TradeLicense
 			get { return (IReviewType)GetReference("ReviewType"); }
 			set { SetValue("ReviewType", value); }
 		}
-
 	}
 
 	public class ReviewTypeCodeViolationGroupCollection : BusinessComponentCollection, IReviewTypeCodeViolationGroupCollection
@@ -177,7 +176,6 @@ namespace Welririx.CDR.TradeLicense
 		{
 			get { return (IReviewType)GetReference("ReviewType"); }
 		}
-
 	}
 
 	public class ReviewDetailTypeCollection : BusinessComponentCollection, IReviewDetailTypeCollection
