@@ -743,6 +743,7 @@ namespace Welririx.CDR.TradeLicense
 
 					if (!loaded)
 					{
+						LoadLicenseTypesOfLevel(nSel);
 						SwapView("uccTypes",this.PagePath + "/TradeLicenseTypesGrid.ascx");												
 					}
 

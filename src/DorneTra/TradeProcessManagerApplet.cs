@@ -54,12 +54,12 @@ namespace Welririx.CDR.TradeLicense
                     try
                     {
                         // iterate through updated rows
+                        bool AddOnConditionClear = false;
+                        bool AssignmentGroupClear = false;
+
+                        bool bAllowSave = true;
                         foreach (Welririx.UI.Web.Controls.GridState.GridRow aRow in reviewTypesGrid.UpdatedRows)
                         {
-                            bool AddOnConditionClear = false;
-                            bool AssignmentGroupClear = false;
-
-                            bool bAllowSave = true;
                             //If error prior, only continue checking the rest of errors but not doing save.
                             if (result.IsSuccess)
                             {

@@ -866,10 +866,10 @@ namespace Welririx.CDR.TradeLicense
                     // Iterate through all the rows in the grid and do an update.
                     try
                     {
+                        bool foundNull = false;
                         System.Collections.IEnumerator enumerator = (oGridState.UpdatedRows as GridState.GridRowCollection).GetEnumerator();
                         while (enumerator.MoveNext())
                         {
-                            bool foundNull = false;
                             GridState.GridRow drCurrent = (GridState.GridRow)enumerator.Current;
                             if (oResult.IsSuccess)
                             {

@@ -17,7 +17,7 @@ namespace Welririx.CDR.TradeLicense
 			Bind(ebFeeGroup, "FeeGroup", "");
 			Bind(ebEffectiveDate, "EffectiveDate", "");
 			Bind(ebExpireDate, "ExpireDate", "");
-			Bind(ebProcessState, "AddOnProcessState.Code", "OnProcessDefultMileStone");
+			Bind(ebProcessState, "AddOnProcessState.Code", "OnApTypePopup");
 			Bind(ebConditionFormula, "AddOnConditionFormula.HandlerDisplayName", "OnFeeConditionFormulaPopup");
 			ddbFeeQty.AddItem(Item("QtyDecimalValue"));
 			ddbFeeQty.AddItem(Item("QtyCalculationID"));

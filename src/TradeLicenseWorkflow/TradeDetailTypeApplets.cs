@@ -21,6 +21,12 @@ namespace Welririx.CDR.TradeLicense
 		private const string m_DETAILTYPES_ID = "DetailTypes";
 		private const int m_PAGEREMOVED = 4;
 
+		// property to store the popup source
+		protected string SessionPopupSource
+		{
+			get { return VContext.InstanceId + "_SOURCE"; }
+		}
+
 		protected BusinessComponent DetailType
 		{
 			get { return (BusinessComponent)CompList.GetByID(m_DETAILTYPE_ID); }
@@ -111,22 +117,23 @@ namespace Welririx.CDR.TradeLicense
 		}
 
 		/// <summary>
-		/// Gives the detail type its access group, named by its description, or renames the one it has; a copy
-		/// made by a clone always gets one of its own.
+		/// Gives the detail type its access group, named by its description, or renames the one it has and moves it
+		/// under its owner's group; a copy made by a clone always gets one of its own.
 		/// </summary>
 		protected Result SaveAccessGroup(BusinessComponent oDetailType, bool bNew)
 		{
 			Result result = Result.Success;
 			IAccessItem oItem = ((IDetailType)oDetailType).AccessItem;
 			string sName = ((IDetailType)oDetailType).Description;
+			string sParent = OwnerGroupPath(oDetailType);
 			if (oItem.AccessId > 1 && !bNew)
 			{
 				oItem.AccessGroup.AccessGroupName = sName;
+				oItem.AccessGroup.AccessGroupParent.AccessGroupKey = CurrentUser.GetGroupId(sParent, ref result);
 				oItem.AccessName = sName;
 				result = oItem.AccessGroup.UpdateAccessGroup();
 				return result.IsSuccess ? oItem.Update() : result;
 			}
-			string sParent = OwnerGroupPath(oDetailType);
 			IAccessGroup oGroup = (IAccessGroup)NewComponent("Welririx.Core.AccessControl.AccessGroup");
 			oGroup.AccessGroupParent.AccessGroupKey = CurrentUser.GetGroupId(sParent, ref result);
 			if (result.HasFailed)
@@ -154,14 +161,14 @@ namespace Welririx.CDR.TradeLicense
 		/// </summary>
 		protected Result OwnerTypePopup(string sMoniker, int nLicenseTypeKey)
 		{
-			SaveStateValue("PopupSource", VContext.SourceID);
+			VContext.Session[SessionPopupSource] = VContext.SourceID;
 			return CallChildApplet(sMoniker, new EventDelegate(OwnerTypePopupClosed), true, nLicenseTypeKey);
 		}
 
 		public Result OwnerTypePopupClosed(params object[] val)
 		{
 			if (val != null && val.Length > 0 && val[0] is GridState && ((GridState)val[0]).SelectedRows.Count > 0)
-				return SetControlValue((string)GetStateValue("PopupSource"), ((GridState)val[0]).SelectedRows[0].Cells["gcCode"].Value);
+				return SetControlValue((string)VContext.Session[SessionPopupSource], ((GridState)val[0]).SelectedRows[0].Cells["gcCode"].Value);
 			return Result.Success;
 		}
 	}

@@ -4,7 +4,7 @@ using Welririx.UI.Web.Controls;
 namespace Welririx.CDR.TradeLicense
 {
 	/// <summary>
-	/// The grid of the inspection types of a license type or of a milestone: their add-on milestone, maximum inspection fee (its fee code and description typed), formulas and re-inspection fee, picked with their popups. Rows are added and deleted by the grid itself and submitted to OnEditInspectionType.
+	/// The grid of the inspection types of a license type or of a milestone: their add-on milestone, maximum inspection fee (its fee code and description typed), formulas and re-inspection fee, picked with their popups; its add-on condition, maximum inspection formula and dates are shown. Rows are added and deleted by the grid itself and submitted to OnEditInspectionType.
 	/// </summary>
 	public class TradeInspectionTypesGridAddOn : System.Web.UI.UserControl
 	{
@@ -21,6 +21,12 @@ namespace Welririx.CDR.TradeLicense
 		protected Welririx.UI.Web.Controls.GridColumn gcAssignGroupFormulaKey;
 		protected Welririx.UI.Web.Controls.GridColumn gcScheduleCondition;
 		protected Welririx.UI.Web.Controls.GridColumn gcScheduleConditionKey;
+		protected Welririx.UI.Web.Controls.GridColumn gcAddOnCondition;
+		protected Welririx.UI.Web.Controls.GridColumn gcAddOnConditionKey;
+		protected Welririx.UI.Web.Controls.GridColumn gcMaxInspFormula;
+		protected Welririx.UI.Web.Controls.GridColumn gcMaxInspFormulaKey;
+		protected Welririx.UI.Web.Controls.GridColumn gcEffectiveDate;
+		protected Welririx.UI.Web.Controls.GridColumn gcExpireDate;
 		protected Welririx.UI.Web.Controls.GridColumn gcReInspFeeFormula;
 		protected Welririx.UI.Web.Controls.GridColumn gcReInspFeeFormulaKey;
 		protected Welririx.UI.Web.Controls.GridColumn gcReInspFeeCode;
@@ -69,6 +75,19 @@ namespace Welririx.CDR.TradeLicense
 			this.gridInspectionTypes.Columns.Add(this.gcScheduleCondition);
 			this.gcScheduleConditionKey.Bind = "ScheduleConditionFormula.HandlerKey";
 			this.gridInspectionTypes.Columns.Add(this.gcScheduleConditionKey);
+			this.gcAddOnCondition.Bind = "AddOnConditionFormula.HandlerDisplayName";
+			this.gridInspectionTypes.Columns.Add(this.gcAddOnCondition);
+			this.gcAddOnConditionKey.Bind = "AddOnConditionFormula.HandlerKey";
+			this.gridInspectionTypes.Columns.Add(this.gcAddOnConditionKey);
+			this.gcMaxInspFormula.Bind = "MaximumInspectionFormula.HandlerDisplayName";
+			this.gridInspectionTypes.Columns.Add(this.gcMaxInspFormula);
+			this.gcMaxInspFormulaKey.Bind = "MaximumInspectionFormula.HandlerKey";
+			this.gridInspectionTypes.Columns.Add(this.gcMaxInspFormulaKey);
+			this.gcEffectiveDate.Bind = "EffectiveDate";
+			this.gridInspectionTypes.Columns.Add(this.gcEffectiveDate);
+			this.gcExpireDate.Bind = "ExpireDate";
+			this.gridInspectionTypes.Columns.Add(this.gcExpireDate);
+			// the applet sets the re-inspection fee's cells by index: its formula key is column 19, its fee 20 to 22
 			this.gcReInspFeeFormula.Bind = "ReInspectionFeeFormula.HandlerDisplayName";
 			this.gcReInspFeeFormula.LookupRule = "OnReInspectionFeeFormulaPopup";
 			this.gridInspectionTypes.Columns.Add(this.gcReInspFeeFormula);

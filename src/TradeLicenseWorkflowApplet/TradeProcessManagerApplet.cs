@@ -113,17 +113,15 @@ namespace Welririx.CDR.TradeLicense
 
                     try
                     {
+                        bool bAssignmentGroupFormula = false;
+                        bool bScheduleConditionFormula = false;
+                        bool bAddOnConditionFormula = false;
+                        bool bMaxInspFormula = false;
+                        bool bMaxInspFee = false;
+                        bool m_nGotFee = true;
+
                         foreach (GridState.GridRow aRow in gridActivity.UpdatedRows)
                         {
-                            bool bAssignmentGroupFormula = false;
-                            bool bScheduleConditionFormula = false;
-                            bool bAddOnConditionFormula = false;
-                            bool bMaxInspFormula = false;
-                            bool bMaxInspFee = false;
-                            bool m_nGotFee = true;
-                            sExpression = "";
-                            sDesc = "";
-
                             if (!result.IsSuccess)
                                 break;
 

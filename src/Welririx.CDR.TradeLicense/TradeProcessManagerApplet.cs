@@ -41,6 +41,28 @@ namespace Welririx.CDR.TradeLicense
 		}
 
 		/// <summary>
+		/// Loads the license types that the license types grid shows for the node: a category's, those of the
+		/// category of a license type node, or the root's.
+		/// </summary>
+		private void LoadLicenseTypesOfLevel(string sNodeId)
+		{
+			int nCategory = 1;
+			if (sNodeId.StartsWith("TYPE_"))
+			{
+				ILicenseType oType = (ILicenseType)NewComponent("Welririx.CDR.TradeLicense.LicenseType", CurrentUser);
+				oType.LicenseTypeKey = int.Parse(sNodeId.Substring(5, sNodeId.LastIndexOf("@AT") - 5));
+				oType.LoadByKey();
+				nCategory = oType.LicenseTypeCategory.LicenseTypeCategoryKey;
+			}
+			else if (char.IsDigit(sNodeId[0]))
+				nCategory = int.Parse(sNodeId.Substring(0, sNodeId.LastIndexOf("@AT")));
+			ILicenseTypeCollection oTypes = (ILicenseTypeCollection)NewComponent("Welririx.CDR.TradeLicense.LicenseTypeCollection", CurrentUser);
+			oTypes.LicenseTypeCategory = nCategory;
+			oTypes.Load();
+			CompList.Add(oTypes, m_LicenseTypesCollCompId);
+		}
+
+		/// <summary>
 		/// Is the license type page open to create a license type based on another one?
 		/// </summary>
 		private bool IsCloningApplication

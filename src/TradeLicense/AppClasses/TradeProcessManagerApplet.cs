@@ -157,7 +157,7 @@ namespace Welririx.CDR.TradeLicense
                             GridState gridInspectionTyp = FindGridState("gridInspectionTypes");
                             if (gridInspectionTyp != null)
                             {
-                                gridInspectionTyp.SetCellValue("_EDITOR_RECORD_", gridInspectionTyp.Columns["gcReInspFeeFormulaKey"], feeKey);
+                                gridInspectionTyp.SetCellValue("_EDITOR_RECORD_", gridInspectionTyp.Columns[19], feeKey);
                             }
                         }
                     }
@@ -221,7 +221,7 @@ namespace Welririx.CDR.TradeLicense
                                         if (FeeKey > 1 && GS != null)
                                         {
                                             GS.SetCellValue("_EDITOR_RECORD_",
-                                                GS.Columns["gcReInspFeeKey"],
+                                                GS.Columns[22],
                                                 FeeKey);
                                         }
                                     }
@@ -231,7 +231,7 @@ namespace Welririx.CDR.TradeLicense
                                         if (FeeDesc != null && GS != null)
                                         {
                                             GS.SetCellValue("_EDITOR_RECORD_",
-                                                GS.Columns["gcReInspFee"],
+                                                GS.Columns[21],
                                                 FeeDesc);
                                         }
 
@@ -242,7 +242,7 @@ namespace Welririx.CDR.TradeLicense
                                         if (FeeCode != null && GS != null)
                                         {
                                             GS.SetCellValue("_EDITOR_RECORD_",
-                                                GS.Columns["gcReInspFeeCode"],
+                                                GS.Columns[20],
                                                 FeeCode);
                                         }
                                     }

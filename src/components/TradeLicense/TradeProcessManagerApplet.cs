@@ -300,15 +300,6 @@ namespace Welririx.CDR.TradeLicense
 						
 						bTypeLoaded = true;
 					}
-
-					else if (char.IsDigit(nodeId[0]))
-					{
-						// a category: the license types grid lists its license types
-						ILicenseTypeCollection licenseTypes = (ILicenseTypeCollection)NewComponent("Welririx.CDR.TradeLicense.LicenseTypeCollection", CurrentUser);
-						licenseTypes.LicenseTypeCategory = int.Parse(nodeId.Substring(0, nodeId.LastIndexOf("@AT")));
-						licenseTypes.Load();
-						CompList.Add(licenseTypes, m_LicenseTypesCollCompId);
-					}
 				}
 				else // Root Application Type
 					SwapView("uccTypes", PagePath + "/TradeLicenseTypesGrid.ascx", out swapCommand);
@@ -570,7 +561,10 @@ namespace Welririx.CDR.TradeLicense
 			if (!IsFound)
 			{
 				AddPopupMenuCommand(ref menuCommandCollection, "Rename Fee Group", "OnUpdateFeeGroup", 8628);
+				AddPopupMenuCommand(ref menuCommandCollection, "Create a Fee Type", "OnAddFeeType", 4520);
 			}
+			else
+				AddPopupMenuCommand(ref menuCommandCollection, "Create a Fee Type", "OnAddFeeType", 4520);
 
 			Welririx.UI.Web.Controls.CmdAddTreeContextMenuCommands contextMenu = new Welririx.UI.Web.Controls.CmdAddTreeContextMenuCommands(
 				m_PROCESSMANAGER_TREE_ID,

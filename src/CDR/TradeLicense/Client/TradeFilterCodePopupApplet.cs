@@ -680,7 +680,7 @@ namespace Welririx.CDR.TradeLicense
 
                     if(result.IsSuccess)
                     {
-                        result = RefreshCodeGrid();
+                        g.Refresh(true);
                     }
                 }
             }

@@ -485,9 +485,27 @@ namespace Welririx.Core.Business
 			return result;
 		}
 
+		/// <summary>
+		/// Updates the row; with ProcessCollectionsRecursively, then stores the child collections it holds as they are.
+		/// </summary>
 		public Result Update()
 		{
-			return Database.Current.Update(Table, ToRow());
+			Result result = Database.Current.Update(Table, ToRow());
+			foreach (DictionaryEntry e in new Hashtable(m_oValues))
+			{
+				BusinessComponentCollection oChildren = e.Value as BusinessComponentCollection;
+				if (result.IsSuccess && oChildren != null && m_oFilters[e.Key] != null && GetBool("ProcessCollectionsRecursively"))
+					result = oChildren.Store(this, (string)m_oFilters[e.Key]);
+			}
+			return result;
+		}
+
+		/// <summary>
+		/// Whether the store holds the component's row.
+		/// </summary>
+		internal bool IsStored
+		{
+			get { return Database.Current.Find(Table, m_oValues[KeyField]) != null; }
 		}
 
 		/// <summary>

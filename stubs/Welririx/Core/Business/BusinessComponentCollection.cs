@@ -35,6 +35,7 @@ namespace Welririx.Core.Business
 	public abstract class BusinessComponentCollection : Transactional, IComponentCollection
 	{
 		private ArrayList m_oItems = new ArrayList();
+		private ArrayList m_oLoadedKeys = new ArrayList();
 		private Hashtable m_oFilters = new Hashtable();
 		private string m_sOrderBy;
 		private OrderByDirection m_eDirection;
@@ -119,11 +120,13 @@ namespace Welririx.Core.Business
 			if (operatives != null)
 				oWhere.Add(new IDOpNestCollection(operatives, Concatinator.And, Concatinator.And));
 			m_oItems.Clear();
+			m_oLoadedKeys.Clear();
 			foreach (DataRow row in Database.Current.Select(oTable, oWhere))
 			{
 				BusinessComponent oItem = (BusinessComponent)Activator.CreateInstance(tItem);
 				oItem.Fill(row);
 				m_oItems.Add(oItem);
+				m_oLoadedKeys.Add(oItem.KeyValue);
 			}
 			if (m_sOrderBy != null)
 				m_oItems.Sort(new ItemOrder(m_sOrderBy, m_eDirection));
@@ -214,6 +217,7 @@ namespace Welririx.Core.Business
 		public Result Clear()
 		{
 			m_oItems.Clear();
+			m_oLoadedKeys.Clear();
 			m_oFilters.Clear();
 			m_bLoaded = false;
 			return Result.Success;
@@ -261,6 +265,34 @@ namespace Welririx.Core.Business
 			Result result = Result.Success;
 			foreach (IComponent o in m_oItems)
 				result += o.Delete();
+			return result;
+		}
+
+		/// <summary>
+		/// Stores the items as the collection holds them, each referring to the parent: the loaded ones it no longer
+		/// holds are deleted, new ones are added and the others updated.
+		/// </summary>
+		internal Result Store(BusinessComponent parent, string filter)
+		{
+			Result result = Result.Success;
+			foreach (object oKey in m_oLoadedKeys)
+			{
+				IComponent oHeld = null;
+				if (result.IsSuccess && FindByKey(oKey, ref oHeld).IsNoDataFound)
+				{
+					BusinessComponent oGone = (BusinessComponent)Activator.CreateInstance(ItemType);
+					oGone.PrimaryKey = oKey;
+					result = oGone.Delete();
+				}
+			}
+			m_oLoadedKeys.Clear();
+			foreach (BusinessComponent oItem in m_oItems)
+			{
+				oItem.SetValue(filter, parent);
+				if (result.IsSuccess)
+					result = oItem.IsStored ? oItem.Update() : oItem.Add();
+				m_oLoadedKeys.Add(oItem.KeyValue);
+			}
 			return result;
 		}
 		#endregion

@@ -192,13 +192,12 @@ namespace Welririx.Core.Data
 		}
 
 		/// <summary>
-		/// Adds a row; a missing key (or one of 1 or less) is given the next free key from 2, written back into values.
+		/// Adds a row; a number key is the next free key from 2, whatever the component held, written back into values.
 		/// </summary>
 		internal Result Insert(DataTable table, Hashtable values)
 		{
 			DataColumn oKey = table.PrimaryKey[0];
-			object oKeyValue = values[oKey.ColumnName];
-			if (oKeyValue == null || (oKeyValue is int && (int)oKeyValue <= 1))
+			if (oKey.DataType == typeof(int))
 			{
 				int nMax = 1;
 				foreach (DataRow r in table.Rows)

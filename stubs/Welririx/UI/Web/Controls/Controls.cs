@@ -5,9 +5,6 @@ using System.Collections;
 namespace Welririx.UI.Web.Controls
 {
 	/// <summary>
-	/// Base of the applets' pages: the commands that the applet adds go to the browser, in order.
-	/// </summary>
-	/// <summary>
 	/// The scripts a page includes, by name.
 	/// </summary>
 	public class ScriptManager
@@ -20,6 +17,9 @@ namespace Welririx.UI.Web.Controls
 		}
 	}
 
+	/// <summary>
+	/// Base of the applets' pages: the commands that the applet adds go to the browser, in order.
+	/// </summary>
 	public class Page : System.Web.UI.Page
 	{
 		private string m_sHeaderTitle = "";
@@ -200,6 +200,7 @@ namespace Welririx.UI.Web.Controls
 		private string m_sOnSelectRuleId = "";
 		private GridColumnCollection m_oColumns = new GridColumnCollection();
 		internal bool m_bRefresh;
+		internal bool m_bFilled;
 		internal ArrayList m_oDataRows = new ArrayList();
 		internal ArrayList m_oSelectedKeys = new ArrayList();
 		internal Hashtable m_oEditorCells = new Hashtable();
@@ -264,9 +265,6 @@ namespace Welririx.UI.Web.Controls
 		}
 
 		/// <summary>
-		/// The rule that a double click on a row raises, with the row's key when the rule takes one.
-		/// </summary>
-		/// <summary>
 		/// The rule raised when the user selects a row.
 		/// </summary>
 		public string OnSelectRuleId
@@ -275,6 +273,9 @@ namespace Welririx.UI.Web.Controls
 			set { m_sOnSelectRuleId = value; }
 		}
 
+		/// <summary>
+		/// The rule that a double click on a row raises, with the row's key when the rule takes one.
+		/// </summary>
 		public string OnDoubleClickRuleId
 		{
 			get { return m_sOnDoubleClickRuleId; }
@@ -302,7 +303,7 @@ namespace Welririx.UI.Web.Controls
 			Hashtable oRow = new Hashtable();
 			oRow[""] = "row" + (m_oDataRows.Count + 1);
 			m_oDataRows.Add(oRow);
-			m_bRefresh = true;
+			m_bRefresh = m_bFilled = true;
 			return (string)oRow[""];
 		}
 
@@ -326,7 +327,7 @@ namespace Welririx.UI.Web.Controls
 		public void ClearData()
 		{
 			m_oDataRows.Clear();
-			m_bRefresh = true;
+			m_bRefresh = m_bFilled = true;
 		}
 
 		/// <summary>

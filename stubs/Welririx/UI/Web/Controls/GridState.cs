@@ -67,9 +67,6 @@ namespace Welririx.UI.Web.Controls
 		}
 
 		/// <summary>
-		/// Shows the grid again from its bound collection.
-		/// </summary>
-		/// <summary>
 		/// Fills the grid with a query's rows, in place of the ones it had.
 		/// </summary>
 		public void AddData(Welririx.Core.Data.Paging.DataTablePager rows)
@@ -78,6 +75,9 @@ namespace Welririx.UI.Web.Controls
 			m_oGrid.AddData(rows);
 		}
 
+		/// <summary>
+		/// Shows the grid again from its bound collection, or from the rows it was filled with.
+		/// </summary>
 		public Result Refresh(bool force)
 		{
 			m_oGrid.m_bRefresh = true;
@@ -85,10 +85,16 @@ namespace Welririx.UI.Web.Controls
 		}
 
 		/// <summary>
-		/// The edits are taken: the state holds none.
+		/// The edits are taken: the state holds none, and a grid that the applet fills with rows keeps the added ones.
 		/// </summary>
 		public Result AcceptEdits()
 		{
+			for (int i = 0; m_oGrid.m_bFilled && i < m_oAddedRows.Count; i++)
+			{
+				string sRow = m_oGrid.AddRow();
+				foreach (GridCell c in m_oAddedRows[i].Cells)
+					m_oGrid.SetCellData(sRow, c.Column.ID, c.Value);
+			}
 			m_oAddedRows = new GridRowCollection();
 			m_oUpdatedRows = new GridRowCollection();
 			m_oDeletedKeys = new ArrayList();
