@@ -2,6 +2,7 @@ using System;
 using Welririx.Core;
 using Welririx.Core.AccessControl;
 using Welririx.Core.Business;
+using Welririx.Core.Data;
 
 namespace Welririx.CDR.TradeLicense
 {
@@ -37,6 +38,7 @@ namespace Welririx.CDR.TradeLicense
 			get { return new string[] { "LicenseType", "AddOnProcessState", "Description" }; }
 		}
 
+		[DBColumn("APTRADELICDTLTYPEKEY")]
 		public int LicenseDetailTypeKey
 		{
 			get { return GetInt("LicenseDetailTypeKey"); }

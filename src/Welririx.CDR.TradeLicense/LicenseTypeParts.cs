@@ -2,6 +2,7 @@ using System;
 using Welririx.Core;
 using Welririx.Core.AccessControl;
 using Welririx.Core.Business;
+using Welririx.Core.Data;
 
 namespace Welririx.CDR.TradeLicense
 {
@@ -99,6 +100,7 @@ namespace Welririx.CDR.TradeLicense
 	/// </summary>
 	public abstract class DetailType : BusinessComponent, IDetailType
 	{
+		[DBColumn("ACCESSID")]
 		public IAccessItem AccessItem
 		{
 			get { return (IAccessItem)GetReference("AccessItem"); }

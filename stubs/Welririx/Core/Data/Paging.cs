@@ -1,5 +1,6 @@
 // Stand-in for the Welririx platform (data layer): a query built column by column, run on the stand-in's store;
 // its answer comes as pages of rows.
+using System;
 using System.Collections;
 using System.Data;
 using Welririx.Core.Data.Paging;
@@ -56,13 +57,23 @@ namespace Welririx.Core.Data
 		{
 			DataTable oTable = Database.Current.GetTable(m_sTable);
 			DataTablePager oAnswer = new DataTablePager();
+			ArrayList aPaths = new ArrayList();
 			foreach (string sPath in m_oColumns)
-				oAnswer.Columns.Add(sPath, typeof(object));
+			{
+				string[] aParts = sPath.Split('.');
+				System.Reflection.PropertyInfo p = aParts.Length == 2 ? Monikers.FindProperty(Monikers.FindType(oTable.TableName, null), aParts[1]) : null;
+				DBColumnAttribute oColumn = p == null ? null : (DBColumnAttribute)Attribute.GetCustomAttribute(p, typeof(DBColumnAttribute));
+				foreach (string sName in oColumn == null ? new string[] { sPath } : new string[] { sPath, oColumn.Name })
+				{
+					oAnswer.Columns.Add(sName, typeof(object));
+					aPaths.Add(sPath);
+				}
+			}
 			foreach (DataRow row in Database.Current.Select(oTable, m_oWhere))
 			{
-				object[] aValues = new object[m_oColumns.Count];
+				object[] aValues = new object[aPaths.Count];
 				for (int i = 0; i < aValues.Length; i++)
-					aValues[i] = Database.Current.Resolve(oTable, row, (string)m_oColumns[i]);
+					aValues[i] = Database.Current.Resolve(oTable, row, (string)aPaths[i]);
 				oAnswer.Rows.Add(aValues);
 			}
 			if (m_sOrderBy != null && oAnswer.Columns.Contains(m_sOrderBy))
@@ -81,6 +92,21 @@ namespace Welririx.Core.Data
 
 namespace Welririx.Core.Data
 {
+	/// <summary>
+	/// The name of a component property's column in the database: a query's answer carries the column under that
+	/// name too.
+	/// </summary>
+	[AttributeUsage(AttributeTargets.Property)]
+	public class DBColumnAttribute : Attribute
+	{
+		public readonly string Name;
+
+		public DBColumnAttribute(string name)
+		{
+			Name = name;
+		}
+	}
+
 	/// <summary>
 	/// The data layer's descriptions of data.
 	/// </summary>

@@ -24,11 +24,11 @@ namespace Welririx.Core.Data
 		}
 
 		/// <summary>
-		/// A column's value as the provider's integers read.
+		/// A column's value as the provider's integers read; 0 for a null.
 		/// </summary>
 		public int GetInt(object value)
 		{
-			return System.Convert.ToInt32(value);
+			return value is System.DBNull ? 0 : System.Convert.ToInt32(value);
 		}
 	}
 }

@@ -755,7 +755,9 @@ namespace Welririx.UI.Web
 		/// </summary>
 		private Result EditGrid(Grid grid, string action, string[] words)
 		{
+			BusinessComponentCollection oItems = grid.m_oDataRows.Count == 0 ? Active.CompList.GetByID(grid.Moniker) as BusinessComponentCollection : null;
 			GridState oState = new GridState(grid);
+			oState.m_oItems = oItems;
 			string sRule = null;
 			if (action == "add")
 			{
@@ -790,7 +792,6 @@ namespace Welririx.UI.Web
 			}
 			else
 				throw new ArgumentException("A grid's actions are add, update, delete, select and open.");
-			BusinessComponentCollection oItems = grid.m_oDataRows.Count == 0 ? Active.CompList.GetByID(grid.Moniker) as BusinessComponentCollection : null;
 			if ((sRule == null || sRule.Length == 0) && action == "add" && oItems != null && grid.OnUpdateRuleId.Length > 0)
 				return EditCollection(Active, grid, oState, oItems, words);
 			return RunEvent(Active, grid, oState, sRule != null && sRule.Length > 0 ? sRule : null, new object[0], grid.UniqueID);

@@ -200,7 +200,6 @@ namespace Welririx.UI.Web.Controls
 		private string m_sOnSelectRuleId = "";
 		private GridColumnCollection m_oColumns = new GridColumnCollection();
 		internal bool m_bRefresh;
-		internal bool m_bFilled;
 		internal ArrayList m_oDataRows = new ArrayList();
 		internal ArrayList m_oSelectedKeys = new ArrayList();
 		internal Hashtable m_oEditorCells = new Hashtable();
@@ -303,7 +302,7 @@ namespace Welririx.UI.Web.Controls
 			Hashtable oRow = new Hashtable();
 			oRow[""] = "row" + (m_oDataRows.Count + 1);
 			m_oDataRows.Add(oRow);
-			m_bRefresh = m_bFilled = true;
+			m_bRefresh = true;
 			return (string)oRow[""];
 		}
 
@@ -327,7 +326,7 @@ namespace Welririx.UI.Web.Controls
 		public void ClearData()
 		{
 			m_oDataRows.Clear();
-			m_bRefresh = m_bFilled = true;
+			m_bRefresh = true;
 		}
 
 		/// <summary>

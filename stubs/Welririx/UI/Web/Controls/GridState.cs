@@ -14,6 +14,7 @@ namespace Welririx.UI.Web.Controls
 		private ArrayList m_oDeletedKeys = new ArrayList();
 		private GridRowCollection m_oSelectedRows = new GridRowCollection();
 		internal object m_oSelectedKey;
+		internal BusinessComponentCollection m_oItems;
 
 		internal GridState(Grid grid)
 		{
@@ -85,15 +86,25 @@ namespace Welririx.UI.Web.Controls
 		}
 
 		/// <summary>
-		/// The edits are taken: the state holds none, and a grid that the applet fills with rows keeps the added ones.
+		/// The edits are taken: the state holds none. An added row whose key (a code the user typed) the grid's
+		/// collection does not hold stays in the grid, as a new item of the collection with the row's cells.
 		/// </summary>
 		public Result AcceptEdits()
 		{
-			for (int i = 0; m_oGrid.m_bFilled && i < m_oAddedRows.Count; i++)
+			foreach (GridRow oRow in m_oItems == null ? new GridRowCollection() : m_oAddedRows)
 			{
-				string sRow = m_oGrid.AddRow();
-				foreach (GridCell c in m_oAddedRows[i].Cells)
-					m_oGrid.SetCellData(sRow, c.Column.ID, c.Value);
+				IComponent oHeld = null;
+				object oKey = oRow.Cells[m_oGrid.KeyColumn] == null ? null : oRow.Cells[m_oGrid.KeyColumn].Value;
+				m_oItems.FindByKey(oKey, ref oHeld);
+				if (!(oKey is string) || ((string)oKey).Length == 0 || oHeld != null)
+					continue;
+				BusinessComponent oItem = m_oItems.NewItem();
+				foreach (GridCell c in oRow.Cells)
+				{
+					if (c.Column.Bind.IndexOf('.') < 0 && c.Value is string && ((string)c.Value).Length > 0)
+						oItem.SetProperty(c.Column.Bind, c.Value);
+				}
+				m_oItems.Add(oItem);
 			}
 			m_oAddedRows = new GridRowCollection();
 			m_oUpdatedRows = new GridRowCollection();
