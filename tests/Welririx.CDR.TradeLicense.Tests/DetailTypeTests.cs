@@ -56,8 +56,13 @@ namespace Welririx.CDR.TradeLicense.Tests
 			Assert.Contains("gridColumn1=2 gridColumn2=PLAN gridColumn3=Drawings", Run("do OnSaveDetailType"));
 			Assert.NotNull(GroupAt(Hawker + "Review/PLAN - Plan review/Drawings"));
 			Assert.Contains("gridColumn3=Plans", Run("grid gridReviewDetails open 2", "set ebDescription Plans", "do OnSaveDetailType"));
-			Assert.Contains("gridReviewDetails: 0 row(s)", Run("grid gridReviewDetails delete 2"));
+			// another review type: the access group moves under its group
+			Run("select " + Tree + " PCAT_2@AT", "grid gridReviewTypes add gcType=LAYOUT \"gcDescription=Site layout\"", "select " + Tree + " REVIEWDETAILS_2@APPLICATIONTYPE",
+				"grid gridReviewDetails open 2", "lookup ReviewTypeEditBox", "grid gAllCheckTypes select 3", "do OnCheckTypeSelect", "do OnSaveDetailType");
 			Assert.Null(GroupAt(Hawker + "Review/PLAN - Plan review/Plans"));
+			Assert.NotNull(GroupAt(Hawker + "Review/LAYOUT - Site layout/Plans"));
+			Assert.Contains("gridReviewDetails: 0 row(s)", Run("grid gridReviewDetails delete 2"));
+			Assert.Null(GroupAt(Hawker + "Review/LAYOUT - Site layout/Plans"));
 		}
 
 		[Fact]
@@ -94,11 +99,19 @@ namespace Welririx.CDR.TradeLicense.Tests
 		public void TheLicenseDetailPopupListsTheTypesOfALicenseTypeAndReturnsThePickedPage()
 		{
 			OpenWithHawker();
-			Run("select " + Tree + " APPLICATIONDETAILS_2@APPLICATIONTYPE", "grid gridLicenseDetails add", "set ebDescription Premises", "set ClassName Agency.Pages.PremisesPage", "do OnSaveDetailType");
+			Run("select " + Tree + " APPLICATIONDETAILS_2@APPLICATIONTYPE", "grid gridLicenseDetails add", "set ebDescription Premises", "set ClassName Agency.Pages.PremisesPage", "do OnSaveDetailType",
+				"grid gridLicenseDetails add", "set ebDescription Staff", "do OnSaveDetailType");
+			LicenseDetailType oStaff = Stored<LicenseDetailType>(3);
+			oStaff.AccessItem.Clear();
+			oStaff.Update();
 			string sOutput = Run("open Welririx.CDR.TradeLicense.TradeLicenseDetailsPopupApplet 2");
-			Assert.Contains("button NavBarSelectButton disabled\ngrid DetailTypeGrid: 1 row(s)\n  gcKey=2 gcDescription=Premises", sOutput);
+			Assert.Contains("button NavBarSelectButton disabled\ngrid DetailTypeGrid: 2 row(s)\n  gcKey=2 gcDescription=Premises", sOutput);
 			Assert.Contains("button NavBarSelectButton enabled", Run("grid DetailTypeGrid select 2"));
 			Assert.Contains("returned: Agency.Pages, PremisesPage, 2", Run("do OnSelect"));
+
+			// restricted to the types with an access item that the user may add under, for a status code or not
+			Assert.Contains("grid DetailTypeGrid: 1 row(s)\n  gcKey=2 gcDescription=Premises", Run("open Welririx.CDR.TradeLicense.TradeLicenseDetailsPopupApplet 2 true"));
+			Assert.Contains("grid DetailTypeGrid: 1 row(s)\n  gcKey=2 gcDescription=Premises", Run("open Welririx.CDR.TradeLicense.TradeLicenseDetailsPopupApplet 2 ACT true"));
 		}
 	}
 }

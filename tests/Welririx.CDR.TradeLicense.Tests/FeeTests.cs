@@ -62,12 +62,15 @@ namespace Welririx.CDR.TradeLicense.Tests
 			Assert.Contains("message: The selected fee group has fee(s)", Run("menu " + Tree + " PERMIT@FS OnUpdateFeeGroup"));
 			Assert.Contains("message: Remove the children nodes before deleting this fee group,", Run("menu " + Tree + " PERMIT@FS OnDeleteFeeGroup"));
 			Assert.DoesNotContain("Rename Fee Group", Run("expand " + Tree + " treeNodeFeeSchedules"));
+			CreateFeeGroup("OTHER", "Other fees");
+			Assert.Contains("modal opened", Run("menu " + Tree + " OTHER@FS OnUpdateFeeGroup"));
+			Run("close");
 
 			Run("select " + Tree + " REGULAR_2@APPLICATIONTYPE", "grid gridFeeTypes delete 2");
 			Assert.Contains("tree trProcessManagerTree: delete PERMIT@FS", Run("menu " + Tree + " PERMIT@FS OnDeleteFeeGroup"));
 			FeeGroupCollection oGroups = new FeeGroupCollection();
 			oGroups.Load();
-			Assert.Equal(0, oGroups.Count);
+			Assert.Equal("OTHER", ((IFeeGroup)Assert.Single(oGroups)).Code);
 		}
 
 		[Fact]
@@ -103,6 +106,10 @@ namespace Welririx.CDR.TradeLicense.Tests
 			oReview.Code = "PLAN";
 			oReview.LicenseType.LicenseTypeKey = 2;
 			oReview.Add();
+			ReviewType oSigns = new ReviewType();
+			oSigns.Code = "SIGNS";
+			oSigns.LicenseType.LicenseTypeKey = 2;
+			oSigns.Add();
 
 			Run("select " + Tree + " ATCOST_2@APPLICATIONTYPE", "grid gridFeeTypes add", "lookup ebFeeCode", "grid gFees select 3", "do OnSelect");
 			Assert.Contains("view swapped into uccSwapInspectionReview: ~/CDR/TradeLicense/TradeFeeAtCostReviewGrid.ascx", Run("set ebUsedFor AmtReview"));
@@ -118,6 +125,24 @@ namespace Welririx.CDR.TradeLicense.Tests
 			Assert.Equal(FeeTypeUsedFor.AmtReview, oFeeType.UsedFor);
 			Assert.Equal(13, oFeeType.QuantityFormula.HandlerKey);
 			Assert.Equal("PLAN", ((IFeeReviewTypeLink)Assert.Single(oFeeType.ReviewTypes)).ReviewType.Code);
+
+			// a link added while the fee type is edited is stored with it
+			Run("grid gridFeeTypes open 2", "set ebUsedFor AmtReview", "grid gridFeeTypeReview add", "grid gAllCheckTypes select " + oSigns.ReviewTypeKey, "do OnCheckTypeSelect", "do OnSaveFeeType");
+			Assert.Equal(2, Stored<FeeType>(2).ReviewTypes.Count);
+		}
+
+		[Fact]
+		public void TheMilestoneLookupOfAFeeTypeListsOnlyTheMilestonesOfItsLicenseType()
+		{
+			Run("open Welririx.CDR.TradeLicense.TradeProcessManagerApplet", "expand " + Tree + " treeNodeLicenseTypes");
+			foreach (string sType in new string[] { "Kiosk", "Florist" })
+				Run("menu " + Tree + " treeNodeLicenseTypes OnCreateLicenseType", "set ebLicenseType " + sType, "do OnSaveLicenseType");
+			Run("expand " + Tree + " TYPE_3@AT", "menu " + Tree + " IPS_3@PS OnCreateProcessState", "set ebProcessState RENEWED", "do OnProcessStateSave",
+				"expand " + Tree + " TYPE_2@AT", "menu " + Tree + " IPS_2@PS OnCreateProcessState", "set ebProcessState LODGED", "do OnProcessStateSave");
+			string sFee = "select " + Tree + " REGULAR_3@APPLICATIONTYPE";
+			Assert.Contains("grid gProcessStates: 1 row(s)\n  gcCode=RENEWED", Run(sFee, "grid gridFeeTypes add", "lookup ebProcessState"));
+			Run("open Welririx.CDR.TradeLicense.TradeProcessManagerApplet", "expand " + Tree + " treeNodeLicenseTypes", "expand " + Tree + " TYPE_3@AT");
+			Assert.Contains("grid gProcessStates: 1 row(s)\n  gcCode=RENEWED", Run(sFee, "grid gridFeeTypes add", "lookup ebProcessState"));
 		}
 
 		[Fact]

@@ -114,6 +114,12 @@ namespace Welririx.CDR.TradeLicense.Tests
 				"menu " + FilterTree + " GROUP_SITES¯IR OnModifyGroup", "set cbShowAllCode true", "do OnCreateGroupSave");
 
 			Assert.Contains("grid gFilterCodePopup: 1 row(s)\n  gcCode=RETAIL", Run(Popup + "LicCat Hawker \"\""));
+			// a type linked to two groups lists the codes of both
+			Run(Manager);
+			CreateGroup("CAT_LLRoot", "MARKET");
+			Run("expand " + FilterTree + " GROUP_MARKET¯LL", "select " + FilterTree + " CODE_MARKET¯LicenseTypeLL", "grid grLicTypeGroupLink add gcLicType=Hawker",
+				"select " + FilterTree + " CODE_MARKET¯LicenseCategoryLL", "grid grLicenseCategoryGroupLink add gcLicenseCategory=FOOD");
+			Assert.Contains("grid gFilterCodePopup: 2 row(s)", Run(Popup + "LicCat Hawker \"\""));
 			Assert.Contains("grid gFilterCodePopup: 1 row(s)\n  gcCode=DENIED", Run(Popup + "ReviewResult 2 \"\""));
 			Assert.Contains("grid gFilterCodePopup: 2 row(s)", Run(Popup + "InspResult 2 \"\""));
 		}
@@ -130,6 +136,9 @@ namespace Welririx.CDR.TradeLicense.Tests
 			Assert.Contains("grid gFilterCodePopup: 0 row(s)", Run("do OnClear"));
 			Assert.Contains("grid gFilterCodePopup: 1 row(s)", Run("do OnSearch"));
 			Assert.Contains("returned: RETAIL, , 1", Run("grid gFilterCodePopup select RETAIL", "do OnSelect"));
+			// an added code stays in the grid and can be picked
+			Assert.Contains("gcCode=MARKET", Run(Popup + "LicCat \"\" \"\"", "grid gFilterCodePopup add gcCode=MARKET gcEffectiveDate=2026-01-01 gcExpireDate=2030-12-31"));
+			Assert.Contains("returned: MARKET, , 1", Run("grid gFilterCodePopup select MARKET", "do OnSelect"));
 		}
 	}
 }

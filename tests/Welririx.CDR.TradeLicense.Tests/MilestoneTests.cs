@@ -60,6 +60,8 @@ namespace Welririx.CDR.TradeLicense.Tests
 			sOutput = Run("grid gStatusCodes select PEND", "do OnSelect", "do OnProcessStateSave");
 			Assert.Contains("add under IPS_2@PS: PS@2 \"APPLIED\" [page]\ntree trProcessManagerTree: menu of PS@2: Open Milestone -> OnEditProcessState (4518) | Delete Milestone -> OnDeleteProcessState (4516)", sOutput);
 
+			// the default next milestone is looked up though a type node was selected before
+			Run("select " + Tree + " ICAT_2@AT");
 			CreateMilestone("ISSUED", 2, "set cbCompletedProcessState true", "lookup ebDefaultNextState", "grid gProcessStates select APPLIED", "do OnSelect",
 				"lookup ebNextStateFormula", "grid CalcGrid select 6", "do OnSelectFormula");
 			ILicenseProcessState oApplied = Milestone(2);
@@ -114,6 +116,7 @@ namespace Welririx.CDR.TradeLicense.Tests
 			OpenWithHawker();
 			Run("menu " + Tree + " IPS_2@PS OnCreateProcessState", "set ebProcessState APPLIED");
 			Assert.Contains("modal closed", Run("do OnProcessStateCancel"));
+			Assert.DoesNotContain("error", Run("select " + Tree + " ICAT_2@AT"));
 			Assert.Null(Milestone(2));
 			CreateMilestone("ISSUED", 1);
 			Assert.Contains("modal opened: Milestone", Run("menu " + Tree + " PS@2 OnEditProcessState", "do OnProcessStateCancel"));
@@ -181,6 +184,10 @@ namespace Welririx.CDR.TradeLicense.Tests
 			oPlan.Code = "PLAN";
 			oPlan.LicenseType = Hawker();
 			oPlan.Add();
+			ReviewType oSigns = new ReviewType();
+			oSigns.Code = "SIGNS";
+			oSigns.LicenseType = Hawker();
+			oSigns.Add();
 			Welririx.CDR.FeeType oLibrary = new Welririx.CDR.FeeType();
 			oLibrary.FeeTypeKey = 2;
 			oLibrary.LoadByKey();
@@ -193,8 +200,10 @@ namespace Welririx.CDR.TradeLicense.Tests
 			Run("grid gTradeStatusChecks add", "set ddbStatusChecks ReviewApproval", "lookup gCheckTypeReview!gcType", "grid gAllCheckTypes open " + oPlan.ReviewTypeKey);
 			Assert.Contains("gcType=PLAN", Run("grid gCheckTypeReview add"));
 			Assert.Contains("validation TradeProcessManagerStatusCheckReview$gCheckTypeReview!gcType: Review Type PLAN is already checked.", Run("grid gCheckTypeReview add gcType=PLAN"));
-			Run("do OnProcessStateStatusCheckSave");
-			Assert.Equal(oPlan.ReviewTypeKey, ((IProcessStateReviewStatusCheck)Assert.Single(Items(((ProcessStateStatusCheck)Load(2)).ProcessStateReviewStatusChecks))).ReviewType.ReviewTypeKey);
+			Run("grid gCheckTypeReview add gcType=SIGNS", "do OnProcessStateStatusCheckSave");
+			ArrayList aChecked = Items(((ProcessStateStatusCheck)Load(2)).ProcessStateReviewStatusChecks);
+			Assert.Equal(2, aChecked.Count);
+			Assert.Equal(oPlan.ReviewTypeKey, ((IProcessStateReviewStatusCheck)aChecked[0]).ReviewType.ReviewTypeKey);
 
 			Run("grid gTradeStatusChecks add", "set ddbStatusChecks CostingCode");
 			Assert.Contains("validation TradeProcessManagerStatusCheckFee$gCheckTypeFee!gcFeeCode: Invalid value for Fee Type", Run("grid gCheckTypeFee add gcFeeCode=NONE"));

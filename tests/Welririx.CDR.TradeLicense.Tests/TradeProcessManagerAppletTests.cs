@@ -75,10 +75,14 @@ namespace Welririx.CDR.TradeLicense.Tests
 			OpenWithRetailAndFood();
 			StoreLicenseType("Grocer", 3);
 			StoreLicenseType("Hawker", 2);
+			StoreLicenseType("Kiosk", 1);
 			Run("expand " + Tree + " 2@AT");
 			string sOutput = Run("select " + Tree + " 3@AT");
 			Assert.Contains("view swapped into uccTypes: ~/CDR/TradeLicense/TradeLicenseTypesGrid.ascx", sOutput);
 			Assert.Contains("grid gLicenseTypes: 1 row(s)\n  gcKey=2 gcType=Grocer gcDescription=Grocer license", sOutput);
+			// the root lists its own license types, a license type node those of its category
+			Assert.Contains("grid gLicenseTypes: 1 row(s)\n  gcKey=4 gcType=Kiosk", Run("select " + Tree + " treeNodeLicenseTypes"));
+			Assert.Contains("grid gLicenseTypes: 1 row(s)\n  gcKey=3 gcType=Hawker", Run("select " + Tree + " TYPE_3@AT"));
 		}
 
 		[Fact]
