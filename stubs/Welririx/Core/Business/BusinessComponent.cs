@@ -491,10 +491,10 @@ namespace Welririx.Core.Business
 		public Result Update()
 		{
 			Result result = Database.Current.Update(Table, ToRow());
-			foreach (DictionaryEntry e in new Hashtable(m_oValues))
+			foreach (DictionaryEntry e in GetBool("ProcessCollectionsRecursively") ? new Hashtable(m_oValues) : new Hashtable())
 			{
 				BusinessComponentCollection oChildren = e.Value as BusinessComponentCollection;
-				if (result.IsSuccess && oChildren != null && m_oFilters[e.Key] != null && GetBool("ProcessCollectionsRecursively"))
+				if (result.IsSuccess && oChildren != null && m_oFilters[e.Key] != null)
 					result = oChildren.Store(this, (string)m_oFilters[e.Key]);
 			}
 			return result;

@@ -58,10 +58,11 @@ namespace Welririx.Core.Data
 			DataTable oTable = Database.Current.GetTable(m_sTable);
 			DataTablePager oAnswer = new DataTablePager();
 			ArrayList aPaths = new ArrayList();
+			Type tTable = Monikers.FindType(oTable.TableName, null);
 			foreach (string sPath in m_oColumns)
 			{
 				string[] aParts = sPath.Split('.');
-				System.Reflection.PropertyInfo p = aParts.Length == 2 ? Monikers.FindProperty(Monikers.FindType(oTable.TableName, null), aParts[1]) : null;
+				System.Reflection.PropertyInfo p = aParts.Length == 2 ? Monikers.FindProperty(tTable, aParts[1]) : null;
 				DBColumnAttribute oColumn = p == null ? null : (DBColumnAttribute)Attribute.GetCustomAttribute(p, typeof(DBColumnAttribute));
 				foreach (string sName in oColumn == null ? new string[] { sPath } : new string[] { sPath, oColumn.Name })
 				{

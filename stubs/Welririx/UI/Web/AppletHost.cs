@@ -809,12 +809,7 @@ namespace Welririx.UI.Web
 			Post(applet, grid, state);
 			applet.VContext.m_sSourceID = grid.UniqueID;
 			applet.RetrieveStateSettings();
-			BusinessComponent oItem = items.NewItem();
-			foreach (GridState.GridCell c in state.AddedRows[0].Cells)
-			{
-				if (c.Column.Bind.IndexOf('.') < 0 && c.Column.ID != grid.KeyColumn && c.Value is string && ((string)c.Value).Length > 0)
-					oItem.SetProperty(c.Column.Bind, c.Value);
-			}
+			BusinessComponent oItem = GridState.NewItem(items, state.AddedRows[0], grid.KeyColumn);
 			Result result = oItem.BeginTransaction("EditCollection");
 			result += oItem.Add();
 			if (result.IsSuccess)

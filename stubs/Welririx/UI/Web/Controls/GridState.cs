@@ -95,21 +95,31 @@ namespace Welririx.UI.Web.Controls
 			{
 				IComponent oHeld = null;
 				object oKey = oRow.Cells[m_oGrid.KeyColumn] == null ? null : oRow.Cells[m_oGrid.KeyColumn].Value;
-				m_oItems.FindByKey(oKey, ref oHeld);
-				if (!(oKey is string) || ((string)oKey).Length == 0 || oHeld != null)
+				if (!(oKey is string) || ((string)oKey).Length == 0)
 					continue;
-				BusinessComponent oItem = m_oItems.NewItem();
-				foreach (GridCell c in oRow.Cells)
-				{
-					if (c.Column.Bind.IndexOf('.') < 0 && c.Value is string && ((string)c.Value).Length > 0)
-						oItem.SetProperty(c.Column.Bind, c.Value);
-				}
-				m_oItems.Add(oItem);
+				m_oItems.FindByKey(oKey, ref oHeld);
+				if (oHeld == null)
+					m_oItems.Add(NewItem(m_oItems, oRow, null));
 			}
 			m_oAddedRows = new GridRowCollection();
 			m_oUpdatedRows = new GridRowCollection();
 			m_oDeletedKeys = new ArrayList();
 			return Result.Success;
+		}
+
+		/// <summary>
+		/// A new item of the collection, meeting its filters, with the row's typed cells of the item's own columns
+		/// (but for the column of that ID).
+		/// </summary>
+		internal static BusinessComponent NewItem(BusinessComponentCollection items, GridRow row, string skipColumn)
+		{
+			BusinessComponent oItem = items.NewItem();
+			foreach (GridCell c in row.Cells)
+			{
+				if (c.Column.Bind.IndexOf('.') < 0 && c.Column.ID != skipColumn && c.Value is string && ((string)c.Value).Length > 0)
+					oItem.SetProperty(c.Column.Bind, c.Value);
+			}
+			return oItem;
 		}
 
 		/// <summary>
