@@ -150,6 +150,8 @@ namespace Welririx.CDR.TradeLicense
                                             else
                                                 result += oStatus.RollBackTransaction("UpdateStatus");
                                         }
+                                        else
+                                            result += oStatus.RollBackTransaction("UpdateStatus");
                                     }
                                     else
                                         result += oStatus.RollBackTransaction("UpdateStatus");
@@ -238,8 +240,9 @@ namespace Welririx.CDR.TradeLicense
                     grid.Refresh(true);
                 }
             }
-            catch (System.Exception)
+            catch (System.Exception ex)
             {
+                this.OpenErrorBox(ex);
             }
             return result;
         }
@@ -280,7 +283,8 @@ namespace Welririx.CDR.TradeLicense
                                 oStatus.ExpireDate = System.DateTime.Parse(sEffToDate);
                             oStatus.Description = sDescription;
                             result = oStatus.BeginTransaction("AddStatus");
-                            result = AddAccessItem(oStatus);
+                            if (result.IsSuccess)
+                                result = AddAccessItem(oStatus);
                             if (result.IsSuccess)
                             {
                                 result = oStatus.Add();
@@ -303,7 +307,7 @@ namespace Welririx.CDR.TradeLicense
                                     else
                                     {
                                         result += oStatus.RollBackTransaction("AddStatus");
-                                        if (result.Description.IndexOf("Record already exists.") > 0)
+                                        if (result.Description.IndexOf("Record already exists.") >= 0)
                                         {
                                             sMessage = "Status Code already exists";
                                             this.SetValidationMessage(sGrid + "!gcStatus", sMessage);
@@ -315,7 +319,7 @@ namespace Welririx.CDR.TradeLicense
                                 else
                                 {
                                     result += oStatus.RollBackTransaction("AddStatus");
-                                    if (result.Description.IndexOf("Record already exists.") > 0)
+                                    if (result.Description.IndexOf("Record already exists.") >= 0)
                                     {
                                         sMessage = "Status Code already exists";
                                         this.SetValidationMessage(sGrid + "!gcStatus", sMessage);
@@ -327,7 +331,7 @@ namespace Welririx.CDR.TradeLicense
                             else
                             {
                                 result += oStatus.RollBackTransaction("AddStatus");
-                                if (result.Description.IndexOf("Record already exists.") > 0)
+                                if (result.Description.IndexOf("Record already exists.") >= 0)
                                 {
                                     sMessage = "Status Code already exists";
                                     this.SetValidationMessage(sGrid + "!gcStatus", sMessage);
@@ -466,7 +470,7 @@ namespace Welririx.CDR.TradeLicense
                 if (result.IsSuccess)
                     result = oStatus.AccessItem.CommitTransaction("UpdateStatusAccess");
                 else
-                    result = oStatus.AccessItem.RollBackTransaction("UpdateStatusAccess");
+                    result += oStatus.AccessItem.RollBackTransaction("UpdateStatusAccess");
             }
             return result;
         }
@@ -479,14 +483,15 @@ namespace Welririx.CDR.TradeLicense
                 oStatus.AccessItem.AccessName = oStatus.Code;
                 oStatus.AccessItem.GroupPermission = false;
                 result = oStatus.AccessItem.BeginTransaction("AddStatusAccess");
-                result = oStatus.AccessItem.Add();
+                if (result.IsSuccess)
+                    result = oStatus.AccessItem.Add();
                 if (result.IsSuccess)
                 {
                     result = oStatus.AccessItem.CommitTransaction("AddStatusAccess");
                 }
                 else
                 {
-                    result = oStatus.AccessItem.RollBackTransaction("AddStatusAccess");
+                    result += oStatus.AccessItem.RollBackTransaction("AddStatusAccess");
 
                 }
             }
@@ -513,7 +518,7 @@ namespace Welririx.CDR.TradeLicense
                     if (result.IsSuccess)
                         result = oItem.CommitTransaction("AddGroupItem");
                     else
-                        result = oItem.RollBackTransaction("AddGroupItem");
+                        result += oItem.RollBackTransaction("AddGroupItem");
                 }
             }
             return result;
@@ -574,7 +579,7 @@ namespace Welririx.CDR.TradeLicense
                             if (result.IsSuccess)
                                 result = oFoundItem.CommitTransaction("UpdateGroupItem");
                             else
-                                result = oFoundItem.RollBackTransaction("UpdateGroupItem");
+                                result += oFoundItem.RollBackTransaction("UpdateGroupItem");
                         }
                     }
                 }
