@@ -53,7 +53,7 @@ namespace Welririx.CDR.TradeLicense
 									sName = gridRow.Cells["gcEffDate"].Column.Bind;
 									res = oReviewTypeCVGrp.SetProperty(sName, gridRow.Cells["gcEffDate"].Value);
 									sName = gridRow.Cells["gcExpDate"].Column.Bind;
-									res = oReviewTypeCVGrp.SetProperty(sName, gridRow.Cells["gcExpDate"].Value);
+									res += oReviewTypeCVGrp.SetProperty(sName, gridRow.Cells["gcExpDate"].Value);
 
 									oReviewTypeCVGrp.ReviewType.Code = (String)gridRow.Cells["gcReviewType"].Value;
 									oReviewTypeCVGrp.ReviewType.LicenseType.LicenseTypeKey = appTypeKey;
@@ -61,7 +61,8 @@ namespace Welririx.CDR.TradeLicense
 									Welririx.CDR.TradeLicense.IReviewType tempReviewType = (Welririx.CDR.TradeLicense.IReviewType)ServerApplication.NewComponent("Welririx.CDR.TradeLicense.ReviewType", (IComponent)null, this.CurrentUser);
 									if(tempReviewType != null)
 									tempReviewType = oReviewTypeCVGrp.ReviewType;
-									res = ValidateReviewType(ref tempReviewType, oReviewTypeCVGrp.ReviewType.LicenseType,false,"");
+									if (res.IsSuccess)
+										res = ValidateReviewType(ref tempReviewType, oReviewTypeCVGrp.ReviewType.LicenseType,false,"");
 									if(res.IsSuccess)
 									{
 										oReviewTypeCVGrp.ReviewType = tempReviewType;
@@ -81,7 +82,7 @@ namespace Welririx.CDR.TradeLicense
 										{
 											this.OpenMessageBox("Unable to find Code Violation Group " + (String)gridRow.Cells["gcCVGrp"].Value + ".");
 										}
-										else
+										else if (res.IsSuccess)
 										{
 											oReviewTypeCVGrp.CodeViolationGroup.Code = (String)gridRow.Cells["gcCVGrp"].Value;
 
@@ -120,6 +121,7 @@ namespace Welririx.CDR.TradeLicense
 						catch (System.Exception ex)
 						{
 							oReviewTypeCVGrp.RollBackTransaction();
+							res = new Result(30138, ResultSeverity.Critical, "Exception updating grid data", ex);
 							this.OpenErrorBox(ex);
 						}
 					}

@@ -60,6 +60,9 @@ namespace Welririx.CDR.TradeLicense
                         bool bAllowSave = true;
                         foreach (Welririx.UI.Web.Controls.GridState.GridRow aRow in reviewTypesGrid.UpdatedRows)
                         {
+                            AddOnConditionClear = false;
+                            AssignmentGroupClear = false;
+                            bAllowSave = true;
                             //If error prior, only continue checking the rest of errors but not doing save.
                             if (result.IsSuccess)
                             {
@@ -191,7 +194,7 @@ namespace Welririx.CDR.TradeLicense
                         }
 
                         //  Now reload from the database and set state to clean...
-                        result = reviewCollection.Load();
+                        result += reviewCollection.Load();
                         reviewTypesGrid.Refresh(true);
                     }
                     catch (System.Exception ex)

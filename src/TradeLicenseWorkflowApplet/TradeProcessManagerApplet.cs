@@ -122,6 +122,10 @@ namespace Welririx.CDR.TradeLicense
 
                         foreach (GridState.GridRow aRow in gridActivity.UpdatedRows)
                         {
+                            bAssignmentGroupFormula = bScheduleConditionFormula = bAddOnConditionFormula = false;
+                            bMaxInspFormula = bMaxInspFee = false;
+                            m_nGotFee = true;
+                            sExpression = sDesc = "";
                             if (!result.IsSuccess)
                                 break;
 

@@ -43,8 +43,15 @@ namespace Welririx.CDR.TradeLicense.Tests
 			Assert.Equal(2, oType.ReInspectionFee.FeeTypeKey);
 			Assert.Equal(2, oType.MaximumInspectionFee.FeeTypeKey);
 
+			// rows submitted together: an earlier row's empty cells or duplicate code leave the later rows as typed
+			Run("grid gridInspectionTypes add gcType=ROAD", "grid gridInspectionTypes update 3 + 2");
+			Assert.Equal(14, Stored<InspectionType>(2).AssignmentGroupFormula.HandlerKey);
+			Assert.Equal(2, Stored<InspectionType>(2).MaximumInspectionFee.FeeTypeKey);
+			Assert.Contains("message: Inspection Type already exists", Run("grid gridInspectionTypes update 3 gcType=SITE + 2 \"gcDescription=Site check\""));
+			Assert.Equal("Site check", Stored<InspectionType>(2).Description);
+
 			Run("select " + Tree + " PSI_2@PS2", "grid gridInspectionTypes add gcType=FINAL");
-			Assert.Equal(2, Stored<InspectionType>(3).AddOnProcessState.ProcessStateKey);
+			Assert.Equal(2, Stored<InspectionType>(4).AddOnProcessState.ProcessStateKey);
 		}
 
 		[Fact]
@@ -58,6 +65,11 @@ namespace Welririx.CDR.TradeLicense.Tests
 			Assert.Equal(15, Stored<ReviewType>(2).AssignmentGroupFormula.HandlerKey);
 			Assert.Null(TypeGroup("Review", "PLAN - Plan review"));
 			Assert.Equal(2182, TypeGroup("Review", "PLAN - Plan check").SourceGroupKey);
+
+			Run("grid gridReviewTypes add gcType=SIGN", "grid gridReviewTypes update 3 + 2");
+			Assert.Equal(15, Stored<ReviewType>(2).AssignmentGroupFormula.HandlerKey);
+			Assert.Contains("message: Review Type already exists", Run("grid gridReviewTypes update 3 gcType=PLAN + 2 \"gcDescription=Plan checks\""));
+			Assert.Equal("Plan checks", Stored<ReviewType>(2).Description);
 		}
 
 		[Fact]

@@ -275,7 +275,7 @@ namespace Welririx.CDR.TradeLicense
                                 result = inspTypeCVGroup.SetProperty(bindField, GridRow.Cells["gcEffDate"].Value);
                                 //Setting exp date
                                 bindField = GridRow.Cells["gcExpDate"].Column.Bind;
-                                result = inspTypeCVGroup.SetProperty(bindField, GridRow.Cells["gcExpDate"].Value);
+                                result += inspTypeCVGroup.SetProperty(bindField, GridRow.Cells["gcExpDate"].Value);
                                 //Setting insp type
                                 inspTypeCVGroup.InspectionType.Code =
                                     (string)GridRow.Cells["gcInspType"].Value;
@@ -290,8 +290,9 @@ namespace Welririx.CDR.TradeLicense
                                     insType = inspTypeCVGroup.InspectionType;
                                 }
 
-                                result = ValidateInspectionType(ref insType, 
-                                    inspTypeCVGroup.InspectionType.LicenseType, false,"");
+                                if (result.IsSuccess)
+                                    result = ValidateInspectionType(ref insType, 
+                                        inspTypeCVGroup.InspectionType.LicenseType, false,"");
                                 if (result.IsNoDataFound)
                                 {
                                     OpenMessageBox("Unable to find " + GridRow.Cells["gcInspType"].Value.ToString()
@@ -312,7 +313,7 @@ namespace Welririx.CDR.TradeLicense
                                         OpenMessageBox("Unable to find Code Violation Group " 
                                             + (string)GridRow.Cells["gcCVGrp"].Value + ".");
                                     }
-                                    else
+                                    else if (result.IsSuccess)
                                     {
                                         inspTypeCVGroup.CodeViolationGroup.Code = (string)GridRow.Cells["gcCVGrp"].Value;
                                         //Only add when the link does not exist yet.
@@ -412,7 +413,7 @@ namespace Welririx.CDR.TradeLicense
                                         GridRow.Cells["gcEffDate"].Value);
                                     //Setting exp date
                                     bindField = GridRow.Cells["gcExpDate"].Column.Bind;
-                                    result = inspTypeCVGroup.SetProperty(bindField, 
+                                    result += inspTypeCVGroup.SetProperty(bindField, 
                                         GridRow.Cells["gcExpDate"].Value);
                                     //Setting insp type
                                     inspTypeCVGroup.InspectionType.Code = (string)GridRow.Cells["gcInspType"].Value;
@@ -426,8 +427,9 @@ namespace Welririx.CDR.TradeLicense
                                         insType = inspTypeCVGroup.InspectionType;
                                     }
 
-                                    result = ValidateInspectionType(ref insType, 
-                                        inspTypeCVGroup.InspectionType.LicenseType, false, "");
+                                    if (result.IsSuccess)
+                                        result = ValidateInspectionType(ref insType, 
+                                            inspTypeCVGroup.InspectionType.LicenseType, false, "");
 
                                     if (result.IsNoDataFound)
                                     {
@@ -450,7 +452,7 @@ namespace Welririx.CDR.TradeLicense
                                             OpenMessageBox("Unable to find Code Violation Group " +
                                                 (string)GridRow.Cells["gcCVGrp"].Value + ".");
                                         }
-                                        else
+                                        else if (result.IsSuccess)
                                         {
                                             inspTypeCVGroup.CodeViolationGroup.Code = (string)GridRow.Cells["gcCVGrp"].Value;
                                             int doesLinkExLocKey = doesInspLinkExist
@@ -651,7 +653,7 @@ namespace Welririx.CDR.TradeLicense
                                 result = reviewTypeCVGroup.SetProperty(bindField, GridRow.Cells["gcEffDate"].Value);
                                 //Setting exp date
                                 bindField = GridRow.Cells["gcExpDate"].Column.Bind;
-                                result = reviewTypeCVGroup.SetProperty(bindField, GridRow.Cells["gcExpDate"].Value);
+                                result += reviewTypeCVGroup.SetProperty(bindField, GridRow.Cells["gcExpDate"].Value);
                                 //Setting Review type
                                 reviewTypeCVGroup.ReviewType.Code =
                                     (string)GridRow.Cells["gcReviewType"].Value;
@@ -666,8 +668,9 @@ namespace Welririx.CDR.TradeLicense
                                     reviewType = reviewTypeCVGroup.ReviewType;
                                 }
 
-                                result = ValidateReviewType(ref reviewType, 
-                                    reviewTypeCVGroup.ReviewType.LicenseType, false, "");
+                                if (result.IsSuccess)
+                                    result = ValidateReviewType(ref reviewType, 
+                                        reviewTypeCVGroup.ReviewType.LicenseType, false, "");
                                 if (result.IsSuccess)
                                 {
                                     reviewTypeCVGroup.ReviewType = reviewType;
@@ -687,7 +690,7 @@ namespace Welririx.CDR.TradeLicense
                                         OpenMessageBox("Unable to find Code Violation Group " + 
                                             (string)GridRow.Cells["gcCVGrp"].Value + ".");
                                     }
-                                    else
+                                    else if (result.IsSuccess)
                                     {
                                         reviewTypeCVGroup.CodeViolationGroup.Code = (string)GridRow.Cells["gcCVGrp"].Value;
                                         //Only add when the link does not exist yet.

@@ -43,7 +43,7 @@ namespace Welririx.UI.Web
 		/// Runs one command (see README.md):
 		/// open moniker [args] | set control value | lookup control | close | expand tree node | select tree node |
 		/// menu tree node rule | do rule [args] | answer button | show grid-or-tree-or-control |
-		/// grid gridId add column=value ... | grid gridId update key column=value ... | grid gridId delete key |
+		/// grid gridId add column=value ... | grid gridId update key column=value ... [+ key column=value ...] | grid gridId delete key |
 		/// grid gridId select key
 		/// </summary>
 		public string[] Execute(string line)
@@ -766,7 +766,18 @@ namespace Welririx.UI.Web
 			}
 			else if (action == "update")
 			{
-				oState.UpdatedRows.Add(Row(grid, FindItem(grid, words[0]), words));
+				// rows parted by "+" are submitted together; the editor's cells belong to the first
+				int nStart = 0;
+				for (int i = 0; i <= words.Length; i++)
+				{
+					if (i < words.Length && words[i] != "+")
+						continue;
+					string[] aCells = new string[i - nStart];
+					Array.Copy(words, nStart, aCells, 0, aCells.Length);
+					oState.UpdatedRows.Add(Row(grid, FindItem(grid, aCells[0]), aCells));
+					grid.m_oEditorCells.Clear();
+					nStart = i + 1;
+				}
 				sRule = grid.OnUpdateRuleId;
 			}
 			else if (action == "delete")
