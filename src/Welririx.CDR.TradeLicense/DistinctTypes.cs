@@ -37,7 +37,7 @@ namespace Welririx.CDR.TradeLicense
 			}
 			oList = new DataSet();
 			oList.Tables.Add(oTable);
-			return oTable.Rows.Count == 0 ? Result.NoDataFound : result;
+			return oTable.Rows.Count == 0 && result.IsSuccess ? Result.NoDataFound : result;
 		}
 
 		private static object Value(IComponent oType, string sProperty)

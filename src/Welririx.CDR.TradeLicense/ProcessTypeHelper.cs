@@ -173,7 +173,7 @@ namespace Welririx.CDR.TradeLicense
                 #endregion Load application type
 
                 result = AddActivitiesFeesNode(key, nodeID);
-                result = AddProcessStatesNode(key, nodeID);
+                result += AddProcessStatesNode(key, nodeID);
 
                 return result;
             }
@@ -280,7 +280,7 @@ namespace Welririx.CDR.TradeLicense
                             oTypesComp.AddOnProcessState = 1;
                         }
 
-                        ((ILicenseType)oApplTypeComp).LicenseTypeKey = oTypesComp.AddOnProcessState;
+                        ((ILicenseType)oApplTypeComp).LicenseTypeKey = oTypesComp.LicenseType;
 
                         oTypesComp.Load();
 
@@ -341,7 +341,7 @@ namespace Welririx.CDR.TradeLicense
                         {
                             oTypesComp.AddOnProcessState = 1;
                         }
-                        ((ILicenseType)oApplTypeComp).LicenseTypeKey = oTypesComp.AddOnProcessState;
+                        ((ILicenseType)oApplTypeComp).LicenseTypeKey = oTypesComp.LicenseType;
 
                         oTypesComp.Load();
 
@@ -659,7 +659,7 @@ namespace Welririx.CDR.TradeLicense
                         }
 
                         // refresh the grid
-                        result = types.Load();
+                        result += types.Load();
                         bool bHandled;
                         if (constraint.LicenseTypeKey.LicenseTypeKey > 1)
                         {
@@ -672,6 +672,8 @@ namespace Welririx.CDR.TradeLicense
                     }
                     catch (Exception x)
                     {
+                        constraint.RollBackTransaction("OnEditConstraint");
+                        result = new Result(30138, ResultSeverity.Critical, "Exception updating grid data", x);
                         OpenErrorBox(x);
                     }
                 }

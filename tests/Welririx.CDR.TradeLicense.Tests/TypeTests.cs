@@ -80,6 +80,11 @@ namespace Welririx.CDR.TradeLicense.Tests
 			Assert.Contains("gcCode=APPLIED", Run("lookup gridConditionTypes!gcProcessState"));
 			Run("grid gProcessStates select APPLIED", "do OnSelect", "grid gridConditionTypes update 2");
 			Assert.Equal("APPLIED", Stored<ConditionType>(2).AddOnProcessState.Code);
+
+			// a milestone's grids look up the milestones of the milestone's own license type, whatever its key
+			Run("menu " + Tree + " IPS_2@PS OnCreateProcessState", "set ebProcessState ISSUED", "do OnProcessStateSave", "expand " + Tree + " PS@3");
+			foreach (string sGrid in new string[] { "PSR_2@3 gridReviewTypes", "PSC_2@PS3 gridConditionTypes", "PSI_2@PS3 gridInspectionTypes" })
+				Assert.Contains("gcCode=APPLIED", Run("select " + Tree + " " + sGrid.Split(' ')[0], "lookup " + sGrid.Split(' ')[1] + "!gcProcessState", "close"));
 		}
 
 		[Fact]

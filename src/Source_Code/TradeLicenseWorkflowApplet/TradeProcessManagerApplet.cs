@@ -170,7 +170,7 @@ namespace Welririx.CDR.TradeLicense
 				{
 					cat.CategoryName = catName;
 					res = cat.Load();
-					if(res.IsSuccess && (res != Result.NoDataFound))
+					if(res.IsSuccess && (res != Result.NoDataFound) && cat.LicenseTypeCategoryKey != ((ILicenseTypeCategory) this.CompList.GetByID( m_CatTypeCompId )).LicenseTypeCategoryKey)
 					{
 						this.OpenMessageBox("Category " + catName + " already exists.");
                         return res;
@@ -430,6 +430,7 @@ namespace Welririx.CDR.TradeLicense
 			}
 			catch( Exception e )
 			{
+				res = new Result(30138, ResultSeverity.Critical, "Exception adding the access group", e);
 				this.OpenErrorBox( e );
 			}
 
@@ -668,7 +669,7 @@ namespace Welririx.CDR.TradeLicense
 			    						return res;
 				    				}
                                 
-                                    appType.RespAccountHolder = EnumerationUtil.GetValue<CDRRespAccountHolder>((string)GetControlValContaining(RespAccountHolderDBCtrlId));
+                                    appType1.RespAccountHolder = EnumerationUtil.GetValue<CDRRespAccountHolder>((string)GetControlValContaining(RespAccountHolderDBCtrlId));
 			                        return this.CloseModalView( "UpdateLicenseType", new object[0] );
                                 }
 							}
@@ -685,7 +686,7 @@ namespace Welririx.CDR.TradeLicense
 							return res;
 						}																
 						
-						appType.RespAccountHolder = EnumerationUtil.GetValue<CDRRespAccountHolder>((string)GetControlValContaining(RespAccountHolderDBCtrlId));
+						((ILicenseType) this.CompList.GetByID( m_AppTypeCompId )).RespAccountHolder = EnumerationUtil.GetValue<CDRRespAccountHolder>((string)GetControlValContaining(RespAccountHolderDBCtrlId));
 						res = this.CloseModalView( "SaveLicenseType", new object[0] );
 					}	
 				}

@@ -235,7 +235,7 @@ namespace Welririx.CDR.TradeLicense
                                                 // PBI 53441 - refresh the top node for the parent typekey or another category
                                                 if (iParentCategoryKey == 1 || iParentCategoryKey != iActionCategoryKey)
                                                 {
-                                                    oResult = this.PopulateLicenseTypesChildNodes(m_APPLICATIONTYPES_ID);
+                                                    oResult += this.PopulateLicenseTypesChildNodes(m_APPLICATIONTYPES_ID);
                                                 }
                                                 // PBI 53441 End
                                                 else // if its one of the children.
@@ -656,9 +656,9 @@ namespace Welririx.CDR.TradeLicense
                         {
                             oInspectionTypeCollection.AddOnProcessState = 1;
                         }
-                        // Set the License Type to the AddOnProcessState. This is for the security purpose
+                        // Set the License Type to the collection's. This is for the security purpose
                         // on the grid level. No setting of LicenseType in select returns none
-                        oLicenseType.LicenseTypeKey = oInspectionTypeCollection.AddOnProcessState;
+                        oLicenseType.LicenseTypeKey = oInspectionTypeCollection.LicenseType;
                         oInspectionTypeCollection.Load();
 
                         CmdSwapView oCmdSwapView;
