@@ -111,7 +111,7 @@ namespace Welririx.CDR.TradeLicense
                             }
                             else
                             {
-                                result = iProcessStateConditionStatusCheck.RollBackTransaction();
+                                result += iProcessStateConditionStatusCheck.RollBackTransaction();
                             }
                         }
                     }
@@ -157,7 +157,7 @@ namespace Welririx.CDR.TradeLicense
                             }
                             else
                             {
-                                result = iProcessStateFeeStatusCheck.RollBackTransaction();
+                                result += iProcessStateFeeStatusCheck.RollBackTransaction();
                             }
                         }
                     }
@@ -203,7 +203,7 @@ namespace Welririx.CDR.TradeLicense
                             }
                             else
                             {
-                                result = iProcessStateInspectionStatusCheck.RollBackTransaction();
+                                result += iProcessStateInspectionStatusCheck.RollBackTransaction();
                             }
                         }
                     }
@@ -249,7 +249,7 @@ namespace Welririx.CDR.TradeLicense
                             }
                             else
                             {
-                                result = iProcessStateReviewStatusCheck.RollBackTransaction();
+                                result += iProcessStateReviewStatusCheck.RollBackTransaction();
                             }
                         }
                     }
@@ -373,7 +373,7 @@ namespace Welririx.CDR.TradeLicense
                                                 }
                                                 else
                                                 {
-                                                    result = iProcessStateConditionStatusCheck.RollBackTransaction();
+                                                    result += iProcessStateConditionStatusCheck.RollBackTransaction();
                                                 }
                                             }
                                         }
@@ -398,7 +398,7 @@ namespace Welririx.CDR.TradeLicense
                                                 }
                                                 else
                                                 {
-                                                    result = iProcessStateConditionStatusCheck.RollBackTransaction();
+                                                    result += iProcessStateConditionStatusCheck.RollBackTransaction();
                                                 }
                                             }
                                         }
@@ -533,7 +533,7 @@ namespace Welririx.CDR.TradeLicense
                                                 }
                                                 else
                                                 {
-                                                    result = iProcessStateFeeStatusCheck.RollBackTransaction();
+                                                    result += iProcessStateFeeStatusCheck.RollBackTransaction();
                                                 }
                                             }
                                         }
@@ -558,7 +558,7 @@ namespace Welririx.CDR.TradeLicense
                                                 }
                                                 else
                                                 {
-                                                    result = iProcessStateFeeStatusCheck.RollBackTransaction();
+                                                    result += iProcessStateFeeStatusCheck.RollBackTransaction();
                                                 }
                                             }
                                         }
@@ -689,7 +689,7 @@ namespace Welririx.CDR.TradeLicense
                                                 }
                                                 else
                                                 {
-                                                    result = iProcessStateInspectionStatusCheck.RollBackTransaction();
+                                                    result += iProcessStateInspectionStatusCheck.RollBackTransaction();
                                                 }
                                             }
                                         }
@@ -714,7 +714,7 @@ namespace Welririx.CDR.TradeLicense
                                                 }
                                                 else
                                                 {
-                                                    result = iProcessStateInspectionStatusCheck.RollBackTransaction();
+                                                    result += iProcessStateInspectionStatusCheck.RollBackTransaction();
                                                 }
                                             }
                                         }

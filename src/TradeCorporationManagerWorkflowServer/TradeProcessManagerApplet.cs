@@ -164,7 +164,7 @@ namespace Welririx.CDR.TradeLicense
                                                 }
                                                 else
                                                 {
-                                                    oResult = oLicenseProcessState.RollBackTransaction();
+                                                    oResult += oLicenseProcessState.RollBackTransaction();
                                                 }
                                             }
                                         }
@@ -186,7 +186,7 @@ namespace Welririx.CDR.TradeLicense
                                                 }
                                                 else
                                                 {
-                                                    oResult = oLicenseProcessState.RollBackTransaction();
+                                                    oResult += oLicenseProcessState.RollBackTransaction();
                                                 }
                                             }
                                         }
@@ -264,7 +264,7 @@ namespace Welririx.CDR.TradeLicense
                                 {
                                     oResult = oLicenseProcessState.CommitTransaction();
                                     ILicenseProcessState oWFState = (ILicenseProcessState)CompList.GetByID(m_TradeProcessState);
-                                    if (oWFState != null)
+                                    if (oWFState != null && oResult.IsSuccess)
                                     {
                                         (oWFState.LicenseType as ILicenseType).LicenseProcessStates.RemoveByKey(iDeletedRow);
                                     }
@@ -391,7 +391,7 @@ namespace Welririx.CDR.TradeLicense
                                     this.CloseModalView("OnTradeApTypeRefreshGrid");
                                 }
                                 else
-                                    oResult = oOffState.RollBackTransaction();
+                                    oResult += oOffState.RollBackTransaction();
                             }
                         }
                     }
@@ -708,7 +708,7 @@ namespace Welririx.CDR.TradeLicense
                                         IConditionTypeCollection m_oConditionTypeCollComp = (IConditionTypeCollection)CompList.GetByID(m_ConditionTypeCollCompId);
 
                                         //Used to refresh the Search Results window
-                                        if (m_oConditionTypeCollComp != null)
+                                        if (m_oConditionTypeCollComp != null && oResult.IsSuccess)
                                         {
                                             IsClean = true;
                                             oResult = m_oConditionTypeCollComp.RemoveByKey(iDeletedRow);
@@ -870,6 +870,7 @@ namespace Welririx.CDR.TradeLicense
                         System.Collections.IEnumerator enumerator = (oGridState.UpdatedRows as GridState.GridRowCollection).GetEnumerator();
                         while (enumerator.MoveNext())
                         {
+                            foundNull = false;
                             GridState.GridRow drCurrent = (GridState.GridRow)enumerator.Current;
                             if (oResult.IsSuccess)
                             {
@@ -963,7 +964,7 @@ namespace Welririx.CDR.TradeLicense
                         }
 
                         // Load once again so that we have the correct collection on the parent.
-                        oResult = oCollection.Load();
+                        oResult += oCollection.Load();
                         oGridState.Refresh(true);
                     }
                     catch (Exception ex)

@@ -203,7 +203,7 @@ namespace Welririx.CDR.TradeLicense
 											}
 											else
 											{
-												result = iProcessStateReviewStatusCheck.RollBackTransaction();
+												result += iProcessStateReviewStatusCheck.RollBackTransaction();
 											}
 										}
 									}
@@ -401,6 +401,8 @@ namespace Welririx.CDR.TradeLicense
 					res += this.DeleteTypeAccessGroup(nCurAccessId);
 				else if (nCurAccessId > 0)
 					res += this.UpdateTypeAccessGroup(nCurAccessId, sNewName);
+				else
+					res += CreateTypeAccessGroup(sLicenseType, sKind, nSourceGroupKey, sNewName);
 			}
 			else if (nCurAccessId == 0)
 			{

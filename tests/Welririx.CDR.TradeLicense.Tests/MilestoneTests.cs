@@ -277,6 +277,7 @@ namespace Welririx.CDR.TradeLicense.Tests
 			Run("expand " + Tree + " PS@2");
 			Assert.Contains("gcKey=2 gcType=Hawker", Run("select " + Tree + " PSAPTYPE_PS@2"));
 			Assert.Contains("gcKey=3 gcType=Stall gcInitial=False", Run("grid gLicenseTypes add gcType=Stall"));
+			Assert.Contains("LicenseProcessState: Record already exists.", Run("select " + Tree + " PSAPTYPE_PS@2", "grid gLicenseTypes add gcType=Stall"));
 			Assert.Contains("validation TradeProcessManagerAppTypeGrid$gLicenseTypes!gcType: Invalid value for License Type", Run("grid gLicenseTypes add gcType=Nope"));
 			Run("grid gLicenseTypes update 3 gcInitial=true");
 			Assert.True(Milestone(3).IsInitialProcessState);

@@ -108,6 +108,9 @@ namespace Welririx.CDR.TradeLicense.Tests
 			oCondition.Delete();
 			Run("grid gridConditionTypes delete 3");
 			Assert.Null(Stored<ConditionType>(3));
+
+			Run("select " + Tree + " CCAT_2@AT", "grid gridConditionTypes add gcType=DUST", "grid gridConditionTypes update 3 + 2");
+			Assert.Equal(8, Stored<ConditionType>(2).AddOnConditionFormula.HandlerKey);
 		}
 
 		[Fact]

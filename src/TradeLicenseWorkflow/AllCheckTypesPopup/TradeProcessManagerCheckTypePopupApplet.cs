@@ -347,7 +347,7 @@ public class TradeProcessManagerCheckTypePopupApplet : ChildVisualApplet
 			}
 		}
 
-		if ( result.IsSuccess && result != Result.NoDataFound )
+		if ( result.IsSuccess )
 		{
 			CmdModifyGrid CommandGrid = new CmdModifyGrid("gAllCheckTypes");
 			DataTable Table = new DataTable();

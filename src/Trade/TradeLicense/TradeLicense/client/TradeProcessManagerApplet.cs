@@ -121,7 +121,8 @@ namespace Welririx.CDR.TradeLicense
           }
         }
       }
-      grid.Refresh(true);
+      if (grid != null)
+        grid.Refresh(true);
       return result;
     }
 

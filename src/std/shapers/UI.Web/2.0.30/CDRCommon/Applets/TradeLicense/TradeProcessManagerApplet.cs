@@ -456,7 +456,7 @@ namespace Welririx.CDR.TradeLicense
                                     m_Result = m_ProcessStateStatusCheck.CommitTransaction();
                                     ILicenseProcessState _currentProcessState = ( ILicenseProcessState ) CompList.GetByID(m_TradeProcessState);
 
-                                    if (_currentProcessState != null)
+                                    if (_currentProcessState != null && m_Result.IsSuccess)
                                     {
                                         _currentProcessState.ProcessStateStatusChecks.RemoveByKey(iChgKey);
                                     }
