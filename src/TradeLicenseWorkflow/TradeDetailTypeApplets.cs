@@ -111,6 +111,8 @@ namespace Welririx.CDR.TradeLicense
 			}
 			catch (Exception e)
 			{
+				if (DetailType != null)
+					DetailType.RollBackTransaction("OnSaveDetailType");
 				OpenErrorBox(e);
 			}
 			return result;
@@ -130,6 +132,8 @@ namespace Welririx.CDR.TradeLicense
 			{
 				oItem.AccessGroup.AccessGroupName = sName;
 				oItem.AccessGroup.AccessGroupParent.AccessGroupKey = CurrentUser.GetGroupId(sParent, ref result);
+				if (result.HasFailed)
+					return result;
 				oItem.AccessName = sName;
 				result = oItem.AccessGroup.UpdateAccessGroup();
 				return result.IsSuccess ? oItem.Update() : result;

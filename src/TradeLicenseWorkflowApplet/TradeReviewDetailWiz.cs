@@ -67,7 +67,8 @@ namespace Welririx.CDR.TradeLicense
             }
             catch (Exception ex)
             {
-
+                result = new Result(21, ResultSeverity.Error, "Could not open the page wizard.", ex);
+                OpenErrorBox(ex);
             }
             return result;
         }
@@ -119,6 +120,8 @@ namespace Welririx.CDR.TradeLicense
             }
             catch (Exception ex)
             {
+                inUse = true;
+                OpenErrorBox(ex);
             }
             return inUse;
         }

@@ -139,6 +139,8 @@ namespace Welririx.CDR.TradeLicense.Tests
 			// an added code stays in the grid and can be picked
 			Assert.Contains("gcCode=MARKET", Run(Popup + "LicCat \"\" \"\"", "grid gFilterCodePopup add gcCode=MARKET gcEffectiveDate=2026-01-01 gcExpireDate=2030-12-31"));
 			Assert.Contains("returned: MARKET, , 1", Run("grid gFilterCodePopup select MARKET", "do OnSelect"));
+			// a code without dates is added as it is
+			Assert.Contains("gcCode=STALL gcDescription=Market stall gcEffectiveDate= gcExpireDate=", Run(Popup + "LicCat \"\" \"\"", "grid gFilterCodePopup add gcCode=STALL \"gcDescription=Market stall\""));
 		}
 	}
 }

@@ -96,8 +96,10 @@ namespace Welririx.CDR.TradeLicense
 
 				aRes = OpenModalWindow(PagePath+@"/TradeDetail1.aspx",320,236,"License Details");
 			}
-			catch (System.Exception)
+			catch (System.Exception ex)
 			{
+				aRes = new Result(21, ResultSeverity.Error, "Could not open the page wizard.", ex);
+				this.OpenErrorBox(ex);
 			}
 			return aRes;
 		}
@@ -138,8 +140,10 @@ namespace Welririx.CDR.TradeLicense
                     this.OpenMessageBox(sMessage);
                 }
             }
-            catch (System.Exception)
+            catch (System.Exception ex)
             {
+                pageInUse = true;
+                this.OpenErrorBox(ex);
             }
             return pageInUse;
         }

@@ -259,7 +259,7 @@ namespace Welririx.CDR.TradeLicense
 					lDBOperativeColl.Add(new IDOperativeByCommonID("CDR.TradeLicense", "FilterGroup.GroupType", ComparisonOperator.Equal, CDRFilterCodeGroupType.InspectionTypeResult));
 				}
 
-				lResult = lCollFilterGrp.Load(lDBOperativeColl);
+				lResult += lCollFilterGrp.Load(lDBOperativeColl);
                 if (lResult.IsSuccess && lResult.IsNoDataFound)
                 {
                     Page.AddCommand(new CmdNoMoreTreeNodes(m_treeId, lLLRoot.NodeId));
@@ -1022,6 +1022,8 @@ namespace Welririx.CDR.TradeLicense
                                                 lLink.LicenseType.LicenseType = (string)lCell.Value;
 
                                                 lResult = lLink.Add();
+                                                if (lResult.IsSuccess)
+                                                    lLinkColl.Add(lLink);
                                                 lHasNewRow = true;
                                             }
                                             else
@@ -1207,6 +1209,8 @@ namespace Welririx.CDR.TradeLicense
                                                 lLink.LicenseCategory.Code = (string)lCell.Value;
 
                                                 lResult = lLink.Add();
+                                                if (lResult.IsSuccess)
+                                                    lLinkColl.Add(lLink);
                                                 lHasNewRow = true;
                                             }
                                             else
@@ -1618,6 +1622,8 @@ namespace Welririx.CDR.TradeLicense
                                                 lLink.ReviewResult.Code = (string)lCell.Value;
 
                                                 lResult = lLink.Add();
+                                                if (lResult.IsSuccess)
+                                                    lLinkColl.Add(lLink);
                                                 lHasNewRow = true;
                                             }
                                             else
@@ -2030,6 +2036,8 @@ namespace Welririx.CDR.TradeLicense
                                                 lLink.InspectionResult.Code = (string)lCell.Value;
 
                                                 lResult = lLink.Add();
+                                                if (lResult.IsSuccess)
+                                                    lLinkColl.Add(lLink);
                                                 lHasNewRow = true;
                                             }
                                             else

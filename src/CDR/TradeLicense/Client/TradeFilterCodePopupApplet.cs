@@ -304,6 +304,7 @@ namespace Welririx.CDR.TradeLicense
             }
             catch (System.Exception ex)
             {
+                result = new Result(21, ResultSeverity.Error, "Could not open the filter code popup.", ex);
                 OpenErrorBox(ex);
             }
 
@@ -461,7 +462,8 @@ namespace Welririx.CDR.TradeLicense
             IFilterGroupCollection filterGroup = (IFilterGroupCollection)CompList.GetByID(m_FilterGroupCollection);
             DBOperativeCollection opCollection = new DBOperativeCollection();
 
-            result = filteredCollection.Clear();
+            if (filteredCollection != null)
+                result = filteredCollection.Clear();
 
             if(result.IsSuccess && filteredCollection != null && filterGroup != null)
             {
@@ -810,8 +812,8 @@ namespace Welririx.CDR.TradeLicense
                 {
                     string code = grid.AddedRows[0].Cells["gcCode"].Value.ToString();
                     string desc = grid.AddedRows[0].Cells["gcDescription"].Value.ToString();
-                    string effectivedate = grid.AddedRows[0].Cells["gcEffectiveDate"].Value.ToString();
-                    string expiredate = grid.AddedRows[0].Cells["gcExpireDate"].Value.ToString();
+                    string effectivedate = Converter.CastToString(grid.AddedRows[0].Cells["gcEffectiveDate"].Value);
+                    string expiredate = Converter.CastToString(grid.AddedRows[0].Cells["gcExpireDate"].Value);
 
                     if(code.Trim() == "")
                     {
@@ -822,8 +824,8 @@ namespace Welririx.CDR.TradeLicense
                     {
                         oCode.Code = code;
                         oCode.Description = desc;
-                        oCode.EffectiveDate = DateTime.Parse(effectivedate);
-                        oCode.ExpireDate = DateTime.Parse(expiredate);
+                        oCode.EffectiveDate = effectivedate.Length > 0 ? DateTime.Parse(effectivedate) : DateTime.MinValue;
+                        oCode.ExpireDate = expiredate.Length > 0 ? DateTime.Parse(expiredate) : DateTime.MinValue;
                     }
                 }
                 else if(grid.UpdatedRows.Count >0)
@@ -835,13 +837,13 @@ namespace Welririx.CDR.TradeLicense
                     if(result.IsSuccess && !result.IsNoDataFound)
                     {
                         string desc = grid.UpdatedRows[0].Cells["gcDescription"].Value.ToString();
-                        string effectivedate = grid.UpdatedRows[0].Cells["gcEffectiveDate"].Value.ToString();
-                        string expiredate = grid.UpdatedRows[0].Cells["gcExpireDate"].Value.ToString();
+                        string effectivedate = Converter.CastToString(grid.UpdatedRows[0].Cells["gcEffectiveDate"].Value);
+                        string expiredate = Converter.CastToString(grid.UpdatedRows[0].Cells["gcExpireDate"].Value);
 
                         oCode.Code = code;
                         oCode.Description = desc;
-                        oCode.EffectiveDate = DateTime.Parse(effectivedate);
-                        oCode.ExpireDate = DateTime.Parse(expiredate);
+                        oCode.EffectiveDate = effectivedate.Length > 0 ? DateTime.Parse(effectivedate) : DateTime.MinValue;
+                        oCode.ExpireDate = expiredate.Length > 0 ? DateTime.Parse(expiredate) : DateTime.MinValue;
                     }
                     else
                     {
@@ -875,8 +877,8 @@ namespace Welririx.CDR.TradeLicense
                 {
                     string code = grid.AddedRows[0].Cells["gcCode"].Value.ToString();
                     string desc = grid.AddedRows[0].Cells["gcDescription"].Value.ToString();
-                    string effectivedate = grid.AddedRows[0].Cells["gcEffectiveDate"].Value.ToString();
-                    string expiredate = grid.AddedRows[0].Cells["gcExpireDate"].Value.ToString();
+                    string effectivedate = Converter.CastToString(grid.AddedRows[0].Cells["gcEffectiveDate"].Value);
+                    string expiredate = Converter.CastToString(grid.AddedRows[0].Cells["gcExpireDate"].Value);
 
                     if(code.Trim() == "")
                     {
@@ -887,8 +889,8 @@ namespace Welririx.CDR.TradeLicense
                     {
                         oCode.Code = code;
                         oCode.Description = desc;
-                        oCode.EffectiveDate = DateTime.Parse(effectivedate);
-                        oCode.ExpireDate = DateTime.Parse(expiredate);
+                        oCode.EffectiveDate = effectivedate.Length > 0 ? DateTime.Parse(effectivedate) : DateTime.MinValue;
+                        oCode.ExpireDate = expiredate.Length > 0 ? DateTime.Parse(expiredate) : DateTime.MinValue;
                     }
                 }
                 else if(grid.UpdatedRows.Count >0)
@@ -900,13 +902,13 @@ namespace Welririx.CDR.TradeLicense
                     if(result.IsSuccess && !result.IsNoDataFound)
                     {
                         string desc = grid.UpdatedRows[0].Cells["gcDescription"].Value.ToString();
-                        string effectivedate = grid.UpdatedRows[0].Cells["gcEffectiveDate"].Value.ToString();
-                        string expiredate = grid.UpdatedRows[0].Cells["gcExpireDate"].Value.ToString();
+                        string effectivedate = Converter.CastToString(grid.UpdatedRows[0].Cells["gcEffectiveDate"].Value);
+                        string expiredate = Converter.CastToString(grid.UpdatedRows[0].Cells["gcExpireDate"].Value);
 
                         oCode.Code = code;
                         oCode.Description = desc;
-                        oCode.EffectiveDate = DateTime.Parse(effectivedate);
-                        oCode.ExpireDate = DateTime.Parse(expiredate);
+                        oCode.EffectiveDate = effectivedate.Length > 0 ? DateTime.Parse(effectivedate) : DateTime.MinValue;
+                        oCode.ExpireDate = expiredate.Length > 0 ? DateTime.Parse(expiredate) : DateTime.MinValue;
                     }
                     else
                     {
@@ -940,8 +942,8 @@ namespace Welririx.CDR.TradeLicense
                 {
                     string code = grid.AddedRows[0].Cells["gcCode"].Value.ToString();
                     string desc = grid.AddedRows[0].Cells["gcDescription"].Value.ToString();
-                    string effectivedate = grid.AddedRows[0].Cells["gcEffectiveDate"].Value.ToString();
-                    string expiredate = grid.AddedRows[0].Cells["gcExpireDate"].Value.ToString();
+                    string effectivedate = Converter.CastToString(grid.AddedRows[0].Cells["gcEffectiveDate"].Value);
+                    string expiredate = Converter.CastToString(grid.AddedRows[0].Cells["gcExpireDate"].Value);
 
                     if(code.Trim() == "")
                     {
@@ -952,8 +954,8 @@ namespace Welririx.CDR.TradeLicense
                     {
                         oCode.Code = code;
                         oCode.Description = desc;
-                        oCode.EffectiveDate = DateTime.Parse(effectivedate);
-                        oCode.ExpireDate = DateTime.Parse(expiredate);
+                        oCode.EffectiveDate = effectivedate.Length > 0 ? DateTime.Parse(effectivedate) : DateTime.MinValue;
+                        oCode.ExpireDate = expiredate.Length > 0 ? DateTime.Parse(expiredate) : DateTime.MinValue;
                     }
                 }
                 else if(grid.UpdatedRows.Count >0)
@@ -965,13 +967,13 @@ namespace Welririx.CDR.TradeLicense
                     if(result.IsSuccess && !result.IsNoDataFound)
                     {
                         string desc = grid.UpdatedRows[0].Cells["gcDescription"].Value.ToString();
-                        string effectivedate = grid.UpdatedRows[0].Cells["gcEffectiveDate"].Value.ToString();
-                        string expiredate = grid.UpdatedRows[0].Cells["gcExpireDate"].Value.ToString();
+                        string effectivedate = Converter.CastToString(grid.UpdatedRows[0].Cells["gcEffectiveDate"].Value);
+                        string expiredate = Converter.CastToString(grid.UpdatedRows[0].Cells["gcExpireDate"].Value);
 
                         oCode.Code = code;
                         oCode.Description = desc;
-                        oCode.EffectiveDate = DateTime.Parse(effectivedate);
-                        oCode.ExpireDate = DateTime.Parse(expiredate);
+                        oCode.EffectiveDate = effectivedate.Length > 0 ? DateTime.Parse(effectivedate) : DateTime.MinValue;
+                        oCode.ExpireDate = expiredate.Length > 0 ? DateTime.Parse(expiredate) : DateTime.MinValue;
                     }
                     else
                     {
