@@ -409,7 +409,7 @@ namespace Welririx.CDR.TradeLicense
 
                 if (LicenseType != null)
                 {
-                    LicenseType.BeginTransaction("UpdateLicenseType");
+                    result = LicenseType.BeginTransaction("UpdateLicenseType");
 
                     if (result.IsSuccess)
                     {

@@ -47,6 +47,7 @@ namespace Welririx.CDR.TradeLicense
 			}
 			catch (Exception e)
 			{
+				result = new Result(21, ResultSeverity.Error, "Could not open the formula popup.", e);
 				OpenErrorBox(e);
 			}
 			return result;

@@ -82,6 +82,11 @@ namespace Welririx.CDR.TradeLicense
 								{
 									objFeeType.FeeTypeKey = FeeTypeKey;
 									zResult = objFeeType.LoadByKey();
+									if (zResult.HasFailed || zResult.IsNoDataFound)
+									{
+										OpenMessageBox("Failed to load the selected fee type");
+										return zResult;
+									}
 
 									ILicenseType objAppType = (ILicenseType)CompList.GetByID(m_AppTypeCompId);
 									if(objAppType == null)
