@@ -948,7 +948,8 @@ namespace Welririx.CDR.TradeLicense
 
                                         // Update the particular record.
                                         oResult = oConditionType.BeginTransaction();
-                                        oResult = oConditionType.Update();
+                                        if (oResult.IsSuccess)
+                                            oResult = oConditionType.Update();
                                         if (oResult.IsSuccess)
                                         {
                                             oResult = oConditionType.CommitTransaction();

@@ -291,6 +291,8 @@ namespace Welririx.CDR.TradeLicense
 			}
 			catch( Exception e )
 			{
+				if( this.CompList.GetByID( m_AppTypeCompId ) != null )
+					((ILicenseType) this.CompList.GetByID( m_AppTypeCompId )).RollBackTransaction( "SaveLicenseType" );
 				this.OpenErrorBox( e );
 			}
 			return res;

@@ -98,7 +98,7 @@ namespace Welririx.CDR.TradeLicense
                     _currentProcessState.DefaultNextState.LoadByID();
                 }
 
-                if (ValidatePageControls() && CheckProcessStateFlags())
+                if (_currentProcessState != null && ValidatePageControls() && CheckProcessStateFlags())
                 {
                     _currentProcessState.TradeStatus.Code = ((object)GetControlValue("ebLicenseStatus")).ToString();
 
