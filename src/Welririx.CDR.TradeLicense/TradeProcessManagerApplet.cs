@@ -1,415 +1,834 @@
 using System;
+using System.Data;
 using System.Collections;
+using System.Web;
+using System.Web.Security;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+using System.Web.UI.WebControls.WebParts;
+using System.Web.UI.HtmlControls;
 using Welririx.Core;
-using Welririx.Core.AccessControl;
-using Welririx.Core.Business;
+using Welririx.Core.Data;
+using Welririx.Core.Data.Paging;
+using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
+using Welririx.Core.Security;
+using Welririx.Core.ResourceManager;
+using Welririx.Core.Business;
+using Welririx.Billing;
+using Welririx;
+using Welririx.CDR;
+using Welririx.CDR.Messaging;
+using Welririx.CDRCommon;
+using Welririx.CDR.TradeLicense;
+using Welririx.CDR.Business;
+using Welririx.CDR.Messaging.Exceptions;
 using CDRCommonApplet;
 
 namespace Welririx.CDR.TradeLicense
 {
-	/// <summary>
-	/// The status-check rows of review types, the checks of the status-check rows, the access groups of
-	/// inspection and review types, and the helpers that the other parts of the applet call.
-	/// </summary>
 	public partial class TradeProcessManagerApplet : CDRProcessManagerAppletBase
 	{
-		private const string m_LicenseTypesCollCompId = "LicenseTypes";
-
-		#region Helpers
-		/// <summary>
-		/// The decorated name under which the grid of that ID posted its state.
-		/// </summary>
-		private string GetGridName(string sName)
+		public TradeProcessManagerApplet()
+			: base()
 		{
-			string sGrid = "";
-			string sKey = "";
-			IDictionaryEnumerator dict = this.VContext.ControlValues.GetEnumerator();
-			if (dict != null)
+
+		}
+
+		#region Properties/variable
+		
+		private const string ReviewDetailTypeMoniker = "Welririx.CDR.TradeLicense.ReviewDetailType";
+		private const string ReviewDetailAppletMoniker = "Welririx.CDR.TradeLicense.TradeReviewDetailApplet";
+		private const string InspectionDetailAppletMoniker = "Welririx.CDR.TradeLicense.TradeInspectionDetailApplet";
+		private const string InspectionDetailsATPage = "/TradeInspectionDetailsAddOn.ascx";
+		private const string InspectionDetailsPSPage = "/TradeInspectionDetailTypes.ascx";
+		private const string m_REVIEWDETAILTYPE_ID = "ReviewDetailType";
+		private const string ReviewDetailsATPage = "/TradeReviewDetailsAddOn.ascx";
+		private const string ReviewDetailsPSPage = "/TradeReviewDetails.ascx";
+		private const string ReviewDetailTypeCollectionMoniker = "Welririx.CDR.TradeLicense.ReviewDetailTypeCollection";
+		private const string InspectionDetailTypeMoniker = "Welririx.CDR.TradeLicense.InspectionDetailType";
+		private const string InspectionDetailTypeCollectionMoniker = "Welririx.CDR.TradeLicense.InspectionDetailTypeCollection";
+		private const string LicenseTypeMoniker = "Welririx.CDR.TradeLicense.LicenseType";
+		private const string ProcessStateMoniker = "Welririx.CDR.TradeLicense.LicenseProcessState";
+		private const string m_PERMITSSYSTEM_ID = "treeNodePermitsSystem";
+		private const string m_ROOT_DB_STR = "";
+		private const string m_InspectionScheduleSetupCollCompId = "InspectionSchedules";
+		private const string m_InspectionScheduleSetupCompId = "InspectionSchedule";
+		private const int nAccIDPeriodicSchedView = 37284;
+		private const int nAccIDPeriodicSchedAdd = 37281;
+		private const int nAccIDPeriodicSchedUpd = 37283;
+		private const int nAccIDPeriodicSchedDel = 37282;
+		private const int nAccIDReInspFeeFormulaAdd = 37274;
+		private const int nAccIDReInspFeeFormulaUpd = 37275;
+		private const int nAccIDReInspFeeFormulaDel = 37276;
+		private const string m_InitialDeposit = "Initial Deposit";
+		private const string m_AdditionalDeposit = "Additional Deposit";
+		private const string m_AtCost = "At Cost";
+		private const string m_Regular = "Standard";
+		private const string m_INITIALDEPOSITPREFIX = "INITIALDEPOSIT_";
+		private const string m_ADDITIONALDEPOSITPREFIX = "ADDITIONALDEPOSIT_";
+		private const string m_ATCOSTPREFIX = "ATCOST_";
+		private const string m_REGULARPREFIX = "REGULAR_";
+		private const string m_FEESCHEDULES_ID = "treeNodeFeeSchedules";
+		private const string m_FeeGroup = "FeeGroup";
+		private const string m_FeeType = "FeeType";
+		private const string m_FeeTypeLib = "FeeTypeLib";
+		private const string m_FeeTypeKey = "FeeTypeKey";
+		private const string m_ConstriantsCollCompId = "Constraints";
+		private const string m_AppTypeCompId = "LicenseType";
+		private const string m_BillTypeCompId = "BillType";
+		private const string m_StatusCodesId = "StatusCodes";
+		private const string m_CatTypeCompId = "LicenseTypeCategory";
+		private const string m_InspTypeCollCompId = "InspectionType";
+		private const string m_ConditionTypeCollCompId = "ConditionType";
+		private const string m_ReviewTypeCollCompId = "ReviewType";
+		private const string m_InspTypeCVGroupCollId = "InspectionTypeCodeViolationGroup";
+		private const string m_InspTypeCVGroupId = "InspectionTypeCodeViolationGroupId";
+		private const string m_ReviewTypeCVGroupCollId = "ReviewTypeCodeViolationGroup";
+		private const string m_ReviewTypeCVGroupId = "ReviewTypeCodeViolationGroupId";
+		private const int m_RootKey = 1;
+		private const string m_PenaltyAssessmentCode_POPUPApplet = "Welririx.Billing.ManagePenaltyCodePopupApplet";
+		private const string m_CODEControl = "ebPenaltyAssessmentCode";
+		private const int m_LicenseTypeSourceAccessGroupKey = 2209;
+		private const int m_LicenseTypeParentAccessGroupKey = 2179;
+		private const int m_ReviewTypeSourceAccessGroupKey = 2182;
+		private const int m_FeeTypeSourceAccessGroupKey = 12355;
+		private const int m_InspTypeSourceAccessGroupKey = 13720;
+		private const int m_ReviewDetailTypeSourceAccessGroupKey = 2181;
+		private const int m_LicenseDetailTypeSourceAccessGroupKey = 2180;
+		private const string CloneLicenseTypeDisplayText = "Create License Type based on ";
+		private const string ChangeCategoryDisplayText = "Change License Type Category";
+		private const string CloneLicenseTypeHandler = "OnCloneLicenseType";
+		private const string ChangeLicenseTypeCategoryHandler = "OnChangeLicenseTypeCategory";
+		private const int CreateLicenseTypeAccessID = 8607;
+		private const int EditLicenseTypeAccessID = 8610;
+		private const string m_REVIEWDETAILTYPECOLLECTION_ID = "ReviewDetailTypes";
+		private const string m_INSPECTIONDETAILTYPE_ID = "InspectionDetailType";
+		private const string m_INSPECTIONDETAILTYPECOLLECTION_ID = "InspectionDetailTypes";
+		private const string m_DETAILTYPECOLLECTION_ID = "DetailTypes";
+		private const string m_DETAILTYPE_ID = "DetailType";
+		private const string m_APPLICATIONTYPES_ID = "treeNodeLicenseTypes";
+		private const string m_TradeProcessState = "LicenseProcessState";
+		private const string m_PROCESSMANAGER_TREE_ID = "trProcessManagerTree";
+		private const string m_ROOT_ID = "Root";
+		private const string m_ProcessState_ID = "treeNodeProcessStates";
+		private const string m_TradeProcessStateStatusCheck = "ProcessStateStatusCheck";
+		private const string m_ApProcessStateColl = "LicenseTypeProcessStates";
+		private const string m_ApProcessState = "LicenseTypeProcessState";
+		private const string m_AllChecks = "AllChecks";
+		private const string m_CheckKey = "StatusCheckKey";
+		private const string m_CONTRACTORLIC_ID = "treeNodeContractorLicenses";
+		private const string m_LicGroup = "LicenseGroup";
+		private const string m_LicGroupColl = "LicenseGroups";
+		private const string m_DetailsGroupNodePrefix = "DETAILSGROUP_";
+		private const string m_LicenseDetailsNodePrefix = "APPLICATIONDETAILS_";
+		private const string m_ReviewDetailsNodePrefix = "REVIEWDETAILS_";
+		private const string m_InspectionDetailsNodePrefix = "INSPECTIONDETAILS_";
+		private const string m_LicenseTypeNodeSuffix = "@APPLICATIONTYPE";
+		private const string m_ProcessStateNodeSuffix = "@PROCESSSTATE";
+		private const string m_LicenseDetailsNodeDisplayText = "License";
+		private const string m_DetailsGroupNodeDisplayText = "Details";
+		private const string m_ReviewDetailsNodeDisplayText = "Review";
+		private const string m_InspectionDetailsNodeDisplayText = "Inspection";
+	
+		private Hashtable m_AllChecksHashTable;
+		// property to store the popup source
+		protected string SessionPopupSource
+		{
+			get { return VContext.InstanceId + "_SOURCE"; }
+		}
+
+		private const string RespAccountHolderDBCtrlId = "ddbRespAccountHolder";
+    
+        /// <summary>
+		/// Is this a milestone of a multi-step process ?
+		/// </summary>
+		protected bool IsMileStone
+		{
+			get 
+			{ 
+				return GetStateValue("IsMileStone") != null && (bool) GetStateValue("IsMileStone");
+			}
+			set 
+			{ 
+				SaveStateValue("IsMileStone", value);
+			}
+		}
+
+		protected override string PageUrl
+		{
+			get
 			{
-				while (dict.MoveNext())
+				return PagePath + "/TradeProcessManagerTree.aspx" ;
+			}
+		}
+
+		//const for invalid status code 
+		private const string INVALIDSTATUSCODE = "Invalid Status Code";
+		//const for existing status code 
+		private const string STATUSCODEEXISTS = "The Status Code has already been defined for this License Type";
+		// property to store Next Process State Code Key
+		private int NextProcessStateStatusCheckKey
+		{
+			get 
+			{ 
+				int nKey;
+				if( GetStateValue<int?>("NextProcessStateStatusCheckKey") != null)
 				{
-					sKey = dict.Key.ToString();
-					if (sKey.EndsWith(sName))
+					nKey = GetStateValue<int>("NextProcessStateStatusCheckKey") + 1;
+					SaveStateValue("NextProcessStateStatusCheckKey", nKey);
+					return nKey;
+				}
+				else
+				{
+					SaveStateValue("NextProcessStateStatusCheckKey", 1);
+					return 1;
+				}
+			}
+			set
+			{
+				SaveStateValue("NextProcessStateStatusCheckKey", value);
+			}
+		}
+
+
+		#endregion
+
+
+		/// <summary>
+		/// Set the default values of components
+		/// </summary>
+		protected override Result SetDefaultValues()
+		{
+			Result r = Result.Success;
+			PageValidationMode = PageValidationMode.Server; 
+			try
+			{
+				m_AllChecksHashTable = new System.Collections.Hashtable();
+				// save the Page State
+
+				SaveStateValue(m_CheckKey, 1);
+				SaveStateValue(m_FeeTypeKey, 1);
+
+				r = base.SetDefaultValues();
+
+				if (r.IsSuccess)
+				{
+					//If no process state has been stored against the current TradeProcessManagerApplet object
+					//register a Process State with the object.
+					if( CompList.GetByID(m_TradeProcessState) == null)
 					{
-						sGrid = sKey;
-						break;
+						ILicenseProcessState tLicenseState = (ILicenseProcessState) ServerApplication.NewComponent(ProcessStateMoniker, null, CurrentUser);
+
+						if (tLicenseState != null)
+							CompList.Add(tLicenseState, m_TradeProcessState);
+					}
+
+					//If no CodeType has been stored against the current TradeProcessManagerApplet object
+					//register a CodeTypee with the object.
+					if( CompList.GetByID(m_TradeProcessStateStatusCheck) == null)
+					{
+						IProcessStateStatusCheck tProcessStateStatusCheck = (IProcessStateStatusCheck) ServerApplication.NewComponent("Welririx.CDR.TradeLicense.ProcessStateStatusCheck", null, CurrentUser);
+
+						if (tProcessStateStatusCheck != null)
+							CompList.Add(tProcessStateStatusCheck, m_TradeProcessStateStatusCheck);
+					}
+
+					if( CompList.GetByID(m_ApProcessState) == null)
+					{
+						ILicenseProcessState tLicenseState = (ILicenseProcessState) ServerApplication.NewComponent(ProcessStateMoniker, null, CurrentUser);
+
+						if (tLicenseState != null)
+							CompList.Add(tLicenseState, m_ApProcessState);
+					}
+					//If no AppType has been stored against the current TradeProcessManagerApplet object
+					//register a Application Type with the object.
+					if( CompList.GetByID(m_AppTypeCompId) == null)
+					{
+						ILicenseType tLicenseType = ServerApplication.NewComponent(LicenseTypeMoniker, null, CurrentUser) as ILicenseType;
+
+						if (tLicenseType != null)
+							CompList.Add(tLicenseType, m_AppTypeCompId);
+						
+					}
+					if( CurrentUser.HasPurchasedServerLicense( "CDR Billing" ) )
+					{
+						if( CompList.GetByID( m_BillTypeCompId ) == null )
+						{
+							Welririx.Billing.IBillType tBillType = ServerApplication.NewComponent( "Welririx.Billing.BillType", null, CurrentUser ) as Welririx.Billing.IBillType;
+							if( tBillType != null )
+							{
+								CompList.Add( tBillType, m_BillTypeCompId );
+							}
+						}
+						
+					}
+
+					//If no Inspection Type has been stored against the current TradeProcessManagerApplet object
+					//register an Inspection Type Collection with the object.
+					if( CompList.GetByID(m_InspTypeCollCompId) == null)
+					{
+						IInspectionTypeCollection tInspectionTypeCollection = (IInspectionTypeCollection) ServerApplication.NewComponent("Welririx.CDR.TradeLicense.InspectionTypeCollection", null, CurrentUser);
+						if (tInspectionTypeCollection != null)
+						{
+							CompList.Add(tInspectionTypeCollection, m_InspTypeCollCompId);
+						}
+					}
+					//If no CATEGORY Application Type has been stored against the current TradeProcessManagerApplet object
+					//register a Application CATEGORY Type Collection with the object.
+					if( CompList.GetByID(m_CatTypeCompId) == null)
+					{
+						ILicenseTypeCategory tLicenseTypeCategory = (ILicenseTypeCategory) ServerApplication.NewComponent("Welririx.CDR.TradeLicense.LicenseTypeCategory", null, CurrentUser);
+						if (tLicenseTypeCategory != null)
+							CompList.Add(tLicenseTypeCategory, m_CatTypeCompId);
+					}
+
+					//If no Condition Type has been stored against the current TradeProcessManagerApplet object
+					//register a Condition Type Collection with the object.
+					if( CompList.GetByID(m_ConditionTypeCollCompId) == null)
+					{
+						IConditionTypeCollection tConditionTypeCollection = (IConditionTypeCollection) ServerApplication.NewComponent("Welririx.CDR.TradeLicense.ConditionTypeCollection", null, CurrentUser);
+						if (tConditionTypeCollection != null)
+							CompList.Add(tConditionTypeCollection, m_ConditionTypeCollCompId);
+					}
+
+					//If no Review Type has been stored against the current TradeProcessManagerApplet object
+					//register a Review Type Collection with the object.
+					if( CompList.GetByID(m_ReviewTypeCollCompId) == null)
+					{
+						IReviewTypeCollection tReviewTypeCollection = (IReviewTypeCollection) ServerApplication.NewComponent("Welririx.CDR.TradeLicense.ReviewTypeCollection", null, CurrentUser);
+						if (tReviewTypeCollection != null)
+							CompList.Add(tReviewTypeCollection, m_ReviewTypeCollCompId);
+					}
+
+					if( this.CompList.GetByID(m_FeeType) == null)
+					{
+						IFeeType tFeeType = (IFeeType) ServerApplication.NewComponent("Welririx.CDR.TradeLicense.FeeType", null, CurrentUser);
+						if (tFeeType != null)
+						{	// Need to call this, otherwise trying to detect which edit mask to use for Values will fail.
+							// Enhanced Fee Calculation for RegFee, Absolute Values still take
+							// 8 precision after the decimal
+							tFeeType.FeeLibraryType.CDRProductFamily = CDRProductFamily.TradeLicense;
+							CompList.Add(tFeeType, m_FeeType);
+						}
+					}
+
+					if( CompList.GetByID(m_FeeTypeLib) == null )
+					{
+						Welririx.CDR.IFeeType tFeeType = (Welririx.CDR.IFeeType) ServerApplication.NewComponent( "Welririx.CDR.FeeType", null, CurrentUser );
+						if( tFeeType != null )
+						{
+							tFeeType.AutoLoad = false;
+							tFeeType.CDRProductFamily = CDRProductFamily.TradeLicense;
+							CompList.Add(tFeeType, m_FeeTypeLib);
+						}
+					}
+
+					if( CompList.GetByID(m_FeeGroup) == null)
+					{
+						IFeeGroup tFeeGroup = (IFeeGroup) ServerApplication.NewComponent("Welririx.CDR.TradeLicense.FeeGroup", null, CurrentUser);
+						if (tFeeGroup != null)
+							CompList.Add(tFeeGroup, m_FeeGroup);
 					}
 				}
 			}
-			return sGrid;
-		}
-
-		/// <summary>
-		/// Loads the license types that the license types grid shows for the node: a category's, those of the
-		/// category of a license type node, or the root's.
-		/// </summary>
-		private void LoadLicenseTypesOfLevel(string sNodeId)
-		{
-			int nCategory = 1;
-			if (sNodeId.StartsWith("TYPE_"))
+			catch ( Exception ex )
 			{
-				ILicenseType oType = (ILicenseType)NewComponent("Welririx.CDR.TradeLicense.LicenseType", CurrentUser);
-				oType.LicenseTypeKey = int.Parse(sNodeId.Substring(5, sNodeId.LastIndexOf("@AT") - 5));
-				oType.LoadByKey();
-				nCategory = oType.LicenseTypeCategory.LicenseTypeCategoryKey;
+				OpenErrorBox( ex );
 			}
-			else if (char.IsDigit(sNodeId[0]))
-				nCategory = int.Parse(sNodeId.Substring(0, sNodeId.LastIndexOf("@AT")));
-			ILicenseTypeCollection oTypes = (ILicenseTypeCollection)NewComponent("Welririx.CDR.TradeLicense.LicenseTypeCollection", CurrentUser);
-			oTypes.LicenseTypeCategory = nCategory;
-			oTypes.Load();
-			CompList.Add(oTypes, m_LicenseTypesCollCompId);
+			return r; 
+		}
+
+		protected override void CleanUpStateSettings()
+		{
+			// Clean up persisted properties
+			base.CleanUpStateSettings();
+
+			ClearStateValue("CurrentPage");
+			ClearStateValue("CurrentMode");
+			ClearStateValue("CurrentStatusCheckMode");
+			ClearStateValue("CheckTypeID");
+			ClearStateValue( m_AllChecks );
+			ClearStateValue( m_CheckKey);
+			ClearStateValue("PROCESSSTATE");
+			ClearStateValue("AppTypeKey");
+			ClearStateValue( m_FeeType );
+			ClearStateValue("IsMileStone");
+			ClearStateValue( "Key" );
+			ClearStateValue( "DtlTypeNode" );
+			ClearStateValue( "FeeTypeNode" );
+			ClearStateValue( "Action" );  
+			ClearStateValue("CategoryKey");
+			ClearStateValue(m_FeeTypeKey);
+			ClearStateValue("NextProcessStateStatusCheckKey");
+			VContext.Session.Remove( SessionPopupSource );
+		}
+
+		protected override Result RetrieveStateSettings()
+		{
+			Result r = base.RetrieveStateSettings();
+
+			m_AllChecksHashTable = (Hashtable)GetStateValue( m_AllChecks );
+
+			return r;
+		}
+
+		protected override void SaveStateSettings(bool final)
+		{
+			base.SaveStateSettings(final);
+
+			SaveStateValue( m_AllChecks, m_AllChecksHashTable );
 		}
 
 		/// <summary>
-		/// Is the license type page open to create a license type based on another one?
+		/// Initialize the view
 		/// </summary>
-		private bool IsCloningApplication
+		public override Result InitView()
 		{
-			get { return Converter.CastToString(GetStateValue("Action")) == "Clone"; }
+			SaveStateValue("CurrentPage", "TradeProcessManagerTree.aspx");
+			return SetViewPage(PageUrl);
 		}
 
-		/// <summary>
-		/// Fills the drop-down of that ID with the account holders that a license type's licenses may bill.
-		/// </summary>
-		private Result SetRespAccountHolderDropDownProperties(string sControlId)
+		protected override Result InitialLoad()
 		{
-			Result r = Result.Success;
-			DropDownBox ddbRespAccountHolder = (DropDownBox)FindControl(sControlId);
-			if (ddbRespAccountHolder != null)
+			Result r = Result.Success; 
+
+			try
 			{
-				foreach (string sName in Enum.GetNames(typeof(CDRRespAccountHolder)))
+				r = base.InitialLoad();
+				if (r.IsSuccess)
 				{
-					DropDownItem ddItem = new DropDownItem();
-					ddItem.ID = sName;
-					ddItem.Text = sName;
-					ddItem.Value = sName;
-					ddbRespAccountHolder.AddItem(ddItem);
+					object oCurrentPage;
+					oCurrentPage = GetStateValue("CurrentPage");
+					if(oCurrentPage is string)
+					{
+						string sPageName= (string)GetStateValue("CurrentPage");
+						if (sPageName.CompareTo("TradeProcessManagerProcessState.aspx") == 0)
+						{
+							r = InitialLoadProcessState();
+							//Return the result of the process
+						}
+						else if (sPageName.CompareTo("TradeFeeAtCostSetup.aspx") == 0)
+						{
+							if(IsMileStone)
+							{
+								EditBox ebMileStone = (EditBox) this.FindControl("ebProcessState");
+                        
+								if(ebMileStone != null)
+								{
+									ebMileStone.Visible = false;
+									ebMileStone.Bind = "";
+									ebMileStone.Moniker = "";
+								}
+							}
+							r = InitialLoadAtCostFeeSetup(false);
+						}
+						else if (sPageName.CompareTo("TradeFeeAdditionalSetup.aspx") == 0 ||
+								(sPageName.CompareTo("TradeFeeAdditionalSetupBilling.aspx") == 0))
+						{
+							if(IsMileStone)
+							{
+								EditBox ebMileStone = (EditBox) this.FindControl("ebProcessState");
+                        
+								if(ebMileStone != null)
+								{
+									ebMileStone.Visible = false;
+									ebMileStone.Bind = "";
+									ebMileStone.Moniker = "";
+								}
+							}
+							r = InitialLoadAdditionalFeeSetup(false);
+							//Return the result of the process
+						}
+						else if (sPageName.CompareTo("TradeFeeInitialDepositSetup.aspx") == 0 ||
+								(sPageName.CompareTo("TradeFeeInitialDepositSetupBilling.aspx") == 0))
+						{
+							if(IsMileStone)
+							{
+								EditBox ebMileStone = (EditBox) this.FindControl("ebProcessState");
+                        
+								if(ebMileStone != null)
+								{
+									ebMileStone.Visible = false;
+									ebMileStone.Bind = "";
+									ebMileStone.Moniker = "";
+								}
+							}
+							r = InitialLoadInitialDepositFeeSetup(false);
+							//Return the result of the process
+						}
+						else if (sPageName.CompareTo("TradeFeeSetup.aspx") == 0)
+						{
+							TradeFeeSetup tTrdADTSetup = this.VContext.Page as  TradeFeeSetup;
+							tTrdADTSetup.AddCommand(new CmdSetFocus(tTrdADTSetup.FeeDescription.ClientID));
+							IFeeType tFeeType = (IFeeType)this.CompList.GetByID(m_FeeType);
+							if(tFeeType == null)
+							{
+								tFeeType = ( IFeeType )this.NewComponent( "Welririx.CDR.TradeLicense.FeeType" );
+								this.CompList.Add( tFeeType, m_FeeType );
+							}
+							r = InitialLoadFeeSetup(false);
+						}
+						else if (sPageName.CompareTo("TradeFeeSetupAddOn.aspx") == 0)
+						{
+							TradeFeeSetupAddOn tTrdADSetupADNL = this.VContext.Page as  TradeFeeSetupAddOn;
+							tTrdADSetupADNL.AddCommand(new CmdSetFocus(tTrdADSetupADNL.FeeDescription.ClientID));
+							IFeeType tFeeType = (IFeeType)this.CompList.GetByID(m_FeeType);
+							if(tFeeType == null)
+							{
+								tFeeType = ( IFeeType )this.NewComponent( "Welririx.CDR.TradeLicense.FeeType" );
+								this.CompList.Add( tFeeType, m_FeeType );
+							}
+							r = InitialLoadFeeSetup(true);
+						}
+						else if (sPageName.CompareTo("TradeFeeStandard.aspx") == 0)
+						{
+							TradeFeeStandard tTrdStSetup = this.VContext.Page as  TradeFeeStandard;
+							tTrdStSetup.AddCommand(new CmdSetFocus(tTrdStSetup.FeeDescription.ClientID));
+							r = InitialLoadFeeSetup(true);
+						}
+						else if (sPageName.CompareTo("TradeFeeInitialDeposit.aspx") == 0)
+						{
+							r = InitialLoadInitialDepositFeeSetup(true);
+						}
+						else if (sPageName.CompareTo("TradeFeeAdditionalDeposit.aspx") == 0)
+						{
+							r = InitialLoadAdditionalFeeSetup(true);
+						}
+						else if (sPageName.CompareTo("TradeFeeAtCost.aspx") == 0)
+						{
+							r = InitialLoadAtCostFeeSetup(false);
+						}
+						else if ( sPageName.CompareTo( "TradeProcessManagerStatusCheck.aspx") == 0 )
+						{
+							r = InitialLoadProcessStateStatusCheck();
+						}
+						else if (sPageName.CompareTo("TradeFeeGroup.aspx") == 0)
+						{
+							r = InitialLoadFeeGroup();
+						}
+						else if (sPageName.CompareTo("TradeLicenseTypeData.aspx") == 0)
+						{
+							r = InitialLoadLicenseTypeData();
+						}						
+					}
+					else
+						if (oCurrentPage is LicenseCurrentPage )
+					{
+						LicenseCurrentPage tLicenseCurrentPage = (LicenseCurrentPage) oCurrentPage;
+						if(tLicenseCurrentPage == LicenseCurrentPage.LicenseType)
+						{
+							r = InitialLoadLicenseTypeData();
+						}
+					}
 				}
 			}
+			catch (Exception ex)
+			{
+				OpenErrorBox(ex);
+			}
+			return r;
+		}
+		#region TradeProcessState
+		private Result InitialLoadProcessState()
+		{
+			Result r = Result.Success;
+
+			try
+			{
+				switch((string) GetStateValue("CurrentMode"))
+				{
+					case "Update":
+						{
+							NavigationBar nbTradeLicType = (NavigationBar) this.FindControl("nbTradeProcessManagerProcessState") ;
+							if (nbTradeLicType != null)
+							{
+								nbTradeLicType.Items[0].ViewAccessId=4517;
+							}
+						}
+						break;
+				}
+
+			}
+			catch ( Exception ex )
+			{
+				OpenErrorBox( ex );
+			}
+
 			return r;
 		}
 		#endregion
 
-		#region Review status checks
-		private Result AddReviewCheckType(bool bAdd)
+		#region TradeFee
+		private Result InitialLoadFeeSetup(bool bAddOn)
 		{
-			Result result = Result.Success;
-			Result vResult = Result.Success;
-			IProcessStateStatusCheck iProcessStateStatusCheck = (IProcessStateStatusCheck)CompList.GetByID(m_TradeProcessStateStatusCheck);
+			Result r = Result.Success;
 
-			GridState gridState = FindGridState("gCheckTypeReview");
+			//To be used to store the mode of the License page being viewed
+			string tLicComponentPageMode;
 
-			if ((iProcessStateStatusCheck != null) && (gridState != null) && result.IsSuccess)
+			try
 			{
-				try
+				if(this.IsMileStone)
 				{
-					IEnumerator enumerator;
-
-					if (bAdd)
-						enumerator = gridState.AddedRows.GetEnumerator();
-					else
-						enumerator = gridState.UpdatedRows.GetEnumerator();
-
-					while ((result.IsSuccess) && enumerator.MoveNext())
+					EditBox ebProcessState = (EditBox) this.FindControl("ebProcessState");
+					if(ebProcessState != null)
 					{
-						GridState.GridRow row = (GridState.GridRow)enumerator.Current;
-
-						IProcessStateReviewStatusCheck iProcessStateReviewStatusCheck = (IProcessStateReviewStatusCheck)ServerApplication.NewComponent("Welririx.CDR.TradeLicense.ProcessStateReviewStatusCheck", null, CurrentUser);
-
-						if (result.IsSuccess && iProcessStateReviewStatusCheck != null)
-						{
-							if (!bAdd)
-							{
-								int nReviewStatusCheckKey = int.Parse(row.Cells["gcKey"].Value.ToString());
-
-								if (nReviewStatusCheckKey >= 1)
-								{
-									if (iProcessStateStatusCheck.IsLoaded)
-									{
-										iProcessStateReviewStatusCheck.ProcessStateReviewStatusCheckKey = nReviewStatusCheckKey;
-										result = iProcessStateReviewStatusCheck.LoadByKey();
-									}
-									else
-									{
-										IComponent iComponent = null;
-										result = gridState.FindSelectedComponent(nReviewStatusCheckKey, iProcessStateStatusCheck.ProcessStateReviewStatusChecks, out iComponent);
-
-										if (iComponent != null)
-											iProcessStateReviewStatusCheck = (IProcessStateReviewStatusCheck)iComponent;
-									}
-								}
-							}
-
-							IEnumerator cellEnumerator = row.Cells.GetEnumerator();
-
-							while ((result.IsSuccess) && cellEnumerator.MoveNext())
-							{
-								GridState.GridCell cell = (GridState.GridCell)cellEnumerator.Current;
-								result = iProcessStateReviewStatusCheck.SetProperty(cell.Column.Bind, cell.Value);
-							}
-
-							if (result.IsSuccess)
-							{
-								if ((iProcessStateReviewStatusCheck.ReviewType.Code.Length == 0) || (iProcessStateReviewStatusCheck.ReviewType.Code.CompareTo(" ") == 0))
-								{
-									iProcessStateReviewStatusCheck.ReviewType.Clear();
-									iProcessStateReviewStatusCheck.ReviewType.ReviewTypeKey = 1;
-								}
-								else
-								{
-									iProcessStateReviewStatusCheck.ReviewType.LicenseType = iProcessStateStatusCheck.ProcessState.LicenseType;
-								}
-
-								vResult = ValidateReviews(iProcessStateReviewStatusCheck, iProcessStateStatusCheck, bAdd);
-
-								if (result.IsSuccess && vResult.IsSuccess && !vResult.IsNoDataFound)
-								{
-									if (!iProcessStateStatusCheck.IsLoaded)
-									{
-										if (bAdd)
-										{
-											iProcessStateReviewStatusCheck.ProcessStateReviewStatusCheckKey = NextProcessStateStatusCheckKey;
-											result = iProcessStateStatusCheck.ProcessStateReviewStatusChecks.Add(iProcessStateReviewStatusCheck);
-										}
-
-										gridState.AcceptEdits();
-										gridState.Refresh(true);
-									}
-									else
-									{
-										iProcessStateReviewStatusCheck.ProcessStateStatusCheck.ProcessStateStatusCheckKey = iProcessStateStatusCheck.ProcessStateStatusCheckKey;
-
-										result = iProcessStateReviewStatusCheck.BeginTransaction();
-
-										if (result.IsSuccess)
-										{
-											result = bAdd ? iProcessStateReviewStatusCheck.Add() : iProcessStateReviewStatusCheck.Update();
-
-											if (result.IsSuccess)
-											{
-												result = iProcessStateReviewStatusCheck.CommitTransaction();
-
-												if (result.IsSuccess)
-												{
-													if (bAdd)
-														result = iProcessStateStatusCheck.ProcessStateReviewStatusChecks.Add(iProcessStateReviewStatusCheck);
-													else
-														result = iProcessStateStatusCheck.LoadByKey();
-													gridState.AcceptEdits();
-													gridState.Refresh(true);
-												}
-											}
-											else
-											{
-												result += iProcessStateReviewStatusCheck.RollBackTransaction();
-											}
-										}
-									}
-								}
-							}
-						}
+						ebProcessState.Enabled = false;
 					}
 				}
-				catch (Exception ex)
+
+				r += DisableAddOn();
+
+				tLicComponentPageMode = (string) GetStateValue("CurrentMode");
+				
+				TradeFeeStandard tTrdFeeSetup = this.Page as TradeFeeStandard;
+				switch(tLicComponentPageMode)
 				{
-					result = new Result(30138, ResultSeverity.Critical, "Exception adding grid data", ex);
+					case "Update":
+					{
+						
+						if (bAddOn)
+						{
+							NavigationBar nbTradeLicType = (NavigationBar) tTrdFeeSetup.FindControl("nbFeeSetup");
+							if (nbTradeLicType != null)
+							{
+								nbTradeLicType.Items[0].ViewAccessId = 4521; 
+							}
+						}
+						else
+						{
+							NavigationBar nbTradeLicType = (NavigationBar) tTrdFeeSetup.FindControl("nbFeeSetup");
+							if (nbTradeLicType != null)
+							{
+								nbTradeLicType.Items[0].ViewAccessId = 4521; 
+							}
+						}
+
+						break;
+					}
 				}
+
+				if (base.CurrentUser.HasPurchasedServerLicense("CDR Billing"))
+				{
+					EditBox ebPenaltyAssessmentCode = (EditBox) tTrdFeeSetup.FindControl(m_CODEControl);
+					if (ebPenaltyAssessmentCode != null)
+					{
+						ebPenaltyAssessmentCode.Visible = true;
+					}
+
+					Welririx.UI.Web.Controls.CheckBox cbFeeDelinqExempt = (Welririx.UI.Web.Controls.CheckBox) tTrdFeeSetup.FindControl("cbDelinquencyExempt");
+
+					if ( cbFeeDelinqExempt != null )
+					{
+						cbFeeDelinqExempt.Visible = true;
+					}
+				}
+
 			}
-			return result;
+			catch ( Exception ex )
+			{
+				OpenErrorBox( ex );
+			}
+        
+			return r;
 		}
 		#endregion
 
-		#region Checks of the status-check rows
-		/// <summary>
-		/// The condition type of a status-check row must be one of the license type's, and checked once.
-		/// Success without data found means the row is refused; the validation message says why.
-		/// </summary>
-		private Result ValidateConditions(IProcessStateConditionStatusCheck oCheck, IProcessStateStatusCheck oStatusCheck, bool bAdd)
+		#region TradeProcessManagerStatusCheck
+		private Result InitialLoadProcessStateStatusCheck()
 		{
-			string sMsgID = GetGridName("gCheckTypeCond") + "!gcType";
-			IConditionType oConditionType = (IConditionType)ServerApplication.NewComponent("Welririx.CDR.TradeLicense.ConditionType", null, CurrentUser);
-			oConditionType.Code = oCheck.ConditionType.Code;
-			oConditionType.LicenseType = oStatusCheck.ProcessState.LicenseType;
-			Result oResult = oConditionType.LoadByID();
-			if (oResult.HasFailed || oResult.IsNoDataFound)
-			{
-				this.SetValidationMessage(sMsgID, "Invalid value for Condition Type");
-				return Result.NoDataFound;
-			}
-			foreach (IProcessStateConditionStatusCheck oOther in oStatusCheck.ProcessStateConditionStatusChecks)
-			{
-				if (oOther.ProcessStateConditionStatusCheckKey != oCheck.ProcessStateConditionStatusCheckKey && oOther.ConditionType.ConditionTypeKey == oConditionType.ConditionTypeKey)
+			Result r = Result.Success;
+			try
+			{ 
+				NextProcessStateStatusCheckKey = 0;
+				switch((string) GetStateValue("CurrentStatusCheckMode"))
 				{
-					this.SetValidationMessage(sMsgID, "Condition Type " + oConditionType.Code + " is already checked.");
-					return Result.NoDataFound;
+					case "Update":
+					{
+						NavigationBar nbTradeLicType = (NavigationBar) this.FindControl("nbTradeProcessStateStatusCheck") ;
+						if (nbTradeLicType != null)
+						{
+							nbTradeLicType.Items[0].ViewAccessId=4504;
+						}
+
+						break;
+					}
 				}
+
+				IProcessStateStatusCheck tProcessStateStatusCheck= (IProcessStateStatusCheck) this.CompList.GetByID(m_TradeProcessStateStatusCheck);
+
+				// Set Radio Button selection of CheckType in relation to CheckType property in CodeType object
+
+				if (tProcessStateStatusCheck != null)
+				{
+					r = this.CheckTypeSwap(tProcessStateStatusCheck.CheckType);
+				}
+
 			}
-			oCheck.ConditionType.ConditionTypeKey = oConditionType.ConditionTypeKey;
-			return oCheck.ConditionType.LoadByKey();
+			catch ( Exception ex )
+			{
+				OpenErrorBox( ex );
+			}
+        
+			return r;
 		}
 
-		/// <summary>
-		/// The fee of a status-check row must be one of the license type's fee types: the row takes its key.
-		/// </summary>
-		private Result ValidateFeeType(IProcessStateFeeStatusCheck oCheck)
-		{
-			IFeeTypeCollection oFeeTypes = oCheck.FeeType.LicenseType.FeeTypes;
-			oFeeTypes.Load();
-			foreach (IFeeType oFeeType in oFeeTypes)
-			{
-				if (string.Compare(oFeeType.FeeLibraryType.FeeCode, oCheck.FeeType.FeeLibraryType.FeeCode, true) == 0)
-				{
-					oCheck.FeeType.FeeTypeKey = oFeeType.FeeTypeKey;
-					return oCheck.FeeType.LoadByKey();
-				}
-			}
-			this.SetValidationMessage(GetGridName("gCheckTypeFee") + "!gcFeeCode", "Invalid value for Fee Type");
-			return Result.NoDataFound;
-		}
+		#endregion
 
-		/// <summary>
-		/// The inspection type of a status-check row must be one of the license type's, and checked once.
-		/// </summary>
-		private Result ValidateInspections(IProcessStateInspectionStatusCheck oCheck, IProcessStateStatusCheck oStatusCheck, bool bAdd)
+		#region TradeFeeGroup
+		private Result InitialLoadFeeGroup()
 		{
-			string sMsgID = GetGridName("gCheckTypeInspection") + "!gcType";
-			IInspectionType oInspectionType = oCheck.InspectionType;
-			Result oResult = ValidateInspectionType(ref oInspectionType, oStatusCheck.ProcessState.LicenseType, true, sMsgID);
-			if (oResult.HasFailed || oResult.IsNoDataFound || oInspectionType.InspectionTypeKey <= 1)
-				return Result.NoDataFound;
-			foreach (IProcessStateInspectionStatusCheck oOther in oStatusCheck.ProcessStateInspectionStatusChecks)
-			{
-				if (oOther.ProcessStateInspectionStatusCheckKey != oCheck.ProcessStateInspectionStatusCheckKey && oOther.InspectionType.InspectionTypeKey == oInspectionType.InspectionTypeKey)
+			Result r = Result.Success;
+			try
+			{ 
+				switch((string) GetStateValue("CurrentMode"))
 				{
-					this.SetValidationMessage(sMsgID, "Inspection Type " + oInspectionType.Code + " is already checked.");
-					return Result.NoDataFound;
-				}
-			}
-			oCheck.InspectionType.InspectionTypeKey = oInspectionType.InspectionTypeKey;
-			return oCheck.InspectionType.LoadByKey();
-		}
+						
+					case "Update":
+						
+						TradeFeeGroup tTrdFeeGroup = Page as TradeFeeGroup;
+						EditBox ebProcessState = (EditBox) tTrdFeeGroup.FindControl("ebFeeGroup") ;
+						// the fee group name cannot be changed
+						if (ebProcessState != null)
+						{
+							ebProcessState.Enabled = false;
+						}
+						NavigationBar nbFeeGroup = (NavigationBar) tTrdFeeGroup.FindControl("nbFeeGroup");
+						if (nbFeeGroup != null)
+						{
+							nbFeeGroup.Items[0].ViewAccessId=8628;
+						}
 
-		/// <summary>
-		/// The review type of a status-check row must be one of the license type's, and checked once.
-		/// </summary>
-		private Result ValidateReviews(IProcessStateReviewStatusCheck oCheck, IProcessStateStatusCheck oStatusCheck, bool bAdd)
-		{
-			string sMsgID = GetGridName("gCheckTypeReview") + "!gcType";
-			IReviewType oReviewType = oCheck.ReviewType;
-			Result oResult = ValidateReviewType(ref oReviewType, oStatusCheck.ProcessState.LicenseType, true, sMsgID);
-			if (oResult.HasFailed || oResult.IsNoDataFound || oReviewType.ReviewTypeKey <= 1)
-				return Result.NoDataFound;
-			foreach (IProcessStateReviewStatusCheck oOther in oStatusCheck.ProcessStateReviewStatusChecks)
-			{
-				if (oOther.ProcessStateReviewStatusCheckKey != oCheck.ProcessStateReviewStatusCheckKey && oOther.ReviewType.ReviewTypeKey == oReviewType.ReviewTypeKey)
-				{
-					this.SetValidationMessage(sMsgID, "Review Type " + oReviewType.Code + " is already checked.");
-					return Result.NoDataFound;
+						break;
 				}
 			}
-			oCheck.ReviewType.ReviewTypeKey = oReviewType.ReviewTypeKey;
-			return oCheck.ReviewType.LoadByKey();
+			catch ( Exception ex )
+			{
+				OpenErrorBox( ex );
+			}
+        
+			return r;
 		}
 		#endregion
 
-		#region Access groups of inspection and review types
-		private Result CreateInspectionTypeAccessGroup(ref IInspectionType InspectionType)
+		private Result InitialLoadLicenseTypeData()
 		{
-			if (InspectionType == null)
-				return Result.Success;
-			InspectionType.LicenseType.LoadByKey();
-			return CreateTypeAccessGroup(InspectionType.LicenseType.LicenseType, "Inspection", m_InspTypeSourceAccessGroupKey,
-				string.Format("{0} - {1}", InspectionType.Code, InspectionType.Description));
-		}
+			Result r = Result.Success;
+			string action = string.Empty;
+			try
+			{ 
+				LicensePageMode tPageMode = (LicensePageMode) GetStateValue("CurrentMode");
+				switch(tPageMode)
+				{
+						
+					case LicensePageMode.Update:
+						NavigationBar nbTradeLicType = (NavigationBar) this.FindControl("nbCreateTradeApplType") ;
+						if (nbTradeLicType != null)
+						{
+							nbTradeLicType.Items[0].ViewAccessId=8608;
+						}
+						if(GetStateValue("Action") != null)
+						{
+							action = Converter.CastToString(GetStateValue("Action"));
+							if(action.Equals("Clone"))
+							{
+								EditBox ebCategory = (EditBox)this.FindControl("ebCategory");
+								if(ebCategory != null)
+									ebCategory.Visible = true;
+							}
 
-		private Result CreateReviewTypeAccessGroup(ref IReviewType ReviewType)
-		{
-			if (ReviewType == null)
-				return Result.Success;
-			ReviewType.LicenseType.LoadByKey();
-			return CreateTypeAccessGroup(ReviewType.LicenseType.LicenseType, "Review", m_ReviewTypeSourceAccessGroupKey,
-				string.Format("{0} - {1}", ReviewType.Code, ReviewType.Description));
-		}
+						}
+						break;
+				}
 
-		private Result UpdateInspectionTypeAccessGroup(ref IInspectionType InspectionType)
-		{
-			if (InspectionType == null)
-				return Result.Success;
-			IInspectionType preInspectionType = (IInspectionType)NewComponent("Welririx.CDR.TradeLicense.InspectionType");
-			preInspectionType.InspectionTypeKey = InspectionType.InspectionTypeKey;
-			preInspectionType.LoadByKey();
-			InspectionType.LicenseType.LoadByKey();
-			return UpdateTypeAccessGroup(preInspectionType.LicenseType.LicenseType, InspectionType.LicenseType.LicenseType, "Inspection", m_InspTypeSourceAccessGroupKey,
-				string.Format("{0} - {1}", preInspectionType.Code, preInspectionType.Description),
-				string.Format("{0} - {1}", InspectionType.Code, InspectionType.Description));
-		}
+				if (base.CurrentUser.HasPurchasedServerLicense( "CDR Billing" ) )
+				{	
+					ILicenseType tLicenseType = ( ILicenseType )this.CompList.GetByID( m_AppTypeCompId );
+					IBillType tBillType = ( IBillType )this.CompList.GetByID( m_BillTypeCompId );
+					EditBox ebBillType = ( EditBox )FindControl( "ebBillType" );
+					if( ebBillType != null)
+					{
+						ebBillType.Visible = true;
+						ebBillType.Required = true;
+						if(tPageMode == LicensePageMode.Update)
+						{
+							// Disable the bill type if we are not in cloning mode
+							ebBillType.Enabled = this.IsCloningApplication;
+						}
+						if( tLicenseType != null && tLicenseType.BillTypeKey > 1 )
+						{
+							tBillType.BillTypeKey = tLicenseType.BillTypeKey;
+							tBillType.LoadByKey();							
+						}
 
-		private Result UpdateReviewTypeAccessGroup(ref IReviewType ReviewType)
-		{
-			if (ReviewType == null)
-				return Result.Success;
-			IReviewType preReviewType = (IReviewType)NewComponent("Welririx.CDR.TradeLicense.ReviewType");
-			preReviewType.ReviewTypeKey = ReviewType.ReviewTypeKey;
-			preReviewType.LoadByKey();
-			ReviewType.LicenseType.LoadByKey();
-			return UpdateTypeAccessGroup(preReviewType.LicenseType.LicenseType, ReviewType.LicenseType.LicenseType, "Review", m_ReviewTypeSourceAccessGroupKey,
-				string.Format("{0} - {1}", preReviewType.Code, preReviewType.Description),
-				string.Format("{0} - {1}", ReviewType.Code, ReviewType.Description));
+						r+= this.SetRespAccountHolderDropDownProperties(RespAccountHolderDBCtrlId);
+					}
+				}
+				
+			}
+			catch ( Exception ex )
+			{
+				OpenErrorBox( ex );
+			}
+        
+			return r;
 		}
 
 		/// <summary>
-		/// Adds the access group of a type of the license type under the license type's group of that kind
-		/// ("CDR/Trade License/License Types/&lt;license type&gt;/Inspection"), unless it has one.
+		/// This method will load Billing Types
 		/// </summary>
-		private Result CreateTypeAccessGroup(string sLicenseType, string sKind, int nSourceGroupKey, string sName)
+		/// <returns>Result, result of the load</returns>
+		private Result LoadCDRBillTypes()
 		{
-			Result res = Result.Success;
-			Result lres = Result.Success;
-			string sKindPath = "CDR/Trade License/License Types/" + sLicenseType + "/" + sKind + "/";
-			int nAccessId = CurrentUser.GetAccessId(sKindPath + sName + "/" + sName, ref lres);
-			if (nAccessId == 0)
+			Result r = Result.Success;
+			//get a reference to background
+			DropDownBox ddlBillType = (DropDownBox)FindControl("ddlBillType");
+			if (ddlBillType != null)
 			{
-				int parentAccessId = CurrentUser.GetAccessId(sKindPath + sKind, ref lres);
-				if (lres.IsSuccess && (parentAccessId > 0))
+				SqlBuilder tSqlBuilder = new SqlBuilder(this.CurrentUser.UserInfo.UsersDefaultProvider);
+				tSqlBuilder.InitializeQuery();
+
+				// Load only Bill Types which are of CDR Family
+				DBOperativeCollection tOperativeList = new DBOperativeCollection();
+				tOperativeList.Add(new IDOperativeByCommonID(
+					"Billing", 
+					"BillType.BillingFamily", 
+					ComparisonOperator.EqualsTo, 
+					(int)BillProductFamily.BILLTYPE_FAMILY_CDR));
+
+				if (tOperativeList.Count > 0)
 				{
-					IAccessItem accessItem = (IAccessItem)NewComponent("Welririx.Core.AccessControl.AccessItem");
-					accessItem.AccessId = parentAccessId;
-					accessItem.LoadByKey();
-					accessItem.AccessGroup.LoadByKey();
-					res = AddTypeAccessGroup(accessItem.AccessGroup.AccessGroupKey, nSourceGroupKey, sName);
+					tSqlBuilder.SetAllWhereOperatives(tOperativeList);
+				}
+
+				tSqlBuilder.AddTableToQuery("Billing", "BillType");
+
+				tSqlBuilder.AddSelectColumn("Billing", "BillType.BillTypeKey");
+				tSqlBuilder.AddSelectColumn("Billing", "BillType.BillType");
+
+				DataSetPager tDataSetPager;
+
+				r = tSqlBuilder.ExecuteSql(out tDataSetPager);
+				if (tDataSetPager != null)
+				{
+					DataTablePager dtPager = tDataSetPager.Tables[0];
+					DropDownItem ddItem;
+					foreach (DataRow dr in dtPager.Rows)
+					{
+						ddItem = new DropDownItem();
+						if (ddItem != null)
+						{
+							ddItem.ID = dr[0].ToString();
+							ddItem.Text = dr[1].ToString();
+							ddItem.Value = dr[0].ToString();
+						}
+						ddlBillType.AddItem(ddItem);
+					}
 				}
 			}
-			return res;
+			return r;
 		}
 
-		/// <summary>
-		/// Renames the access group of a type whose code or description changed; drops it when the new name has
-		/// one already, and adds it when it has none.
-		/// </summary>
-		private Result UpdateTypeAccessGroup(string sOldLicenseType, string sLicenseType, string sKind, int nSourceGroupKey, string sOldName, string sNewName)
-		{
-			Result res = Result.Success;
-			Result lres = Result.Success;
-			int nCurAccessId = CurrentUser.GetAccessId(new String[] { "CDR", "Trade License", "License Types", sOldLicenseType, sKind, sOldName, sOldName }, ref lres);
-			Result nres = Result.Success;
-			int nNewAccessId = CurrentUser.GetAccessId(new String[] { "CDR", "Trade License", "License Types", sLicenseType, sKind, sNewName, sNewName }, ref nres);
-			if (sOldName.CompareTo(sNewName) != 0)
-			{
-				if (nNewAccessId > 0)
-					res += this.DeleteTypeAccessGroup(nCurAccessId);
-				else if (nCurAccessId > 0)
-					res += this.UpdateTypeAccessGroup(nCurAccessId, sNewName);
-				else
-					res += CreateTypeAccessGroup(sLicenseType, sKind, nSourceGroupKey, sNewName);
-			}
-			else if (nCurAccessId == 0)
-			{
-				res += CreateTypeAccessGroup(sLicenseType, sKind, nSourceGroupKey, sNewName);
-			}
-			return res;
-		}
-		#endregion
 	}
 }
