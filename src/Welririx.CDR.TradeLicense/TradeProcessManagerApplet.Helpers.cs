@@ -9,8 +9,8 @@ using CDRCommonApplet;
 namespace Welririx.CDR.TradeLicense
 {
 	/// <summary>
-	/// The status-check rows of review types, the checks of the status-check rows, the access groups of
-	/// inspection and review types, and the helpers that the other parts of the applet call.
+	/// The checks of the status-check rows, the access groups of inspection and review types, and the helpers
+	/// that the other parts of the applet call.
 	/// </summary>
 	public partial class TradeProcessManagerApplet : CDRProcessManagerAppletBase
 	{
@@ -89,135 +89,6 @@ namespace Welririx.CDR.TradeLicense
 				}
 			}
 			return r;
-		}
-		#endregion
-
-		#region Review status checks
-		private Result AddReviewCheckType(bool bAdd)
-		{
-			Result result = Result.Success;
-			Result vResult = Result.Success;
-			IProcessStateStatusCheck iProcessStateStatusCheck = (IProcessStateStatusCheck)CompList.GetByID(m_TradeProcessStateStatusCheck);
-
-			GridState gridState = FindGridState("gCheckTypeReview");
-
-			if ((iProcessStateStatusCheck != null) && (gridState != null) && result.IsSuccess)
-			{
-				try
-				{
-					IEnumerator enumerator;
-
-					if (bAdd)
-						enumerator = gridState.AddedRows.GetEnumerator();
-					else
-						enumerator = gridState.UpdatedRows.GetEnumerator();
-
-					while ((result.IsSuccess) && enumerator.MoveNext())
-					{
-						GridState.GridRow row = (GridState.GridRow)enumerator.Current;
-
-						IProcessStateReviewStatusCheck iProcessStateReviewStatusCheck = (IProcessStateReviewStatusCheck)ServerApplication.NewComponent("Welririx.CDR.TradeLicense.ProcessStateReviewStatusCheck", null, CurrentUser);
-
-						if (result.IsSuccess && iProcessStateReviewStatusCheck != null)
-						{
-							if (!bAdd)
-							{
-								int nReviewStatusCheckKey = int.Parse(row.Cells["gcKey"].Value.ToString());
-
-								if (nReviewStatusCheckKey >= 1)
-								{
-									if (iProcessStateStatusCheck.IsLoaded)
-									{
-										iProcessStateReviewStatusCheck.ProcessStateReviewStatusCheckKey = nReviewStatusCheckKey;
-										result = iProcessStateReviewStatusCheck.LoadByKey();
-									}
-									else
-									{
-										IComponent iComponent = null;
-										result = gridState.FindSelectedComponent(nReviewStatusCheckKey, iProcessStateStatusCheck.ProcessStateReviewStatusChecks, out iComponent);
-
-										if (iComponent != null)
-											iProcessStateReviewStatusCheck = (IProcessStateReviewStatusCheck)iComponent;
-									}
-								}
-							}
-
-							IEnumerator cellEnumerator = row.Cells.GetEnumerator();
-
-							while ((result.IsSuccess) && cellEnumerator.MoveNext())
-							{
-								GridState.GridCell cell = (GridState.GridCell)cellEnumerator.Current;
-								result = iProcessStateReviewStatusCheck.SetProperty(cell.Column.Bind, cell.Value);
-							}
-
-							if (result.IsSuccess)
-							{
-								if ((iProcessStateReviewStatusCheck.ReviewType.Code.Length == 0) || (iProcessStateReviewStatusCheck.ReviewType.Code.CompareTo(" ") == 0))
-								{
-									iProcessStateReviewStatusCheck.ReviewType.Clear();
-									iProcessStateReviewStatusCheck.ReviewType.ReviewTypeKey = 1;
-								}
-								else
-								{
-									iProcessStateReviewStatusCheck.ReviewType.LicenseType = iProcessStateStatusCheck.ProcessState.LicenseType;
-								}
-
-								vResult = ValidateReviews(iProcessStateReviewStatusCheck, iProcessStateStatusCheck, bAdd);
-
-								if (result.IsSuccess && vResult.IsSuccess && !vResult.IsNoDataFound)
-								{
-									if (!iProcessStateStatusCheck.IsLoaded)
-									{
-										if (bAdd)
-										{
-											iProcessStateReviewStatusCheck.ProcessStateReviewStatusCheckKey = NextProcessStateStatusCheckKey;
-											result = iProcessStateStatusCheck.ProcessStateReviewStatusChecks.Add(iProcessStateReviewStatusCheck);
-										}
-
-										gridState.AcceptEdits();
-										gridState.Refresh(true);
-									}
-									else
-									{
-										iProcessStateReviewStatusCheck.ProcessStateStatusCheck.ProcessStateStatusCheckKey = iProcessStateStatusCheck.ProcessStateStatusCheckKey;
-
-										result = iProcessStateReviewStatusCheck.BeginTransaction();
-
-										if (result.IsSuccess)
-										{
-											result = bAdd ? iProcessStateReviewStatusCheck.Add() : iProcessStateReviewStatusCheck.Update();
-
-											if (result.IsSuccess)
-											{
-												result = iProcessStateReviewStatusCheck.CommitTransaction();
-
-												if (result.IsSuccess)
-												{
-													if (bAdd)
-														result = iProcessStateStatusCheck.ProcessStateReviewStatusChecks.Add(iProcessStateReviewStatusCheck);
-													else
-														result = iProcessStateStatusCheck.LoadByKey();
-													gridState.AcceptEdits();
-													gridState.Refresh(true);
-												}
-											}
-											else
-											{
-												result += iProcessStateReviewStatusCheck.RollBackTransaction();
-											}
-										}
-									}
-								}
-							}
-						}
-					}
-				}
-				catch (Exception ex)
-				{
-					result = new Result(30138, ResultSeverity.Critical, "Exception adding grid data", ex);
-				}
-			}
-			return result;
 		}
 		#endregion
 
