@@ -78,8 +78,8 @@ namespace Welririx.CDR.TradeLicense
                     Page.AddCommand(new Welririx.UI.Web.Controls.CmdAddTreeNode(m_PROCESSMANAGER_TREE_ID, nodeID, newTreeNode, true));
 
                     ILicenseProcessStateCollection oPSComp = (ILicenseProcessStateCollection)NewComponent("Welririx.CDR.TradeLicense.LicenseProcessStateCollection");
-                    ((ILicenseProcessStateCollectionBase)oPSComp).LicenseType = key;
-                    result = ((IReadOnlyComponent)oPSComp).Load();
+                    oPSComp.LicenseType = key;
+                    result = oPSComp.Load();
 
                     if (result.IsNoDataFound)
                     {
@@ -159,13 +159,13 @@ namespace Welririx.CDR.TradeLicense
                 #endregion Determine key of selected type
 
                 #region Load application type
-                ILicenseType LicenseType = (ILicenseType)NewComponent(LicenseTypeMoniker, CurrentUser);
-                if (LicenseType == null)
+                ILicenseType oLicenseType = (ILicenseType)NewComponent(LicenseTypeMoniker, CurrentUser);
+                if (oLicenseType == null)
                 {
                     throw new Exception("Failed to create LicenseType component.");
                 }
-                LicenseType.LicenseTypeKey = key;
-                result = LicenseType.Load();
+                oLicenseType.LicenseTypeKey = key;
+                result = oLicenseType.Load();
                 if (!result.IsSuccess || result == Result.NoDataFound)
                 {
                     throw new ResultException("Unable to load application type for node", result);
@@ -199,7 +199,7 @@ namespace Welririx.CDR.TradeLicense
                 int key;
                 if (nodeID == m_APPLICATIONTYPES_ID)
                 {
-                    key = 1; //All types
+                    key = m_RootKey; //All types
                 }
                 else
                 {
@@ -280,7 +280,7 @@ namespace Welririx.CDR.TradeLicense
                             oTypesComp.AddOnProcessState = 1;
                         }
 
-                        ((ILicenseType)oApplTypeComp).LicenseTypeKey = oTypesComp.LicenseType;
+                        oApplTypeComp.LicenseTypeKey = oTypesComp.LicenseType;
 
                         oTypesComp.Load();
 
@@ -341,7 +341,7 @@ namespace Welririx.CDR.TradeLicense
                         {
                             oTypesComp.AddOnProcessState = 1;
                         }
-                        ((ILicenseType)oApplTypeComp).LicenseTypeKey = oTypesComp.LicenseType;
+                        oApplTypeComp.LicenseTypeKey = oTypesComp.LicenseType;
 
                         oTypesComp.Load();
 
@@ -410,12 +410,11 @@ namespace Welririx.CDR.TradeLicense
 
         public void LoadConstraintsGrid(string nodeID, bool swapView, out bool bHandled)
         {
-            Result result = Result.Success;
             bHandled = true;
             try
             {
                 ////Prepare component and grid
-                IConstraintCollection oTypesComp = (IConstraintCollection)CompList.GetByID(m_ConstriantsCollCompId);
+                IConstraintCollection oTypesComp = (IConstraintCollection)CompList.GetByID(m_ConstraintsCollCompId);
                 if (oTypesComp != null)
                 {
                     oTypesComp.Clear();
@@ -423,7 +422,7 @@ namespace Welririx.CDR.TradeLicense
                 else
                 {
                     oTypesComp = (IConstraintCollection)ServerApplication.NewComponent("Welririx.CDR.TradeLicense.ConstraintCollection", null, CurrentUser);
-                    CompList.Add(oTypesComp, m_ConstriantsCollCompId);
+                    CompList.Add(oTypesComp, m_ConstraintsCollCompId);
                 }
 
                 if (nodeID.StartsWith("PSCS_"))
@@ -568,15 +567,11 @@ namespace Welririx.CDR.TradeLicense
             try
             {
                 //// get the license type from the grid and constraint componnet
-                IConstraintCollection types = (IConstraintCollection)CompList.GetByID(m_ConstriantsCollCompId);
+                IConstraintCollection types = (IConstraintCollection)CompList.GetByID(m_ConstraintsCollCompId);
                 if (types == null)
                 {
                     return new Result(100L, ResultSeverity.Error,
                                     "Could not load Constraint Collection from component list.");
-                }
-                else
-                {
-                    int licenseType = types.LicenseTypeKey;
                 }
 
                 IConstraint constraint = (IConstraint)ServerApplication.NewComponent("Welririx.CDR.TradeLicense.Constraint", null, CurrentUser);

@@ -74,7 +74,7 @@ namespace Welririx.CDR.TradeLicense
 		private const string m_FeeType = "FeeType";
 		private const string m_FeeTypeLib = "FeeTypeLib";
 		private const string m_FeeTypeKey = "FeeTypeKey";
-		private const string m_ConstriantsCollCompId = "Constraints";
+		private const string m_ConstraintsCollCompId = "Constraints";
 		private const string m_AppTypeCompId = "LicenseType";
 		private const string m_BillTypeCompId = "BillType";
 		private const string m_StatusCodesId = "StatusCodes";
@@ -225,7 +225,7 @@ namespace Welririx.CDR.TradeLicense
 					}
 
 					//If no CodeType has been stored against the current TradeProcessManagerApplet object
-					//register a CodeTypee with the object.
+					//register a CodeType with the object.
 					if( CompList.GetByID(m_TradeProcessStateStatusCheck) == null)
 					{
 						IProcessStateStatusCheck tProcessStateStatusCheck = (IProcessStateStatusCheck) ServerApplication.NewComponent("Welririx.CDR.TradeLicense.ProcessStateStatusCheck", null, CurrentUser);
@@ -398,8 +398,7 @@ namespace Welririx.CDR.TradeLicense
 				r = base.InitialLoad();
 				if (r.IsSuccess)
 				{
-					object oCurrentPage;
-					oCurrentPage = GetStateValue("CurrentPage");
+					object oCurrentPage = GetStateValue("CurrentPage");
 					if(oCurrentPage is string)
 					{
 						string sPageName= (string)GetStateValue("CurrentPage");
@@ -459,8 +458,8 @@ namespace Welririx.CDR.TradeLicense
 						}
 						else if (sPageName.CompareTo("TradeFeeSetup.aspx") == 0)
 						{
-							TradeFeeSetup tTrdADTSetup = this.VContext.Page as  TradeFeeSetup;
-							tTrdADTSetup.AddCommand(new CmdSetFocus(tTrdADTSetup.FeeDescription.ClientID));
+							TradeFeeSetup tTradeFeeSetup = this.VContext.Page as  TradeFeeSetup;
+							tTradeFeeSetup.AddCommand(new CmdSetFocus(tTradeFeeSetup.FeeDescription.ClientID));
 							IFeeType tFeeType = (IFeeType)this.CompList.GetByID(m_FeeType);
 							if(tFeeType == null)
 							{
@@ -471,8 +470,8 @@ namespace Welririx.CDR.TradeLicense
 						}
 						else if (sPageName.CompareTo("TradeFeeSetupAddOn.aspx") == 0)
 						{
-							TradeFeeSetupAddOn tTrdADSetupADNL = this.VContext.Page as  TradeFeeSetupAddOn;
-							tTrdADSetupADNL.AddCommand(new CmdSetFocus(tTrdADSetupADNL.FeeDescription.ClientID));
+							TradeFeeSetupAddOn tTradeFeeSetupAddOn = this.VContext.Page as  TradeFeeSetupAddOn;
+							tTradeFeeSetupAddOn.AddCommand(new CmdSetFocus(tTradeFeeSetupAddOn.FeeDescription.ClientID));
 							IFeeType tFeeType = (IFeeType)this.CompList.GetByID(m_FeeType);
 							if(tFeeType == null)
 							{
@@ -483,8 +482,8 @@ namespace Welririx.CDR.TradeLicense
 						}
 						else if (sPageName.CompareTo("TradeFeeStandard.aspx") == 0)
 						{
-							TradeFeeStandard tTrdStSetup = this.VContext.Page as  TradeFeeStandard;
-							tTrdStSetup.AddCommand(new CmdSetFocus(tTrdStSetup.FeeDescription.ClientID));
+							TradeFeeStandard tTradeFeeStandard = this.VContext.Page as  TradeFeeStandard;
+							tTradeFeeStandard.AddCommand(new CmdSetFocus(tTradeFeeStandard.FeeDescription.ClientID));
 							r = InitialLoadFeeSetup(true);
 						}
 						else if (sPageName.CompareTo("TradeFeeInitialDeposit.aspx") == 0)
@@ -540,10 +539,10 @@ namespace Welririx.CDR.TradeLicense
 				{
 					case "Update":
 						{
-							NavigationBar nbTradeLicType = (NavigationBar) this.FindControl("nbTradeProcessManagerProcessState") ;
-							if (nbTradeLicType != null)
+							NavigationBar nbProcessState = (NavigationBar) this.FindControl("nbTradeProcessManagerProcessState") ;
+							if (nbProcessState != null)
 							{
-								nbTradeLicType.Items[0].ViewAccessId=4517;
+								nbProcessState.Items[0].ViewAccessId=4517;
 							}
 						}
 						break;
@@ -590,18 +589,18 @@ namespace Welririx.CDR.TradeLicense
 						
 						if (bAddOn)
 						{
-							NavigationBar nbTradeLicType = (NavigationBar) tTrdFeeSetup.FindControl("nbFeeSetup");
-							if (nbTradeLicType != null)
+							NavigationBar nbFeeSetup = (NavigationBar) tTrdFeeSetup.FindControl("nbFeeSetup");
+							if (nbFeeSetup != null)
 							{
-								nbTradeLicType.Items[0].ViewAccessId = 4521; 
+								nbFeeSetup.Items[0].ViewAccessId = 4521; 
 							}
 						}
 						else
 						{
-							NavigationBar nbTradeLicType = (NavigationBar) tTrdFeeSetup.FindControl("nbFeeSetup");
-							if (nbTradeLicType != null)
+							NavigationBar nbFeeSetup = (NavigationBar) tTrdFeeSetup.FindControl("nbFeeSetup");
+							if (nbFeeSetup != null)
 							{
-								nbTradeLicType.Items[0].ViewAccessId = 4521; 
+								nbFeeSetup.Items[0].ViewAccessId = 4521; 
 							}
 						}
 
@@ -646,10 +645,10 @@ namespace Welririx.CDR.TradeLicense
 				{
 					case "Update":
 					{
-						NavigationBar nbTradeLicType = (NavigationBar) this.FindControl("nbTradeProcessStateStatusCheck") ;
-						if (nbTradeLicType != null)
+						NavigationBar nbStatusCheck = (NavigationBar) this.FindControl("nbTradeProcessStateStatusCheck") ;
+						if (nbStatusCheck != null)
 						{
-							nbTradeLicType.Items[0].ViewAccessId=4504;
+							nbStatusCheck.Items[0].ViewAccessId=4504;
 						}
 
 						break;
@@ -688,11 +687,11 @@ namespace Welririx.CDR.TradeLicense
 					case "Update":
 						
 						TradeFeeGroup tTrdFeeGroup = Page as TradeFeeGroup;
-						EditBox ebProcessState = (EditBox) tTrdFeeGroup.FindControl("ebFeeGroup") ;
+						EditBox ebFeeGroup = (EditBox) tTrdFeeGroup.FindControl("ebFeeGroup") ;
 						// the fee group name cannot be changed
-						if (ebProcessState != null)
+						if (ebFeeGroup != null)
 						{
-							ebProcessState.Enabled = false;
+							ebFeeGroup.Enabled = false;
 						}
 						NavigationBar nbFeeGroup = (NavigationBar) tTrdFeeGroup.FindControl("nbFeeGroup");
 						if (nbFeeGroup != null)

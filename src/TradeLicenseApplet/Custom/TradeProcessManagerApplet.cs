@@ -478,7 +478,7 @@ namespace Welririx.CDR.TradeLicense
                     processStateFeeCheckCloningRule.m_oReferenceRepairItems.Add(m_TradeProcessStateStatusCheck);
 
 
-                    CloningRule constraintsCloningRule = new CloningRule(m_ConstriantsCollCompId);
+                    CloningRule constraintsCloningRule = new CloningRule(m_ConstraintsCollCompId);
                     constraintsCloningRule.m_oReferenceRepairItems.Add("Milestone");
 
 
@@ -595,7 +595,7 @@ namespace Welririx.CDR.TradeLicense
                 // Building cloning rule for Constraints within the LicenseType
                 if (objCloneLicenseType.Constraints.Count > 0)
                 {
-                    CloningRule constraintsCloningRule = new CloningRule(m_ConstriantsCollCompId);
+                    CloningRule constraintsCloningRule = new CloningRule(m_ConstraintsCollCompId);
 
                     constraintsCloningRule.m_oReferenceRepairItems.Add("LicenseTypeKey");
                     constraintsCloningRule.m_oReferenceRepairItems.Add("Milestone");

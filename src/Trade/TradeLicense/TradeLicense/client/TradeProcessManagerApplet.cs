@@ -554,7 +554,7 @@ namespace Welririx.CDR.TradeLicense
         {
           if (dProcStateKey == 1) // Default
           {
-            TreeNodeWeb constraintsNode = new TreeNodeWeb("CSCAT_" + nodeID.Substring(4), m_ConstriantsCollCompId);
+            TreeNodeWeb constraintsNode = new TreeNodeWeb("CSCAT_" + nodeID.Substring(4), m_ConstraintsCollCompId);
             constraintsNode.IconUrl = "none";
             this.Page.AddCommand(new CmdAddTreeNode(m_PROCESSMANAGER_TREE_ID, nodeID, constraintsNode, true));
             this.Page.AddCommand(new CmdNoMoreTreeNodes(m_PROCESSMANAGER_TREE_ID, "CSCAT_" + nodeID.Substring(4)));
@@ -562,7 +562,7 @@ namespace Welririx.CDR.TradeLicense
           else
           {
             string nodeName = "PSCS_" + dApTypeKey.ToString() + "@" + dProcStateKey.ToString();
-            TreeNodeWeb constraintsNode = new TreeNodeWeb(nodeName, m_ConstriantsCollCompId);
+            TreeNodeWeb constraintsNode = new TreeNodeWeb(nodeName, m_ConstraintsCollCompId);
             constraintsNode.IconUrl = "none";
             this.Page.AddCommand(new CmdAddTreeNode(m_PROCESSMANAGER_TREE_ID, nodeID, constraintsNode, true));
             this.Page.AddCommand(new CmdNoMoreTreeNodes(m_PROCESSMANAGER_TREE_ID, nodeName));
