@@ -270,7 +270,7 @@ namespace Welririx.CDR.TradeLicense
 
             GridState gridState = FindGridState("gCheckTypeCond");
 
-            if ((iProcessStateStatusCheck != null) && (gridState != null) && (iProcessStateStatusCheck != null) && result.IsSuccess)
+            if ((iProcessStateStatusCheck != null) && (gridState != null) && result.IsSuccess)
             {
                 try
                 {
@@ -285,28 +285,25 @@ namespace Welririx.CDR.TradeLicense
                     {
                         GridState.GridRow row = (GridState.GridRow)enumerator.Current;
 
-                        IProcessStateConditionStatusCheck iProcessStateConditionStatusCheck = null;
-                        iProcessStateConditionStatusCheck = (IProcessStateConditionStatusCheck)ServerApplication.NewComponent("Welririx.CDR.TradeLicense.ProcessStateConditionStatusCheck", null, CurrentUser);
+                        IProcessStateConditionStatusCheck iProcessStateConditionStatusCheck = (IProcessStateConditionStatusCheck)ServerApplication.NewComponent("Welririx.CDR.TradeLicense.ProcessStateConditionStatusCheck", null, CurrentUser);
 
                         if (result.IsSuccess && iProcessStateConditionStatusCheck != null)
                         {
                             if (!bAdd)
                             {
-                                int conditionKey = 0;
-                                GridState.GridCell gridCell = (GridState.GridCell)row.Cells["gcKey"];
-                                conditionKey = int.Parse(gridCell.Value.ToString());
+                                int nConditionStatusCheckKey = int.Parse(row.Cells["gcKey"].Value.ToString());
 
-                                if (conditionKey >= 1)
+                                if (nConditionStatusCheckKey >= 1)
                                 {
                                     if (iProcessStateStatusCheck.IsLoaded)
                                     {
-                                        iProcessStateConditionStatusCheck.ProcessStateConditionStatusCheckKey = conditionKey;
+                                        iProcessStateConditionStatusCheck.ProcessStateConditionStatusCheckKey = nConditionStatusCheckKey;
                                         result = iProcessStateConditionStatusCheck.LoadByKey();
                                     }
                                     else
                                     {
                                         IComponent iComponent = null;
-                                        result = gridState.FindSelectedComponent(conditionKey, iProcessStateStatusCheck.ProcessStateConditionStatusChecks, out iComponent);
+                                        result = gridState.FindSelectedComponent(nConditionStatusCheckKey, iProcessStateStatusCheck.ProcessStateConditionStatusChecks, out iComponent);
 
                                         if (iComponent != null)
                                             iProcessStateConditionStatusCheck = (IProcessStateConditionStatusCheck)iComponent;
@@ -338,7 +335,8 @@ namespace Welririx.CDR.TradeLicense
 
                                 if (result.IsSuccess && vResult.IsSuccess && !vResult.IsNoDataFound)
                                 {
-                                    if (!iProcessStateStatusCheck.IsLoaded)                                    {
+                                    if (!iProcessStateStatusCheck.IsLoaded)
+                                    {
                                         if (bAdd)
                                         {
                                             iProcessStateConditionStatusCheck.ProcessStateConditionStatusCheckKey = NextProcessStateStatusCheckKey;
@@ -440,16 +438,13 @@ namespace Welririx.CDR.TradeLicense
                     {
                         GridState.GridRow row = (GridState.GridRow)enumerator.Current;
 
-                        IProcessStateFeeStatusCheck iProcessStateFeeStatusCheck = null;
-                        iProcessStateFeeStatusCheck = (IProcessStateFeeStatusCheck)ServerApplication.NewComponent("Welririx.CDR.TradeLicense.ProcessStateFeeStatusCheck", null, CurrentUser);
+                        IProcessStateFeeStatusCheck iProcessStateFeeStatusCheck = (IProcessStateFeeStatusCheck)ServerApplication.NewComponent("Welririx.CDR.TradeLicense.ProcessStateFeeStatusCheck", null, CurrentUser);
 
                         if (result.IsSuccess && iProcessStateFeeStatusCheck != null)
                         {
                             if (!bAdd)
                             {
-                                int nFeeStatusCheckKey = 0;
-                                GridState.GridCell gridCell = (GridState.GridCell)row.Cells["gcKey"];
-                                nFeeStatusCheckKey = int.Parse(gridCell.Value.ToString());
+                                int nFeeStatusCheckKey = int.Parse(row.Cells["gcKey"].Value.ToString());
 
                                 if (nFeeStatusCheckKey >= 1)
                                 {
@@ -600,16 +595,13 @@ namespace Welririx.CDR.TradeLicense
                     {
                         GridState.GridRow row = (GridState.GridRow)enumerator.Current;
 
-                        IProcessStateInspectionStatusCheck iProcessStateInspectionStatusCheck = null;
-                        iProcessStateInspectionStatusCheck = (IProcessStateInspectionStatusCheck)ServerApplication.NewComponent("Welririx.CDR.TradeLicense.ProcessStateInspectionStatusCheck", null, CurrentUser);
+                        IProcessStateInspectionStatusCheck iProcessStateInspectionStatusCheck = (IProcessStateInspectionStatusCheck)ServerApplication.NewComponent("Welririx.CDR.TradeLicense.ProcessStateInspectionStatusCheck", null, CurrentUser);
 
                         if (result.IsSuccess && iProcessStateInspectionStatusCheck != null)
                         {
                             if (!bAdd)
                             {
-                                int nInspectionStatusCheckKey = 0;
-                                GridState.GridCell gridCell = (GridState.GridCell)row.Cells["gcKey"];
-                                nInspectionStatusCheckKey = int.Parse(gridCell.Value.ToString());
+                                int nInspectionStatusCheckKey = int.Parse(row.Cells["gcKey"].Value.ToString());
 
                                 if (nInspectionStatusCheckKey >= 1)
                                 {
