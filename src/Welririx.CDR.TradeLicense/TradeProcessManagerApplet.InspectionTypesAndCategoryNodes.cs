@@ -21,8 +21,6 @@ namespace Welririx.CDR.TradeLicense
             Result result   = Result.Success;
 
             GridState grid =  FindGridState("gridInspectionTypes");
-            ApplicationComponentList componentList = CompList;
-            IInspectionTypeCollection collection = (IInspectionTypeCollection)componentList.GetByID(m_InspTypeCollCompId);
 
             if (val != null && val.Length > 0)
             {
@@ -36,7 +34,7 @@ namespace Welririx.CDR.TradeLicense
                             foreach ( GridState.GridCell cell in
                                 row.Cells)
                             {
-                                if (((System.Web.UI.Control)cell.Column).ID != null)
+                                if (cell.Column.ID != null)
                                 {
                                     if (cell.Column.Bind.CompareTo("FeeType.FeeTypeKey") == 0)
                                     {
@@ -49,11 +47,11 @@ namespace Welririx.CDR.TradeLicense
                                     }
                                     else if (cell.Column.Bind.CompareTo("FeeType.FeeLibraryType.FeeDescription") == 0)
                                     {
-                                        string  nDescription = cell.Value.ToString();
-                                        if (nDescription != null && grid != null)
+                                        string  strDescription = cell.Value.ToString();
+                                        if (strDescription != null && grid != null)
                                         {
                                             grid.SetCellValue("_EDITOR_RECORD_",
-                                                grid.Columns["gcMaxInspFee"], nDescription);
+                                                grid.Columns["gcMaxInspFee"], strDescription);
                                         }
                                     }
                                     else if (cell.Column.Bind.CompareTo("FeeType.FeeLibraryType.FeeCode") == 0)
@@ -92,17 +90,14 @@ namespace Welririx.CDR.TradeLicense
 
             try
             {
-                ApplicationComponentList componentList = CompList;
-                IInspectionTypeCollection collection = (IInspectionTypeCollection)componentList.GetByID(m_InspTypeCollCompId);
+                IInspectionTypeCollection collection = (IInspectionTypeCollection)CompList.GetByID(m_InspTypeCollCompId);
 
                 if (collection == null)
                     return new Result(100, ResultSeverity.Error,
                         "Could not load Inspection Type Collection from component list." );
 
                 int nAppTypeKey    = collection.LicenseType;
-                IInspectionType searchInspType;
-
-                searchInspType  = (IInspectionType)ServerApplication.NewComponent(
+                IInspectionType searchInspType  = (IInspectionType)ServerApplication.NewComponent(
                                 "Welririx.CDR.TradeLicense.InspectionType", null, CurrentUser);
 
                 if ( searchInspType != null)
@@ -118,13 +113,13 @@ namespace Welririx.CDR.TradeLicense
                         bool bAddOnConditionFormula = false;
                         bool bMaxInspFormula = false;
                         bool bMaxInspFee = false;
-                        bool m_nGotFee = true;
+                        bool bIsNewType = true;
 
                         foreach (GridState.GridRow aRow in gridActivity.UpdatedRows)
                         {
                             bAssignmentGroupFormula = bScheduleConditionFormula = bAddOnConditionFormula = false;
                             bMaxInspFormula = bMaxInspFee = false;
-                            m_nGotFee = true;
+                            bIsNewType = true;
                             sExpression = sDesc = "";
                             if (!result.IsSuccess)
                                 break;
@@ -147,10 +142,10 @@ namespace Welririx.CDR.TradeLicense
                                 && nKey != searchInspType.InspectionTypeKey)
                             {
                                 OpenMessageBox("Inspection Type already exists");
-                                m_nGotFee = false;
+                                bIsNewType = false;
                             }
 
-                            if(m_nGotFee)
+                            if(bIsNewType)
                             {
 
                                 searchInspType.InspectionTypeKey = nKey;
@@ -350,15 +345,15 @@ namespace Welririx.CDR.TradeLicense
 
             try
             {
-                ILicenseType ltCategory           = (ILicenseType)CompList.GetByID(m_AppTypeCompId);
-                if (ltCategory != null)
-                    ltCategory.Clear();
+                ILicenseType ltLicenseType           = (ILicenseType)CompList.GetByID(m_AppTypeCompId);
+                if (ltLicenseType != null)
+                    ltLicenseType.Clear();
                 else
-                    ltCategory = (ILicenseType)ServerApplication.NewComponent(
+                    ltLicenseType = (ILicenseType)ServerApplication.NewComponent(
 						LicenseTypeMoniker, null, CurrentUser);
 
-                if (ltCategory != null)
-                    CompList.Add( ltCategory, m_AppTypeCompId);
+                if (ltLicenseType != null)
+                    CompList.Add( ltLicenseType, m_AppTypeCompId);
 
 
                // bill type
@@ -369,7 +364,7 @@ namespace Welririx.CDR.TradeLicense
                         billType.Clear( );
                 }
 
-                ltCategory.DynamicPORTALDisplayLevel = DPLevel.NEW;
+                ltLicenseType.DynamicPORTALDisplayLevel = DPLevel.NEW;
 
 
                 SaveStateValue("CurrentPage", LicenseCurrentPage.LicenseType);
@@ -402,15 +397,15 @@ namespace Welririx.CDR.TradeLicense
                 bChild = true;
             else
             {
-                ILicenseTypeCollection iltCategory = 
+                ILicenseTypeCollection iltLicenseTypes = 
                     (ILicenseTypeCollection)NewComponent(
                     "Welririx.CDR.TradeLicense.LicenseTypeCollection", CurrentUser);
-                if ( iltCategory == null )
+                if ( iltLicenseTypes == null )
                     throw new System.Exception(
                         "Failed to create LicenseTypeCollection component.");
 
-                iltCategory.LicenseTypeCategory = nodeKey;
-                result = iltCategory.Load();
+                iltLicenseTypes.LicenseTypeCategory = nodeKey;
+                result = iltLicenseTypes.Load();
                 if (result.IsSuccess && result != Result.NoDataFound)
                 bChild = true;
             }
@@ -446,7 +441,7 @@ namespace Welririx.CDR.TradeLicense
                         if (result.IsSuccess)
                         {
                             string appType = iltApp.LicenseType;
-                            int aArmTypeKey = iltApp.LicenseTypeKey;
+                            int nLicenseTypeKey = iltApp.LicenseTypeKey;
                             MenuCommandCollection mcCol  = new MenuCommandCollection();
 
                             AddPopupMenuCommand(ref mcCol, "Open License Type", "OnOpenLicenseType", EditLicenseTypeAccessID);
@@ -458,12 +453,12 @@ namespace Welririx.CDR.TradeLicense
                             
                             CmdAddTreeContextMenuCommands contextCmd =
                                 new CmdAddTreeContextMenuCommands(
-                                m_PROCESSMANAGER_TREE_ID,"TYPE_" + aArmTypeKey + "@AT",
+                                m_PROCESSMANAGER_TREE_ID,"TYPE_" + nLicenseTypeKey + "@AT",
                                 true,
                                 mcCol);
 
                             Page.AddCommand(new CmdAddTreeNode(m_PROCESSMANAGER_TREE_ID,
-                                nodeID, "TYPE_" + aArmTypeKey + "@AT",
+                                nodeID, "TYPE_" + nLicenseTypeKey + "@AT",
                                 appType + " - " + iltApp.Description, "page"));
                                 Page.AddCommand(contextCmd);
                             
@@ -505,12 +500,11 @@ namespace Welririx.CDR.TradeLicense
                         result = iltCategory.Load();
                         if (result.IsSuccess)
                         {
-                            int cionKey = iltCategory.LicenseTypeCategoryKey;
+                            int nCategoryKey = iltCategory.LicenseTypeCategoryKey;
                             string aName   = iltCategory.CategoryName;
-                            string nodeKey = cionKey.ToString() + "@AT" ;
+                            string nodeKey = nCategoryKey.ToString() + "@AT" ;
                             TreeNodeWeb aTreeNode = new TreeNodeWeb( nodeKey, aName);
-                            MenuCommand menuCmd = null;
-                            menuCmd = new MenuCommand("Create License Type", "OnCreateLicenseType");
+                            MenuCommand menuCmd = new MenuCommand("Create License Type", "OnCreateLicenseType");
                             menuCmd.ViewAccessId = CreateLicenseTypeAccessID;
                             aTreeNode.ContextMenu.Add(menuCmd);
                             menuCmd = new MenuCommand("Create Category", "OnAddCategory");
@@ -527,7 +521,7 @@ namespace Welririx.CDR.TradeLicense
 
                             result += Page.AddCommand(new CmdAddTreeNode(
                                 m_PROCESSMANAGER_TREE_ID, nodeID, aTreeNode));
-                            if (!CategoryHasChildNodes(cionKey))
+                            if (!CategoryHasChildNodes(nCategoryKey))
                                 Page.AddCommand(new CmdNoMoreTreeNodes(
                                     m_PROCESSMANAGER_TREE_ID, nodeKey));
                         }
@@ -621,12 +615,12 @@ namespace Welririx.CDR.TradeLicense
                 {
                     if (dProcStateKey == 1)
                     {
-                        TreeNodeWeb treenodeCon = new TreeNodeWeb(
+                        TreeNodeWeb treenodeReview = new TreeNodeWeb(
 												"PCAT_" + nodeID.Substring(4), 
 												"Reviews");
-                        treenodeCon.IconUrl = "none";
+                        treenodeReview.IconUrl = "none";
                         Page.AddCommand(new CmdAddTreeNode(m_PROCESSMANAGER_TREE_ID, 
-													nodeID, treenodeCon, true));
+													nodeID, treenodeReview, true));
                         Page.AddCommand(new CmdNoMoreTreeNodes(
 														m_PROCESSMANAGER_TREE_ID,
 														"PCAT_" + nodeID.Substring(4)));
@@ -635,11 +629,11 @@ namespace Welririx.CDR.TradeLicense
                     {
                         string aNodeKey = "PSR_" + 
 							dApTypeKey.ToString() + @"@" + dProcStateKey.ToString() ;
-                        TreeNodeWeb aTreeNodeCon = new TreeNodeWeb(
+                        TreeNodeWeb aTreeNodeReview = new TreeNodeWeb(
 							aNodeKey, "Reviews");
-                        aTreeNodeCon.IconUrl = "none";
+                        aTreeNodeReview.IconUrl = "none";
                         Page.AddCommand(new CmdAddTreeNode( m_PROCESSMANAGER_TREE_ID,
-                            nodeID, aTreeNodeCon, true));
+                            nodeID, aTreeNodeReview, true));
                         Page.AddCommand(new CmdNoMoreTreeNodes( 
                             m_PROCESSMANAGER_TREE_ID, aNodeKey));
                     }
@@ -665,12 +659,12 @@ namespace Welririx.CDR.TradeLicense
                 {
                     if (dProcStateKey == 1)
                     {
-                        TreeNodeWeb treenodeCon = new TreeNodeWeb(
+                        TreeNodeWeb treenodeInsp = new TreeNodeWeb(
                             "ICAT_" + nodeID.Substring(4),
                             "Inspections");
-                        treenodeCon.IconUrl = "none";
+                        treenodeInsp.IconUrl = "none";
                         Page.AddCommand(new CmdAddTreeNode(m_PROCESSMANAGER_TREE_ID, 
-                            nodeID, treenodeCon, true));
+                            nodeID, treenodeInsp, true));
                         Page.AddCommand(new CmdNoMoreTreeNodes(
                             m_PROCESSMANAGER_TREE_ID,
                             "ICAT_" + nodeID.Substring(4)));
@@ -679,11 +673,11 @@ namespace Welririx.CDR.TradeLicense
                     {
                         string aNodeKey = "PSI_" + 
                             dApTypeKey.ToString() + @"@PS" + dProcStateKey.ToString() ;
-                        TreeNodeWeb aTreeNodeCon = new TreeNodeWeb(
+                        TreeNodeWeb aTreeNodeInsp = new TreeNodeWeb(
                             aNodeKey, "Inspections");
-                        aTreeNodeCon.IconUrl = "none";
+                        aTreeNodeInsp.IconUrl = "none";
                         Page.AddCommand(new CmdAddTreeNode( m_PROCESSMANAGER_TREE_ID,
-                            nodeID, aTreeNodeCon, true));
+                            nodeID, aTreeNodeInsp, true));
                         Page.AddCommand(new CmdNoMoreTreeNodes( 
                             m_PROCESSMANAGER_TREE_ID, aNodeKey));                        
                     }
