@@ -58,7 +58,7 @@ namespace Welririx.CDR.TradeLicense
 									oReviewTypeCVGrp.ReviewType.Code = (String)gridRow.Cells["gcReviewType"].Value;
 									oReviewTypeCVGrp.ReviewType.LicenseType.LicenseTypeKey = appTypeKey;
 
-									Welririx.CDR.TradeLicense.IReviewType tempReviewType = (Welririx.CDR.TradeLicense.IReviewType)ServerApplication.NewComponent("Welririx.CDR.TradeLicense.ReviewType", (IComponent)null, this.CurrentUser);
+									IReviewType tempReviewType = (IReviewType)ServerApplication.NewComponent("Welririx.CDR.TradeLicense.ReviewType", null, this.CurrentUser);
 									if(tempReviewType != null)
 									tempReviewType = oReviewTypeCVGrp.ReviewType;
 									if (res.IsSuccess)
@@ -175,10 +175,10 @@ namespace Welririx.CDR.TradeLicense
 					else
 					{																					// if below top level of info or work sequence then add categories
 						String sAddOrInfCodeViolationGroupsNodeId = "PSI_" + dApTypeKey.ToString() + "@PS" + dProcStateKey.ToString();
-						TreeNodeWeb t2 = new TreeNodeWeb(sAddOrInfCodeViolationGroupsNodeId, "Code Violation Groups");
-						t2.IconUrl = "none";
+						TreeNodeWeb oTreeNodeWeb = new TreeNodeWeb(sAddOrInfCodeViolationGroupsNodeId, "Code Violation Groups");
+						oTreeNodeWeb.IconUrl = "none";
 						// add children nodes into received TreeView contrl on page
-						Page.AddCommand(new CmdAddTreeNode(m_PROCESSMANAGER_TREE_ID,nodeID,t2,true));
+						Page.AddCommand(new CmdAddTreeNode(m_PROCESSMANAGER_TREE_ID,nodeID,oTreeNodeWeb,true));
 						this.Page.AddCommand(new CmdNoMoreTreeNodes(m_PROCESSMANAGER_TREE_ID,sAddOrInfCodeViolationGroupsNodeId));
 
 		
@@ -201,10 +201,10 @@ namespace Welririx.CDR.TradeLicense
 			{
 				if (this.CurrentUser.HasAccess(38032))
 				{
-					TreeNodeWeb t3 = new TreeNodeWeb("VCAT_" + nodeID.Substring(4), "Inspections");
-					t3.IconUrl = "none";
+					TreeNodeWeb oTreeNodeWeb = new TreeNodeWeb("VCAT_" + nodeID.Substring(4), "Inspections");
+					oTreeNodeWeb.IconUrl = "none";
 					// add children nodes into received TreeView contrl on page
-					Page.AddCommand(new CmdAddTreeNode(m_PROCESSMANAGER_TREE_ID,nodeID,t3,true));
+					Page.AddCommand(new CmdAddTreeNode(m_PROCESSMANAGER_TREE_ID,nodeID,oTreeNodeWeb,true));
 					this.Page.AddCommand(new CmdNoMoreTreeNodes(m_PROCESSMANAGER_TREE_ID,"VCAT_" + nodeID.Substring(4)));
 
 				}
@@ -225,10 +225,10 @@ namespace Welririx.CDR.TradeLicense
 			{
 				if (this.CurrentUser.HasAccess(38036))
 				{
-					TreeNodeWeb t4 = new TreeNodeWeb("RCAT_" + nodeID.Substring(4), "Reviews");
-					t4.IconUrl = "none";
+					TreeNodeWeb oTreeNodeWeb = new TreeNodeWeb("RCAT_" + nodeID.Substring(4), "Reviews");
+					oTreeNodeWeb.IconUrl = "none";
 					// add children nodes into received TreeView contrl on page
-					Page.AddCommand(new CmdAddTreeNode(m_PROCESSMANAGER_TREE_ID,nodeID,t4,true));
+					Page.AddCommand(new CmdAddTreeNode(m_PROCESSMANAGER_TREE_ID,nodeID,oTreeNodeWeb,true));
 					this.Page.AddCommand(new CmdNoMoreTreeNodes(m_PROCESSMANAGER_TREE_ID,"RCAT_" + nodeID.Substring(4)));
 
 				}
@@ -639,113 +639,112 @@ namespace Welririx.CDR.TradeLicense
 		#region Event Methods override in cdrprocedureapp to support TreeNode
 		public void DisplayNodeGrid()
 		{
-			Result res = Result.Success;
 			bool	loaded = false;
 			try
 			{
 				TreeSelectionState oTState = GetControlValue(m_PROCESSMANAGER_TREE_ID) as TreeSelectionState;
 				if (oTState==null) return;
-				string nSel = oTState.ActionNodeId;
-				if (nSel!=null)
+				string sSel = oTState.ActionNodeId;
+				if (sSel!=null)
 				{
 					// Application Type
-					if (nSel.EndsWith("@AT"))
+					if (sSel.EndsWith("@AT"))
 					{
-						loaded = LoadLicenseTypes(nSel);
+						loaded = LoadLicenseTypes(sSel);
 					}
 
 					// ProcessStates
 					// select Processstates ,information processstates etc.
-					if (nSel.StartsWith("PSAPTYPE_"))
+					if (sSel.StartsWith("PSAPTYPE_"))
 					{
-						LoadLicenseTypesForProcessState(nSel, out loaded);
+						LoadLicenseTypesForProcessState(sSel, out loaded);
 					}
 					// Status Check
 					// process status check node
-					else if (nSel.StartsWith("PSSTACHK_"))
+					else if (sSel.StartsWith("PSSTACHK_"))
 					{
-						LoadStatusChecksForProcessState(nSel, out loaded);						
+						LoadStatusChecksForProcessState(sSel, out loaded);						
 					}
 					
-					else if (nSel.EndsWith("@PS"))
+					else if (sSel.EndsWith("@PS"))
 					{
 						SwapView("uccTypes",this.PagePath + "/TradeProcessManagerCheckTypeGridEmpty.ascx");	
 					}
-					else if (nSel.CompareTo(m_ProcessState_ID)==0)
+					else if (sSel.CompareTo(m_ProcessState_ID)==0)
 					{
 						SwapView("uccTypes",this.PagePath + "/TradeProcessManagerCheckTypeGridEmpty.ascx");	
 					}
 
 					// Process Manager
 					// Process Inspections
-					else if (nSel.StartsWith("PSI_"))
+					else if (sSel.StartsWith("PSI_"))
 					{
-						LoadInspectionsGrid(nSel, out loaded);	
+						LoadInspectionsGrid(sSel, out loaded);	
 					}
 					
 					// Process Fees	
-					else if (nSel.StartsWith(m_REGULARPREFIX))
+					else if (sSel.StartsWith(m_REGULARPREFIX))
 					{
-						this.SaveStateValue("FeeTypeNode",nSel);
-						LoadRegularFeeGrid(nSel,out loaded);
+						this.SaveStateValue("FeeTypeNode",sSel);
+						LoadRegularFeeGrid(sSel,out loaded);
 					}
-					else if (nSel.StartsWith(m_ATCOSTPREFIX))
+					else if (sSel.StartsWith(m_ATCOSTPREFIX))
 					{
-						this.SaveStateValue("FeeTypeNode",nSel);
-						LoadAtCostFeeGrid(nSel, out loaded);
+						this.SaveStateValue("FeeTypeNode",sSel);
+						LoadAtCostFeeGrid(sSel, out loaded);
 					}
-					else if (nSel.StartsWith(m_ADDITIONALDEPOSITPREFIX))
+					else if (sSel.StartsWith(m_ADDITIONALDEPOSITPREFIX))
 					{
-						this.SaveStateValue("FeeTypeNode",nSel);
-						LoadAdditionalDepositFeeGrid(nSel, out loaded);
+						this.SaveStateValue("FeeTypeNode",sSel);
+						LoadAdditionalDepositFeeGrid(sSel, out loaded);
 					}
-					else if (nSel.StartsWith(m_INITIALDEPOSITPREFIX))
+					else if (sSel.StartsWith(m_INITIALDEPOSITPREFIX))
 					{
-						this.SaveStateValue("FeeTypeNode",nSel);
-						LoadInitialDepositFeeGrid(nSel, out loaded);
+						this.SaveStateValue("FeeTypeNode",sSel);
+						LoadInitialDepositFeeGrid(sSel, out loaded);
 					}
 
 					// Process Inspection Schedules
-					else if (nSel.StartsWith("SSL_"))
+					else if (sSel.StartsWith("SSL_"))
 					{
-						LoadInspectionSchedulesGrid(nSel,out loaded);
+						LoadInspectionSchedulesGrid(sSel,out loaded);
 					}
 
 					// Process Reviews
-					else if (nSel.StartsWith("PSR_"))
+					else if (sSel.StartsWith("PSR_"))
 					{
-						LoadReviewsGrid(nSel,out loaded);
+						LoadReviewsGrid(sSel,out loaded);
 					}
 					// Process Conditions
-					else if (nSel.StartsWith("PSC_"))
+					else if (sSel.StartsWith("PSC_"))
 					{
-						LoadConditionsGrid(nSel,out loaded);
+						LoadConditionsGrid(sSel,out loaded);
 					}
 
 					// Process License Details
-					else if (nSel.StartsWith(m_InspectionDetailsNodePrefix))
+					else if (sSel.StartsWith(m_InspectionDetailsNodePrefix))
 					{
-						this.SaveStateValue("DtlTypeNode",nSel);
-						LoadInspectionDetailsGrid(nSel,out loaded);
+						this.SaveStateValue("DtlTypeNode",sSel);
+						LoadInspectionDetailsGrid(sSel,out loaded);
 					}
-					else if (nSel.StartsWith(m_ReviewDetailsNodePrefix))
+					else if (sSel.StartsWith(m_ReviewDetailsNodePrefix))
 					{
-						this.SaveStateValue("DtlTypeNode",nSel);
-						LoadReviewDetailsGrid(nSel,out loaded);
+						this.SaveStateValue("DtlTypeNode",sSel);
+						LoadReviewDetailsGrid(sSel,out loaded);
 					}
-					else if (nSel.StartsWith(m_LicenseDetailsNodePrefix))
+					else if (sSel.StartsWith(m_LicenseDetailsNodePrefix))
 					{
-						this.SaveStateValue("DtlTypeNode",nSel);
-						LoadLicenseDetailsGrid(nSel,out loaded);
+						this.SaveStateValue("DtlTypeNode",sSel);
+						LoadLicenseDetailsGrid(sSel,out loaded);
 					}
-					else if (nSel.StartsWith("PSCS_"))
+					else if (sSel.StartsWith("PSCS_"))
 					{
-						LoadConstraintsGrid(nSel,true,out loaded);
+						LoadConstraintsGrid(sSel,true,out loaded);
 					}
 
 					if (!loaded)
 					{
-						LoadLicenseTypesOfLevel(nSel);
+						LoadLicenseTypesOfLevel(sSel);
 						SwapView("uccTypes",this.PagePath + "/TradeLicenseTypesGrid.ascx");												
 					}
 
@@ -768,8 +767,8 @@ namespace Welririx.CDR.TradeLicense
 				TreeSelectionState state = this.GetControlValue(m_PROCESSMANAGER_TREE_ID) as TreeSelectionState;
 				if (state!=null)
 				{
-					string nSel = state.ActionNodeId;
-					res = this.PopulateChildNodes(nSel);				
+					string sSel = state.ActionNodeId;
+					res = this.PopulateChildNodes(sSel);				
 				}
 			}
 			catch(Exception ex)

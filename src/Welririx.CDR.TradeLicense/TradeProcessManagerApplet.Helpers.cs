@@ -46,7 +46,7 @@ namespace Welririx.CDR.TradeLicense
 		/// </summary>
 		private void LoadLicenseTypesOfLevel(string sNodeId)
 		{
-			int nCategory = 1;
+			int nCategory = m_RootKey;
 			if (sNodeId.StartsWith("TYPE_"))
 			{
 				ILicenseType oType = (ILicenseType)NewComponent("Welririx.CDR.TradeLicense.LicenseType", CurrentUser);

@@ -51,7 +51,7 @@ namespace Welririx.CDR.TradeLicense
         {
             if (info != null && info.Length > 0 && info[0] is GridState && VContext.Session[SessionPopupSource] != null)
             {
-                string strControlToSeelect = (string)VContext.Session[SessionPopupSource];
+                string strControlToSelect = (string)VContext.Session[SessionPopupSource];
                 VContext.Session.Remove(SessionPopupSource);
 
                 GridState state = info[0] as GridState;
@@ -67,7 +67,6 @@ namespace Welririx.CDR.TradeLicense
                                 if (nKey > 1)
                                 {
                                     // not initial state
-                                    IFeeType oFeeType = (IFeeType)CompList.GetByID(m_FeeType);
                                     break;
                                 }
                             }
@@ -76,7 +75,7 @@ namespace Welririx.CDR.TradeLicense
                 }
                 if (state.SelectedKey != null)
                 {
-                    return SetControlValue(strControlToSeelect, Converter.CastToString(state.SelectedKey));
+                    return SetControlValue(strControlToSelect, Converter.CastToString(state.SelectedKey));
                 }
             }
             return Result.Success;
@@ -490,7 +489,7 @@ namespace Welririx.CDR.TradeLicense
 						if (oApplicationType != null)
 						{
 							oApplicationType.LicenseTypeCategory.CategoryName = NullDefault.StringDefault;
-							oApplicationType.LicenseTypeCategory.LicenseTypeCategoryKey = 1;
+							oApplicationType.LicenseTypeCategory.LicenseTypeCategoryKey = m_RootKey;
 						}
 						else
 						{
