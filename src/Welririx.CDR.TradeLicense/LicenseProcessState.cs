@@ -31,18 +31,11 @@ namespace Welririx.CDR.TradeLicense
 	}
 
 	/// <summary>
-	/// What the milestone collections share: the license type they load for.
-	/// </summary>
-	public interface ILicenseProcessStateCollectionBase
-	{
-		int LicenseType { get; set; }
-	}
-
-	/// <summary>
 	/// The milestones of a license type.
 	/// </summary>
-	public interface ILicenseProcessStateCollection : IComponentCollection, ILicenseProcessStateCollectionBase
+	public interface ILicenseProcessStateCollection : IComponentCollection
 	{
+		int LicenseType { get; set; }
 		void SetOrderBy(string column, OrderByDirection direction);
 	}
 
