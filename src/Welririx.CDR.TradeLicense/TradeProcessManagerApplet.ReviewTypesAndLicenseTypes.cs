@@ -215,7 +215,7 @@ namespace Welririx.CDR.TradeLicense
         #region Methods
 
         /// <summary>
-        /// Finds the grid to populate with the result of the InspecitonAssignmentGroupFormula formula popup
+        /// Finds the grid to populate with the result of the InspectionAssignmentGroupFormula formula popup
         /// </summary>
         /// <param name="val"></param>
         /// <returns></returns>
@@ -262,7 +262,7 @@ namespace Welririx.CDR.TradeLicense
                         GridState targetGrid = FindGridState(gridControlID);
                         if (targetGrid != null)
                         {
-                            targetGrid.SetCellValue("_EDITOR_RECORD_", (GridColumn)targetGrid.Columns[gridFormulaKey], key);
+                            targetGrid.SetCellValue("_EDITOR_RECORD_", targetGrid.Columns[gridFormulaKey], key);
                         }
                     }
                 }
@@ -349,7 +349,7 @@ namespace Welririx.CDR.TradeLicense
                             {
                                 if (aColumn.Bind.IndexOf("ScheduleConditionFormula.HandlerKey") != -1)
                                 {
-                                    targetGrid.SetCellValue("_EDITOR_RECORD_", (GridColumn)targetGrid.Columns[aColumn.ID], key);
+                                    targetGrid.SetCellValue("_EDITOR_RECORD_", targetGrid.Columns[aColumn.ID], key);
                                     break;
                                 }
                             }
@@ -405,27 +405,27 @@ namespace Welririx.CDR.TradeLicense
                 }
 
                 // Get the license type component
-                ILicenseType LicenseType = (ILicenseType)CompList.GetByID(m_AppTypeCompId);
+                ILicenseType licenseType = (ILicenseType)CompList.GetByID(m_AppTypeCompId);
 
-                if (LicenseType != null)
+                if (licenseType != null)
                 {
-                    result = LicenseType.BeginTransaction("UpdateLicenseType");
+                    result = licenseType.BeginTransaction("UpdateLicenseType");
 
                     if (result.IsSuccess)
                     {
                         // set the permission through this module.
-                        result = UpdateLicenseTypeAccessGroup(ref LicenseType);
+                        result = UpdateLicenseTypeAccessGroup(ref licenseType);
 
                         if (result.IsSuccess)
                         {
-                            result = LicenseType.Update();
+                            result = licenseType.Update();
 
                             if (result.IsSuccess)
                             {
-                                LicenseType.CommitTransaction();
+                                licenseType.CommitTransaction();
 
-                                int appCatType = LicenseType.LicenseTypeCategory.LicenseTypeCategoryKey;
-                                if (appCatType == 1 || isBackgroundWork)
+                                int appCatType = licenseType.LicenseTypeCategory.LicenseTypeCategoryKey;
+                                if (appCatType == m_RootKey || isBackgroundWork)
                                 {
                                     //the change is made on the root node.
                                     result = PopulateLicenseTypesChildNodes(m_APPLICATIONTYPES_ID);
@@ -437,14 +437,14 @@ namespace Welririx.CDR.TradeLicense
                             }
                             else
                             {
-                                LicenseType.RollBackTransaction("UpdateLicenseType");
+                                licenseType.RollBackTransaction("UpdateLicenseType");
                                 // warn the user about the failed update
                                 OpenMessageBox("Failed to update the specified application type.");
                             }
                         }
                         else
                         {
-                            LicenseType.RollBackTransaction("UpdateLicenseType");
+                            licenseType.RollBackTransaction("UpdateLicenseType");
                             // warn the user about the failed update
                             OpenMessageBox("Failed to update the specified application type.");
                         }
@@ -762,8 +762,8 @@ namespace Welririx.CDR.TradeLicense
                                 if (result.IsSuccess)
                                 {
 
-                                    IAccessGroup AG = (IAccessGroup)NewComponent("Welririx.Core.AccessControl.AccessGroup");
-                                    result = AG.DeleteAccessGrp(groupKey);
+                                    IAccessGroup accessGroup = (IAccessGroup)NewComponent("Welririx.Core.AccessControl.AccessGroup");
+                                    result = accessGroup.DeleteAccessGrp(groupKey);
                                 }
                                 
                                 if (result.IsSuccess)
@@ -772,7 +772,7 @@ namespace Welririx.CDR.TradeLicense
                                     appType.Clear();
 
                                     // repopulate the parent node
-                                    if (categoryKey == 1) // the parent node to refresh is the app types root node
+                                    if (categoryKey == m_RootKey) // the parent node to refresh is the app types root node
                                     {
                                         result = PopulateLicenseTypesChildNodes(m_APPLICATIONTYPES_ID);
                                     }
@@ -858,7 +858,7 @@ namespace Welririx.CDR.TradeLicense
         /// Deletes the selected License Category
         /// </summary>
         /// <returns></returns>
-        private Result DeleteCatogary()
+        private Result DeleteCategory()
         {
             Result result = Result.Success;
             try
@@ -879,7 +879,7 @@ namespace Welririx.CDR.TradeLicense
                             appCategory.Clear();
 
                             // repopulate the parent node
-                            if (parentCategoryKey == 1) // the parent node to refresh is the app types root node
+                            if (parentCategoryKey == m_RootKey) // the parent node to refresh is the app types root node
                             {
                                 result = PopulateLicenseTypesChildNodes(m_APPLICATIONTYPES_ID);
                             }
@@ -915,7 +915,7 @@ namespace Welririx.CDR.TradeLicense
             Result result = Result.Success;
             if ((obj.Length > 0) && (Converter.CastToString(obj[0]).Equals("Yes")))
             {
-                result += this.DeleteCatogary();
+                result += this.DeleteCategory();
             }
 
             return result;
