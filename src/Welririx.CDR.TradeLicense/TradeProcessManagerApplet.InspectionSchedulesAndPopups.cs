@@ -154,10 +154,10 @@ namespace Welririx.CDR.TradeLicense
                         if (feeKey > 1)
                         {
                             SetControlValue(ctlName, GS.SelectedRows[0].Cells[0].Value);
-                            GridState gridInspectionTyp = FindGridState("gridInspectionTypes");
-                            if (gridInspectionTyp != null)
+                            GridState gridInspectionTypes = FindGridState("gridInspectionTypes");
+                            if (gridInspectionTypes != null)
                             {
-                                gridInspectionTyp.SetCellValue("_EDITOR_RECORD_", gridInspectionTyp.Columns[19], feeKey);
+                                gridInspectionTypes.SetCellValue("_EDITOR_RECORD_", gridInspectionTypes.Columns[19], feeKey);
                             }
                         }
                     }
@@ -199,7 +199,6 @@ namespace Welririx.CDR.TradeLicense
             Result result = Result.Success;
 
             GridState GS = FindGridState("gridInspectionTypes");
-            IInspectionTypeCollection pInspTypeColl = (IInspectionTypeCollection)CompList.GetByID(m_InspTypeCollCompId);
             if (val != null && val.Length > 0 && val[0] is GridState)
             {
                 GridState SelGridState = val[0] as GridState;
@@ -207,11 +206,8 @@ namespace Welririx.CDR.TradeLicense
                 {
                     if (SelGridState.SelectedRows.Count > 0)
                     {
-                        GridState.GridRow gridRow;
-                        foreach (GridState.GridRow selRow in SelGridState.SelectedRows)
+                        foreach (GridState.GridRow gridRow in SelGridState.SelectedRows)
                         {
-                            gridRow = selRow;
-
                             foreach (GridState.GridCell cell in gridRow.Cells)
                                 if (cell.Column.ID != null)
                                 {
@@ -443,8 +439,8 @@ namespace Welririx.CDR.TradeLicense
 
                         pPISetupColl.Load();
 
-                        CmdSwapView vReportList;
-                        SwapView("uccTypes", PagePath + "/TradeInspectionSchedulesGrid.ascx", out vReportList); // Show the child grid
+                        CmdSwapView cmdSwapView;
+                        SwapView("uccTypes", PagePath + "/TradeInspectionSchedulesGrid.ascx", out cmdSwapView); // Show the child grid
                     }
                     else
                         OpenMessageBox("Failed to create PeriodicInspectionScheduleCollection component.");
@@ -518,7 +514,7 @@ namespace Welririx.CDR.TradeLicense
         /// </summary>
         public void OnApTypePopup()
         {
-            Result result = ProcessStatePopup();
+            ProcessStatePopup();
         }
 
         /// <summary>
@@ -590,11 +586,8 @@ namespace Welririx.CDR.TradeLicense
                     {
                         if (GS.SelectedRows.Count > 0)
                         {
-                            GridState.GridRow gridRow;
-                            foreach (GridState.GridRow selRow in GS.SelectedRows)
+                            foreach (GridState.GridRow gridRow in GS.SelectedRows)
                             {
-                                gridRow = selRow;
-
                                 foreach (GridState.GridCell cell in gridRow.Cells)
                                     if (cell.Column.ID != null)
                                     {
@@ -632,11 +625,8 @@ namespace Welririx.CDR.TradeLicense
                     {
                         if (GS.SelectedRows.Count > 0)
                         {
-                            GridState.GridRow gridRow;
-                            foreach (GridState.GridRow selRow in GS.SelectedRows)
+                            foreach (GridState.GridRow gridRow in GS.SelectedRows)
                             {
-                                gridRow = selRow;
-
                                 foreach (GridState.GridCell cell in gridRow.Cells)
                                     if (cell.Column.ID != null)
                                     {
@@ -745,11 +735,8 @@ namespace Welririx.CDR.TradeLicense
                     {
                         if (GS.SelectedRows.Count > 0)
                         {
-                            GridState.GridRow gridRow;
-                            foreach (GridState.GridRow selRow in GS.SelectedRows)
+                            foreach (GridState.GridRow gridRow in GS.SelectedRows)
                             {
-                                gridRow = selRow;
-
                                 foreach (GridState.GridCell cell in gridRow.Cells)
                                     if (cell.Column.ID != null)
                                     {
