@@ -30,7 +30,6 @@ namespace Welririx.CDR.TradeLicense
 			if (oReviewTypeCVGrp != null && oReviewTypeCVGrps != null && oCVGrpMatch != null)
 			{
 				Int32 appTypeKey = (Int32)this.GetStateValue("AppTypeKey");
-				Int32 reviewTypeKey = oReviewTypeCVGrp.ReviewType.ReviewTypeKey;
 				try
 				{
 					GridState oGridState = (GridState)GetControlValueContaining("grReviewTypeCVGrps");
@@ -86,8 +85,8 @@ namespace Welririx.CDR.TradeLicense
 										{
 											oReviewTypeCVGrp.CodeViolationGroup.Code = (String)gridRow.Cells["gcCVGrp"].Value;
 
-											int loadMatch = doesReviewLinkExist(oReviewTypeCVGrp.ReviewType.ReviewTypeKey, oReviewTypeCVGrp.CodeViolationGroup.Code);
-											if (loadMatch == (int)gridRow.Cells["gcKey"].Value || loadMatch == 0)
+											int nExistingLinkKey = doesReviewLinkExist(oReviewTypeCVGrp.ReviewType.ReviewTypeKey, oReviewTypeCVGrp.CodeViolationGroup.Code);
+											if (nExistingLinkKey == (int)gridRow.Cells["gcKey"].Value || nExistingLinkKey == 0)
 											{
 												res = oReviewTypeCVGrp.Update();
 											}

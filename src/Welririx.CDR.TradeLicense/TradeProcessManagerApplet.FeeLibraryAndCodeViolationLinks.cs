@@ -105,7 +105,7 @@ namespace Welririx.CDR.TradeLicense
             feeCode = (string)GetControlValContaining("ebFeeCode");
             feeDesc = (string)GetControlValContaining("ebFeeDescription");
 
-            result = ((CDRCommonApplet.CDRProcessManagerAppletBase)this).CallChildApplet("Welririx.CDR.FeeLibraryPopupApplet", 
+            result = CallChildApplet("Welririx.CDR.FeeLibraryPopupApplet", 
                 new EventDelegate(OnFeeLibraryPopupClosed),
 				CDRProductFamily.Trade, 
                 feeTypeClass,
@@ -124,7 +124,6 @@ namespace Welririx.CDR.TradeLicense
 
             if (VContext.Session[this.SessionPopupSource] != null)
             {
-                string source = (string)VContext.Session[this.SessionPopupSource];
                 VContext.Session.Remove(this.SessionPopupSource);
             }
 
@@ -168,14 +167,14 @@ namespace Welririx.CDR.TradeLicense
             ILicenseType licenseType = (ILicenseType)CompList.GetByID(m_AppTypeCompId);
             if (licenseType != null)
             {
-                int licenselTypeKey = licenseType.LicenseTypeKey;
+                int licenseTypeKey = licenseType.LicenseTypeKey;
 
                 //Storing current popup page source name
                 VContext.Session[this.SessionPopupSource] = VContext.SourceID;
                 result = base.CallChildApplet("Welririx.CDR.TradeLicense.TradeInspectionTypePopupApplet",
                     new EventDelegate(CVInspTypePopupClosed),
                     true,//Is multi select popup page
-                    licenselTypeKey);
+                    licenseTypeKey);
             }
             else
             {
@@ -188,7 +187,7 @@ namespace Welririx.CDR.TradeLicense
         {
             if (info != null && info.Length > 0 && info[0] is GridState && VContext.Session[this.SessionPopupSource] != null)
             {
-                string tCCI = (string)VContext.Session[this.SessionPopupSource];
+                string ctlName = (string)VContext.Session[this.SessionPopupSource];
                 VContext.Session.Remove(this.SessionPopupSource);
                 GridState gState = info[0] as GridState;
                 if (gState != null)
@@ -212,9 +211,9 @@ namespace Welririx.CDR.TradeLicense
                                 {
                                     if (grdCell.Column.ID != null)
                                     {
-                                        if (grdCell.Column.Bind.CompareTo("InspectionType.Code") == 0 && tCCI.EndsWith("gcInspType"))
+                                        if (grdCell.Column.Bind.CompareTo("InspectionType.Code") == 0 && ctlName.EndsWith("gcInspType"))
                                         {
-                                            this.SetControlValue(tCCI, grdCell.Value.ToString());
+                                            this.SetControlValue(ctlName, grdCell.Value.ToString());
                                         }
                                         else if (grdCell.Column.Bind.EndsWith("TypeKey"))
                                         {
@@ -234,7 +233,7 @@ namespace Welririx.CDR.TradeLicense
                 else
                 {
                     if(gState.SelectedKey != null)
-                        return this.SetControlValue(tCCI, Converter.CastToString(gState.SelectedKey));
+                        return this.SetControlValue(ctlName, Converter.CastToString(gState.SelectedKey));
                 }
             }
 
@@ -258,27 +257,26 @@ namespace Welririx.CDR.TradeLicense
             if (inspTypeCVGroup != null && collInspTypeCVGroup != null && cvGrp != null)
             {
                 int appTypeKey = (int)GetStateValue("AppTypeKey");
-                int licTypeKey = inspTypeCVGroup.InspectionType.InspectionTypeKey;
                 try
                 {
-                    GridState AddRows = (GridState)GetControlValueContaining("grInspTypeCVGrps");
-                    if (AddRows != null && AddRows.AddedRows.Count == 1)
+                    GridState cvGroupsGrid = (GridState)GetControlValueContaining("grInspTypeCVGrps");
+                    if (cvGroupsGrid != null && cvGroupsGrid.AddedRows.Count == 1)
                     {
                         inspTypeCVGroup.BeginTransaction();
 
                         try
                         {
-                            foreach (GridState.GridRow GridRow in AddRows.AddedRows)
+                            foreach (GridState.GridRow gridRow in cvGroupsGrid.AddedRows)
                             {
                                 //Setting eff date
-                                string bindField = GridRow.Cells["gcEffDate"].Column.Bind;
-                                result = inspTypeCVGroup.SetProperty(bindField, GridRow.Cells["gcEffDate"].Value);
+                                string bindField = gridRow.Cells["gcEffDate"].Column.Bind;
+                                result = inspTypeCVGroup.SetProperty(bindField, gridRow.Cells["gcEffDate"].Value);
                                 //Setting exp date
-                                bindField = GridRow.Cells["gcExpDate"].Column.Bind;
-                                result += inspTypeCVGroup.SetProperty(bindField, GridRow.Cells["gcExpDate"].Value);
+                                bindField = gridRow.Cells["gcExpDate"].Column.Bind;
+                                result += inspTypeCVGroup.SetProperty(bindField, gridRow.Cells["gcExpDate"].Value);
                                 //Setting insp type
                                 inspTypeCVGroup.InspectionType.Code =
-                                    (string)GridRow.Cells["gcInspType"].Value;
+                                    (string)gridRow.Cells["gcInspType"].Value;
 
                                 inspTypeCVGroup.InspectionType.LicenseType.LicenseTypeKey = appTypeKey;
 
@@ -295,7 +293,7 @@ namespace Welririx.CDR.TradeLicense
                                         inspTypeCVGroup.InspectionType.LicenseType, false,"");
                                 if (result.IsNoDataFound)
                                 {
-                                    OpenMessageBox("Unable to find " + GridRow.Cells["gcInspType"].Value.ToString()
+                                    OpenMessageBox("Unable to find " + gridRow.Cells["gcInspType"].Value.ToString()
                                                  + " Inspection type in this License type or Inspection type has expired.");
                                 }
                                 else
@@ -306,30 +304,30 @@ namespace Welririx.CDR.TradeLicense
                                 //Setting code violation grp
                                 if (result.IsSuccess && !result.IsNoDataFound)
                                 {
-                                    cvGrp.Code = GridRow.Cells["gcCVGrp"].Value.ToString();
+                                    cvGrp.Code = gridRow.Cells["gcCVGrp"].Value.ToString();
                                     result = cvGrp.Load();
                                     if (result.IsSuccess && result.IsNoDataFound)
                                     {
                                         OpenMessageBox("Unable to find Code Violation Group " 
-                                            + (string)GridRow.Cells["gcCVGrp"].Value + ".");
+                                            + (string)gridRow.Cells["gcCVGrp"].Value + ".");
                                     }
                                     else if (result.IsSuccess)
                                     {
-                                        inspTypeCVGroup.CodeViolationGroup.Code = (string)GridRow.Cells["gcCVGrp"].Value;
+                                        inspTypeCVGroup.CodeViolationGroup.Code = (string)gridRow.Cells["gcCVGrp"].Value;
                                         //Only add when the link does not exist yet.
-                                        int doesLinkExLocKey = doesInspLinkExist
+                                        int nExistingLinkKey = doesInspLinkExist
                                             (inspTypeCVGroup.InspectionType.InspectionTypeKey,
                                             inspTypeCVGroup.CodeViolationGroup.Code);
-                                        if (doesLinkExLocKey == 0)
+                                        if (nExistingLinkKey == 0)
                                         {
                                             result = inspTypeCVGroup.Add();
                                         }
                                         else
                                         {
                                             OpenMessageBox("Unable to add Inspsection Type. The Inspection Type "
-                                                + (string)GridRow.Cells["gcInspType"].Value + 
+                                                + (string)gridRow.Cells["gcInspType"].Value + 
                                                 " already exist in Code Violation Group " +
-                                                (string)GridRow.Cells["gcCVGrp"].Value + ".");
+                                                (string)gridRow.Cells["gcCVGrp"].Value + ".");
                                         }
                                     }
                                 }
@@ -344,7 +342,7 @@ namespace Welririx.CDR.TradeLicense
                             }
                             collInspTypeCVGroup.Clear();
                             collInspTypeCVGroup.LoadByAppType(appTypeKey);
-                            AddRows.Refresh(true);
+                            cvGroupsGrid.Refresh(true);
                         }
                         catch (Exception exe)
                         {
@@ -386,37 +384,36 @@ namespace Welririx.CDR.TradeLicense
             if (inspTypeCVGroup != null && collInspTypeCVGroup != null && cvGrp != null)
             {
                 int appTypeKey = (int)GetStateValue("AppTypeKey");
-                int licTypeKey = inspTypeCVGroup.InspectionType.InspectionTypeKey;
                 try
                 {
-                    GridState UpdatedRows = (GridState)GetControlValueContaining("grInspTypeCVGrps");
-                    if (UpdatedRows != null && UpdatedRows.UpdatedRows.Count == 1)
+                    GridState cvGroupsGrid = (GridState)GetControlValueContaining("grInspTypeCVGrps");
+                    if (cvGroupsGrid != null && cvGroupsGrid.UpdatedRows.Count == 1)
                     {
                         inspTypeCVGroup.BeginTransaction();
 
                         try
                         {
-                             foreach(GridState.GridRow GridRow in UpdatedRows.UpdatedRows)
+                             foreach(GridState.GridRow gridRow in cvGroupsGrid.UpdatedRows)
                               {
                                 inspTypeCVGroup.Clear();
 
                                 //setting key
-                                string bindField = GridRow.Cells["gcKey"].Column.Bind;
+                                string bindField = gridRow.Cells["gcKey"].Column.Bind;
                                 result = inspTypeCVGroup.SetProperty(bindField, 
-                                    GridRow.Cells["gcKey"].Value);
+                                    gridRow.Cells["gcKey"].Value);
                                 result = inspTypeCVGroup.Load();
                                 if (result.IsSuccess && !result.IsNoDataFound)
                                 {
                                     //Setting eff date
-                                    bindField = GridRow.Cells["gcEffDate"].Column.Bind;
+                                    bindField = gridRow.Cells["gcEffDate"].Column.Bind;
                                     result = inspTypeCVGroup.SetProperty(bindField, 
-                                        GridRow.Cells["gcEffDate"].Value);
+                                        gridRow.Cells["gcEffDate"].Value);
                                     //Setting exp date
-                                    bindField = GridRow.Cells["gcExpDate"].Column.Bind;
+                                    bindField = gridRow.Cells["gcExpDate"].Column.Bind;
                                     result += inspTypeCVGroup.SetProperty(bindField, 
-                                        GridRow.Cells["gcExpDate"].Value);
+                                        gridRow.Cells["gcExpDate"].Value);
                                     //Setting insp type
-                                    inspTypeCVGroup.InspectionType.Code = (string)GridRow.Cells["gcInspType"].Value;
+                                    inspTypeCVGroup.InspectionType.Code = (string)gridRow.Cells["gcInspType"].Value;
                                     inspTypeCVGroup.InspectionType.LicenseType.LicenseTypeKey = appTypeKey;
 
                                     IInspectionType insType = (IInspectionType)ServerApplication.NewComponent
@@ -434,7 +431,7 @@ namespace Welririx.CDR.TradeLicense
                                     if (result.IsNoDataFound)
                                     {
                                         OpenMessageBox("Unable to find " + 
-                                            (string)GridRow.Cells["gcInspType"].Value + 
+                                            (string)gridRow.Cells["gcInspType"].Value + 
                                             " Inspection type in this License type. Or Inspection Type is expired.");
                                     }
                                     else
@@ -445,30 +442,30 @@ namespace Welririx.CDR.TradeLicense
                                     //Setting code violation grp
                                     if (result.IsSuccess && !result.IsNoDataFound)
                                     {
-                                        cvGrp.Code = (string)GridRow.Cells["gcCVGrp"].Value;
+                                        cvGrp.Code = (string)gridRow.Cells["gcCVGrp"].Value;
                                         result = cvGrp.Load();
                                         if (result.IsSuccess && result.IsNoDataFound)
                                         {
                                             OpenMessageBox("Unable to find Code Violation Group " +
-                                                (string)GridRow.Cells["gcCVGrp"].Value + ".");
+                                                (string)gridRow.Cells["gcCVGrp"].Value + ".");
                                         }
                                         else if (result.IsSuccess)
                                         {
-                                            inspTypeCVGroup.CodeViolationGroup.Code = (string)GridRow.Cells["gcCVGrp"].Value;
-                                            int doesLinkExLocKey = doesInspLinkExist
+                                            inspTypeCVGroup.CodeViolationGroup.Code = (string)gridRow.Cells["gcCVGrp"].Value;
+                                            int nExistingLinkKey = doesInspLinkExist
                                                 (inspTypeCVGroup.InspectionType.InspectionTypeKey,
                                                 inspTypeCVGroup.CodeViolationGroup.Code);
-                                            if (doesLinkExLocKey == (int)GridRow.Cells["gcKey"].Value 
-                                                || doesLinkExLocKey == 0)
+                                            if (nExistingLinkKey == (int)gridRow.Cells["gcKey"].Value 
+                                                || nExistingLinkKey == 0)
                                             {
                                                 result = inspTypeCVGroup.Update();
                                             }
                                             else
                                             {
                                                 OpenMessageBox("Unable to update Inspsection Type. The Inspection Type "
-                                                    + (string)GridRow.Cells["gcInspType"].Value +
+                                                    + (string)gridRow.Cells["gcInspType"].Value +
                                                     " already exist in Code Violation Group " +
-                                                    (string)GridRow.Cells["gcCVGrp"].Value + ".");
+                                                    (string)gridRow.Cells["gcCVGrp"].Value + ".");
                                             }
                                         }
 
@@ -492,7 +489,7 @@ namespace Welririx.CDR.TradeLicense
                             //Refreshing grid
                             collInspTypeCVGroup.Clear();
                             collInspTypeCVGroup.LoadByAppType(appTypeKey);
-                            UpdatedRows.Refresh(true);
+                            cvGroupsGrid.Refresh(true);
                         }
                         catch (Exception exe)
                         {
@@ -539,21 +536,21 @@ namespace Welririx.CDR.TradeLicense
         }
         #endregion
 
-        #region Reivew Type insert/update grid "button/link" Methods
+        #region Review Type insert/update grid "button/link" Methods
         public Result CVReviewTypePopup()
         {
             Result result = Result.Success;
             ILicenseType licenseType = (ILicenseType)CompList.GetByID(m_AppTypeCompId);
             if (licenseType != null)
             {
-                int licenselTypeKey = licenseType.LicenseTypeKey;
+                int licenseTypeKey = licenseType.LicenseTypeKey;
 
                 //Storing current popup page source name
                 VContext.Session[this.SessionPopupSource] = VContext.SourceID;
                 result = base.CallChildApplet("Welririx.CDR.TradeLicense.TradeReviewTypePopupApplet",
                     new EventDelegate(CVReviewTypePopupClosed),
                     true,//Is multi select popup page
-                    licenselTypeKey);
+                    licenseTypeKey);
             }
             else
             {
@@ -566,7 +563,7 @@ namespace Welririx.CDR.TradeLicense
         {
             if (info != null && info.Length > 0 && info[0] is GridState && VContext.Session[this.SessionPopupSource] != null)
             {
-                string tCCI = (string)VContext.Session[this.SessionPopupSource];
+                string ctlName = (string)VContext.Session[this.SessionPopupSource];
                 VContext.Session.Remove(this.SessionPopupSource);
                 GridState gState = info[0] as GridState;
                 if (gState != null)
@@ -590,9 +587,9 @@ namespace Welririx.CDR.TradeLicense
                                 {
                                     if (grdCell.Column.ID != null)
                                     {
-                                        if (grdCell.Column.Bind.CompareTo("ReviewType.Code") == 0 && tCCI.EndsWith("gcReviewType"))
+                                        if (grdCell.Column.Bind.CompareTo("ReviewType.Code") == 0 && ctlName.EndsWith("gcReviewType"))
                                         {
-                                            this.SetControlValue(tCCI, grdCell.Value.ToString());
+                                            this.SetControlValue(ctlName, grdCell.Value.ToString());
                                         }
                                         else if (grdCell.Column.Bind.EndsWith("TypeKey"))
                                         {
@@ -612,7 +609,7 @@ namespace Welririx.CDR.TradeLicense
                 else
                 {
                     if (gState.SelectedKey != null)
-                        return this.SetControlValue(tCCI, Converter.CastToString(gState.SelectedKey));
+                        return this.SetControlValue(ctlName, Converter.CastToString(gState.SelectedKey));
                 }
             }
 
@@ -636,28 +633,27 @@ namespace Welririx.CDR.TradeLicense
             if (reviewTypeCVGroup != null && collReviewTypeCVGroup != null && cvGrp != null)
             {
                 int appTypeKey = (int)GetStateValue("AppTypeKey");
-                int reviewTypeKey = reviewTypeCVGroup.ReviewType.ReviewTypeKey;
                 try
                 {
-                    GridState AddRows = (GridState)GetControlValueContaining("grReviewTypeCVGrps");
-                    if (AddRows != null && AddRows.AddedRows.Count == 1)
+                    GridState cvGroupsGrid = (GridState)GetControlValueContaining("grReviewTypeCVGrps");
+                    if (cvGroupsGrid != null && cvGroupsGrid.AddedRows.Count == 1)
                     {
                         reviewTypeCVGroup.BeginTransaction();
 
                         try
                         {
-                            foreach (GridState.GridRow GridRow in AddRows.AddedRows)
+                            foreach (GridState.GridRow gridRow in cvGroupsGrid.AddedRows)
                             {
                                 //Setting eff date
-                                string bindField = GridRow.Cells["gcEffDate"].Column.Bind;
-                                result = reviewTypeCVGroup.SetProperty(bindField, GridRow.Cells["gcEffDate"].Value);
+                                string bindField = gridRow.Cells["gcEffDate"].Column.Bind;
+                                result = reviewTypeCVGroup.SetProperty(bindField, gridRow.Cells["gcEffDate"].Value);
                                 //Setting exp date
-                                bindField = GridRow.Cells["gcExpDate"].Column.Bind;
-                                result += reviewTypeCVGroup.SetProperty(bindField, GridRow.Cells["gcExpDate"].Value);
+                                bindField = gridRow.Cells["gcExpDate"].Column.Bind;
+                                result += reviewTypeCVGroup.SetProperty(bindField, gridRow.Cells["gcExpDate"].Value);
                                 //Setting Review type
                                 reviewTypeCVGroup.ReviewType.Code =
-                                    (string)GridRow.Cells["gcReviewType"].Value;
-                                //Setting licesne type key
+                                    (string)gridRow.Cells["gcReviewType"].Value;
+                                //Setting license type key
                                 reviewTypeCVGroup.ReviewType.LicenseType.LicenseTypeKey = appTypeKey;
                                 //Getting Selected Review Type tcc code
                                 IReviewType reviewType = (IReviewType)ServerApplication.NewComponent
@@ -677,36 +673,36 @@ namespace Welririx.CDR.TradeLicense
                                 }
                                 if (result.IsNoDataFound)
                                 {
-                                    OpenMessageBox("Unable to find " + (string)GridRow.Cells["gcReviewType"].Value + 
+                                    OpenMessageBox("Unable to find " + (string)gridRow.Cells["gcReviewType"].Value + 
                                         " Review type in this License type. Or Review Type is expired.");
                                 }
                                 //Setting code violation grp
                                 if (result.IsSuccess && !result.IsNoDataFound)
                                 {
-                                    cvGrp.Code = GridRow.Cells["gcCVGrp"].Value.ToString();
+                                    cvGrp.Code = gridRow.Cells["gcCVGrp"].Value.ToString();
                                     result = cvGrp.Load();
                                     if (result.IsSuccess && result.IsNoDataFound)
                                     {
                                         OpenMessageBox("Unable to find Code Violation Group " + 
-                                            (string)GridRow.Cells["gcCVGrp"].Value + ".");
+                                            (string)gridRow.Cells["gcCVGrp"].Value + ".");
                                     }
                                     else if (result.IsSuccess)
                                     {
-                                        reviewTypeCVGroup.CodeViolationGroup.Code = (string)GridRow.Cells["gcCVGrp"].Value;
+                                        reviewTypeCVGroup.CodeViolationGroup.Code = (string)gridRow.Cells["gcCVGrp"].Value;
                                         //Only add when the link does not exist yet.
-                                        int doesLinkExLocKey = doesReviewLinkExist
+                                        int nExistingLinkKey = doesReviewLinkExist
                                             (reviewTypeCVGroup.ReviewType.ReviewTypeKey,
                                             reviewTypeCVGroup.CodeViolationGroup.Code);
-                                        if (doesLinkExLocKey == 0)
+                                        if (nExistingLinkKey == 0)
                                         {
                                             result = reviewTypeCVGroup.Add();
                                         }
                                         else
                                         {
                                             OpenMessageBox("Unable to add Review Type. The Review Type " + 
-                                                (string)GridRow.Cells["gcReviewType"].Value + 
+                                                (string)gridRow.Cells["gcReviewType"].Value + 
                                                 " already exist in Code Violation Group " +
-                                                (string)GridRow.Cells["gcCVGrp"].Value + ".");
+                                                (string)gridRow.Cells["gcCVGrp"].Value + ".");
                                         }
                                     }
                                 }
@@ -721,7 +717,7 @@ namespace Welririx.CDR.TradeLicense
                             }
                             collReviewTypeCVGroup.Clear();
                             collReviewTypeCVGroup.LoadByAppType(appTypeKey);
-                            AddRows.Refresh(true);
+                            cvGroupsGrid.Refresh(true);
                         }
                         catch (Exception exe)
                         {
