@@ -180,9 +180,8 @@ namespace Welririx.CDR.TradeLicense
 				if (objFeeType != null)
 				{
 					nAppTypeKey = objFeeType.LicenseType.LicenseTypeKey;
-					Result ncResult = Result.Success;
 					objFeeType.FeeLibraryType.CDRProductFamily = CDRProductFamily.Licensing;
-					ncResult = objFeeType.FeeLibraryType.LoadByID();
+					Result ncResult = objFeeType.FeeLibraryType.LoadByID();
 					if(ncResult.IsSuccess && !ncResult.IsNoDataFound)
 					{
 						ApplicationFeeType cfeeClass = GetFeeTypeClass();
@@ -232,15 +231,15 @@ namespace Welririx.CDR.TradeLicense
 						string sProcessStateCode = (string)GetControlValue("ebProcessState");
 						sProcessStateCode = sProcessStateCode.Trim();
 
-						IFeeType objFeeType1 = (IFeeType)ServerApplication.NewComponent("Welririx.CDR.TradeLicense.FeeType", null, CurrentUser);
-						if (objFeeType1 != null)
+						IFeeType objExistingFeeType = (IFeeType)ServerApplication.NewComponent("Welririx.CDR.TradeLicense.FeeType", null, CurrentUser);
+						if (objExistingFeeType != null)
 						{
-							objFeeType1.LicenseType.LicenseTypeKey = nAppTypeKey;
-							objFeeType1.AddOnProcessState.Code = sProcessStateCode;
-							objFeeType1.AddOnProcessState.LicenseType.LicenseTypeKey = nAppTypeKey;
-							objFeeType1.FeeLibraryType.FeeTypeKey = objFeeType.FeeLibraryType.FeeTypeKey;
+							objExistingFeeType.LicenseType.LicenseTypeKey = nAppTypeKey;
+							objExistingFeeType.AddOnProcessState.Code = sProcessStateCode;
+							objExistingFeeType.AddOnProcessState.LicenseType.LicenseTypeKey = nAppTypeKey;
+							objExistingFeeType.FeeLibraryType.FeeTypeKey = objFeeType.FeeLibraryType.FeeTypeKey;
 
-							zResult = objFeeType1.LoadByID();
+							zResult = objExistingFeeType.LoadByID();
 
 							if (zResult.IsSuccess && (zResult != Result.NoDataFound))
 							{
@@ -603,7 +602,6 @@ namespace Welririx.CDR.TradeLicense
 				{
 					return zResult;
 				}
-				string sFeeSchedulesNodeId = m_FEESCHEDULES_ID;
 
 				IFeeGroup objFeeGroup	= (IFeeGroup)CompList.GetByID(m_FeeGroup);
 				if (objFeeGroup != null)
@@ -614,7 +612,7 @@ namespace Welririx.CDR.TradeLicense
 					if (zResult.IsSuccess)
 					{
 						objFeeGroup.CommitTransaction();
-						zResult = PopulateChildNodes(sFeeSchedulesNodeId);
+						zResult = PopulateChildNodes(m_FEESCHEDULES_ID);
 						this.IsClean = true;
 					}
 					else
