@@ -141,12 +141,12 @@ namespace Welririx.CDR.TradeLicense
 					}
 					else if (nodeId.StartsWith("PF_"))
 					{
-						int PeriodType = int.Parse(nodeId.Substring(3, nodeId.IndexOf("*") - 3));
-						int PeriodStart = nodeId.IndexOf("*") + 1;
-						int PeriodKey = int.Parse(nodeId.Substring(PeriodStart, nodeId.IndexOf("@") - PeriodStart));
-						tradeLicenseType.LicenseTypeKey = PeriodKey;
+						int nProcessStateKey = int.Parse(nodeId.Substring(3, nodeId.IndexOf("*") - 3));
+						int nKeyStart = nodeId.IndexOf("*") + 1;
+						int nLicenseTypeKey = int.Parse(nodeId.Substring(nKeyStart, nodeId.IndexOf("@") - nKeyStart));
+						tradeLicenseType.LicenseTypeKey = nLicenseTypeKey;
 						tradeLicenseType.Load();
-						tradeLicenseType.FeeTypes.AddOnProcessState = PeriodType;
+						tradeLicenseType.FeeTypes.AddOnProcessState = nProcessStateKey;
 						tradeLicenseType.FeeTypes.Load();
 						SwapView("uccTypes", PagePath + "/TradeFeeTypesGrid.ascx", out swapCommand);
 						bTypeLoaded = true;
@@ -626,7 +626,7 @@ namespace Welririx.CDR.TradeLicense
 
 					if (Res.IsSuccess && Res != Welririx.Core.Result.NoDataFound && fdsFeeTypes != null)
 					{
-						DataTable fTypes = (DataTable)fdsFeeTypes.Tables[0];
+						DataTable fTypes = fdsFeeTypes.Tables[0];
 
 						foreach (DataRow drowFee in fTypes.Rows)
 						{
@@ -733,7 +733,7 @@ namespace Welririx.CDR.TradeLicense
 						if (Res.IsSuccess && Res != Welririx.Core.Result.NoDataFound)
 						{
 							string message;
-							Res = IsFeeTypeInUse(feeType.FeeTypeKey, 5, out message);
+							Res = IsFeeTypeInUse(feeType.FeeTypeKey, (int)CDRProductFamily.TradeLicense, out message);
 							if (Res.IsSuccess)
 							{
 								if (message.Length == 0)
@@ -779,16 +779,15 @@ namespace Welririx.CDR.TradeLicense
 
 										if (bRemoveAccessGroup)
 										{
-											string rolName = "CDR/Trade License/License Types/" +
+											string groupName = "CDR/Trade License/License Types/" +
 												sLicenseType + "/Fee/" + sFeeType;
 
-											int iGroupId = CurrentUser.GetGroupId(rolName , ref Res);
+											int iGroupId = CurrentUser.GetGroupId(groupName , ref Res);
 
 											// Delete the access group from the database.
 											if (iGroupId > 1)
 											{
-												Welririx.Core.AccessControl.IAccessGroup grp;
-												grp = (Welririx.Core.AccessControl.IAccessGroup)NewComponent("Welririx.Core.AccessControl.AccessGroup");
+												Welririx.Core.AccessControl.IAccessGroup grp = (Welririx.Core.AccessControl.IAccessGroup)NewComponent("Welririx.Core.AccessControl.AccessGroup");
 												Res = grp.DeleteAccessGrp(iGroupId);
 											}
 											else
