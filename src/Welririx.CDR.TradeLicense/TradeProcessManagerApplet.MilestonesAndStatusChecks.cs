@@ -28,31 +28,29 @@ namespace Welririx.CDR.TradeLicense
 
             if (_currentProcessState != null)
             {
-                bool m_bInitProcessState = ( bool ) GetControlValue("cbInitialProcessState");
-                bool m_bCompProcessState = ( bool ) GetControlValue("cbCompletedProcessState");
+                bool bInitProcessState = ( bool ) GetControlValue("cbInitialProcessState");
+                bool bCompProcessState = ( bool ) GetControlValue("cbCompletedProcessState");
 
-                int m_iLicenseTypeKey = _currentProcessState.LicenseType.LicenseTypeKey;
+                int iLicenseTypeKey = _currentProcessState.LicenseType.LicenseTypeKey;
 
-                ILicenseType m_LicenseType = Welririx.Core.ServerApplication.NewComponent(LicenseTypeMoniker, null, CurrentUser) as ILicenseType;
-                if (m_LicenseType == null)
+                ILicenseType oLicenseType = Welririx.Core.ServerApplication.NewComponent(LicenseTypeMoniker, null, CurrentUser) as ILicenseType;
+                if (oLicenseType == null)
                 {
                     return bContinue;
                 }
-                Result m_Result = Result.Success;
+                Result oResult = Result.Success;
 
-                m_LicenseType.LicenseTypeKey = m_iLicenseTypeKey;
-                m_LicenseType.ProcessCollectionsRecursively = true;
-                m_Result = m_LicenseType.LoadByKey();
+                oLicenseType.LicenseTypeKey = iLicenseTypeKey;
+                oLicenseType.ProcessCollectionsRecursively = true;
+                oResult = oLicenseType.LoadByKey();
 
-                if (m_Result.IsNoDataFound == false)
+                if (oResult.IsNoDataFound == false)
                 {
-                    IComponentCollection m_componentCollection = m_LicenseType.LicenseProcessStates;
-
-                    foreach (ILicenseProcessState m_licenseProcessState in m_componentCollection)
+                    foreach (ILicenseProcessState licenseProcessState in oLicenseType.LicenseProcessStates)
                     {
-                        if (m_licenseProcessState.IsCompletedProcessState == true)
+                        if (licenseProcessState.IsCompletedProcessState == true)
                         {
-                            if ((m_bCompProcessState == true) && ( m_licenseProcessState.ProcessStateKey != _currentProcessState.ProcessStateKey ))
+                            if ((bCompProcessState == true) && ( licenseProcessState.ProcessStateKey != _currentProcessState.ProcessStateKey ))
                             {
                                 OpenMessageBox("License Type already has a Completed Milestone");
 
@@ -60,9 +58,9 @@ namespace Welririx.CDR.TradeLicense
                                 break; 
                             }
                         }
-                        if (m_licenseProcessState.IsInitialProcessState == true)
+                        if (licenseProcessState.IsInitialProcessState == true)
                         {
-                            if ((m_bInitProcessState == true) && ( m_licenseProcessState.ProcessStateKey != _currentProcessState.ProcessStateKey ))
+                            if ((bInitProcessState == true) && ( licenseProcessState.ProcessStateKey != _currentProcessState.ProcessStateKey ))
                             {
                                 OpenMessageBox("License Type already has an Initial Milestone");
                                 
@@ -83,7 +81,7 @@ namespace Welririx.CDR.TradeLicense
         {
             Result result = Result.Success;
 
-            Result m_Result = Result.Success;
+            Result oResult = Result.Success;
 
             try
             {
@@ -100,7 +98,7 @@ namespace Welririx.CDR.TradeLicense
 
                 if (_currentProcessState != null && ValidatePageControls() && CheckProcessStateFlags())
                 {
-                    _currentProcessState.TradeStatus.Code = ((object)GetControlValue("ebLicenseStatus")).ToString();
+                    _currentProcessState.TradeStatus.Code = GetControlValue("ebLicenseStatus").ToString();
 
                     if (_currentProcessState.TradeStatus.IsLoaded == false)
                     {
@@ -108,13 +106,13 @@ namespace Welririx.CDR.TradeLicense
                     }
                     if (_currentProcessState.TradeStatus.Code.Length > 0)
                     {
-                        m_Result = _currentProcessState.LicenseType.ValidateStatusCode(_currentProcessState.TradeStatus);
+                        oResult = _currentProcessState.LicenseType.ValidateStatusCode(_currentProcessState.TradeStatus);
                     }
 
                     // Check status validity before saving
-                    if (m_Result.IsSuccess == false )
+                    if (oResult.IsSuccess == false )
                     {
-                        SetValidationMessage("ebLicenseStatus", m_Result.Description);
+                        SetValidationMessage("ebLicenseStatus", oResult.Description);
                     }
                     else
                     {
@@ -346,12 +344,12 @@ namespace Welririx.CDR.TradeLicense
         /// </summary>
         public Result OnTradeStatusCheckAdd()
         {
-            Result m_Result = Result.Success;
+            Result oResult = Result.Success;
 
             TreeSelectionState _treeSelectionState = GetControlValue(m_PROCESSMANAGER_TREE_ID) as TreeSelectionState;
             if (_treeSelectionState == null)
             {
-                return m_Result;
+                return oResult;
             }
 
             string sNodeId = _treeSelectionState.SelectedNodeIds[_treeSelectionState.SelectedNodeIds.Count - 1];
@@ -371,10 +369,10 @@ namespace Welririx.CDR.TradeLicense
                     _newProcessStateStatusCheck.ProcessState.ProcessStateKey = iProcessStateKey;
                     SaveStateValue("CurrentStatusCheckMode","Add");
                     SaveStateValue("CurrentPage", "TradeProcessManagerStatusCheck.aspx");
-                    m_Result             = OpenModalWindow(PagePath + "/TradeProcessManagerStatusCheck.aspx", 600, 836, "Status Check");
+                    oResult             = OpenModalWindow(PagePath + "/TradeProcessManagerStatusCheck.aspx", 600, 836, "Status Check");
                 }
             }
-            return m_Result;
+            return oResult;
         }//OnTradeStatusCheckAdd
 
         /// <summary>
@@ -396,32 +394,32 @@ namespace Welririx.CDR.TradeLicense
         /// </summary>
         public Result OnTradeStatusCheckChange (object key)
         {
-            Result m_Result = Result.Success;
+            Result oResult = Result.Success;
 
-            IProcessStateStatusCheck m_NewProcessStateStatusCheck = (IProcessStateStatusCheck ) CompList.GetByID(m_TradeProcessStateStatusCheck);
+            IProcessStateStatusCheck processStateStatusCheck = (IProcessStateStatusCheck ) CompList.GetByID(m_TradeProcessStateStatusCheck);
 
-            if (m_NewProcessStateStatusCheck != null && (int) key > 1)
+            if (processStateStatusCheck != null && (int) key > 1)
             {
-                m_NewProcessStateStatusCheck.ProcessStateStatusCheckKey = (int) key;
+                processStateStatusCheck.ProcessStateStatusCheckKey = (int) key;
 
-                m_Result = m_NewProcessStateStatusCheck.LoadByKey();
+                oResult = processStateStatusCheck.LoadByKey();
 
-                if ((m_Result.IsSuccess == true ) && ( m_Result != Result.NoDataFound ))
+                if ((oResult.IsSuccess == true ) && ( oResult != Result.NoDataFound ))
                 {
                     SaveStateValue("CurrentStatusCheckMode","Update");
                     SaveStateValue("CurrentPage", "TradeProcessManagerStatusCheck.aspx");
-                    m_Result             = OpenModalWindow(PagePath + "/TradeProcessManagerStatusCheck.aspx", 600, 836, "Status Check");
+                    oResult             = OpenModalWindow(PagePath + "/TradeProcessManagerStatusCheck.aspx", 600, 836, "Status Check");
                 }
             }
 
-            return m_Result;
+            return oResult;
         }//OnTradeStatusCheckChange
         /// <summary>
         /// Delete trade process status check of a process state
         /// </summary>
         public Result OnTradeStatusCheckDelete()
         {
-            Result m_Result = Result.Success;
+            Result oResult = Result.Success;
 
             try
             {
@@ -434,41 +432,41 @@ namespace Welririx.CDR.TradeLicense
                     return new Result (100L, ResultSeverity.Error, "Could not find grid deleted keys in control list");
                 }
 
-                int iChgKey = (int) gTempGrid.DeletedKeys[0];
+                int iDeletedKey = (int) gTempGrid.DeletedKeys[0];
 
-                IProcessStateStatusCheck m_ProcessStateStatusCheck = (IProcessStateStatusCheck ) Welririx.Core.ServerApplication.NewComponent("Welririx.CDR.TradeLicense.ProcessStateStatusCheck", null, CurrentUser);
+                IProcessStateStatusCheck processStateStatusCheck = (IProcessStateStatusCheck ) Welririx.Core.ServerApplication.NewComponent("Welririx.CDR.TradeLicense.ProcessStateStatusCheck", null, CurrentUser);
 
-                if ( m_ProcessStateStatusCheck != null)
+                if ( processStateStatusCheck != null)
                 {
-                    m_ProcessStateStatusCheck.ProcessStateStatusCheckKey = iChgKey;
-                    m_Result =  m_ProcessStateStatusCheck.LoadByKey();
+                    processStateStatusCheck.ProcessStateStatusCheckKey = iDeletedKey;
+                    oResult =  processStateStatusCheck.LoadByKey();
 
-                    if ((m_Result.IsSuccess == true ) && ( m_Result != Result.NoDataFound ))
+                    if ((oResult.IsSuccess == true ) && ( oResult != Result.NoDataFound ))
                     {
-                        m_Result = m_ProcessStateStatusCheck.BeginTransaction();
-                        if ( m_Result.IsSuccess == true)
+                        oResult = processStateStatusCheck.BeginTransaction();
+                        if ( oResult.IsSuccess == true)
                         {
                             try
                             {
-                                m_Result = m_ProcessStateStatusCheck.Delete();
-                                if ( m_Result.IsSuccess == true)
+                                oResult = processStateStatusCheck.Delete();
+                                if ( oResult.IsSuccess == true)
                                 {
-                                    m_Result = m_ProcessStateStatusCheck.CommitTransaction();
+                                    oResult = processStateStatusCheck.CommitTransaction();
                                     ILicenseProcessState _currentProcessState = ( ILicenseProcessState ) CompList.GetByID(m_TradeProcessState);
 
-                                    if (_currentProcessState != null && m_Result.IsSuccess)
+                                    if (_currentProcessState != null && oResult.IsSuccess)
                                     {
-                                        _currentProcessState.ProcessStateStatusChecks.RemoveByKey(iChgKey);
+                                        _currentProcessState.ProcessStateStatusChecks.RemoveByKey(iDeletedKey);
                                     }
                                 }
                                 else
                                 {
-                                    m_ProcessStateStatusCheck.RollBackTransaction();
+                                    processStateStatusCheck.RollBackTransaction();
                                 }
                             }
                             catch (Exception ex)
                             {
-                                m_ProcessStateStatusCheck.RollBackTransaction();
+                                processStateStatusCheck.RollBackTransaction();
                                 OpenErrorBox(ex);
                             }
                         }
@@ -483,7 +481,7 @@ namespace Welririx.CDR.TradeLicense
             {
                 OpenErrorBox(ex);
             }
-            return m_Result ;
+            return oResult ;
         }//DeleteProcessStateStatusCheck
 
         /// <summary>
@@ -599,9 +597,9 @@ namespace Welririx.CDR.TradeLicense
             string sFamilyName = "Welririx.CDR.TradeLicense.TradeLicense";
             string sCompName   = "CheckFormula";
 
-            if (!String.IsNullOrEmpty(((object)GetControlValue(GetDecoratedName("ebTradeCheckFormula"))).ToString().Trim()))
+            if (!String.IsNullOrEmpty(GetControlValue(GetDecoratedName("ebTradeCheckFormula")).ToString().Trim()))
             {
-                sFormula = ((object)GetControlValue(GetDecoratedName("ebTradeCheckFormula"))).ToString().Trim();
+                sFormula = GetControlValue(GetDecoratedName("ebTradeCheckFormula")).ToString().Trim();
 
                 IWelririxEvent search = (IWelririxEvent) Welririx.Core.ServerApplication.NewComponent("Welririx.Core.WelririxEvent", null, CurrentUser);
 
@@ -662,16 +660,16 @@ namespace Welririx.CDR.TradeLicense
 
                 if (gGridState != null && gGridState.SelectedKey != null)
                 {
-                    int panKey    = Int32.Parse(((object)gGridState.SelectedKey).ToString());
+                    int formulaKey    = Int32.Parse(gGridState.SelectedKey.ToString());
 
-                    if (panKey > 1)
+                    if (formulaKey > 1)
                     {
                         if (sControlName.EndsWith("CheckFormula"))
                         {
                             IProcessStateStatusCheck _newProcessStateStatusCheck = (IProcessStateStatusCheck ) CompList.GetByID(m_TradeProcessStateStatusCheck);
                             if (_newProcessStateStatusCheck != null)
                             {
-                                _newProcessStateStatusCheck.CheckFormula.HandlerKey = panKey;
+                                _newProcessStateStatusCheck.CheckFormula.HandlerKey = formulaKey;
                             }
                         }
                         else
@@ -679,14 +677,14 @@ namespace Welririx.CDR.TradeLicense
                             if (_currentComponent != null)
                             {
                                 // OnSave will check to see if we should change
-                                _currentComponent.NextStateFormula.HandlerKey = panKey;
+                                _currentComponent.NextStateFormula.HandlerKey = formulaKey;
                             }
                         }
                     }
 
                     if (sControlName != null)
                     {
-                        return SetControlValue(sControlName, ((object)gGridState.SelectedRows[0].Cells["dispName"].Value).ToString());
+                        return SetControlValue(sControlName, gGridState.SelectedRows[0].Cells["dispName"].Value.ToString());
                     }
                 }
             }
@@ -710,7 +708,6 @@ namespace Welririx.CDR.TradeLicense
 
             string sFormula = "";
             string sKey     = null;
-            string sValue   = null;
 
             System.Collections.IDictionaryEnumerator currentValueList = VContext.ControlValues.GetEnumerator();
 
@@ -721,8 +718,7 @@ namespace Welririx.CDR.TradeLicense
                     sKey = currentValueList.Key.ToString();
                     if (sKey.EndsWith(sID))
                     {
-                        sValue   = currentValueList.Value.ToString();
-                        sFormula = sValue;
+                        sFormula = currentValueList.Value.ToString();
                         break;
 
                     }
@@ -743,13 +739,13 @@ namespace Welririx.CDR.TradeLicense
             Result result           = Result.Success;
             object[] paramArray = new object [2];
 
-            paramArray[0] = (object) Boolean.Parse("true");
+            paramArray[0] = Boolean.Parse("true");
 
             ILicenseProcessState _currentComponent = ( ILicenseProcessState ) CompList.GetByID(m_TradeProcessState);
 
             if (_currentComponent != null)
             {
-                paramArray[1] = (object) _currentComponent.LicenseType.LicenseTypeKey;
+                paramArray[1] = _currentComponent.LicenseType.LicenseTypeKey;
             }
 
             VContext.Session[SessionPopupSource] = VContext.SourceID;
@@ -833,8 +829,8 @@ namespace Welririx.CDR.TradeLicense
                             SetControlValue(sControlName,
                                 Converter.CastToString(gGridState.SelectedRows[0].Cells[iCol].Value));
 
-                            int panKey = Int32.Parse(((object)gGridState.SelectedKey).ToString());
-                            if (panKey > 1)
+                            int checkTypeKey = Int32.Parse(gGridState.SelectedKey.ToString());
+                            if (checkTypeKey > 1)
                             {
                                 GridState gsKeyGrid = null;
 
@@ -963,7 +959,7 @@ namespace Welririx.CDR.TradeLicense
                 }
             }
 
-            //Please note that the below code will automooatically add the record to the addColl
+            //Please note that the below code will automatically add the record to the addColl
             if (grid.Bind.EndsWith(m_ApProcessStateColl))
             {
                 result = OnTradeApTypeProcessStateAddUpdate(true);
@@ -972,7 +968,7 @@ namespace Welririx.CDR.TradeLicense
         }//AddGridRows
 
         /// <summary>
-        /// Add rows to the new and improved grid.
+        /// Update rows of the new and improved grid.
         /// </summary>
         protected override Result UpdateGridRows(GridState grid, string comp)
         {
@@ -1002,7 +998,7 @@ namespace Welririx.CDR.TradeLicense
                 }
             }
 
-            //Please note that the below code will automooatically add the record to the addColl
+            //Please note that the below code will automatically add the record to the addColl
             if (grid.Bind.EndsWith(m_ApProcessStateColl))
             {
                 result = OnTradeApTypeProcessStateAddUpdate(false);
