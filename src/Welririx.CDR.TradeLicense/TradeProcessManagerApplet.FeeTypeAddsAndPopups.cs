@@ -18,8 +18,8 @@ using Welririx.Search;
 namespace Welririx.CDR.TradeLicense
 {
 	/// <summary>
-	/// The  provides the ability to view the Applicaiton Types and 
-	/// Application Sub Sts under the ApplicationType.
+	/// Provides the ability to view the Application Types and 
+	/// the Application Sub States under the Application Type.
 	/// </summary>
 	public partial class TradeProcessManagerApplet : CDRCommonApplet.CDRProcessManagerAppletBase
 	{
@@ -34,7 +34,7 @@ namespace Welririx.CDR.TradeLicense
         public Result OnFeeInspectionReviewPopupClose(params object[] val)
         {
             Result res = Result.Success;
-            Boolean m_checkExistence = false;
+            Boolean bExists = false;
             //The GridState object contains data to be passed back to the calling applet.
             if ((val != null) && (val.Length > 0) && val[0] is GridState)
             {
@@ -53,16 +53,16 @@ namespace Welririx.CDR.TradeLicense
                             if (feeType != null)
                             {
                                 //now validate the inspection type within the fee type whether it exists in the grid or not
-                                int intResult = (int)gsPopupSelection.SelectedKey;
+                                int nSelectedKey = (int)gsPopupSelection.SelectedKey;
                                 foreach (IFeeInspectionTypeLink comp in feeType.InspectionTypes)
                                 {
-                                    if (comp.InspectionType.InspectionTypeKey == intResult)
+                                    if (comp.InspectionType.InspectionTypeKey == nSelectedKey)
                                     {
-                                        m_checkExistence = true;
+                                        bExists = true;
                                         break;
                                     }
                                 }
-                                if (m_checkExistence == false)
+                                if (bExists == false)
                                 {
                                     //using default NewComponent function instead of FeeType because of different product family
                                     IFeeInspectionTypeLink newFeeInspectionType = NewComponent("Welririx.CDR.TradeLicense.FeeInspectionTypeLink") as IFeeInspectionTypeLink;
@@ -94,16 +94,16 @@ namespace Welririx.CDR.TradeLicense
                             if (feeType != null)
                             {
                                 //now validate the review type within the fee type whether it exists in the grid or not
-                                int intResult = (int)gsPopupSelection.SelectedKey;
+                                int nSelectedKey = (int)gsPopupSelection.SelectedKey;
                                 foreach (IFeeReviewTypeLink comp in feeType.ReviewTypes)
                                 {
-                                    if (comp.ReviewType.ReviewTypeKey == intResult)
+                                    if (comp.ReviewType.ReviewTypeKey == nSelectedKey)
                                     {
-                                        m_checkExistence = true;
+                                        bExists = true;
                                         break;
                                     }
                                 }
-                                if (m_checkExistence == false)
+                                if (bExists == false)
                                 {
                                     //using default NewComponent function instead of FeeType because of different product family
                                     IFeeReviewTypeLink newFeeReviewType = NewComponent("Welririx.CDR.TradeLicense.FeeReviewTypeLink") as IFeeReviewTypeLink;
@@ -146,30 +146,30 @@ namespace Welririx.CDR.TradeLicense
             Result res = Result.Success;
 
             //Dropdown to select whether formula is used or not
-            string ddQty = (string)GetControlValueContaining("ddbFeeValue");
-            string ddFee = (string)GetControlValueContaining("ddbFeeQty");
+            string ddValue = (string)GetControlValueContaining("ddbFeeValue");
+            string ddQty = (string)GetControlValueContaining("ddbFeeQty");
 
-            if (ddQty != null && ddFee != null)
+            if (ddValue != null && ddQty != null)
             {
                 //Value
-                if (ddQty == "ValCalculationID")
+                if (ddValue == "ValCalculationID")
                 {
                     //Use formula
                     SwapView("uccValueSwap", PagePath + "/TradeFeeSetupValueCalcID.ascx");
                 }
-                if (ddQty == "ValDecimalValue") 
+                if (ddValue == "ValDecimalValue") 
                 {
                     //Use value
                     SwapView("uccValueSwap", PagePath + "/TradeFeeSetupValue.ascx");
                 }
 
                 //Quantity
-                if (ddFee == "QtyCalculationID")
+                if (ddQty == "QtyCalculationID")
                 {
                     //Use formula
                     SwapView("uccQtySwap", PagePath + "/TradeFeeSetupQtyCalcID.ascx");
                 }
-                if (ddFee == "QtyDecimalValue")
+                if (ddQty == "QtyDecimalValue")
                 {
                     //Use value
                     SwapView("uccQtySwap", PagePath + "/TradeFeeSetupQty.ascx");
@@ -288,15 +288,15 @@ namespace Welririx.CDR.TradeLicense
 
             IFeeType newFeeType = NewComponent("Welririx.CDR.TradeLicense.FeeType") as IFeeType;
 
-            ILicenseType TradeLicenseType = CompList.GetByID(m_AppTypeCompId) as ILicenseType;
+            ILicenseType tradeLicenseType = CompList.GetByID(m_AppTypeCompId) as ILicenseType;
             IFeeType feeType = CompList.GetByID(m_FeeType) as IFeeType;
 
-            if ((null != newFeeType) && (null != TradeLicenseType) && (feeType != null))
+            if ((null != newFeeType) && (null != tradeLicenseType) && (feeType != null))
             {
-                newFeeType.LicenseType.LicenseTypeKey = TradeLicenseType.LicenseTypeKey;
+                newFeeType.LicenseType.LicenseTypeKey = tradeLicenseType.LicenseTypeKey;
                 newFeeType.FeeDescription = feeType.InitialDepositFeeLibraryType.FeeDescription;
 
-                res = CallChildApplet("Welririx.CDR.TradeLicense.TradeFeeDescPopupApplet", new EventDelegate(ReturnInitialDepsoit), newFeeType);
+                res = CallChildApplet("Welririx.CDR.TradeLicense.TradeFeeDescPopupApplet", new EventDelegate(ReturnInitialDeposit), newFeeType);
             }
 
             return res;
@@ -316,13 +316,13 @@ namespace Welririx.CDR.TradeLicense
             if (feeType != null)
             {
                 feeType.Load();
-                res = CallChildApplet("Welririx.CDR.TradeLicense.TradeFeeDescPopupApplet", new EventDelegate(ReturnInitialDepsoit), feeType);
+                res = CallChildApplet("Welririx.CDR.TradeLicense.TradeFeeDescPopupApplet", new EventDelegate(ReturnInitialDeposit), feeType);
             }
 
             return res;
         }
 
-        public Result ReturnInitialDepsoit(params object[] info)
+        public Result ReturnInitialDeposit(params object[] info)
         {
             if ((null != info) && (info.Length >0) && info[0] is GridState)
             {
@@ -399,7 +399,7 @@ namespace Welririx.CDR.TradeLicense
                             IFeeType atcostFeeType = NewComponent("Welririx.CDR.TradeLicense.FeeType") as IFeeType; 
                             CompList.RemoveByID(m_FeeType);
                             CompList.Add(atcostFeeType, m_FeeType);                           
-                            atcostFeeType.LicenseType.LicenseTypeKey = int.Parse(tradeFeeTypeActionNodeID.Substring(7, tradeFeeTypeActionNodeID.IndexOf("@") - 7));
+                            atcostFeeType.LicenseType.LicenseTypeKey = int.Parse(tradeFeeTypeActionNodeID.Substring(m_ATCOSTPREFIX.Length, tradeFeeTypeActionNodeID.IndexOf("@") - m_ATCOSTPREFIX.Length));
 
 
 							//This is NOT a mileStone but a regular Fee Type, so system load TradeFeeAtCost page
@@ -412,7 +412,7 @@ namespace Welririx.CDR.TradeLicense
                         // Tree Nodes with bold fonts
                         else if (tradeFeeTypeActionNodeID.EndsWith(m_ProcessStateNodeSuffix))
                         {
-                            int lpsKey = int.Parse(tradeFeeTypeActionNodeID.Substring(7, tradeFeeTypeActionNodeID.IndexOf("*") - 7));
+                            int lpsKey = int.Parse(tradeFeeTypeActionNodeID.Substring(m_ATCOSTPREFIX.Length, tradeFeeTypeActionNodeID.IndexOf("*") - m_ATCOSTPREFIX.Length));
                             int indexAfterAsterisk = tradeFeeTypeActionNodeID.IndexOf("*") + 1;
                             int ltKey = int.Parse(tradeFeeTypeActionNodeID.Substring(indexAfterAsterisk, tradeFeeTypeActionNodeID.IndexOf("@") - indexAfterAsterisk));
                             
@@ -530,7 +530,7 @@ namespace Welririx.CDR.TradeLicense
                             CompList.Add(feeTypeLib, m_FeeTypeLib);
 
                             regularFeeType.FeeLibraryType = feeTypeLib;
-                            regularFeeType.LicenseType.LicenseTypeKey = int.Parse(tradeFeeTypeActionNodeID.Substring(8, tradeFeeTypeActionNodeID.IndexOf("@") - 8));
+                            regularFeeType.LicenseType.LicenseTypeKey = int.Parse(tradeFeeTypeActionNodeID.Substring(m_REGULARPREFIX.Length, tradeFeeTypeActionNodeID.IndexOf("@") - m_REGULARPREFIX.Length));
 
 							
 							//This is NOT a mileStone but a regular Fee Type, so system load TradeFeeStandard page
@@ -543,7 +543,7 @@ namespace Welririx.CDR.TradeLicense
                         // Tree Nodes with bold fonts
                         else if (tradeFeeTypeActionNodeID.EndsWith(m_ProcessStateNodeSuffix))
                         {
-                            int lpsKey = int.Parse(tradeFeeTypeActionNodeID.Substring(8, tradeFeeTypeActionNodeID.IndexOf("*") - 8));
+                            int lpsKey = int.Parse(tradeFeeTypeActionNodeID.Substring(m_REGULARPREFIX.Length, tradeFeeTypeActionNodeID.IndexOf("*") - m_REGULARPREFIX.Length));
                             int indexAfterAsterisk = tradeFeeTypeActionNodeID.IndexOf("*") + 1;
                             int ltKey = int.Parse(tradeFeeTypeActionNodeID.Substring(indexAfterAsterisk, tradeFeeTypeActionNodeID.IndexOf("@") - indexAfterAsterisk));
 
@@ -648,7 +648,7 @@ namespace Welririx.CDR.TradeLicense
                             CompList.RemoveByID(m_FeeType);
                             CompList.Add(additionalFeeType, m_FeeType);
                            
-                            additionalFeeType.LicenseType.LicenseTypeKey = int.Parse(tradeFeeTypeActionNodeID.Substring(18, tradeFeeTypeActionNodeID.IndexOf("@") - 18));
+                            additionalFeeType.LicenseType.LicenseTypeKey = int.Parse(tradeFeeTypeActionNodeID.Substring(m_ADDITIONALDEPOSITPREFIX.Length, tradeFeeTypeActionNodeID.IndexOf("@") - m_ADDITIONALDEPOSITPREFIX.Length));
 
 							
 							//This is NOT a mileStone but a regular Fee Type, so system load TradeFeeAdditionalDeposit page
@@ -661,7 +661,7 @@ namespace Welririx.CDR.TradeLicense
                         // Tree Nodes with bold fonts
                         else if (tradeFeeTypeActionNodeID.EndsWith(m_ProcessStateNodeSuffix))
                         {
-                            int lpsKey = int.Parse(tradeFeeTypeActionNodeID.Substring(18, tradeFeeTypeActionNodeID.IndexOf("*") - 18));
+                            int lpsKey = int.Parse(tradeFeeTypeActionNodeID.Substring(m_ADDITIONALDEPOSITPREFIX.Length, tradeFeeTypeActionNodeID.IndexOf("*") - m_ADDITIONALDEPOSITPREFIX.Length));
                             int indexAfterAsterisk = tradeFeeTypeActionNodeID.IndexOf("*") + 1;
                             int ltKey = int.Parse(tradeFeeTypeActionNodeID.Substring(indexAfterAsterisk, tradeFeeTypeActionNodeID.IndexOf("@") - indexAfterAsterisk));
 
@@ -765,7 +765,7 @@ namespace Welririx.CDR.TradeLicense
                             CompList.RemoveByID(m_FeeType);
                             CompList.Add(initialFeeType, m_FeeType);
 
-                            initialFeeType.LicenseType.LicenseTypeKey = int.Parse(tradeFeeTypeActionNodeID.Substring(15, tradeFeeTypeActionNodeID.IndexOf("@") - 15));
+                            initialFeeType.LicenseType.LicenseTypeKey = int.Parse(tradeFeeTypeActionNodeID.Substring(m_INITIALDEPOSITPREFIX.Length, tradeFeeTypeActionNodeID.IndexOf("@") - m_INITIALDEPOSITPREFIX.Length));
 
 							
 							//This is NOT a mileStone but a regular Fee Type, so system load TradeFeeInitialDeposit page
@@ -778,7 +778,7 @@ namespace Welririx.CDR.TradeLicense
                         // Tree Nodes with bold fonts
                         else if (tradeFeeTypeActionNodeID.EndsWith(m_ProcessStateNodeSuffix))
                         {
-                            int lpsKey = int.Parse(tradeFeeTypeActionNodeID.Substring(15, tradeFeeTypeActionNodeID.IndexOf("*") - 15));
+                            int lpsKey = int.Parse(tradeFeeTypeActionNodeID.Substring(m_INITIALDEPOSITPREFIX.Length, tradeFeeTypeActionNodeID.IndexOf("*") - m_INITIALDEPOSITPREFIX.Length));
                             int indexAfterAsterisk = tradeFeeTypeActionNodeID.IndexOf("*") + 1;
                             int ltKey = int.Parse(tradeFeeTypeActionNodeID.Substring(indexAfterAsterisk, tradeFeeTypeActionNodeID.IndexOf("@") - indexAfterAsterisk));
 
@@ -828,9 +828,9 @@ namespace Welririx.CDR.TradeLicense
         public Result OnProcessStateInitialFeePopup()
         {
             Result res = Result.Success;
-            object[] result = new object[2];
-            //Rest the FILTERDATA indicator to other criterias
-            result[0] = true;
+            object[] popupArgs = new object[2];
+            //Reset the FILTERDATA indicator to other criterias
+            popupArgs[0] = true;
             //Add context of the state and milestone flag for process state search popup applet
             ILicenseType lt = CompList.GetByID(m_AppTypeCompId) as ILicenseType;
             if (lt != null)
@@ -839,10 +839,10 @@ namespace Welririx.CDR.TradeLicense
                 {
                     lt.LoadByKey();
                 }                
-                result[1] = lt.LicenseTypeKey;
+                popupArgs[1] = lt.LicenseTypeKey;
             }
             VContext.Session[this.SessionPopupSource] = VContext.SourceID;
-            res = CallChildApplet("Welririx.CDR.TradeLicense.TradeProcessStatePopupApplet", new Welririx.UI.Web.Events.EventDelegate(FeeInitialMileStonePopupClose), result);
+            res = CallChildApplet("Welririx.CDR.TradeLicense.TradeProcessStatePopupApplet", new Welririx.UI.Web.Events.EventDelegate(FeeInitialMileStonePopupClose), popupArgs);
             return res;
         }
 	}
