@@ -40,7 +40,7 @@ namespace Welririx.CDR.TradeLicense
             if (bLoadDetail)
             {
                 ArrayList parameters = new ArrayList();
-                bool existStringLen = false;
+                bool bIsProcessStateNode = false;
 
                 parameters.Add(parentDetailTypes);
 
@@ -53,9 +53,9 @@ namespace Welririx.CDR.TradeLicense
 
                 string nodeID = selection.ActionNodeId;
 
-                existStringLen = nodeID.EndsWith(m_ProcessStateNodeSuffix);
+                bIsProcessStateNode = nodeID.EndsWith(m_ProcessStateNodeSuffix);
 
-                CallChildApplet("Welririx.CDR.TradeLicense.TradeLicenseDetailApplet", new EventDelegate(UpdateDetailsGrid), new object[] { parameters, existStringLen });
+                CallChildApplet("Welririx.CDR.TradeLicense.TradeLicenseDetailApplet", new EventDelegate(UpdateDetailsGrid), new object[] { parameters, bIsProcessStateNode });
             }
             return result;
         }
@@ -70,7 +70,7 @@ namespace Welririx.CDR.TradeLicense
 
             if (selection != null)
             {
-                string existNodeID = "";
+                string detailNodeID = "";
 
                 bool isDetail = false;
 
@@ -79,11 +79,11 @@ namespace Welririx.CDR.TradeLicense
                 if (result.IsSuccess)
                 {
                     if (isDetail)
-                        existNodeID = selection.ActionNodeId;
+                        detailNodeID = selection.ActionNodeId;
                     else if (GetStateValue("DtlTypeNode") != null)
-                        existNodeID = GetStateValue("DtlTypeNode").ToString();
+                        detailNodeID = GetStateValue("DtlTypeNode").ToString();
 
-                    if (existNodeID.Length == 0)
+                    if (detailNodeID.Length == 0)
                         result += new Result(21L, ResultSeverity.Error, "Invalid Node Selection");
                     else
                     {
@@ -103,16 +103,16 @@ namespace Welririx.CDR.TradeLicense
                         parameters.Add(detailType);
                         parameters.Add("Add");
 
-                        if (existNodeID.EndsWith(m_ProcessStateNodeSuffix))
+                        if (detailNodeID.EndsWith(m_ProcessStateNodeSuffix))
                         {
-                            detailType.AddOnProcessState.ProcessStateKey = Int32.Parse(existNodeID.Substring(existNodeID.IndexOf("_") + 1, existNodeID.IndexOf("@") - existNodeID.IndexOf("_") - 1));
+                            detailType.AddOnProcessState.ProcessStateKey = Int32.Parse(detailNodeID.Substring(detailNodeID.IndexOf("_") + 1, detailNodeID.IndexOf("@") - detailNodeID.IndexOf("_") - 1));
                             detailType.AddOnProcessState.LoadByKey();
                             detailType.LicenseType.LicenseTypeKey = detailType.AddOnProcessState.LicenseType.LicenseTypeKey;
                             CallChildApplet("Welririx.CDR.TradeLicense.TradeLicenseDetailApplet", new EventDelegate(UpdateDetailsGrid), new object[]{parameters,true});
                         }
                         else
                         {
-                            detailType.LicenseType.LicenseTypeKey = Int32.Parse(existNodeID.Substring(existNodeID.IndexOf("_") + 1, existNodeID.IndexOf("@") - existNodeID.IndexOf("_") - 1));
+                            detailType.LicenseType.LicenseTypeKey = Int32.Parse(detailNodeID.Substring(detailNodeID.IndexOf("_") + 1, detailNodeID.IndexOf("@") - detailNodeID.IndexOf("_") - 1));
                             CallChildApplet("Welririx.CDR.TradeLicense.TradeLicenseDetailApplet", new EventDelegate(UpdateDetailsGrid), new object[] { parameters, false });
                         }
                     }
@@ -174,16 +174,16 @@ namespace Welririx.CDR.TradeLicense
 
             if (detailsGridState != null)
             {
-                ILicenseDetailType TradeDetail = (ILicenseDetailType)NewComponent("Welririx.CDR.TradeLicense.LicenseDetailType");
+                ILicenseDetailType tradeDetail = (ILicenseDetailType)NewComponent("Welririx.CDR.TradeLicense.LicenseDetailType");
 
                 IAccessGroup accessGrp = (IAccessGroup)NewComponent("Welririx.Core.AccessControl.AccessGroup");
 
-                if (TradeDetail != null && accessGrp != null)
+                if (tradeDetail != null && accessGrp != null)
                 {
-                    TradeDetail.PrimaryKey = detailsGridState.DeletedKeys[0];
-                    TradeDetail.LoadByKey();
+                    tradeDetail.PrimaryKey = detailsGridState.DeletedKeys[0];
+                    tradeDetail.LoadByKey();
 
-                    int accessGroupKey = TradeDetail.AccessItem.AccessGroup.AccessGroupKey;
+                    int accessGroupKey = tradeDetail.AccessItem.AccessGroup.AccessGroupKey;
 
                     result = this.DeleteGridRows(detailsGridState, m_DETAILTYPECOLLECTION_ID);
 
@@ -361,9 +361,7 @@ namespace Welririx.CDR.TradeLicense
         {
             try
             {
-                ILicenseType licenseType = null;
-
-                licenseType = (ILicenseType)this.CompList.GetByID(m_AppTypeCompId);
+                ILicenseType licenseType = (ILicenseType)this.CompList.GetByID(m_AppTypeCompId);
 
                 if (licenseType != null)
                 {
@@ -377,16 +375,16 @@ namespace Welririx.CDR.TradeLicense
                         licenseType.LoadByKey();
                         licenseType.FeeTypes.Load();
 
-                        CmdSwapView writeThis;
+                        CmdSwapView cmdSwapView;
 
-                        SwapView("uccTypes", PagePath + "/TradeInitialDepositTypesGrid.ascx", out writeThis);
+                        SwapView("uccTypes", PagePath + "/TradeInitialDepositTypesGrid.ascx", out cmdSwapView);
 
                         bHandled = true;
                     }
 
                     else if (nodeID.EndsWith(m_ProcessStateNodeSuffix))
                     {
-                        int processStateKey = Int32.Parse(nodeID.Substring(15, nodeID.IndexOf("*") - 15));
+                        int processStateKey = Int32.Parse(nodeID.Substring(m_INITIALDEPOSITPREFIX.Length, nodeID.IndexOf("*") - m_INITIALDEPOSITPREFIX.Length));
 
                         int index = (nodeID.IndexOf("*") + 1);
 
@@ -397,9 +395,9 @@ namespace Welririx.CDR.TradeLicense
                         licenseType.FeeTypes.AddOnProcessState = processStateKey;
                         licenseType.FeeTypes.Load();
 
-                        CmdSwapView writeThis;
+                        CmdSwapView cmdSwapView;
 
-                        SwapView("uccTypes", PagePath + "/TradeInitialDepositTypesGridMileStone.ascx", out writeThis);
+                        SwapView("uccTypes", PagePath + "/TradeInitialDepositTypesGridMileStone.ascx", out cmdSwapView);
 
                         bHandled = true;
                     }
@@ -418,9 +416,7 @@ namespace Welririx.CDR.TradeLicense
         {
             try
             {
-                ILicenseType licenseType = null;
-
-                licenseType = (ILicenseType)this.CompList.GetByID(m_AppTypeCompId);
+                ILicenseType licenseType = (ILicenseType)this.CompList.GetByID(m_AppTypeCompId);
 
                 if (licenseType != null)
                 {
@@ -434,14 +430,14 @@ namespace Welririx.CDR.TradeLicense
                         licenseType.LoadByKey();
                         licenseType.FeeTypes.Load();
 
-                        CmdSwapView writeThis;
-                        SwapView("uccTypes", PagePath + "/TradeAdditionalDepositFeeTypeGrid.ascx", out writeThis);
+                        CmdSwapView cmdSwapView;
+                        SwapView("uccTypes", PagePath + "/TradeAdditionalDepositFeeTypeGrid.ascx", out cmdSwapView);
 
                         bHandled = true;
                     }
                     else if (nodeID.EndsWith(m_ProcessStateNodeSuffix))
                     {
-                        int processStateKey = Int32.Parse(nodeID.Substring(18, nodeID.IndexOf("*") - 18));
+                        int processStateKey = Int32.Parse(nodeID.Substring(m_ADDITIONALDEPOSITPREFIX.Length, nodeID.IndexOf("*") - m_ADDITIONALDEPOSITPREFIX.Length));
 
                         int index = (nodeID.IndexOf("*") + 1);
 
@@ -452,9 +448,9 @@ namespace Welririx.CDR.TradeLicense
                         licenseType.FeeTypes.AddOnProcessState = processStateKey;
                         licenseType.FeeTypes.Load();
 
-                        CmdSwapView writeThis;
+                        CmdSwapView cmdSwapView;
 
-                        SwapView("uccTypes", PagePath + "/TradeAdditionalDepositFeeTypeGridMileStone.ascx", out writeThis);
+                        SwapView("uccTypes", PagePath + "/TradeAdditionalDepositFeeTypeGridMileStone.ascx", out cmdSwapView);
 
                         bHandled = true;
                     }
@@ -472,9 +468,7 @@ namespace Welririx.CDR.TradeLicense
         {
             try
             {
-                ILicenseType licenseType = null;
-
-                licenseType = (ILicenseType)this.CompList.GetByID(m_AppTypeCompId);
+                ILicenseType licenseType = (ILicenseType)this.CompList.GetByID(m_AppTypeCompId);
 
                 if (licenseType != null)
                 {
@@ -488,14 +482,14 @@ namespace Welririx.CDR.TradeLicense
                         licenseType.LoadByKey();
                         licenseType.FeeTypes.Load();
 
-                        CmdSwapView writeThis;
-                        SwapView("uccTypes", PagePath + "/TradeAtCostFeeTypeGrid.ascx", out writeThis);
+                        CmdSwapView cmdSwapView;
+                        SwapView("uccTypes", PagePath + "/TradeAtCostFeeTypeGrid.ascx", out cmdSwapView);
 
                         bHandled = true;
                     }
                     else if (nodeID.EndsWith(m_ProcessStateNodeSuffix))
                     {
-                        int processStateKey = Int32.Parse(nodeID.Substring(7, nodeID.IndexOf("*") - 7));
+                        int processStateKey = Int32.Parse(nodeID.Substring(m_ATCOSTPREFIX.Length, nodeID.IndexOf("*") - m_ATCOSTPREFIX.Length));
 
                         int index = (nodeID.IndexOf("*") + 1);
 
@@ -506,9 +500,9 @@ namespace Welririx.CDR.TradeLicense
                         licenseType.FeeTypes.AddOnProcessState = processStateKey;
                         licenseType.FeeTypes.Load();
 
-                        CmdSwapView writeThis;
+                        CmdSwapView cmdSwapView;
 
-                        SwapView("uccTypes", PagePath + "/TradeAtCostFeeTypeGridMileStone.ascx", out writeThis);
+                        SwapView("uccTypes", PagePath + "/TradeAtCostFeeTypeGridMileStone.ascx", out cmdSwapView);
 
                         bHandled = true;
                     }
@@ -526,9 +520,7 @@ namespace Welririx.CDR.TradeLicense
         {
             try
             {
-                ILicenseType licenseType = null;
-
-                licenseType = (ILicenseType)this.CompList.GetByID(m_AppTypeCompId);
+                ILicenseType licenseType = (ILicenseType)this.CompList.GetByID(m_AppTypeCompId);
 
                 if (licenseType != null)
                 {
@@ -542,14 +534,14 @@ namespace Welririx.CDR.TradeLicense
                         licenseType.LoadByKey();
                         licenseType.FeeTypes.Load();
 
-                        CmdSwapView writeThis;
-                        SwapView("uccTypes", PagePath + "/TradeRegularFeeTypeGrid.ascx", out writeThis);
+                        CmdSwapView cmdSwapView;
+                        SwapView("uccTypes", PagePath + "/TradeRegularFeeTypeGrid.ascx", out cmdSwapView);
 
                         bHandled = true;
                     }
                     else if (nodeID.EndsWith(m_ProcessStateNodeSuffix))
                     {
-                        int processStateKey = Int32.Parse(nodeID.Substring(8, nodeID.IndexOf("*") - 8));
+                        int processStateKey = Int32.Parse(nodeID.Substring(m_REGULARPREFIX.Length, nodeID.IndexOf("*") - m_REGULARPREFIX.Length));
 
                         int index = (nodeID.IndexOf("*") + 1);
 
@@ -560,9 +552,9 @@ namespace Welririx.CDR.TradeLicense
                         licenseType.FeeTypes.AddOnProcessState = processStateKey;
                         licenseType.FeeTypes.Load();
 
-                        CmdSwapView writeThis;
+                        CmdSwapView cmdSwapView;
 
-                        SwapView("uccTypes", PagePath + "/TradeRegularFeeTypeGridMileStone.ascx", out writeThis);
+                        SwapView("uccTypes", PagePath + "/TradeRegularFeeTypeGridMileStone.ascx", out cmdSwapView);
 
                         bHandled = true;
                     }
@@ -702,9 +694,7 @@ namespace Welririx.CDR.TradeLicense
             object[] arguments = new object[2];
             arguments[0] = true;
 
-            ILicenseType licenseType = null;
-
-            licenseType = (ILicenseType)CompList.GetByID(m_AppTypeCompId);
+            ILicenseType licenseType = (ILicenseType)CompList.GetByID(m_AppTypeCompId);
 
             if (licenseType != null)
             {
@@ -725,9 +715,7 @@ namespace Welririx.CDR.TradeLicense
             object[] arguments = new object[2];
             arguments[0] = true;
 
-            ILicenseType licenseType = null;
-
-            licenseType = (ILicenseType)CompList.GetByID(m_AppTypeCompId);
+            ILicenseType licenseType = (ILicenseType)CompList.GetByID(m_AppTypeCompId);
 
             if (licenseType != null)
             {
