@@ -186,48 +186,48 @@ namespace Welririx.CDR.TradeLicense
 		#endregion
 
 		#region Access groups of inspection and review types
-		private Result CreateInspectionTypeAccessGroup(ref IInspectionType InspectionType)
+		private Result CreateInspectionTypeAccessGroup(ref IInspectionType inspectionType)
 		{
-			if (InspectionType == null)
+			if (inspectionType == null)
 				return Result.Success;
-			InspectionType.LicenseType.LoadByKey();
-			return CreateTypeAccessGroup(InspectionType.LicenseType.LicenseType, "Inspection", m_InspTypeSourceAccessGroupKey,
-				string.Format("{0} - {1}", InspectionType.Code, InspectionType.Description));
+			inspectionType.LicenseType.LoadByKey();
+			return CreateTypeAccessGroup(inspectionType.LicenseType.LicenseType, "Inspection", m_InspTypeSourceAccessGroupKey,
+				string.Format("{0} - {1}", inspectionType.Code, inspectionType.Description));
 		}
 
-		private Result CreateReviewTypeAccessGroup(ref IReviewType ReviewType)
+		private Result CreateReviewTypeAccessGroup(ref IReviewType reviewType)
 		{
-			if (ReviewType == null)
+			if (reviewType == null)
 				return Result.Success;
-			ReviewType.LicenseType.LoadByKey();
-			return CreateTypeAccessGroup(ReviewType.LicenseType.LicenseType, "Review", m_ReviewTypeSourceAccessGroupKey,
-				string.Format("{0} - {1}", ReviewType.Code, ReviewType.Description));
+			reviewType.LicenseType.LoadByKey();
+			return CreateTypeAccessGroup(reviewType.LicenseType.LicenseType, "Review", m_ReviewTypeSourceAccessGroupKey,
+				string.Format("{0} - {1}", reviewType.Code, reviewType.Description));
 		}
 
-		private Result UpdateInspectionTypeAccessGroup(ref IInspectionType InspectionType)
+		private Result UpdateInspectionTypeAccessGroup(ref IInspectionType inspectionType)
 		{
-			if (InspectionType == null)
+			if (inspectionType == null)
 				return Result.Success;
 			IInspectionType preInspectionType = (IInspectionType)NewComponent("Welririx.CDR.TradeLicense.InspectionType");
-			preInspectionType.InspectionTypeKey = InspectionType.InspectionTypeKey;
+			preInspectionType.InspectionTypeKey = inspectionType.InspectionTypeKey;
 			preInspectionType.LoadByKey();
-			InspectionType.LicenseType.LoadByKey();
-			return UpdateTypeAccessGroup(preInspectionType.LicenseType.LicenseType, InspectionType.LicenseType.LicenseType, "Inspection", m_InspTypeSourceAccessGroupKey,
+			inspectionType.LicenseType.LoadByKey();
+			return UpdateTypeAccessGroup(preInspectionType.LicenseType.LicenseType, inspectionType.LicenseType.LicenseType, "Inspection", m_InspTypeSourceAccessGroupKey,
 				string.Format("{0} - {1}", preInspectionType.Code, preInspectionType.Description),
-				string.Format("{0} - {1}", InspectionType.Code, InspectionType.Description));
+				string.Format("{0} - {1}", inspectionType.Code, inspectionType.Description));
 		}
 
-		private Result UpdateReviewTypeAccessGroup(ref IReviewType ReviewType)
+		private Result UpdateReviewTypeAccessGroup(ref IReviewType reviewType)
 		{
-			if (ReviewType == null)
+			if (reviewType == null)
 				return Result.Success;
 			IReviewType preReviewType = (IReviewType)NewComponent("Welririx.CDR.TradeLicense.ReviewType");
-			preReviewType.ReviewTypeKey = ReviewType.ReviewTypeKey;
+			preReviewType.ReviewTypeKey = reviewType.ReviewTypeKey;
 			preReviewType.LoadByKey();
-			ReviewType.LicenseType.LoadByKey();
-			return UpdateTypeAccessGroup(preReviewType.LicenseType.LicenseType, ReviewType.LicenseType.LicenseType, "Review", m_ReviewTypeSourceAccessGroupKey,
+			reviewType.LicenseType.LoadByKey();
+			return UpdateTypeAccessGroup(preReviewType.LicenseType.LicenseType, reviewType.LicenseType.LicenseType, "Review", m_ReviewTypeSourceAccessGroupKey,
 				string.Format("{0} - {1}", preReviewType.Code, preReviewType.Description),
-				string.Format("{0} - {1}", ReviewType.Code, ReviewType.Description));
+				string.Format("{0} - {1}", reviewType.Code, reviewType.Description));
 		}
 
 		/// <summary>

@@ -38,7 +38,7 @@ namespace Welririx.CDR.TradeLicense
 							cat.CommitTransaction();
 							int parentNodeKey = cat.ParentCategory.LicenseTypeCategoryKey;
 							string parentNodeId = parentNodeKey.ToString() + "@" + "AT";
-							if (parentNodeKey == 1) 
+							if (parentNodeKey == m_RootKey) 
 								res = PopulateLicenseTypesChildNodes( m_APPLICATIONTYPES_ID );
 							else
 								res = PopulateLicenseTypesChildNodes( parentNodeId );
@@ -121,7 +121,7 @@ namespace Welririx.CDR.TradeLicense
 				int parentCatKey;
 				
 				if(nodeId == m_APPLICATIONTYPES_ID )
-					parentCatKey = 1;
+					parentCatKey = m_RootKey;
 				else
 	                parentCatKey = int.Parse(nodeId.Substring(0, nodeId.LastIndexOf("@AT")));
 
@@ -232,7 +232,7 @@ namespace Welririx.CDR.TradeLicense
 				int parentCatKey;
 
 				if(nodeId == m_APPLICATIONTYPES_ID )
-					parentCatKey = 1;
+					parentCatKey = m_RootKey;
 				else
 	                parentCatKey = int.Parse(nodeId.Substring(0, nodeId.LastIndexOf("@AT")));
 
@@ -298,25 +298,25 @@ namespace Welririx.CDR.TradeLicense
 			return res;
 		}
 
-		private Result CreateFeeTypeAccessGroup(ref IFeeType FeeType)
+		private Result CreateFeeTypeAccessGroup(ref IFeeType feeType)
 		{
 			Result res = Result.Success;
 
 			try
 			{
-				if(FeeType != null)
+				if(feeType != null)
 				{
 					Result lres = Result.Success;
-					int FeeAccessId = 0;
+					int nFeeAccessId = 0;
 
-					FeeType.LicenseType.LoadByKey();
+					feeType.LicenseType.LoadByKey();
 
-					string sFeeName = string.Format("{0} - {1}", FeeType.FeeLibraryType.FeeCode, FeeType.FeeLibraryType.FeeDescription);
+					string sFeeName = string.Format("{0} - {1}", feeType.FeeLibraryType.FeeCode, feeType.FeeLibraryType.FeeDescription);
 
-					FeeAccessId = CurrentUser.GetAccessId("CDR/Trade License/License Types/" + FeeType.LicenseType.LicenseType + "/Fee/" + sFeeName + "/" + sFeeName, ref lres); 			
-					if(FeeAccessId == 0)
+					nFeeAccessId = CurrentUser.GetAccessId("CDR/Trade License/License Types/" + feeType.LicenseType.LicenseType + "/Fee/" + sFeeName + "/" + sFeeName, ref lres); 			
+					if(nFeeAccessId == 0)
 					{
-						int parentAccessId = CurrentUser.GetAccessId("CDR/Trade License/License Types/" + FeeType.LicenseType.LicenseType + "/Fee/Fee", ref lres); 			
+						int parentAccessId = CurrentUser.GetAccessId("CDR/Trade License/License Types/" + feeType.LicenseType.LicenseType + "/Fee/Fee", ref lres); 			
 						if(lres.IsSuccess && (parentAccessId > 0))
 						{
 							IAccessItem accessItem = (IAccessItem) NewComponent( "Welririx.Core.AccessControl.AccessItem" );
@@ -339,32 +339,32 @@ namespace Welririx.CDR.TradeLicense
 			return res;
 		}
 
-		private Result UpdateFeeTypeAccessGroup(ref IFeeType FeeType)
+		private Result UpdateFeeTypeAccessGroup(ref IFeeType feeType)
 		{
 			Result res = Result.Success;
 			Result lres = Result.Success;
 			try
 			{
-				if(FeeType != null)
+				if(feeType != null)
 				{
 					int nCurAccessId = 0;
-					int nPreAccessId = 0;
+					int nNewAccessId = 0;
 					IFeeType preFeeType = (IFeeType) NewComponent( "Welririx.CDR.TradeLicense.FeeType" );
 					if(preFeeType != null)
 					{
-						preFeeType.FeeTypeKey = FeeType.FeeTypeKey;
+						preFeeType.FeeTypeKey = feeType.FeeTypeKey;
 						preFeeType.LoadByKey();
 
 						string oldFeeName = string.Format("{0} - {1}", preFeeType.FeeLibraryType.FeeCode, preFeeType.FeeLibraryType.FeeDescription);
-						string newFeeName = string.Format("{0} - {1}", FeeType.FeeLibraryType.FeeCode, FeeType.FeeLibraryType.FeeDescription);
+						string newFeeName = string.Format("{0} - {1}", feeType.FeeLibraryType.FeeCode, feeType.FeeLibraryType.FeeDescription);
 						
 						nCurAccessId = CurrentUser.GetAccessId( new String[] {	"CDR", "Trade License", "License Types", preFeeType.LicenseType.LicenseType, "Fee", oldFeeName, oldFeeName}, ref lres);
-						nPreAccessId =  CurrentUser.GetAccessId( new String[] {	"CDR", "Trade License", "License Types", FeeType.LicenseType.LicenseType, "Fee", newFeeName, newFeeName}, ref lres);
+						nNewAccessId =  CurrentUser.GetAccessId( new String[] {	"CDR", "Trade License", "License Types", feeType.LicenseType.LicenseType, "Fee", newFeeName, newFeeName}, ref lres);
 
 
 						if(oldFeeName.CompareTo(newFeeName) != 0)
 						{
-							if(nPreAccessId > 0)
+							if(nNewAccessId > 0)
 								res += this.DeleteTypeAccessGroup(nCurAccessId);
 							else if(nCurAccessId > 0)
 								res += this.UpdateTypeAccessGroup(nCurAccessId, newFeeName);
@@ -373,7 +373,7 @@ namespace Welririx.CDR.TradeLicense
 						{
 							if( lres.Code == 2934002 && nCurAccessId == 0 )
 							{
-								int parentAccessId = CurrentUser.GetAccessId("CDR/Trade License/License Types/" + FeeType.LicenseType.LicenseType + "/Fee/Fee", ref lres); 			
+								int parentAccessId = CurrentUser.GetAccessId("CDR/Trade License/License Types/" + feeType.LicenseType.LicenseType + "/Fee/Fee", ref lres); 			
 								IAccessItem accessItem = (IAccessItem) NewComponent( "Welririx.Core.AccessControl.AccessItem" );
 								if (accessItem != null)
 								{
@@ -400,31 +400,31 @@ namespace Welririx.CDR.TradeLicense
 			Result res = Result.Success;
 			try
 			{
-				IAccessGroup parent = (IAccessGroup)  NewComponent( "Welririx.Core.AccessControl.AccessGroup" );
-				if(parent != null)
+				IAccessGroup accessGroup = (IAccessGroup)  NewComponent( "Welririx.Core.AccessControl.AccessGroup" );
+				if(accessGroup != null)
 				{
 					int newGrpId = 0;
 
-					parent.AccessGroupParent.AccessGroupKey = nParentGroupKey;
+					accessGroup.AccessGroupParent.AccessGroupKey = nParentGroupKey;
 					
-					res += parent.AccessGroupParent.LoadByKey();
+					res += accessGroup.AccessGroupParent.LoadByKey();
 					
 					if(res.IsSuccess && !res.IsNoDataFound)
 					{
-						parent.AccessGroupName = sGroupName;
-						parent.SourceGroupKey = nSourceGroupKey;
-						parent.Display = true;
+						accessGroup.AccessGroupName = sGroupName;
+						accessGroup.SourceGroupKey = nSourceGroupKey;
+						accessGroup.Display = true;
 						
-						res += parent.addAccessGrp(ref newGrpId);
+						res += accessGroup.addAccessGrp(ref newGrpId);
 						
 						if(res.IsSuccess)
 						{
-							IAccessGroupCollection parents= (IAccessGroupCollection) NewComponent( "Welririx.Core.AccessControl.AccessGroupCollection" );
+							IAccessGroupCollection accessGroups= (IAccessGroupCollection) NewComponent( "Welririx.Core.AccessControl.AccessGroupCollection" );
 
-							if(parents != null)
+							if(accessGroups != null)
 							{
 								int errCode = 0;
-								res += parents.CopyGroups(nSourceGroupKey, parent.AccessGroupKey, ref errCode);
+								res += accessGroups.CopyGroups(nSourceGroupKey, accessGroup.AccessGroupKey, ref errCode);
 							}
 						}
 					}
@@ -479,32 +479,32 @@ namespace Welririx.CDR.TradeLicense
 			return res;
 		}
 
-		private Result UpdateLicenseTypeAccessGroup(ref ILicenseType LicenseType)
+		private Result UpdateLicenseTypeAccessGroup(ref ILicenseType licenseType)
 		{
 			Result res = Result.Success;
 			try
 			{
-				if(LicenseType != null)
+				if(licenseType != null)
 				{
 					Result lres = Result.Success;
-					int AccessId = 0;
+					int nAccessId = 0;
 
 					ILicenseType preLicenseType = (ILicenseType) NewComponent(LicenseTypeMoniker);
 					if(preLicenseType != null)
 					{
-						preLicenseType.LicenseTypeKey = LicenseType.LicenseTypeKey;
+						preLicenseType.LicenseTypeKey = licenseType.LicenseTypeKey;
 						preLicenseType.LoadByKey();
 
-						AccessId = CurrentUser.GetAccessId("CDR/Trade License/License Types/" + preLicenseType.LicenseType + "/" + preLicenseType.LicenseType, ref lres); 			
+						nAccessId = CurrentUser.GetAccessId("CDR/Trade License/License Types/" + preLicenseType.LicenseType + "/" + preLicenseType.LicenseType, ref lres); 			
 					}
 						
-					if(lres.IsSuccess && (AccessId > 0))
+					if(lres.IsSuccess && (nAccessId > 0))
 					{
-						res += UpdateTypeAccessGroup(AccessId, LicenseType.LicenseType);
+						res += UpdateTypeAccessGroup(nAccessId, licenseType.LicenseType);
 					}
 					else if(lres.Code == 2934001)
 					{
-						res += AddTypeAccessGroup(m_LicenseTypeParentAccessGroupKey, m_LicenseTypeSourceAccessGroupKey, LicenseType.LicenseType);
+						res += AddTypeAccessGroup(m_LicenseTypeParentAccessGroupKey, m_LicenseTypeSourceAccessGroupKey, licenseType.LicenseType);
 					}
 				}
 			}
@@ -549,12 +549,12 @@ namespace Welririx.CDR.TradeLicense
 			if( billType != null )
 			{
 				DBOperativeCollection ops = new DBOperativeCollection();
-				DBOperativeCollection ops1 = new DBOperativeCollection();
+				DBOperativeCollection expireDateOps = new DBOperativeCollection();
 				ops.Add( new IDOperativeByCommonID( "Billing", "BillType.BillType", ComparisonOperator.Equals, sBillType ) );
 				ops.Add( new IDOperativeByCommonID( "Billing", "BillType.BillingFamily", ComparisonOperator.GreaterThan, 1 ) );
-				ops1.Add( new IDOperativeByCommonID( "Billing", "BillType.ExpireDate", ComparisonOperator.GreaterThanOrEqual, ServerApplication.GetDateNow() ) );
-				ops1.Add( new IDOperativeByCommonID( "Billing", "BillType.ExpireDate", ComparisonOperator.IsNull, System.DBNull.Value ) );
-				ops.Add( new IDOpNestCollection( ops1, Concatinator.Or, Concatinator.And ) );
+				expireDateOps.Add( new IDOperativeByCommonID( "Billing", "BillType.ExpireDate", ComparisonOperator.GreaterThanOrEqual, ServerApplication.GetDateNow() ) );
+				expireDateOps.Add( new IDOperativeByCommonID( "Billing", "BillType.ExpireDate", ComparisonOperator.IsNull, System.DBNull.Value ) );
+				ops.Add( new IDOpNestCollection( expireDateOps, Concatinator.Or, Concatinator.And ) );
 				res = billType.Load( ops );
 				if( res.IsSuccess )
 				{
@@ -606,32 +606,32 @@ namespace Welririx.CDR.TradeLicense
 			{
 				if(this.GetFormulaString("ebExpireDateFormula") == "")
 				{
-					ILicenseType appType1 = (ILicenseType) this.CompList.GetByID( m_AppTypeCompId );
+					ILicenseType currentAppType = (ILicenseType) this.CompList.GetByID( m_AppTypeCompId );
 
-					if(appType1 != null)
+					if(currentAppType != null)
 					{
-						appType1.ExpirationDateFormula.Clear();
+						currentAppType.ExpirationDateFormula.Clear();
 					}
 				}
 				if(this.GetFormulaString("ebNextRenewalFormula") == "")
 				{
-					ILicenseType appType1 = (ILicenseType) this.CompList.GetByID( m_AppTypeCompId );
+					ILicenseType currentAppType = (ILicenseType) this.CompList.GetByID( m_AppTypeCompId );
 
-					if(appType1 != null)
+					if(currentAppType != null)
 					{
-						appType1.NextRenewalDateFormula.Clear();
+						currentAppType.NextRenewalDateFormula.Clear();
 					}
 				}
 				if( this.CurrentUser.HasPurchasedServerLicense("CDR Billing") )
 				{
-					string BillType = (string) this.GetControlValue("ebBillType");
-					BillType = BillType.Trim();
-					if( !ValidateBillType( BillType ) )
+					string sBillType = (string) this.GetControlValue("ebBillType");
+					sBillType = sBillType.Trim();
+					if( !ValidateBillType( sBillType ) )
 						return res;
 				}
 
-				string AppType = (string) this.GetControlValue("ebLicenseType");
-				AppType = AppType.Trim();
+				string sAppType = (string) this.GetControlValue("ebLicenseType");
+				sAppType = sAppType.Trim();
 
 				ILicenseType appType = (ILicenseType) ServerApplication.NewComponent( LicenseTypeMoniker, null, this.CurrentUser );
 
@@ -640,10 +640,10 @@ namespace Welririx.CDR.TradeLicense
 					LicensePageMode actMode = (LicensePageMode)this.GetStateValue( "CurrentMode" );				
 					if(actMode == LicensePageMode.Update)
 					{
-						ILicenseType appType1 = (ILicenseType) this.CompList.GetByID( m_AppTypeCompId );
-						if(appType1 != null)
+						ILicenseType currentAppType = (ILicenseType) this.CompList.GetByID( m_AppTypeCompId );
+						if(currentAppType != null)
 						{
-							appType.LicenseType = AppType;
+							appType.LicenseType = sAppType;
 
 							res = appType.Load();
 							if(res.IsSuccess)
@@ -652,7 +652,7 @@ namespace Welririx.CDR.TradeLicense
                                 {
     								if((res != Result.NoDataFound))
 									{
-										this.OpenMessageBox("License Type " + AppType + " already exists.");
+										this.OpenMessageBox("License Type " + sAppType + " already exists.");
 										return res;
 									}
 
@@ -665,13 +665,13 @@ namespace Welririx.CDR.TradeLicense
                                 }
                                 else
                                 {
-    								if((res != Result.NoDataFound) && (appType.LicenseTypeKey != appType1.LicenseTypeKey) )
+    								if((res != Result.NoDataFound) && (appType.LicenseTypeKey != currentAppType.LicenseTypeKey) )
 	    							{
-		    							this.OpenMessageBox("Application type " + AppType + " already exists.");
+		    							this.OpenMessageBox("Application type " + sAppType + " already exists.");
 			    						return res;
 				    				}
                                 
-                                    appType1.RespAccountHolder = EnumerationUtil.GetValue<CDRRespAccountHolder>((string)GetControlValContaining(RespAccountHolderDBCtrlId));
+                                    currentAppType.RespAccountHolder = EnumerationUtil.GetValue<CDRRespAccountHolder>((string)GetControlValContaining(RespAccountHolderDBCtrlId));
 			                        return this.CloseModalView( "UpdateLicenseType", new object[0] );
                                 }
 							}
@@ -679,12 +679,12 @@ namespace Welririx.CDR.TradeLicense
 					}
 					else
 					{
-						appType.LicenseType = AppType;
+						appType.LicenseType = sAppType;
 						
 						res = appType.Load();
 						if(res.IsSuccess && (res != Result.NoDataFound))
 						{
-							this.OpenMessageBox("License type " + AppType + " already exists.");
+							this.OpenMessageBox("License type " + sAppType + " already exists.");
 							return res;
 						}																
 						
