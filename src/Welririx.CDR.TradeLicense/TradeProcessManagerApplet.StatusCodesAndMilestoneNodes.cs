@@ -244,11 +244,11 @@ namespace Welririx.CDR.TradeLicense
 
       if (strNodeId.Length>0)
       {
-        int ProcessStateKey = Int32.Parse(strNodeId.Substring(3,strNodeId.Length - 3));        
+        int nProcessStateKey = Int32.Parse(strNodeId.Substring(3,strNodeId.Length - 3));        
         ILicenseProcessState tradeProcessState = (ILicenseProcessState)NewComponent(ProcessStateMoniker);
         if (tradeProcessState != null)
         {
-          tradeProcessState.ProcessStateKey = ProcessStateKey;
+          tradeProcessState.ProcessStateKey = nProcessStateKey;
           reslt = tradeProcessState.LoadByKey();
           if (reslt.IsSuccess)
           {
@@ -320,9 +320,9 @@ namespace Welririx.CDR.TradeLicense
 
       try
       {
-        TreeNodeWeb ActionTypeRootNode = new TreeNodeWeb("PSAPTYPE_" + sNodeId, "License Types");
-        ActionTypeRootNode.IconUrl = "page";
-        this.Page.AddCommand(new CmdAddTreeNode(m_PROCESSMANAGER_TREE_ID, sNodeId, ActionTypeRootNode));
+        TreeNodeWeb licenseTypesNode = new TreeNodeWeb("PSAPTYPE_" + sNodeId, "License Types");
+        licenseTypesNode.IconUrl = "page";
+        this.Page.AddCommand(new CmdAddTreeNode(m_PROCESSMANAGER_TREE_ID, sNodeId, licenseTypesNode));
         this.Page.AddCommand(new CmdNoMoreTreeNodes(m_PROCESSMANAGER_TREE_ID, "PSAPTYPE_" + sNodeId));
         return rslt;
       }
@@ -366,15 +366,15 @@ namespace Welririx.CDR.TradeLicense
       }
       if (oAppState != null)
       {
-        int oProcessStateKey = 1;
+        int nProcessStateKey = 1;
 
         if( sProcessState.StartsWith("PSAPTYPE_"))
         {
-          oProcessStateKey = Int32.Parse(sProcessState.Substring(sProcessState.IndexOf("@") + 1));
+          nProcessStateKey = Int32.Parse(sProcessState.Substring(sProcessState.IndexOf("@") + 1));
         }
-        if (oProcessStateKey != 1)
+        if (nProcessStateKey != 1)
         {
-          oAppState.ProcessStateKey = oProcessStateKey;
+          oAppState.ProcessStateKey = nProcessStateKey;
           reslt = oAppState.LoadByKey();
           if (reslt.IsSuccess)
           {
@@ -399,9 +399,9 @@ namespace Welririx.CDR.TradeLicense
       {
         if (CurrentUser.HasAccess(4505))
         {
-          TreeNodeWeb stascRootNode = new TreeNodeWeb("PSSTACHK_" + ProcStateKey.ToString(), "Status Checks");
-          stascRootNode.IconUrl = "none";
-          this.Page.AddCommand(new CmdAddTreeNode(m_PROCESSMANAGER_TREE_ID, sNodeId, stascRootNode));
+          TreeNodeWeb statusChecksNode = new TreeNodeWeb("PSSTACHK_" + ProcStateKey.ToString(), "Status Checks");
+          statusChecksNode.IconUrl = "none";
+          this.Page.AddCommand(new CmdAddTreeNode(m_PROCESSMANAGER_TREE_ID, sNodeId, statusChecksNode));
           this.Page.AddCommand(new CmdNoMoreTreeNodes(m_PROCESSMANAGER_TREE_ID, "PSSTACHK_" + ProcStateKey.ToString()));
         }
         return rslt;
@@ -591,9 +591,9 @@ namespace Welririx.CDR.TradeLicense
       {
         if (CurrentUser.HasAccess(17317))
         {
-          TreeNodeWeb statRootNode = new TreeNodeWeb("CSAT_" + nodeID.Substring(4), "Status Codes");
-          statRootNode.IconUrl = "none";
-          this.Page.AddCommand(new CmdAddTreeNode(m_PROCESSMANAGER_TREE_ID, nodeID, statRootNode, true));
+          TreeNodeWeb statusCodesNode = new TreeNodeWeb("CSAT_" + nodeID.Substring(4), "Status Codes");
+          statusCodesNode.IconUrl = "none";
+          this.Page.AddCommand(new CmdAddTreeNode(m_PROCESSMANAGER_TREE_ID, nodeID, statusCodesNode, true));
           this.Page.AddCommand(new CmdNoMoreTreeNodes(m_PROCESSMANAGER_TREE_ID, "CSAT_" + nodeID.Substring(4)));
         }
         return rslt;
@@ -626,16 +626,16 @@ namespace Welririx.CDR.TradeLicense
       }
       if (oAppState != null)
       {
-        int oProcessStateKey = 1;
+        int nProcessStateKey = 1;
 
         if( sProcessState.StartsWith("PSSTACHK_"))
         {
-          oProcessStateKey = Int32.Parse(sProcessState.Substring(9));
+          nProcessStateKey = Int32.Parse(sProcessState.Substring(9));
         }
 
-        if (oProcessStateKey != 1)
+        if (nProcessStateKey != 1)
         {
-          oAppState.ProcessStateKey = oProcessStateKey;
+          oAppState.ProcessStateKey = nProcessStateKey;
           reslt = oAppState.LoadByKey();
           if (reslt.IsSuccess)
           {
