@@ -84,14 +84,13 @@ namespace Welririx.CDR.TradeLicense
             bool isNewMilestone = true;
 
             // Get the grid and state object with information on selected rows
-            GridState oGridState;
-            oGridState = FindGridState("gLicenseTypes");
+            GridState oGridState = FindGridState("gLicenseTypes");
 
             // Get the ProcessState on the master page.
             ILicenseProcessState oMasterState = (ILicenseProcessState)CompList.GetByID(m_TradeProcessState);
             if (oMasterState != null &&
-                (oMasterState as ILicenseProcessState).Code.Length > 0 &&
-                (oMasterState as ILicenseProcessState).Code.CompareTo(" ") != 0 &&
+                oMasterState.Code.Length > 0 &&
+                oMasterState.Code.CompareTo(" ") != 0 &&
                 oResult.IsSuccess)
             {
                 try
@@ -113,20 +112,18 @@ namespace Welririx.CDR.TradeLicense
                             oLicenseProcessState.Clear();
 
                             // Set the license type for the off state using the master state.
-                            oLicenseProcessState.Code = (oMasterState as ILicenseProcessState).Code;
+                            oLicenseProcessState.Code = oMasterState.Code;
 
                             // Add the load by key step only to support updates.
-                            int isState;
+                            int nProcessStateKey;
                             if (!bAdd)
                             {
-                                isState = 0;
-                                GridState.GridCell GridCell = drObject.Cells["gcKey"];
-                                isState = int.Parse(GridCell.Value.ToString());
+                                nProcessStateKey = int.Parse(drObject.Cells["gcKey"].Value.ToString());
 
 
-                                if (isState > 1)
+                                if (nProcessStateKey > 1)
                                 {
-                                    oLicenseProcessState.ProcessStateKey = isState;
+                                    oLicenseProcessState.ProcessStateKey = nProcessStateKey;
                                     oResult = oLicenseProcessState.LoadByKey();
                                 }
                             }
@@ -157,7 +154,7 @@ namespace Welririx.CDR.TradeLicense
                                                     oResult = oLicenseProcessState.CommitTransaction();
                                                     if (oResult.IsSuccess)
                                                     {
-                                                        ((oMasterState as ILicenseProcessState).LicenseType as ILicenseType).LicenseProcessStates.Add(oLicenseProcessState);
+                                                        oMasterState.LicenseType.LicenseProcessStates.Add(oLicenseProcessState);
                                                         oGridState.AcceptEdits();
                                                         oGridState.Refresh(true);
                                                     }
@@ -266,7 +263,7 @@ namespace Welririx.CDR.TradeLicense
                                     ILicenseProcessState oWFState = (ILicenseProcessState)CompList.GetByID(m_TradeProcessState);
                                     if (oWFState != null && oResult.IsSuccess)
                                     {
-                                        (oWFState.LicenseType as ILicenseType).LicenseProcessStates.RemoveByKey(iDeletedRow);
+                                        oWFState.LicenseType.LicenseProcessStates.RemoveByKey(iDeletedRow);
                                     }
                                 }
                                 else
@@ -325,16 +322,16 @@ namespace Welririx.CDR.TradeLicense
                     if (oOffState != null)
                     {
                         // Create the core app type and load it using the code.
-                        if((oOffState.LicenseType as ILicenseType).LicenseType.Length > 0 &&
-                            (oOffState.LicenseType as ILicenseType).LicenseTypeKey <= 1)
+                        if(oOffState.LicenseType.LicenseType.Length > 0 &&
+                            oOffState.LicenseType.LicenseTypeKey <= 1)
                         {
                             ILicenseType oLicenseType = (ILicenseType)ServerApplication.NewComponent(LicenseTypeMoniker, null, CurrentUser);
                             if (oLicenseType != null)
                             {
-                                oLicenseType.LicenseType = (oOffState.LicenseType as ILicenseType).LicenseType;
+                                oLicenseType.LicenseType = oOffState.LicenseType.LicenseType;
                                 oResult = oLicenseType.LoadByID();
-                                if (oResult.IsSuccess && (oLicenseType as ILicenseType).LicenseTypeKey > 1)
-                                    (oOffState.LicenseType as ILicenseType).LicenseTypeKey = (oLicenseType as ILicenseType).LicenseTypeKey;
+                                if (oResult.IsSuccess && oLicenseType.LicenseTypeKey > 1)
+                                    oOffState.LicenseType.LicenseTypeKey = oLicenseType.LicenseTypeKey;
                             }
                         }
 
@@ -345,9 +342,9 @@ namespace Welririx.CDR.TradeLicense
                             if (oOnState != null)
                             {
                                 // Check to see if an applciation type already exists with that key.
-                                foreach (ILicenseProcessState oProcessState in (oOnState.LicenseType as ILicenseType).LicenseProcessStates)
+                                foreach (ILicenseProcessState oProcessState in oOnState.LicenseType.LicenseProcessStates)
                                 {
-                                    if ((oProcessState.LicenseType as ILicenseType).LicenseTypeKey == (oOffState.LicenseType as ILicenseType).LicenseTypeKey)
+                                    if (oProcessState.LicenseType.LicenseTypeKey == oOffState.LicenseType.LicenseTypeKey)
                                     {
                                         if (sMode == "Add")
                                         {
@@ -357,7 +354,7 @@ namespace Welririx.CDR.TradeLicense
                                         }
                                         else
                                         {
-                                            if ((oProcessState as ILicenseProcessState).ProcessStateKey == (oOffState as ILicenseProcessState).ProcessStateKey)
+                                            if (oProcessState.ProcessStateKey == oOffState.ProcessStateKey)
                                                 break;
                                             else
                                             {
@@ -413,18 +410,18 @@ namespace Welririx.CDR.TradeLicense
         public Result OnTradeApTypeRefreshGrid()
         {
             Result oResult = Result.Success;
-            ILicenseProcessState m_oTradProcessStateComp = (ILicenseProcessState)CompList.GetByID(m_TradeProcessState);
+            ILicenseProcessState oTradeProcessState = (ILicenseProcessState)CompList.GetByID(m_TradeProcessState);
             if (
-                m_oTradProcessStateComp != null && 
-                (m_oTradProcessStateComp as ILicenseProcessState).Code.Length > 0 &&
-                (m_oTradProcessStateComp as ILicenseProcessState).Code.CompareTo(" ") != 0)
+                oTradeProcessState != null && 
+                oTradeProcessState.Code.Length > 0 &&
+                oTradeProcessState.Code.CompareTo(" ") != 0)
             {
                 string sGridName = GetGridName("gLicenseTypes");
                 GridState oGrid = (GridState)this.GetControlValueContaining(sGridName);
 
                 if (oGrid != null)
                     oGrid.Refresh(true);
-                oResult = m_oTradProcessStateComp.LoadByKey();
+                oResult = oTradeProcessState.LoadByKey();
             }
 
             return oResult;
@@ -515,7 +512,7 @@ namespace Welririx.CDR.TradeLicense
         public Result OnNextRenewalDateFormulaPopupClosed(params object[] val)
         {
             string sSourceControlID = "";
-            ILicenseType m_LecType = (ILicenseType)CompList.GetByID("LicenseType");
+            ILicenseType oLicenseType = (ILicenseType)CompList.GetByID("LicenseType");
 
             // Refer to the source control ID that was saved on the button.
             if (VContext.Session[SessionPopupSource] != null)
@@ -535,7 +532,7 @@ namespace Welririx.CDR.TradeLicense
                     int iKey = int.Parse(g.SelectedKey.ToString());
                     if (iKey > 1)
                     {
-                        m_LecType.NextRenewalDateFormula.HandlerKey = iKey;
+                        oLicenseType.NextRenewalDateFormula.HandlerKey = iKey;
                     }
 
                     if (sSourceControlID != null)
@@ -593,7 +590,7 @@ namespace Welririx.CDR.TradeLicense
         public Result OnExpireDateFormulaPopupClosed(params object[] val)
         {
             string sSourceControlID = "";
-            ILicenseType m_LecType = (ILicenseType)CompList.GetByID("LicenseType");
+            ILicenseType oLicenseType = (ILicenseType)CompList.GetByID("LicenseType");
 
             // Refer to the source control ID that was saved on the button.
             if (VContext.Session[SessionPopupSource] != null)
@@ -613,7 +610,7 @@ namespace Welririx.CDR.TradeLicense
                     int iKey = int.Parse(g.SelectedKey.ToString());
                     if (iKey > 1)
                     {
-                        m_LecType.ExpirationDateFormula.HandlerKey = iKey;
+                        oLicenseType.ExpirationDateFormula.HandlerKey = iKey;
                     }
 
                     if (sSourceControlID != null)
@@ -673,11 +670,11 @@ namespace Welririx.CDR.TradeLicense
                 {
                     // Get the condition type and do an inuse check on the collections to see if it is being
                     // referenced. Only allow deletion if it is not being used.
-                    (oConditionType as IConditionType).ConditionTypeKey = iDeletedRow;
+                    oConditionType.ConditionTypeKey = iDeletedRow;
                     oResult = oConditionType.LoadByKey();
                     if (oResult.IsSuccess && oResult != Result.NoDataFound)
                     {
-                        (oCond as IConditionCollection).ConditionType = (oConditionType as IConditionType).ConditionTypeKey;
+                        oCond.ConditionType = oConditionType.ConditionTypeKey;
                         oResult = oCond.Load();
                         if (oResult.IsSuccess && !(oResult.IsNoDataFound))
                         {
@@ -685,7 +682,7 @@ namespace Welririx.CDR.TradeLicense
                         }
                         else if (oResult.IsSuccess)
                         {
-                            (oProcess as IProcessStateConditionStatusCheckCollection).ConditionType = (oConditionType as IConditionType).ConditionTypeKey;
+                            oProcess.ConditionType = oConditionType.ConditionTypeKey;
                             oResult = oProcess.Load();
                             if (oResult.IsSuccess && !(oResult.IsNoDataFound))
                             {
@@ -705,13 +702,13 @@ namespace Welririx.CDR.TradeLicense
                                     if (oResult.IsSuccess)
                                     {
                                         oResult = oConditionType.CommitTransaction();
-                                        IConditionTypeCollection m_oConditionTypeCollComp = (IConditionTypeCollection)CompList.GetByID(m_ConditionTypeCollCompId);
+                                        IConditionTypeCollection oConditionTypeColl = (IConditionTypeCollection)CompList.GetByID(m_ConditionTypeCollCompId);
 
                                         //Used to refresh the Search Results window
-                                        if (m_oConditionTypeCollComp != null && oResult.IsSuccess)
+                                        if (oConditionTypeColl != null && oResult.IsSuccess)
                                         {
                                             IsClean = true;
-                                            oResult = m_oConditionTypeCollComp.RemoveByKey(iDeletedRow);
+                                            oResult = oConditionTypeColl.RemoveByKey(iDeletedRow);
                                         }
                                     }
                                     else
@@ -751,7 +748,7 @@ namespace Welririx.CDR.TradeLicense
         {
             string sSourceControlID = "";
 
-            IConditionTypeCollection m_oConditionTypeCollComp = (IConditionTypeCollection)CompList.GetByID(m_ConditionTypeCollCompId);
+            IConditionTypeCollection oConditionTypeColl = (IConditionTypeCollection)CompList.GetByID(m_ConditionTypeCollCompId);
             Result oResult = Result.Success;
 
             if (VContext.Session[SessionPopupSource] != null)
@@ -775,8 +772,7 @@ namespace Welririx.CDR.TradeLicense
                         SetControlValue(sSourceControlID, g.SelectedRows[0].Cells[0].Value);
 
                         // Ensure the parents components Add On Id component is also being set.
-                        GridState oGridState;
-                        oGridState = FindGridState("gridConditionTypes");
+                        GridState oGridState = FindGridState("gridConditionTypes");
                         if (oGridState != null)
                         {
                             oGridState.SetCellValue("_EDITOR_RECORD_", oGridState.Columns["gcConditionKey"], ikey);
@@ -846,7 +842,7 @@ namespace Welririx.CDR.TradeLicense
                 }
 
                 // Get out the license type key, this is needed on some of the security checks.
-                int iLicTypeKey = (oCollection as IConditionTypeCollection).LicenseType;
+                int iLicTypeKey = oCollection.LicenseType;
 
                 // Point to the component.
                 //
@@ -867,7 +863,7 @@ namespace Welririx.CDR.TradeLicense
                     try
                     {
                         bool foundNull = false;
-                        System.Collections.IEnumerator enumerator = (oGridState.UpdatedRows as GridState.GridRowCollection).GetEnumerator();
+                        System.Collections.IEnumerator enumerator = oGridState.UpdatedRows.GetEnumerator();
                         while (enumerator.MoveNext())
                         {
                             foundNull = false;
@@ -884,9 +880,9 @@ namespace Welririx.CDR.TradeLicense
                                     // so that we can populate / compare all the items on it.
                                     int conditionKey = int.Parse(drCurrent.Cells["gcKey"].Value.ToString());
                                     oConditionType.Code = (drCurrent.Cells["gcType"].Value.ToString());
-                                    (oConditionType.AddOnProcessState as ILicenseProcessState).ProcessStateKey = int.Parse(drCurrent.Cells["gcProcessStateKey"].Value.ToString());
-                                    (oConditionType.LicenseType as ILicenseType).LicenseTypeKey = iLicTypeKey;
-                                    (oConditionType.LicenseType as ILicenseType).LoadByKey();
+                                    oConditionType.AddOnProcessState.ProcessStateKey = int.Parse(drCurrent.Cells["gcProcessStateKey"].Value.ToString());
+                                    oConditionType.LicenseType.LicenseTypeKey = iLicTypeKey;
+                                    oConditionType.LicenseType.LoadByKey();
 
                                     oResult = oConditionType.LoadByID();
                                     oConditionType.ConditionTypeKey = conditionKey;
@@ -916,15 +912,15 @@ namespace Welririx.CDR.TradeLicense
                                             else if (sBind == "AddOnProcessState.Code")
                                             {
                                                 if (String.IsNullOrEmpty(c.Value.ToString().Trim()))
-                                                    (oConditionType.AddOnProcessState as ILicenseProcessState).ProcessStateKey = 1;
+                                                    oConditionType.AddOnProcessState.ProcessStateKey = 1;
                                                 else
-                                                    (oConditionType.AddOnProcessState as ILicenseProcessState).Code = (string)c.Value;
+                                                    oConditionType.AddOnProcessState.Code = (string)c.Value;
                                             }
                                             else if (sBind.EndsWith("AddOnProcessState.ProcessStateKey"))
                                             {
-                                                if ((oConditionType.AddOnProcessState as ILicenseProcessState).ProcessStateKey != 1
+                                                if (oConditionType.AddOnProcessState.ProcessStateKey != 1
                                                     && c.Value.ToString().Length > 0)
-                                                    (oConditionType.AddOnProcessState as ILicenseProcessState).ProcessStateKey = int.Parse(c.Value.ToString());
+                                                    oConditionType.AddOnProcessState.ProcessStateKey = int.Parse(c.Value.ToString());
                                             }
                                             else
                                             {
@@ -937,10 +933,10 @@ namespace Welririx.CDR.TradeLicense
                                             oConditionType.AddOnConditionFormula.Clear();
 
                                         // Verify the off process state.
-                                        if ((oConditionType.AddOnProcessState as ILicenseProcessState).Code.Length > 0)
+                                        if (oConditionType.AddOnProcessState.Code.Length > 0)
                                         {
-                                            (oConditionType.AddOnProcessState as ILicenseProcessState).LicenseType.LicenseTypeKey = iLicTypeKey;
-                                            (oConditionType.AddOnProcessState as ILicenseProcessState).LicenseType.LoadByKey();
+                                            oConditionType.AddOnProcessState.LicenseType.LicenseTypeKey = iLicTypeKey;
+                                            oConditionType.AddOnProcessState.LicenseType.LoadByKey();
                                             oConditionType.AddOnProcessState.Load();
                                         }
                                         else
