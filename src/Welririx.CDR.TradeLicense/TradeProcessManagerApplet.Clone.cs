@@ -155,25 +155,25 @@ namespace Welririx.CDR.TradeLicense
                                 oResult += oldLicenseProcessStateCollection.CopyFrom(oldLicenseType.LicenseProcessStates);
                                 if (oResult.IsSuccess)
                                 {
-                                    foreach (ILicenseProcessState LicenseProcessState in oldLicenseProcessStateCollection)
+                                    foreach (ILicenseProcessState licenseProcessState in oldLicenseProcessStateCollection)
                                     {
-                                        if (LicenseProcessState.ExpireDate < ServerApplication.GetDateToday())
+                                        if (licenseProcessState.ExpireDate < ServerApplication.GetDateToday())
                                         {
-                                            if (LicenseProcessState.ExpireDate.Year > 1)
+                                            if (licenseProcessState.ExpireDate.Year > 1)
                                             {
-                                                expiredLicenseProcessStateCollection.Add(LicenseProcessState);
-                                                oldLicenseType.LicenseProcessStates.RemoveByKey(LicenseProcessState.ProcessStateKey);
+                                                expiredLicenseProcessStateCollection.Add(licenseProcessState);
+                                                oldLicenseType.LicenseProcessStates.RemoveByKey(licenseProcessState.ProcessStateKey);
                                             }
                                         }
                                     }
                                 }
                                 foreach (ILicenseProcessState expiredLicenseProcessState in expiredLicenseProcessStateCollection)
                                 {
-                                    foreach (ILicenseProcessState LicenseProcessState in oldLicenseType.LicenseProcessStates)
+                                    foreach (ILicenseProcessState licenseProcessState in oldLicenseType.LicenseProcessStates)
                                     {
-                                        if (LicenseProcessState.DefaultNextState.ProcessStateKey == expiredLicenseProcessState.ProcessStateKey)
+                                        if (licenseProcessState.DefaultNextState.ProcessStateKey == expiredLicenseProcessState.ProcessStateKey)
                                         {
-                                            LicenseProcessState.DefaultNextState = expiredLicenseProcessState.DefaultNextState;
+                                            licenseProcessState.DefaultNextState = expiredLicenseProcessState.DefaultNextState;
                                         }
                                     }
                                 }
@@ -233,7 +233,7 @@ namespace Welririx.CDR.TradeLicense
                                             {
                                                 int iActionCategoryKey = (int)this.GetStateValue("CategoryKey");
                                                 // PBI 53441 - refresh the top node for the parent typekey or another category
-                                                if (iParentCategoryKey == 1 || iParentCategoryKey != iActionCategoryKey)
+                                                if (iParentCategoryKey == m_RootKey || iParentCategoryKey != iActionCategoryKey)
                                                 {
                                                     oResult += this.PopulateLicenseTypesChildNodes(m_APPLICATIONTYPES_ID);
                                                 }
@@ -261,14 +261,14 @@ namespace Welririx.CDR.TradeLicense
                 }
                 else
                 {
-                    oResult += new Result((long)AppletResultCodes.NOTFOUNDTreeState,
+                    oResult += new Result(AppletResultCodes.NOTFOUNDTreeState,
                                           ResultSeverity.Error,
                                          "Failed to get Tree State in CloneLicenseType()");
                 }
             }
             catch (Exception ex)
             {
-                oResult += new Result((long)AppletResultCodes.FAILEDLicenseTypeCloning,
+                oResult += new Result(AppletResultCodes.FAILEDLicenseTypeCloning,
                                        ResultSeverity.Error,
                                       "Failed to Clone License Type in CloneLicenseType()", ex);
             }
@@ -484,14 +484,14 @@ namespace Welririx.CDR.TradeLicense
 
                     processStateCloningRule.m_oReferenceRepairItems.Add(m_AppTypeCompId);
                     processStateCloningRule.m_oReferenceRepairItems.Add("DefaultNextState");
-                    // PBI 43040 : Correct the Clone Action so it correctly clones the Inspection and Review cheDk
+                    // PBI 43040 : Correct the Clone Action so it correctly clones the Inspection and Review check
                     processStateStatusCheckCloningRule.m_oReferenceRepairItems.Add("ProcessState");
 
-                    // Setting up Heirarchy for LicenseProcessState
+                    // Setting up Hierarchy for LicenseProcessState
                     cRule.AddChildCloningRule(processStateCloningRule);
                     processStateCloningRule.AddChildCloningRule(processStateStatusCheckCloningRule);
                     processStateCloningRule.AddChildCloningRule(constraintsCloningRule);
-                    // PBI 43040 : Correct the Clone Action so it correctly clones the Inspection and Review cheDk
+                    // PBI 43040 : Correct the Clone Action so it correctly clones the Inspection and Review check
                     processStateStatusCheckCloningRule.AddChildCloningRule(processStateInspectionCheckCloningRule);
                     processStateStatusCheckCloningRule.AddChildCloningRule(processStateReviewCheckCloningRule);
                     processStateStatusCheckCloningRule.AddChildCloningRule(processStateConditionCheckCloningRule);
@@ -615,7 +615,7 @@ namespace Welririx.CDR.TradeLicense
             }
             catch (Exception ex)
             {
-                oResult += new Result((long)AppletResultCodes.FAILEDLicenseTypeCloning,
+                oResult += new Result(AppletResultCodes.FAILEDLicenseTypeCloning,
                                        ResultSeverity.Error,
                                        "Failed to Clone LicenseType in CreateChildrenCloningRules()", ex);
             }
@@ -626,7 +626,6 @@ namespace Welririx.CDR.TradeLicense
         public void LoadInspectionsGrid(string nodeID, out bool bHandled)
         {
             bHandled = true;
-            Result oResult = Result.Success;
             try
             {
                 if (nodeID.StartsWith("PSI_"))
