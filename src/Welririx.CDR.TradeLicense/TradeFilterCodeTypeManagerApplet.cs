@@ -230,12 +230,12 @@ namespace Welririx.CDR.TradeLicense
         {
             Result lResult = Result.Success;
 
-            TreeNodeWeb lLLRoot = new TreeNodeWeb("CAT_" + RootNodeTextIndex + "Root", DisplayText);
-            lLLRoot.IconUrl = "none";
-            lLLRoot.IsInitiallyExpanded = false;
-            MenuCommand lLLCreateGrp = new MenuCommand("Create a group", "OnCreateGroup");
-            lLLRoot.ContextMenu.Add(lLLCreateGrp);
-            lResult += Page.AddCommand(new CmdAddRootTreeNode(m_treeId, lLLRoot));
+            TreeNodeWeb lRoot = new TreeNodeWeb("CAT_" + RootNodeTextIndex + "Root", DisplayText);
+            lRoot.IconUrl = "none";
+            lRoot.IsInitiallyExpanded = false;
+            MenuCommand lCreateGrp = new MenuCommand("Create a group", "OnCreateGroup");
+            lRoot.ContextMenu.Add(lCreateGrp);
+            lResult += Page.AddCommand(new CmdAddRootTreeNode(m_treeId, lRoot));
 
             // Load the existing filter group records.
             IFilterGroupCollection lCollFilterGrp = (IFilterGroupCollection)NewComponent("Welririx.CDR.TradeLicense.FilterGroupCollection", CurrentUser);
@@ -262,7 +262,7 @@ namespace Welririx.CDR.TradeLicense
 				lResult += lCollFilterGrp.Load(lDBOperativeColl);
                 if (lResult.IsSuccess && lResult.IsNoDataFound)
                 {
-                    Page.AddCommand(new CmdNoMoreTreeNodes(m_treeId, lLLRoot.NodeId));
+                    Page.AddCommand(new CmdNoMoreTreeNodes(m_treeId, lRoot.NodeId));
                 }
             }
 
@@ -907,14 +907,14 @@ namespace Welririx.CDR.TradeLicense
                                 100,
                                 ResultSeverity.Error, "Could not find grid or grids deleted keys in control list");
                         }
-                        foreach (object lInspectionTypeKey in lGridState.DeletedKeys)
+                        foreach (object lLicenseTypeKey in lGridState.DeletedKeys)
                         {
                             if (lResult.IsSuccess)
                             {
                                 lLink = (ILicTypeGroupLink)NewComponent("Welririx.CDR.TradeLicense.LicTypeGroupLink", CurrentUser);
 
                                 lLink.FilterGroup.FilterGroupKey = lGroupKey;
-                                lLink.LicenseType.LicenseTypeKey = Converter.CastToInt(lInspectionTypeKey);
+                                lLink.LicenseType.LicenseTypeKey = Converter.CastToInt(lLicenseTypeKey);
 
                                 lResult = lLink.LoadByKey();
                                 if (lResult.IsSuccess && !lResult.IsNoDataFound)
@@ -1094,14 +1094,14 @@ namespace Welririx.CDR.TradeLicense
                                 100,
                                 ResultSeverity.Error, "Could not find grid or grids deleted keys in control list");
                         }
-                        foreach (object lInspectionTypeKey in lGridState.DeletedKeys)
+                        foreach (object lLicenseCategoryCode in lGridState.DeletedKeys)
                         {
                             if (lResult.IsSuccess)
                             {
                                 lLink = (ILicenseCategoryGroupLink)NewComponent("Welririx.CDR.TradeLicense.LicenseCategoryGroupLink", CurrentUser);
 
                                 lLink.FilterGroup.FilterGroupKey = lGroupKey;
-                                lLink.LicenseCategory.Code = Converter.CastToString(lInspectionTypeKey);
+                                lLink.LicenseCategory.Code = Converter.CastToString(lLicenseCategoryCode);
 
                                 lResult = lLink.LoadByKey();
                                 if (lResult.IsSuccess && !lResult.IsNoDataFound)
@@ -2225,36 +2225,36 @@ namespace Welririx.CDR.TradeLicense
             {
                 if (nodeId.EndsWith("¯LL"))
                 {
-                    TreeNodeWeb lRoot1 = new TreeNodeWeb("CODE_" + lGroupName + "¯LicenseTypeLL", "License Type");
-                    lRoot1.IconUrl = "none";
-                    Page.AddCommand(new CmdAddTreeNode(m_treeId, nodeId, lRoot1, true));
-                    Page.AddCommand(new CmdNoMoreTreeNodes(m_treeId, lRoot1.NodeId));
-                    TreeNodeWeb lRoot2 = new TreeNodeWeb("CODE_" + lGroupName + "¯LicenseCategoryLL", "License Category");
-                    lRoot2.IconUrl = "none";
-                    Page.AddCommand(new CmdAddTreeNode(m_treeId, nodeId, lRoot2, true));
-                    Page.AddCommand(new CmdNoMoreTreeNodes(m_treeId, lRoot2.NodeId));
+                    TreeNodeWeb lTypeNode = new TreeNodeWeb("CODE_" + lGroupName + "¯LicenseTypeLL", "License Type");
+                    lTypeNode.IconUrl = "none";
+                    Page.AddCommand(new CmdAddTreeNode(m_treeId, nodeId, lTypeNode, true));
+                    Page.AddCommand(new CmdNoMoreTreeNodes(m_treeId, lTypeNode.NodeId));
+                    TreeNodeWeb lCodeNode = new TreeNodeWeb("CODE_" + lGroupName + "¯LicenseCategoryLL", "License Category");
+                    lCodeNode.IconUrl = "none";
+                    Page.AddCommand(new CmdAddTreeNode(m_treeId, nodeId, lCodeNode, true));
+                    Page.AddCommand(new CmdNoMoreTreeNodes(m_treeId, lCodeNode.NodeId));
                 }
                 else if (nodeId.EndsWith("¯RR"))
                 {
-                    TreeNodeWeb lRoot1 = new TreeNodeWeb("CODE_" + lGroupName + "¯ReviewTypeRR", "Review Type");
-                    lRoot1.IconUrl = "none";
-                    Page.AddCommand(new CmdAddTreeNode(m_treeId, nodeId, lRoot1, true));
-                    Page.AddCommand(new CmdNoMoreTreeNodes(m_treeId, lRoot1.NodeId));
-                    TreeNodeWeb lRoot2 = new TreeNodeWeb("CODE_" + lGroupName + "¯ResultRR", "Result");
-                    lRoot2.IconUrl = "none";
-                    Page.AddCommand(new CmdAddTreeNode(m_treeId, nodeId, lRoot2, true));
-                    Page.AddCommand(new CmdNoMoreTreeNodes(m_treeId, lRoot2.NodeId));
+                    TreeNodeWeb lTypeNode = new TreeNodeWeb("CODE_" + lGroupName + "¯ReviewTypeRR", "Review Type");
+                    lTypeNode.IconUrl = "none";
+                    Page.AddCommand(new CmdAddTreeNode(m_treeId, nodeId, lTypeNode, true));
+                    Page.AddCommand(new CmdNoMoreTreeNodes(m_treeId, lTypeNode.NodeId));
+                    TreeNodeWeb lCodeNode = new TreeNodeWeb("CODE_" + lGroupName + "¯ResultRR", "Result");
+                    lCodeNode.IconUrl = "none";
+                    Page.AddCommand(new CmdAddTreeNode(m_treeId, nodeId, lCodeNode, true));
+                    Page.AddCommand(new CmdNoMoreTreeNodes(m_treeId, lCodeNode.NodeId));
                 }
                 else if (nodeId.EndsWith("¯IR"))
                 {
-                    TreeNodeWeb lRoot1 = new TreeNodeWeb("CODE_" + lGroupName + "¯InspectionTypeIR", "Inspection Type");
-                    lRoot1.IconUrl = "none";
-                    Page.AddCommand(new CmdAddTreeNode(m_treeId, nodeId, lRoot1, true));
-                    Page.AddCommand(new CmdNoMoreTreeNodes(m_treeId, lRoot1.NodeId));
-                    TreeNodeWeb lRoot2 = new TreeNodeWeb("CODE_" + lGroupName + "¯ResultIR", "Result");
-                    lRoot2.IconUrl = "none";
-                    Page.AddCommand(new CmdAddTreeNode(m_treeId, nodeId, lRoot2, true));
-                    Page.AddCommand(new CmdNoMoreTreeNodes(m_treeId, lRoot2.NodeId));
+                    TreeNodeWeb lTypeNode = new TreeNodeWeb("CODE_" + lGroupName + "¯InspectionTypeIR", "Inspection Type");
+                    lTypeNode.IconUrl = "none";
+                    Page.AddCommand(new CmdAddTreeNode(m_treeId, nodeId, lTypeNode, true));
+                    Page.AddCommand(new CmdNoMoreTreeNodes(m_treeId, lTypeNode.NodeId));
+                    TreeNodeWeb lCodeNode = new TreeNodeWeb("CODE_" + lGroupName + "¯ResultIR", "Result");
+                    lCodeNode.IconUrl = "none";
+                    Page.AddCommand(new CmdAddTreeNode(m_treeId, nodeId, lCodeNode, true));
+                    Page.AddCommand(new CmdNoMoreTreeNodes(m_treeId, lCodeNode.NodeId));
                 }
             }
             catch (Exception ex1)
