@@ -397,14 +397,14 @@ namespace Welririx.CDR.TradeLicense
         {
             Result result = Result.Success;
 
-            System.Collections.IDictionaryEnumerator vContext = VContext.ControlValues.GetEnumerator();
+            System.Collections.IDictionaryEnumerator controlValues = VContext.ControlValues.GetEnumerator();
 
             ArrayList alKeys = new ArrayList();
-            while (vContext.MoveNext())
+            while (controlValues.MoveNext())
             {
-                if (vContext.Value.GetType() == typeof(string))
+                if (controlValues.Value.GetType() == typeof(string))
                 {
-                    alKeys.Add(vContext.Key.ToString());
+                    alKeys.Add(controlValues.Key.ToString());
                 }
             }
 

@@ -319,13 +319,13 @@ namespace Welririx.CDR.TradeLicense
 
 			if (aRes.IsSuccess && RestrictResults)
             {
-                ArrayList accessLicDetailTypes = new ArrayList();
+                ArrayList deniedLicDetailTypes = new ArrayList();
                 DataTablePager dt = aPgr.Tables[0];
                 
 				//Go through each detail type
                 foreach (DataRow aRow in dt.Rows)
                 {
-                    int tempLicDetailType = Converter.CastToInt(aRow["APTRADELICDTLTYPEKEY"]);
+                    int nLicDetailTypeKey = Converter.CastToInt(aRow["APTRADELICDTLTYPEKEY"]);
 
 					int aAccessID = CurrentUser.GetProvider().GetInt(aRow["ACCESSID"]);
 
@@ -366,28 +366,28 @@ namespace Welririx.CDR.TradeLicense
 
 							if (!bSCAccess)
 							{
-								accessLicDetailTypes.Add(tempLicDetailType);
+								deniedLicDetailTypes.Add(nLicDetailTypeKey);
 							}
 						}
 						else
 						{
-							accessLicDetailTypes.Add(tempLicDetailType);
+							deniedLicDetailTypes.Add(nLicDetailTypeKey);
 						}                        
                     }
                     else
                     {
-                        accessLicDetailTypes.Add(tempLicDetailType);
+                        deniedLicDetailTypes.Add(nLicDetailTypeKey);
                     }                    
                 }
 
 				//Only if there are details to remove from access control, then perform a select
-				if (aRes.IsSuccess && accessLicDetailTypes.Count > 0) 
+				if (aRes.IsSuccess && deniedLicDetailTypes.Count > 0) 
 				{
                     aDBOpColl.Add(new IDOperativeByCommonID(
 						"CDR.TradeLicense",
 						"LicenseDetailType.LicenseDetailTypeKey",
 						ComparisonOperator.NotIn,
-						accessLicDetailTypes)
+						deniedLicDetailTypes)
 						);
 					
 					aSB.SetAllWhereOperatives(aDBOpColl);
