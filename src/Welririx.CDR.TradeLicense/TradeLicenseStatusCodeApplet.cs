@@ -226,7 +226,7 @@ namespace Welririx.CDR.TradeLicense
                                         {
                                             result += oStatus.RollBackTransaction("DeleteStatus");
                                             if (result.Code == 6012)
-                                                result = new Welririx.Core.Result(2,Welririx.Core.ResultSeverity.Information,this.LoadLocalString("CannotDelete"));
+                                                result = new Welririx.Core.Result(StatusCodeAppletError.CANNOTDELETE,Welririx.Core.ResultSeverity.Information,this.LoadLocalString("CannotDelete"));
                                         }
                                     }
                                     else
@@ -309,7 +309,7 @@ namespace Welririx.CDR.TradeLicense
                                         result += oStatus.RollBackTransaction("AddStatus");
                                         if (result.Description.IndexOf("Record already exists.") >= 0)
                                         {
-                                            sMessage = "Status Code already exists";
+                                            sMessage = StatusCodeAppletErrorMsg.STATUSCODEDUP;
                                             this.SetValidationMessage(sGrid + "!gcStatus", sMessage);
                                         }
                                         else
@@ -321,7 +321,7 @@ namespace Welririx.CDR.TradeLicense
                                     result += oStatus.RollBackTransaction("AddStatus");
                                     if (result.Description.IndexOf("Record already exists.") >= 0)
                                     {
-                                        sMessage = "Status Code already exists";
+                                        sMessage = StatusCodeAppletErrorMsg.STATUSCODEDUP;
                                         this.SetValidationMessage(sGrid + "!gcStatus", sMessage);
                                     }
                                     else
@@ -333,7 +333,7 @@ namespace Welririx.CDR.TradeLicense
                                 result += oStatus.RollBackTransaction("AddStatus");
                                 if (result.Description.IndexOf("Record already exists.") >= 0)
                                 {
-                                    sMessage = "Status Code already exists";
+                                    sMessage = StatusCodeAppletErrorMsg.STATUSCODEDUP;
                                     this.SetValidationMessage(sGrid + "!gcStatus", sMessage);
                                 }
                                 else
@@ -361,7 +361,7 @@ namespace Welririx.CDR.TradeLicense
             if (StatusCode.Length > 10)
             {
                 valid = false;
-                Message = "Status code length exceeds maximum length of 10.";
+                Message = StatusCodeAppletErrorMsg.STATUSCODELEN;
             }
             else
             {
@@ -382,7 +382,7 @@ namespace Welririx.CDR.TradeLicense
                         if (sCode.CompareTo(sTest) == 0)
                         {
                             valid = false;
-                            Message = "Status Code already exists";
+                            Message = StatusCodeAppletErrorMsg.STATUSCODEDUP;
                             break;
                         }
                     }
@@ -497,7 +497,7 @@ namespace Welririx.CDR.TradeLicense
             }
             else
             {
-                result = new Welririx.Core.Result(oStatus.AccessItem,1, Welririx.Core.ResultSeverity.Error, "No group key was found for the Duplicate Per Status Code node.");
+                result = new Welririx.Core.Result(oStatus.AccessItem,StatusCodeAppletError.NOGROUPKEY, Welririx.Core.ResultSeverity.Error, StatusCodeAppletErrorMsg.NOGROUPKEY);
             }
             return result;
         }
