@@ -354,7 +354,7 @@ public class TradeProcessManagerCheckTypePopupApplet : ChildVisualApplet
 
 			//Set up gridinformation
 			SetupCheckTypeGridData(Table);
-			((CmdModifyGrid)CommandGrid).UseCaption = true;
+			CommandGrid.UseCaption = true;
 		
 			if ( TempSet != null && TempSet.Tables.Count > 0 )
 			{
@@ -391,8 +391,8 @@ public class TradeProcessManagerCheckTypePopupApplet : ChildVisualApplet
 					FillCheckTypeGridData(sCode, sDesc, nKey, dtEffDate, dtExpDate, Table);
 				}
 			
-				((CmdModifyGrid)CommandGrid).ClearFirst = true;
-				((CmdModifyGrid)CommandGrid).AppendRows(Table);
+				CommandGrid.ClearFirst = true;
+				CommandGrid.AppendRows(Table);
 				VContext.Page.AddCommand(CommandGrid);
 			}
 		}

@@ -20,7 +20,7 @@ namespace Welririx.CDR.TradeLicense
     using Welririx.Search;
 
     /// <summary>
-    /// TradeStatusPopupApplet class, displays a list of applicable statuses
+    /// TradeStatusCodePopupApplet class, displays a list of applicable statuses
     /// </summary>
     public class TradeStatusCodePopupApplet : SearchApplet
     {
@@ -66,8 +66,7 @@ namespace Welririx.CDR.TradeLicense
         /// </summary>
         public Result InitView(bool modal, int nLicenseTypeKey)
         {
-            Result result;
-            result = InitView(modal);
+            Result result = InitView(modal);
             SaveStateValue("LicTypeKey", nLicenseTypeKey);
             return result;
         }
@@ -87,8 +86,7 @@ namespace Welririx.CDR.TradeLicense
                 if (lps != null)
                 {
                     lps.LicenseType.LicenseTypeKey = licTypeKey;
-                    IReadOnlyComponent irc = (IReadOnlyComponent)lps;
-                    irc.LoadByKey();
+                    lps.LoadByKey();
                 }
             }
             return result;
@@ -110,29 +108,29 @@ namespace Welririx.CDR.TradeLicense
             }
             else if (wheres.Count > 0)
             {
-                string val1 = (string)wheres[0].Value;
+                string sCode = (string)wheres[0].Value;
                 wheres.RemoveAt(0);
                 wheres.Add(new Welririx.Core.Data.IDOperativeByCommonID
-                    ("CDR.TradeLicense", "StatusCodeLink.TradeStatusCode.Code", Welririx.Core.Data.ComparisonOperator.Contains, val1));
+                    ("CDR.TradeLicense", "StatusCodeLink.TradeStatusCode.Code", Welririx.Core.Data.ComparisonOperator.Contains, sCode));
             }
             if (wheres != null)
             {
                 string domain = "CDR.TradeLicense";
                 string pre = "StatusCodeLink";
                 wheres.Add(new IDOperativeByCommonID(domain, pre + ".LicenseTypeKey.LicenseTypeKey", ComparisonOperator.Equal, trLicTypeKey));
-                string caption = GetDecoratedName("cbEffectiveOnly");
+                string effectiveOnlyCheckbox = GetDecoratedName("cbEffectiveOnly");
                 // only return status codes that are effective as of today
-                if (caption == null || (bool)GetControlValue(caption))
+                if (effectiveOnlyCheckbox == null || (bool)GetControlValue(effectiveOnlyCheckbox))
                 {
-                    DBOperativeCollection dbocol1 = new DBOperativeCollection();
-                    dbocol1.Add(new IDOperativeByCommonID(domain, pre + ".TradeStatusCode.EffectiveDate", ComparisonOperator.IsNull, "null"));
-                    dbocol1.Add(new IDOperativeByCommonID(domain, pre + ".TradeStatusCode.EffectiveDate", ComparisonOperator.LessEqual, ServerApplication.GetDateToday()));
-                    wheres.Add(new IDOpNestCollection(dbocol1, Concatinator.Or, Concatinator.None));
+                    DBOperativeCollection effectiveDateOps = new DBOperativeCollection();
+                    effectiveDateOps.Add(new IDOperativeByCommonID(domain, pre + ".TradeStatusCode.EffectiveDate", ComparisonOperator.IsNull, "null"));
+                    effectiveDateOps.Add(new IDOperativeByCommonID(domain, pre + ".TradeStatusCode.EffectiveDate", ComparisonOperator.LessEqual, ServerApplication.GetDateToday()));
+                    wheres.Add(new IDOpNestCollection(effectiveDateOps, Concatinator.Or, Concatinator.None));
 
-                    DBOperativeCollection dbocol2 = new DBOperativeCollection();
-                    dbocol2.Add(new IDOperativeByCommonID(domain, pre + ".TradeStatusCode.ExpireDate", ComparisonOperator.IsNull, "null"));
-                    dbocol2.Add(new IDOperativeByCommonID(domain, pre + ".TradeStatusCode.ExpireDate", ComparisonOperator.GreaterThan, ServerApplication.GetDateToday()));
-                    wheres.Add(new IDOpNestCollection(dbocol2, Concatinator.Or, Concatinator.None));
+                    DBOperativeCollection expireDateOps = new DBOperativeCollection();
+                    expireDateOps.Add(new IDOperativeByCommonID(domain, pre + ".TradeStatusCode.ExpireDate", ComparisonOperator.IsNull, "null"));
+                    expireDateOps.Add(new IDOperativeByCommonID(domain, pre + ".TradeStatusCode.ExpireDate", ComparisonOperator.GreaterThan, ServerApplication.GetDateToday()));
+                    wheres.Add(new IDOpNestCollection(expireDateOps, Concatinator.Or, Concatinator.None));
                 }
                 result = base.PerformSearch(wheres, substitute);
             }
